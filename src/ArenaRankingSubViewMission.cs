@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 
 using DataBase;
+using Network;
 
 /// <summary>
 /// 【アリーナランキングウィンドウ：ポイント報酬サブビュー】

@@ -4,7 +4,6 @@ using Network;
 using System.Collections;
 using System.Linq;
 using UnityEngine;
-using UniRx;
 
 /// <summary>
 /// Lists every drawn prize after a multi-prize reveal and can open a player's detail page over the

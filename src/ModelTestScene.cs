@@ -3,7 +3,7 @@ using System.Collections;
 using GameDecisions;
 //ゲーム用
 using DataBase;
-using PlayerDataUtility = Network.PlayerDataUtility;
+using PlayerDataUtility = global::PlayerDataUtility;
 using UserPlayerData = Network.UserPlayerData;
 using System.Collections.Generic;
 using Network;

@@ -2,10 +2,8 @@ using System;
 using System.Linq;
 using System.Collections;
 using System.Collections.Generic;
-using UnityEngine._tk2dUI;
 using UnityEngine;
 using Network;
-using SaveData;
 using DataBase;
 using ResultOrSuggestionPopupUtility;
 

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System;
 using Network;
+using ArenaGachaData = Network.GachaData;
 using DataBase;
 
 namespace ArenaMatch

@@ -1,6 +1,7 @@
 using Constant;
 using DataBase;
 using Network;
+using ArenaGachaData = Network.GachaData;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;

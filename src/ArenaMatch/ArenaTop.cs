@@ -5,6 +5,7 @@ using System.Collections;
 using System.Collections.Generic;
 using DataBase;
 using Network;
+using ArenaGachaData = Network.GachaData;
 
 namespace ArenaMatch
 {

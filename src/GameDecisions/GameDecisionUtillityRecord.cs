@@ -1,5 +1,4 @@
 using DataBase;
-using JsonFx.Json;
 using UnityEngine;
 
 

@@ -94,7 +94,7 @@ namespace Network
 
 				// item is passed by ref, so the timestamps below are set on whatever
 				// SetDeliveryBoxItemData leaves in it. Keep this call before the conversions.
-				ItemManager.Instance.SetDeliveryBoxItemData( ref item );
+				DataBase.Items.Instance.SetDeliveryBoxItemData( ref item );
 
 				// All three timestamps here are numeric, so they go through Utility.ToDateTime;
 				// nothing is parsed from a string.

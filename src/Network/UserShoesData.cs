@@ -1,5 +1,4 @@
 using System;
-using Utage;
 
 namespace Network
 {

@@ -39,7 +39,7 @@ namespace RENLEZA.DeliveryBox
         /// <summary>
         /// 現在の時間から期限までの経過時間を返します。
         /// </summary>
-        public static TimeSpan GetSpanFromNowTo(DateTime toDateTime)
+        public static TimeSpan GetSpanFromNowTo(this DateTime toDateTime)
         {
             // The target must be in UTC, otherwise the span is off by the local offset. A past
             // target gives a negative span.

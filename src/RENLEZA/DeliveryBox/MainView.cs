@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using RENLEZA.Network;
+using Network;
 using DataBase;
 using DataBase.EnumResources;
 

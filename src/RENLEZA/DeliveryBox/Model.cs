@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 using System.Collections.Generic;
-using RENLEZA.Network;
+using Network;
 
 namespace RENLEZA.DeliveryBox
 {

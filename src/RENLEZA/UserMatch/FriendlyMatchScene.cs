@@ -9,7 +9,6 @@ using Network;
 using Popups;
 using Popups.SelectItemToUse;
 using SceneTransit;
-using Thinksquirrel.Utilities;
 using StateTypes = GameDecisions.StateTypes;
 
 namespace RENLEZA.UserMatch

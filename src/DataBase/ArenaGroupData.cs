@@ -1,0 +1,9 @@
+namespace DataBase
+{
+    /// <summary>
+    /// アリーナのグループ (the arena scene keeps the current one)
+    /// </summary>
+    public class ArenaGroupData
+    {
+    }
+}

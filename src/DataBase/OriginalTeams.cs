@@ -1,0 +1,8 @@
+namespace DataBase
+{
+    /// <summary>
+    /// チームマスター。OriginalTeams.csv
+    /// </summary>
+    public class OriginalTeams : ManagerBase<OriginalTeams, OriginalTeamData>
+    {    }
+}

@@ -1,0 +1,8 @@
+namespace DataBase
+{
+    /// <summary>
+    /// 個人練習倍率マスター。PersonalTrainingScales.csv
+    /// </summary>
+    public class PersonalTrainingScales : ManagerBase<PersonalTrainingScales, PersonalTrainingScaleData>
+    {    }
+}

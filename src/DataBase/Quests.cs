@@ -1,0 +1,8 @@
+namespace DataBase
+{
+    /// <summary>
+    /// クエストマスター。Quests.csv
+    /// </summary>
+    public class Quests : ManagerBase<Quests, QuestsData>
+    {    }
+}

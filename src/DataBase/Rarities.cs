@@ -1,0 +1,8 @@
+namespace DataBase
+{
+    /// <summary>
+    /// レアリティマスター。Rarities.csv
+    /// </summary>
+    public class Rarities : ManagerBase<Rarities, RarityData>
+    {    }
+}

@@ -1,0 +1,9 @@
+namespace DataBase
+{
+    /// <summary>
+    /// ショップ商品名 (text table ShopItemNames.csv)
+    /// </summary>
+    public class ShopItemNames : TextDataManagerBase<ShopItemNames>
+    {
+    }
+}

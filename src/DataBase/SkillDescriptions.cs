@@ -1,0 +1,9 @@
+namespace DataBase
+{
+    /// <summary>
+    /// スキル説明 (text table SkillDescriptions.csv)
+    /// </summary>
+    public class SkillDescriptions : TextDataManagerBase<SkillDescriptions>
+    {
+    }
+}

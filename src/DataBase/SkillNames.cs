@@ -1,0 +1,9 @@
+namespace DataBase
+{
+    /// <summary>
+    /// スキル名 (text table SkillNames.csv)
+    /// </summary>
+    public class SkillNames : TextDataManagerBase<SkillNames>
+    {
+    }
+}

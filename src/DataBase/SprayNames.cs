@@ -1,0 +1,9 @@
+namespace DataBase
+{
+    /// <summary>
+    /// スプレー名 (text table SprayNames.csv)
+    /// </summary>
+    public class SprayNames : TextDataManagerBase<SprayNames>
+    {
+    }
+}

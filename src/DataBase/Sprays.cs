@@ -1,0 +1,8 @@
+namespace DataBase
+{
+    /// <summary>
+    /// スプレーマスター。Sprays.csv
+    /// </summary>
+    public class Sprays : ManagerBase<Sprays, SprayData>
+    {    }
+}

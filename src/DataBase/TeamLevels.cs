@@ -1,0 +1,8 @@
+namespace DataBase
+{
+    /// <summary>
+    /// チームレベルマスター。TeamLevels.csv
+    /// </summary>
+    public class TeamLevels : ManagerBase<TeamLevels, TeamLevelData>
+    {    }
+}

@@ -1,0 +1,11 @@
+namespace GameDecisions.StateTypes
+{
+    /// <summary>
+    /// 得点方法。
+    /// </summary>
+    public enum ScoreType
+    {
+        Normal,
+        FreeThrow,
+    }
+}

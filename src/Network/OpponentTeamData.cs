@@ -1,0 +1,10 @@
+namespace Network
+{
+    /// <summary>
+    /// 対戦相手のチーム編成. Same shape as UserTeamData.
+    /// </summary>
+    [JsonSerializable]
+    public class OpponentTeamData : UserTeamData
+    {
+    }
+}

@@ -1,0 +1,23 @@
+namespace Network
+{
+    /// <summary>
+    /// 対戦相手のユーザー.
+    /// </summary>
+    [JsonSerializable]
+    public class OpponentUserData
+    {
+        public int user_id;
+        public string nickname;
+        public int original_team_id;
+        public int level;
+        public int win;
+        public int lose;
+        public int goal_diff;
+        public int rank;
+
+        public override string ToString()
+        {
+            return Utility.ToDefaultString(this);
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Network
+{
+	/// <summary>
+	/// 大会スタッツの受信データ（JsonHelper.FromJson で読む）
+	/// </summary>
+	public class StatsAwardData
+	{
+	}
+}

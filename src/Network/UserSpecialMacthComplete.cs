@@ -1,0 +1,8 @@
+namespace Network {
+	/// <summary>
+	/// UserSpecialMatchData.complete_flg の値.
+	/// </summary>
+	public enum UserSpecialMacthComplete {
+		CLEAR = 1,
+	}
+}
