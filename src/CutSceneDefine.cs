@@ -32,7 +32,7 @@ public class CutScenePatternData
 /// One player's step in a cut scene: deploy position, motion, target position and angle, duration,
 /// ball flight and gesture.
 /// </summary>
-public class CutSceneSequenceData
+public partial class CutSceneSequenceData
 {
     /// <summary>
     /// The empty constructor leaves every field zero.

@@ -2,6 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Network;
+using AssetBundle = UnityEngine.AssetBundle;
 using UnityEngine;
 
 /// <summary>

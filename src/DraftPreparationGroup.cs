@@ -3,6 +3,8 @@ using System.Collections;
 using System.Collections.Generic;
 using DataBase;
 using Network;
+using AssetBundle = UnityEngine.AssetBundle;
+using ItemData = Network.ItemData;
 
 /// <summary>
 /// ドラフト画面の準備付近の制御

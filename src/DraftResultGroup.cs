@@ -180,12 +180,12 @@ public class DraftResultGroup : MonoBehaviour
 	// ダイアログ関連
 	//-----------------------------------------------------
 	
-	public void	CallDraftDialog(System.Action in_callback)
+	public void	CallDraftDialog(System.Action in_callback = null)
 	{
 		ResultDraftDialog.Open(in_callback);
 	}
 
-	public void CallCloseDialog(System.Action in_callback)
+	public void CallCloseDialog(System.Action in_callback = null)
 	{
 		ResultDraftDialog.Close(DraftDialog.DraftDialogButton.Right, in_callback);
 	}

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using Network;
+using ItemData = DataBase.ItemData;
 using DataBase;
 
 /// <summary>

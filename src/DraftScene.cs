@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System;
 using Network;
+using ItemData = Network.ItemData;
 using DataBase;
 
 /*----------------------------------------------------------------*/

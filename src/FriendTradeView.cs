@@ -1,5 +1,6 @@
 using DataBase;
 using Network;
+using ItemData = Network.ItemData;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Network;
+using ItemData = DataBase.ItemData;
 using Jobs2;
 
 

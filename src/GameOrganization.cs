@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using DataBase;
+using Utility = Network.Utility;
 
 // 編成画面
 public class GameOrganization  : TeamOrganizationBase

@@ -11,6 +11,7 @@ using DataBase;
 using Network;
 using RENLEZA;
 
+[RequireComponent(typeof(AssetBundleDownloader))]
 public partial class GameStateManager : Singleton<GameStateManager>
 {
     #region コールバック

@@ -1109,9 +1109,9 @@ public partial class GrandMenuManager : Singleton<GrandMenuManager>
 
     public delegate void NextCallback();
 
-    public void SetEnableTouchScreen(bool enable)
+    public void SetEnableTouchScreen(bool enableTouch)
     {
-        m_BoxCollider.enabled = enable;
+        m_BoxCollider.enabled = enableTouch;
     }
 
     /// <summary>

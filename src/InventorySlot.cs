@@ -1,4 +1,5 @@
 using UnityEngine;
+using Utility = Network.Utility;
 //! 汎用スロットクラス
 public class InventorySlot : MonoBehaviour {
 	//! メダルの種類

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using Utility = Network.Utility;
 
 public class ItemListInfo : CListBaseObj 
 {

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using RENLEZA.Item;
+using Utility = Network.Utility;
 
 /// <summary>
 /// Confirmation popup for using one item; it shows the count before and after one is spent and sets

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using UnityEngine;
+using Utility = Network.Utility;
 
 /// <summary>
 /// Item detail view. Every label is optional, and a property whose label is unassigned reads null

@@ -125,7 +125,7 @@ public class LoadingManager : MonoBehaviour
 	}
 
 	//ショートローディング
-	public void ShortLoadingDraw(bool isBoxColliderEnable)
+	public void ShortLoadingDraw(bool isBoxColliderEnable = true)
 	{
 		this.TitleLoading.gameObject.SetActive( false );
 		this.SceneChangeLoading.gameObject.SetActive( false );

@@ -2,6 +2,7 @@ using System.Linq;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using Utility = Network.Utility;
 
 /// <summary>
 /// 特殊マッチ画面本体

@@ -7,6 +7,7 @@ using PlayerDataUtility = global::PlayerDataUtility;
 using UserPlayerData = Network.UserPlayerData;
 using System.Collections.Generic;
 using Network;
+using AssetBundle = UnityEngine.AssetBundle;
 
 /// <summary>
 /// Test scene that downloads the model bundles when missing and spawns ten sample players at random

@@ -6,7 +6,9 @@ using RENLEZA.Championship.Competitions;
 using RENLEZA.Championship.Views;
 using DataBase;
 using GameDecisions;
+using StateTypes = GameDecisions.StateTypes;
 using Network;
+using ItemData = Network.ItemData;
 using Popups.SelectItemToUse;
 using UnityEngine;
 

@@ -11,7 +11,7 @@ using GameDecisions.StateTypes;
 /// <summary>
 /// 選手のデータのユーティリティ
 /// </summary>
-public static class PlayerDataUtility
+public static partial class PlayerDataUtility
 {
     private const int		RISE_SCALE	= 1;
 

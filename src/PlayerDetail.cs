@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using Network;
 using GameDecisions;
+using StateTypes = GameDecisions.StateTypes;
 
 /// <summary>
 /// Player detail view: sets up the background, logo and info groups, then loads the 3D assets and

@@ -177,7 +177,7 @@ public class PlayerDetailStatusGroup : MonoBehaviour
       }
 
       // 体力値だけポジションによって変わらない
-      userStats[8] = PlayerDataUtility.GetOneParam(in_userPlayer, DataBase.ParamType.Stamina, false) ;
+      userStats[8] = PlayerDataUtility.GetOneParam(in_userPlayer, ParamType.Stamina, false) ;
 
       // TOTALパワー部分
       userStats[9] = GetTotalParam( userStats );

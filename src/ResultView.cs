@@ -645,7 +645,7 @@ public class ResultView : MonoBehaviour
                 // The league level-up flag is set only for the first player popup, and only when
                 // no team popup came first.
                 bool isLeagueLevelup = !IsLevelUpCheck && playerLvUpCntList.Count == 1;
-                m_playerLvUpPopObj.Open( beforeData, afterData, isLeagueLevelup, nextCloseGroupId: closeId );
+                m_playerLvUpPopObj.Open( beforeData, afterData, isLeagueLevelup, closeId );
 
                 // layerIsSet is local, so the viewport and anchor setup run again on every call
                 // that opens a popup.

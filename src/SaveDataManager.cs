@@ -2,6 +2,7 @@ using System.IO;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using UnityEngine;
+using Utility = Network.Utility;
 
 
 /// <summary> セーブデータマネージャー </summary>

@@ -10,6 +10,7 @@ public class SceneBackground : MonoBehaviour {
     [SerializeField]                                private UISprite  m_gradationRightSprite = null; // 右グラデーション
     [SerializeField]                                private UISprite  m_blackBoxSprite       = null; // 黒い箱
     [SerializeField]                                private UISprite  m_accentSprite         = null; // 装飾
+    [SerializeField]                                private UISprite  m_whiteShadowSprite    = null; // 白い影
 
     // 参照
 
@@ -27,6 +28,12 @@ public class SceneBackground : MonoBehaviour {
 
     /// <summary> 装飾 </summary>
     public UISprite AccentSprite { get { return m_accentSprite; } }
+
+    /// <summary> 白い影を表示するか </summary>
+    public bool IsWhiteShadowVisible {
+        get { return m_whiteShadowSprite != null && m_whiteShadowSprite.gameObject.activeSelf; }
+        set { if (m_whiteShadowSprite != null) { m_whiteShadowSprite.gameObject.SetActive(value); } }
+    }
 
     /// <summary> 広げた UI Root に吸着させる </summary>
     [ContextMenu("背景を UI Root に吸着させる")]

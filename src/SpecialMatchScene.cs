@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Network;
+using AssetBundle = UnityEngine.AssetBundle;
 using Action = System.Action;
 
 /// <summary>

@@ -1,6 +1,7 @@
 using System.Collections;
 using UnityEngine;
 using DataBase;
+using Utility = Network.Utility;
 
 // 編成画面（試合外）
 /// <summary>

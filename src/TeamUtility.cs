@@ -1073,7 +1073,7 @@ public static class TeamUtility
 		float num = 0f;
 		if (Singleton<GameStateManager>.Instance.Stats != null)
 		{
-			StatsData[] stats = Singleton<GameStateManager>.Instance.Stats;
+			StatsData[] stats = Singleton<GameStateManager>.Instance.Stats.ToArray();
 			for (int i = 0; i < stats.Length; i++)
 			{
 				StatsData statsData = stats[i];

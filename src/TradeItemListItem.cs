@@ -1,5 +1,6 @@
 using UnityEngine;
 using Network;
+using ItemData = Network.ItemData;
 using DataBase;
 
 using System;

@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using Network;
+using ItemData = Network.ItemData;
 using DataBase;
 
 

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using DataBase;
 using Network;
+using ItemData = Network.ItemData;
 
 /// <summary>
 /// ユーザーデータに関連する基本処理

@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System;
 using Network;
+using ItemData = DataBase.ItemData;
 using DataBase;
 using Constant;
 

@@ -2,10 +2,12 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using GameDecisions;
+using StateTypes = GameDecisions.StateTypes;
 using DataBase;
 using Popups;
 using Popups.SelectItemToUse;
 using Network;
+using ItemData = Network.ItemData;
 using UI;
 using UnityEngine;
 

@@ -8,6 +8,7 @@ using UnityEngine;
 using Popups;
 using ResultItem;
 using GameDecisions;
+using StateTypes = GameDecisions.StateTypes;
 
 namespace ArenaMatch
 {

@@ -5,6 +5,7 @@ using System.Collections;
 using System.Collections.Generic;
 using DataBase;
 using Network;
+using ItemData = Network.ItemData;
 using ArenaGachaData = Network.GachaData;
 
 namespace ArenaMatch
@@ -374,7 +375,7 @@ namespace ArenaMatch
                     //アイテム画像表示
                     ItemUtility.UpdateItemIcon(
                         IconSprites[viewIndex],
-                        ItemDatas.Get(awardItemId).icon);
+                        Items.Get(awardItemId).icon);
                     IconSprites[viewIndex].gameObject.SetActive(true);
                     cnt = award.award_item_count;
                 }
@@ -391,7 +392,7 @@ namespace ArenaMatch
                     switch (awardItemCategory)
                     {
                         case 1:
-                            var shoesData = ShoesDatas.Get(awardInventoryId);
+                            var shoesData = Shoes.Get(awardInventoryId);
                             if (shoesData == null)
                                 Debug.LogWarning(
                                     "<color=yellow>該当するシューズデータが存在しない。" +
@@ -406,7 +407,7 @@ namespace ArenaMatch
                             }
                             break;
                         case 2:
-                            var sprayData = SprayDatas.Get(awardInventoryId);
+                            var sprayData = Sprays.Get(awardInventoryId);
                             if (sprayData == null)
                                 Debug.LogWarning(
                                     "<color=yellow>該当するスプレーデータが存在しない。" +
@@ -443,8 +444,8 @@ namespace ArenaMatch
                     string starStr = null;
                     if (0 < awardPlayerId)
                     {
-                        var playerData = PlayerDatas.Get(awardPlayerId);
-                        var rarityData = RarityDatas.Get(playerData.rarity_id);
+                        var playerData = Players.Get(awardPlayerId);
+                        var rarityData = Rarities.Get(playerData.rarity_id);
                         var colorString = PlayerDataUtility.GetPlayerRarityColorString(playerData.player_id);
                         nameStr = PlayerNames.ChangeFromPlayerId(playerData.player_id);
                         nameStr += string.Format(TextResources.Change("COMMON_PLAYERS_SEASON"), playerData.season);
@@ -464,7 +465,7 @@ namespace ArenaMatch
                         switch (awardItemCategory)
                         {
                             case 1:
-                                var shoesData = ShoesDatas.Get(awardInventoryId);
+                                var shoesData = Shoes.Get(awardInventoryId);
                                 if (shoesData == null)
                                     Debug.LogWarning(
                                         "<color=yellow>該当するシューズデータが存在しない。" +
@@ -478,7 +479,7 @@ namespace ArenaMatch
                                 }
                                 break;
                             case 2:
-                                var sprayData = SprayDatas.Get(awardInventoryId);
+                                var sprayData = Sprays.Get(awardInventoryId);
                                 if (sprayData == null)
                                     Debug.LogWarning(
                                         "<color=yellow>該当するスプレーデータが存在しない。" +

@@ -3,6 +3,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using DataBase;
+using Utility = Network.Utility;
 
 namespace Inventory
 {

@@ -76,13 +76,13 @@ namespace Network
 			//iPhone環境：Winでは文字化けするプラットフォームでは、「csv」ファイルと読み込んだ際にデータ取得が失敗する為、「.csv」で判別して回避
 			using (var fileStream = System.IO.File.Open(path, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read))
 			{
-				using (var zipInputStream = new ICSharpCode.SharpZipLib.Zip.ZipInputStream(fileStream))
+				using (var zipInputStream = new Zip.ZipInputStream(fileStream))
 				{
 					// The 512 KB buffer is shared across entries, and each entry is copied in full
 					// into its own MemoryStream.
 					byte[] buffer = new byte[512 * 1024];
 					int size;
-					ICSharpCode.SharpZipLib.Zip.ZipEntry entry;
+					Zip.ZipEntry entry;
 					while ((entry = zipInputStream.GetNextEntry()) != null)
 					{
 						using (System.IO.MemoryStream ms = new System.IO.MemoryStream())

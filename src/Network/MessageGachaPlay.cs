@@ -94,7 +94,7 @@ namespace Network {
 			//item_idを元に、ItemDataに必要なデータを関連付けて、GameStateに保存する。
 			if (user_item_stacks != null) {
 				foreach (var item in user_item_stacks) {
-					DataBase.ItemData update_item = item;
+					ItemData update_item = item;
 					DataBase.Items.Instance.SetItemData(ref update_item);
 				}
 			}

@@ -86,8 +86,8 @@ namespace Network
 
 	public class MessageRaidGetRanking : Message
 	{
-		public MessageRaidGetRanking(CallbackSuccess callback, CallbackError callbackError = null)
-			: base(Command.RaidGetRanking, callback, callbackError)
+		public MessageRaidGetRanking(CallbackSuccess callbackSuccess, CallbackError callbackError = null)
+			: base(Command.RaidGetRanking, callbackSuccess, callbackError)
 		{
 		}
 

@@ -281,6 +281,15 @@ namespace Network
 		public static string UrlPreRegistration { get { return CombineStaticUrl("pre_registration"); } }
 		#endregion
 
+		/// <summary>事前登録キャンペーンの応募状態 (pre_open_campaign_status). Any other value: no entry found.</summary>
+		public static class PreOpenCampaignStatus
+		{
+			/// <summary>正常終了</summary>
+			public const int OK = 1;
+			/// <summary>キャンペーン期間外</summary>
+			public const int REFUSAL = 2;
+		}
+
 		#region functions
 		/// <summary>
 		/// リリースサーバーを使用しているか

@@ -14,6 +14,18 @@ namespace Network
         public int lose;
         public int goal_diff;
         public int rank;
+        /// <summary>
+        /// この相手との関係. Owner (the default) when it is not known.
+        /// </summary>
+        public FriendshipState friendship_state;
+
+        /// <summary>
+        /// 相手との関係（フレンドかどうか）.
+        /// </summary>
+        public FriendshipState GetFriendshipStatus()
+        {
+            return friendship_state;
+        }
 
         public override string ToString()
         {

@@ -20,6 +20,9 @@ namespace Network
         public int skill_id2;
         public int skill_id3;
 
+        /// <summary>選手の有無. An empty team slot holds user_player_id 0.</summary>
+        public enum eStatus { NotExist = 0 }
+
         /////////////////////////////////////////////
         // 以下、代入もゲームステートマネージャー側から行うこと
         /////////////////////////////////////////////

@@ -234,11 +234,8 @@ namespace Network
 		public static void EasyDelete(string directory, string fileName, bool backup)
 		{
 			string path = Path.Combine(directory, fileName);
-			File.Delete(path);
-			if (backup)
-			{
-				File.Delete(path + ".bak");
-			}
+			if (File.Exists(path)) { File.Delete(path); }
+			if (backup && File.Exists(path + ".bak")) { File.Delete(path + ".bak"); }
 		}
 
 		private static bool Load(string path, Func<Stream, bool> read)

@@ -1,4 +1,5 @@
 using UnityEngine;
+using Utility = Network.Utility;
 
 namespace Popups {
 	/// <summary>

@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using DataBase;
+using Utility = Network.Utility;
 
 //レベルアップorゲーム終了後の部活レベルアップ演出ポップアップ
 

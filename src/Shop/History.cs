@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using Utility = Network.Utility;
 
 namespace Shop{
 	/// <summary>

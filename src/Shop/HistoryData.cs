@@ -1,3 +1,4 @@
+using Utility = Network.Utility;
 namespace Shop
 {
 	/// <summary>

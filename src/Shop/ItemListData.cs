@@ -2,6 +2,7 @@ namespace Shop
 {
 
 using System;
+using Utility = Network.Utility;
 
 /// <summary>
 /// アイテムリストデータ

@@ -5,6 +5,7 @@ namespace Shop
 	using UnityEngine;
 	using DataBase;
 	using Network;
+	using ItemData = Network.ItemData;
 
 	/// <summary>
 	/// ショップAPIマネージャー

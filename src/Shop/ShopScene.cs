@@ -106,7 +106,7 @@ namespace Shop
         private DisplayMode m_ShopDisp = DisplayMode.Top;
 
         /// <summary> 現在の履歴検索タイプ </summary>
-        private HistorySelectType m_SelectType = HistorySelectType.ALL;
+        private HistorySelectType m_SelectType = HistorySelectType.All;
 
         #region TagWindow
 

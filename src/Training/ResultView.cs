@@ -135,6 +135,8 @@ namespace Training
         }
         [SerializeField]
         private GameObject m_levelupLight;
+        [SerializeField]
+        private UIPlayTween PlayTween;
         
         //スキップフラグ
         bool m_clicked = false;

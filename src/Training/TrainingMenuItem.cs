@@ -1,5 +1,6 @@
 using DataBase;
 using UnityEngine;
+using Utility = Network.Utility;
 
 namespace Training
 {

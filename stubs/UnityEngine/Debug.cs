@@ -5,7 +5,8 @@ namespace UnityEngine
 {
     public static class Debug
     {
-        public static bool isDebugBuild { get { return true; } }
+        /// <summary>A release player unless the setting UNITY_DEBUG_BUILD is 1.</summary>
+        public static bool isDebugBuild { get { return Environment.GetEnvironmentVariable("UNITY_DEBUG_BUILD") == "1"; } }
 
         public static void Log(object message) { Console.Out.WriteLine(message); }
         public static void Log(object message, Object context) { Log(message); }

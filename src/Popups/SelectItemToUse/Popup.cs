@@ -1,5 +1,6 @@
 using System.Linq;
 using UnityEngine;
+using Utility = Network.Utility;
 
 #region コメント
 

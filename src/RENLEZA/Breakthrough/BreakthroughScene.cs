@@ -6,7 +6,7 @@ namespace RENLEZA.Breakthrough
 
 	using UnityEngine;
 
-	using CT.Popups;
+	using Popups;
 	using Network;
 
 	/// <summary>

@@ -8,6 +8,7 @@ namespace RENLEZA.Breakthrough
 
 	using DataBase;
 	using Network;
+	using ItemData = Network.ItemData;
 
 	/// <summary>
 	/// State for one limit break: the base player, the material (a player or an item), the subject

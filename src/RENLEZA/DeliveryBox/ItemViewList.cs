@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using DataBase;
 using Network;
+using ItemData = Network.ItemData;
 
 namespace RENLEZA.DeliveryBox
 {

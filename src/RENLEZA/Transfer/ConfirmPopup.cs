@@ -84,7 +84,7 @@ namespace RENLEZA.Transfer
 
             m_messageLabel.text = string.Format( DataBase.TextDataManagerBase<DataBase.TextResources>.Change("DELIVERYBOX_SALE_CHACK"), m_scene.Model.AcquireTeamPoint);
 
-            PlayTween();
+            PlayTween(false);
             return true;
         }
         public override bool Close()

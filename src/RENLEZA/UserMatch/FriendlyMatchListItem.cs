@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using DataBase;
+using Utility = Network.Utility;
 
 namespace RENLEZA.UserMatch
 {

@@ -6,6 +6,7 @@ using System.Linq;
 using DataBase;
 using GameDecisions;
 using Network;
+using ItemData = Network.ItemData;
 using Popups;
 using Popups.SelectItemToUse;
 using SceneTransit;

@@ -1,4 +1,5 @@
 using System;
+using Utility = Network.Utility;
 
 namespace RENLEZA.Championship.Competitions {
 

@@ -1,5 +1,6 @@
 using DataBase;
 using Network;
+using ItemData = DataBase.ItemData;
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -1,0 +1,7 @@
+/// <summary>
+/// クエスト一覧の一つのクエスト
+/// </summary>
+public class QuestListData
+{
+	public int questId;
+}
