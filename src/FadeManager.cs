@@ -37,11 +37,11 @@ public class FadeManager : Singleton<FadeManager>
 
 	/// <summary>
 	/// 黒くする。time 秒かけて黒くなり、onFinished を呼ぶ。time が 0 以下ならすぐに終わる。
-	/// isSkipIfSame が真で既に黒い時は何もせずにコールバックを呼ぶ。isBlockTouch は黒い間タッチを止めるか。
+	/// isSkipIfSame が真で既に黒い時は何もせずにコールバックを呼ぶ。isMovieSkip は黒い間タッチを止めるか。
 	/// </summary>
-	public void FadeOut(float time = 0.5f, Action onFinished = null, bool isSkipIfSame = false, bool isBlockTouch = true)
+	public void FadeOut(float time = 0.5f, Action onFinished = null, bool isSkipIfSame = false, bool isMovieSkip = true)
 	{
-		Begin(1f, time, onFinished, isSkipIfSame, isBlockTouch);
+		Begin(1f, time, onFinished, isSkipIfSame, isMovieSkip);
 	}
 
 	/// <summary>黒を消す。引数は FadeOut と同じ。</summary>

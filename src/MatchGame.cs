@@ -412,7 +412,7 @@ public class MatchGame : Singleton<MatchGame>
     /// <summary>
     /// 試合が終わった後に戻るモードのシーン
     /// </summary>
-    private GameScene GetModeScene(MatchType _matchType)
+    public GameScene GetModeScene(MatchType _matchType)
     {
         switch (_matchType)
         {

@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 
 namespace UnityEngine
 {
@@ -44,9 +45,25 @@ namespace UnityEngine
             {
                 Type type = Engine.FindType(name, typeof(MonoBehaviour));
                 asset = type == null ? null : Engine.Build(name, type);
+                if (type != null)
+                {
+                    LinkTexts(((GameObject)asset).GetComponent(type), path);
+                }
             }
             cache[path] = asset;
             return asset;
+        }
+
+        /// <summary>A prefab's TextAsset fields, saved with it in Unity, are the text files of a folder named after the prefab.</summary>
+        static void LinkTexts(Component c, string path)
+        {
+            foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+            {
+                if (f.FieldType == typeof(TextAsset) && f.GetValue(c) == null)
+                {
+                    f.SetValue(c, Load(path + "/" + f.Name));
+                }
+            }
         }
 
         public static T Load<T>(string path) where T : Object { return Load(path) as T; }
