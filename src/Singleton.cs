@@ -32,12 +32,23 @@ public class Singleton<T> : MonoBehaviour where T : MonoBehaviour
     }
 
     /// <summary>
-    /// 既存のインスタンスを返す。無ければ T の名前の GameObject を作り、シーンをまたいで残す
+    /// 既存のインスタンスを返す。無ければ T の名前のプレハブか GameObject から作り、シーンをまたいで残す
     /// </summary>
     public static T CreateInstance()
     {
         if (IsExists)
         {
+            return instance;
+        }
+        // Made from the prefab of the same name where Resources holds one (as NetworkManager is), so
+        // that its serialized references are set; otherwise a bare object.
+        GameObject prefab = Resources.Load(typeof(T).Name) as GameObject;
+        if (prefab != null)
+        {
+            GameObject copy = (GameObject)Instantiate(prefab);
+            copy.name = typeof(T).Name;
+            DontDestroyOnLoad(copy);
+            instance = copy.GetComponent<T>();
             return instance;
         }
         GameObject go = new GameObject(typeof(T).Name);

@@ -55,16 +55,18 @@ namespace UnityEngine
 
         /// <summary>
         /// A GameObject named name with the component type, not yet in the scene. Each of the component's
-        /// serialized reference fields gets a new child object, as a scene or prefab file would give it.
+        /// serialized reference fields gets a new child object, as a scene or prefab file would give it;
+        /// a field whose type is already built higher up (a cycle) gets that object instead.
         /// </summary>
         internal static GameObject Build(string name, Type type)
         {
             GameObject go = new GameObject(name, false);
-            Fill(go.AddComponent(type), 0, new HashSet<Type> { type });
+            Component c = go.AddComponent(type);
+            Fill(c, new List<Component> { c });
             return go;
         }
 
-        static void Fill(Component c, int depth, HashSet<Type> chain)
+        static void Fill(Component c, List<Component> chain)
         {
             for (Type t = c.GetType(); t.Assembly != typeof(Object).Assembly; t = t.BaseType)
             {
@@ -80,21 +82,26 @@ namespace UnityEngine
                     {
                         f.SetValue(c, ft.IsArray ? Array.CreateInstance(ft.GetElementType(), 0) : Activator.CreateInstance(ft));
                     }
-                    else if ((ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft)) && Object.IsDead(value as Object)
-                        && depth < BuildDepth && !ft.IsAbstract && !chain.Contains(ft))
+                    else if ((ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft)) && Object.IsDead(value as Object))
                     {
-                        GameObject child = new GameObject(f.Name, false);
-                        child.transform.Hang(c.transform);
-                        if (ft == typeof(GameObject) || ft == typeof(Transform))
+                        Component above = chain.LastOrDefault(a => a.GetType() == ft || (ft.IsAbstract && ft.IsInstanceOfType(a)));
+                        if (above != null)
                         {
-                            f.SetValue(c, ft == typeof(GameObject) ? (object)child : child.transform);
-                            continue;
+                            f.SetValue(c, above);
                         }
-                        Component part = child.AddComponent(ft);
-                        chain.Add(ft);
-                        Fill(part, depth + 1, chain);
-                        chain.Remove(ft);
-                        f.SetValue(c, part);
+                        else if (chain.Count <= BuildDepth && !ft.IsAbstract)
+                        {
+                            GameObject child = new GameObject(f.Name, false);
+                            child.transform.Hang(c.transform);
+                            Component part = ft == typeof(GameObject) ? null : ft == typeof(Transform) ? child.transform : child.AddComponent(ft);
+                            f.SetValue(c, part ?? (object)child);
+                            if (part != null && !(part is Transform))
+                            {
+                                chain.Add(part);
+                                Fill(part, chain);
+                                chain.RemoveAt(chain.Count - 1);
+                            }
+                        }
                     }
                 }
             }

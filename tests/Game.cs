@@ -1,0 +1,36 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+// The engine stand-in and the game's singletons are process-wide: tests that run the game run one at a time.
+[CollectionDefinition("game", DisableParallelization = true)]
+public class GameCollection { }
+
+/// <summary>A fresh engine, device folder and server stand-in (on a free loopback port) for one test.</summary>
+public sealed class Game : IDisposable
+{
+	public readonly GameServer.ServerHost Server;
+	readonly string dir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+
+	public Game()
+	{
+		Server = GameServer.ServerHost.Start(0, Path.Combine(dir, "server"));
+		Environment.SetEnvironmentVariable("UNITY_HOST_MAP", "*=127.0.0.1:" + Server.Port);
+		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(dir, "device"));
+		Engine.Boot();
+	}
+
+	/// <summary>Runs frames until done holds; fails after about a minute of game time.</summary>
+	public void RunUntil(Func<bool> done)
+	{
+		Assert.True(Engine.RunUntil(done, 1800), "timed out in scene " + Application.loadedLevelName);
+	}
+
+	public void Dispose()
+	{
+		Engine.Boot();
+		Server.Dispose();
+		try { Directory.Delete(dir, true); } catch (IOException) { }
+	}
+}
