@@ -12,7 +12,7 @@ public class BootTests
 		{
 			NetworkManager.GetInstance().SaveUserId(1);
 			Engine.LoadScene("TitleScene");
-			game.RunUntil(() => Application.loadedLevelName == "TopScene" && GameStateManager.Instance.IsFinishSceneLoad);
+			game.RunUntil(() => Application.loadedLevelName == "TopScene" && GameStateManager.Instance.User.Value != null);
 
 			Assert.Equal("Harbour Owls", GameStateManager.Instance.User.Value.nickname);
 			Assert.Equal(7, GameStateManager.Instance.UserPlayers.Value.Count);

@@ -19,6 +19,8 @@ public sealed class Game : IDisposable
 		Environment.SetEnvironmentVariable("UNITY_HOST_MAP", "*=127.0.0.1:" + Server.Port);
 		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(dir, "device"));
 		Engine.Boot();
+		// A fresh launch has no app info yet; the last test's would point at its server.
+		Network.NetworkDefine.UrlApiServer = null;
 	}
 
 	/// <summary>Runs frames until done holds; fails after about a minute of game time.</summary>

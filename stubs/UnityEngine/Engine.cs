@@ -68,7 +68,8 @@ namespace UnityEngine
                 Debug.LogError("Scene '" + name + "': no MonoBehaviour class of that name; the scene is empty.");
                 return;
             }
-            Place(Build(name, type));
+            // The scenes' root object is the one the game's code finds as "SceneState".
+            Place(Build("SceneState", type));
         }
 
         /// <summary>One frame of deltaTime seconds (scaled by Time.timeScale).</summary>

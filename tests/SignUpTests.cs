@@ -1,0 +1,75 @@
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text.Json.Nodes;
+using UnityEngine;
+using Xunit;
+
+[Collection("game")]
+public class SignUpTests
+{
+	[Fact]
+	public void WithoutAUserIdTheTitleSendsToSignUpWhichRegistersAndOpensTheTopScreen()
+	{
+		using (var game = new Game())
+		{
+			Assert.Equal(-1, NetworkManager.GetInstance().UserId);
+			Engine.LoadScene("TitleScene");
+			game.RunUntil(() => Application.loadedLevelName == "SignUpScene");
+
+			// The wiring the scene file would give: the name, team and confirm views, and the team picker's parts.
+			var scene = Engine.AllObjects.Select(o => o.GetComponent<SignUpScene>()).First(s => s != null);
+			var views = new[] { new GameObject("NameView"), new GameObject("TeamView"), new GameObject("ConfirmView") };
+			foreach (var view in views)
+			{
+				view.SetActive(false);
+			}
+			Set(scene, "views", views);
+			var picker = (SelectTeam)Get(scene, "selectTeam");
+			foreach (string side in new[] { "Eastern", "WesTern" })
+			{
+				new GameObject(side).AddComponent<UIButton>().transform.parent = picker.transform;
+			}
+			var scroll = (GameObject)Get(picker, "ScrollView");
+			scroll.AddComponent<UIScrollView>();
+			scroll.AddComponent<UIPanel>();
+			var logoButton = (GameObject)Get(picker, "TeamLogoButtonPrefab");
+			logoButton.AddComponent<UIButton>();
+			logoButton.AddComponent<BoxCollider>();
+			new GameObject("Logo").AddComponent<UISprite>().transform.parent = logoButton.transform;
+
+			game.RunUntil(() => views[0].activeSelf);
+
+			// Type a nickname and confirm it, take the team in the middle of the picker, then confirm the sign-up.
+			var input = new GameObject("NameInput").AddComponent<UIInput>();
+			input.value = "Test Ravens";
+			scene.SubmitInputBox(input.gameObject);
+			scene.OnUserNameInputtedButton(input.gameObject);
+			Assert.True(views[1].activeSelf);
+			picker.OnNameButton();
+			Assert.True(views[2].activeSelf);
+			scene.OnSignUpExit();
+			game.RunUntil(() => Application.loadedLevelName == "TopScene" && GameStateManager.Instance.User.Value != null);
+
+			var user = GameStateManager.Instance.User.Value;
+			Assert.Equal("Test Ravens", user.nickname);
+			Assert.Equal(3, user.original_team_id);
+			int id = NetworkManager.Instance.UserId;
+			NetworkManager.Instance.UpdateUserId();
+			Assert.Equal(id, NetworkManager.Instance.UserId);
+			var saved = JsonNode.Parse(File.ReadAllText(Path.Combine(game.Server.DataDir, "state.json")))["users"][id.ToString()]["user"];
+			Assert.Equal("Test Ravens", (string)saved["nickname"]);
+			Assert.Equal(3, (int)saved["original_team_id"]);
+		}
+	}
+
+	static object Get(object o, string field)
+	{
+		return o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(o);
+	}
+
+	static void Set(object o, string field, object value)
+	{
+		o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(o, value);
+	}
+}
