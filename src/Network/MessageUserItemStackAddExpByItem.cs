@@ -20,6 +20,10 @@ namespace Network {
 		public MessageUserItemStackAddExpByItem(CallbackSuccess callback, CallbackError callbackError = null) : base(Command.UserItemStackAddExpByItem, callback, callbackError) {
 		}
 
+		/// <summary>同じ要求と戻り値の別コマンド（レベルアップ）用</summary>
+		protected MessageUserItemStackAddExpByItem(Command command, CallbackSuccess callback, CallbackError callbackError) : base(command, callback, callbackError) {
+		}
+
 		//要求値
 		protected override bool SendContent(ref string url, ref IDictionary data) {
 			url = GetUrlWithBaseParam(Command);
