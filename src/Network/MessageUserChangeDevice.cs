@@ -8,26 +8,17 @@ namespace Network {
 	/// returned user id.
 	/// </summary>
 	/// <seealso cref="Message" />
-	public class MessageUserChangeDevice : Message {
-		//INPUT
-		public string AccessToken { get; set; }
-		public string IdToken { get; set; }
-		public string Nonce { get; set; }
-
+	public class MessageUserChangeDevice : MessageMispTokens {
 		//OUTPUT
 		public int UserId { get; private set; }
 
 		public MessageUserChangeDevice(CallbackSuccess callback, CallbackError callbackError = null) : base(Command.UserChangeDevice, callback, callbackError) {
 		}
 
-		//要求値
+		//要求値（トークンに端末のuuidを加える）
 		protected override bool SendContent(ref string url, ref IDictionary data) {
-			url = GetUrlWithBaseParam(Command);
-			data = new Dictionary<string, string>();
+			base.SendContent(ref url, ref data);
 			data["uuid"] = manager.Uiid;
-			data["access_token"] = AccessToken;
-			data["id_token"] = IdToken;
-			data["nonce"] = Nonce;
 			return true;
 		}
 

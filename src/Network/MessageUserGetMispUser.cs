@@ -8,27 +8,12 @@ namespace Network {
 	/// before the device change.
 	/// </summary>
 	/// <seealso cref="Message" />
-	public class MessageUserGetMispUser : Message {
-		//INPUT
-		public string AccessToken { get; set; }
-		public string IdToken { get; set; }
-		public string Nonce { get; set; }
-
+	public class MessageUserGetMispUser : MessageMispTokens {
 		//OUTPUT
 		public int UserId { get; private set; }
 		public string Nickname { get; private set; }
 
 		public MessageUserGetMispUser(CallbackSuccess callback, CallbackError callbackError = null) : base(Command.UserGetMispUser, callback, callbackError) {
-		}
-
-		//要求値
-		protected override bool SendContent(ref string url, ref IDictionary data) {
-			url = GetUrlWithBaseParam(Command);
-			data = new Dictionary<string, string>();
-			data["access_token"] = AccessToken;
-			data["id_token"] = IdToken;
-			data["nonce"] = Nonce;
-			return true;
 		}
 
 		//戻り値
