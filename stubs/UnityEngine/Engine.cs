@@ -20,7 +20,7 @@ namespace UnityEngine
         static readonly List<Coroutine> routines = new List<Coroutine>();
         static readonly List<Invocation> invokes = new List<Invocation>();
         static readonly List<Object> doomed = new List<Object>();
-        static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
+        static readonly Dictionary<(Type, string, int), MethodInfo> methods = new Dictionary<(Type, string, int), MethodInfo>();
         static string pendingScene;
         static AsyncOperation pendingLoad;
         static float fixedTime;
@@ -57,7 +57,7 @@ namespace UnityEngine
         /// <summary>Loads the scene now, as Application.LoadLevel does at the end of a frame.</summary>
         public static void LoadScene(string name)
         {
-            foreach (GameObject go in objects.Where(o => o.transform.parent == null && !o.keep).ToArray())
+            foreach (GameObject go in RootObjects.Where(o => !o.keep))
             {
                 DestroyNow(go);
             }
@@ -144,7 +144,7 @@ namespace UnityEngine
 
         internal static MethodInfo FindMethod(Type type, string name, int parameterCount)
         {
-            string key = type.FullName + ":" + name + ":" + parameterCount;
+            var key = (type, name, parameterCount);
             MethodInfo found;
             if (!methods.TryGetValue(key, out found))
             {

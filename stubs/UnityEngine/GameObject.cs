@@ -110,7 +110,7 @@ namespace UnityEngine
             }
         }
 
-        public T GetComponentInChildren<T>() { return GetComponentsInChildren<T>(false).FirstOrDefault(); }
+        public T GetComponentInChildren<T>() { return Tree(false).SelectMany(go => go.components.OfType<T>()).FirstOrDefault(); }
 
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {

@@ -99,9 +99,12 @@ namespace UnityEngine
             return new Quaternion((f.x + r.z) / s2, (f.y + u.z) / s2, 0.25f * s2, (r.y - u.x) / s2);
         }
 
+        /// <summary>The inverse of a unit rotation (its conjugate).</summary>
+        public static Quaternion Inverse(Quaternion q) { return new Quaternion(-q.x, -q.y, -q.z, q.w); }
+
         public static Quaternion Slerp(Quaternion a, Quaternion b, float t)
         {
-            t = Mathf.Clamp(t, 0f, 1f);
+            t = Mathf.Clamp01(t);
             float dot = a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
             if (dot < 0f)
             {
@@ -131,7 +134,7 @@ namespace UnityEngine
 
         public static Vector3 operator *(Quaternion q, Vector3 v)
         {
-            Quaternion r = q * new Quaternion(v.x, v.y, v.z, 0f) * new Quaternion(-q.x, -q.y, -q.z, q.w);
+            Quaternion r = q * new Quaternion(v.x, v.y, v.z, 0f) * Inverse(q);
             return new Vector3(r.x, r.y, r.z);
         }
     }

@@ -67,10 +67,8 @@ namespace UnityEngine
     {
         public bool enableEmission { get; set; } = true;
         public float time { get; set; }
-        internal bool playing;
-
-        public void Play() { playing = true; }
-        public void Stop() { playing = false; }
+        public void Play() { }
+        public void Stop() { }
         public void Simulate(float t, bool withChildren, bool restart) { time = restart ? t : time + t; }
     }
 }

@@ -44,9 +44,9 @@ namespace UnityEngine
             if (asset == null)
             {
                 Type type = Engine.FindType(name, typeof(MonoBehaviour));
-                asset = type == null ? null : Engine.Build(name, type);
                 if (type != null)
                 {
+                    asset = Engine.Build(name, type);
                     LinkTexts(((GameObject)asset).GetComponent(type), path);
                 }
             }

@@ -22,13 +22,13 @@ namespace UnityEngine
         public Vector3 position
         {
             get { return above == null ? localPosition : above.TransformPoint(localPosition); }
-            set { localPosition = above == null ? value : Scale(above.lossyScale, Inverse(above.rotation) * (value - above.position), true); }
+            set { localPosition = above == null ? value : Scale(above.lossyScale, Quaternion.Inverse(above.rotation) * (value - above.position), true); }
         }
 
         public Quaternion rotation
         {
             get { return above == null ? localRotation : above.rotation * localRotation; }
-            set { localRotation = above == null ? value : Inverse(above.rotation) * value; }
+            set { localRotation = above == null ? value : Quaternion.Inverse(above.rotation) * value; }
         }
 
         /// <summary>World scale (rotation ignored).</summary>
@@ -38,8 +38,6 @@ namespace UnityEngine
 
         /// <summary>A point in this transform's space, in world space.</summary>
         public Vector3 TransformPoint(Vector3 point) { return position + rotation * Scale(lossyScale, point, false); }
-
-        static Quaternion Inverse(Quaternion q) { return new Quaternion(-q.x, -q.y, -q.z, q.w); }
 
         static Vector3 Scale(Vector3 s, Vector3 v, bool divide)
         {
