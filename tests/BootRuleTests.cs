@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
-using System.Linq;
 using DataBase;
 using Network;
 using UnityEngine;
@@ -12,17 +11,10 @@ using Xunit;
 [Collection("game")]
 public class BootRuleTests
 {
-	static void BootToTop(Game game)
-	{
-		NetworkManager.GetInstance().SaveUserId(1);
-		Engine.LoadScene("TitleScene");
-		game.RunUntil(() => Application.loadedLevelName == "TopScene" && GameStateManager.Instance.IsFinishSceneLoad);
-	}
-
 	/// <summary>The text of the open error dialog, or null when none is open.</summary>
 	static string DialogMessage()
 	{
-		GameObject label = Engine.AllObjects.LastOrDefault(o => o.name == "DialogMessage" && o.activeInHierarchy);
+		GameObject label = GameObject.Find("DialogMessage");
 		return label == null ? null : label.GetComponent<UILabel>().text;
 	}
 
@@ -31,7 +23,7 @@ public class BootRuleTests
 	{
 		using (var game = new Game())
 		{
-			ManagerBase.Setup("TextResources.csv", File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "ServerData", "master", "TextResources.csv")));
+			MasterDataManager.Instance.LoadLocalAll(loaded => { });
 			NetworkManager manager = NetworkManager.GetInstance();
 			// The program's own switch that signs the login with a wrong hash: the server answers INVALID_REQUEST_HASH.
 			manager.debugForceErrorServer = true;
@@ -53,7 +45,7 @@ public class BootRuleTests
 	{
 		using (var game = new Game())
 		{
-			BootToTop(game);
+			game.BootToTop();
 			// One request at a time: the top screen's own requests come first.
 			game.RunUntil(() => NetworkManager.Instance.ProcessCount == 0);
 
@@ -73,7 +65,7 @@ public class BootRuleTests
 			Assert.Equal(ErrorType.Etc, far.ErrorType);
 			Assert.Equal("The device clock differs from the server clock.", DialogMessage());
 
-			Engine.AllObjects.Last(o => o.name == "DialogRightButton" && o.activeInHierarchy).SendMessage("OnClick");
+			GameObject.Find("DialogRightButton").SendMessage("OnClick");
 			game.RunUntil(() => Application.loadedLevelName == "TitleScene");
 		}
 	}
@@ -83,7 +75,7 @@ public class BootRuleTests
 	{
 		using (var game = new Game())
 		{
-			BootToTop(game);
+			game.BootToTop();
 			string path = NetworkManager.Instance.MasterDataPath;
 			string serverHash = GameStateManager.Instance.MasterDataHash;
 			Assert.Equal(serverHash, Network.Utility.GetFileHash(path));
@@ -92,7 +84,7 @@ public class BootRuleTests
 			Engine.Boot();
 			File.SetLastWriteTimeUtc(path, new DateTime(2001, 1, 1, 0, 0, 0, DateTimeKind.Utc));
 			ManagerBase.Setup("Players.csv", "player_id,name\n");
-			BootToTop(game);
+			game.BootToTop();
 			Assert.Equal(path, NetworkManager.Instance.MasterDataPath);
 			Assert.Equal(2001, File.GetLastWriteTimeUtc(path).Year);
 			Assert.NotNull(Players.Get(1001));
@@ -105,7 +97,7 @@ public class BootRuleTests
 			{
 				w.Write("player_id,name\n1001,Stale Name\n");
 			}
-			BootToTop(game);
+			game.BootToTop();
 			Assert.Equal(serverHash, Network.Utility.GetFileHash(NetworkManager.Instance.MasterDataPath));
 			Assert.Equal("Lee Ka Ho", Players.Get(1001).name);
 		}

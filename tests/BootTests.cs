@@ -1,4 +1,3 @@
-using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -10,9 +9,7 @@ public class BootTests
 	{
 		using (var game = new Game())
 		{
-			NetworkManager.GetInstance().SaveUserId(1);
-			Engine.LoadScene("TitleScene");
-			game.RunUntil(() => Application.loadedLevelName == "TopScene" && GameStateManager.Instance.User.Value != null);
+			game.BootToTop();
 
 			Assert.Equal("Harbour Owls", GameStateManager.Instance.User.Value.nickname);
 			Assert.Equal(7, GameStateManager.Instance.UserPlayers.Value.Count);

@@ -23,6 +23,14 @@ public sealed class Game : IDisposable
 		Network.NetworkDefine.UrlApiServer = null;
 	}
 
+	/// <summary>Boots a device that has signed up as the stand-in's user 1: title, login, data, until the top screen has loaded.</summary>
+	public void BootToTop()
+	{
+		NetworkManager.GetInstance().SaveUserId(1);
+		Engine.LoadScene("TitleScene");
+		RunUntil(() => Application.loadedLevelName == "TopScene" && GameStateManager.Instance.IsFinishSceneLoad && GameStateManager.Instance.User.Value != null);
+	}
+
 	/// <summary>Runs frames until done holds; fails after about a minute of game time.</summary>
 	public void RunUntil(Func<bool> done)
 	{

@@ -1,4 +1,4 @@
-// Stand-in for NGUI: a text input (value shown on its label, kept in PlayerPrefs under savedAs, submit and done-key checks)
+// Stand-in for NGUI: a text input (value shown on its label, kept in PlayerPrefs under savedAs, the done-key check that the game sets)
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -8,7 +8,6 @@ public class UIInput : MonoBehaviour
     public UILabel label;
     public string savedAs;
     public List<EventDelegate> onChange = new List<EventDelegate>();
-    public List<EventDelegate> onSubmit = new List<EventDelegate>();
 
     /// <summary>Checks the text when the keyboard's done key is pressed; true rejects it, so nothing is submitted.</summary>
     public Func<string, bool> PushedDoneKey;
@@ -53,16 +52,6 @@ public class UIInput : MonoBehaviour
         {
             value = PlayerPrefs.GetString(savedAs);
         }
-    }
-
-    /// <summary>The done key: the text is submitted unless PushedDoneKey rejects it.</summary>
-    public void Submit()
-    {
-        if (PushedDoneKey != null && PushedDoneKey(mValue))
-        {
-            return;
-        }
-        EventDelegate.Execute(onSubmit);
     }
 
     protected virtual void OnSelect(bool isSelected) { }

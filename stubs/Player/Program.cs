@@ -24,8 +24,6 @@ public static class Program
 		new Thread(() => { string l; while ((l = Console.ReadLine()) != null) lines.Add(l); lines.CompleteAdding(); }) { IsBackground = true }.Start();
 
 		Engine.Boot();
-		// Loaded now, so that the scene loader finds the game's classes.
-		System.Reflection.Assembly.Load("Assembly-CSharp");
 		Engine.LoadScene(args.Length > 0 ? args[0] : "TitleScene");
 		screen.WriteLine(Help);
 		while (true)

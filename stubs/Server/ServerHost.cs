@@ -45,7 +45,7 @@ namespace GameServer
         {
             DataDir = Path.GetFullPath(dataDir);
             Directory.CreateDirectory(DataDir);
-            key = File.ReadAllText(Environment.GetEnvironmentVariable("GAME_SERVER_KEY_FILE") ?? Source("KeyNetwork.txt")).TrimStart('\uFEFF');
+            key = File.ReadAllText(Source("KeyNetwork.txt")).TrimStart('\uFEFF');
             statePath = Path.Combine(DataDir, "state.json");
             if (!File.Exists(statePath))
             {
