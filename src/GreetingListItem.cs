@@ -11,24 +11,6 @@ public class GreetingListItem : CListBaseObj
 	// 表示中の挨拶 ID
 	private int m_greetingId;
 
-	void Start()
-	{
-		init();
-	}
-
-	void OnDestroy()
-	{
-		kill();
-	}
-
-	void Update()
-	{
-		if (moveCheck())
-		{
-			checkVisibilty();
-		}
-	}
-
 	void OnClick()
 	{
 		m_listCreator.itemClicked(ItemDataIndex);

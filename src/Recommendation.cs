@@ -44,16 +44,14 @@ public class Recommendation
         }
 
         var team = TeamUtility._UserTeamData;
-        team.user_player_id1 = starters[0];
-        team.user_player_id2 = starters[1];
-        team.user_player_id3 = starters[2];
-        team.user_player_id4 = starters[3];
-        team.user_player_id5 = starters[4];
-        team.user_player_id_bench1 = bench[0];
-        team.user_player_id_bench2 = bench[1];
-        team.user_player_id_bench3 = bench[2];
-        team.user_player_id_bench4 = bench[3];
-        team.user_player_id_bench5 = bench[4];
+        for (int i = 0; i < STARTING_NUM; i++)
+        {
+            TeamUtility.ChangeTeamMember(i, starters[i], ref team);
+        }
+        for (int i = 0; i < BENCH_NUM; i++)
+        {
+            TeamUtility.ChangeTeamMember(STARTING_NUM + i, bench[i], ref team);
+        }
     }
 
     /// <summary>

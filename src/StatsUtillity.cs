@@ -78,8 +78,7 @@ public static class StatsUtillity
 
     public static void SetOpponentPlayingTimeAndScoreDifference(OpponentTeamData _team, int _score, QuarterType _quarter)
     {
-        var starters = new int[] { _team.user_player_id1, _team.user_player_id2, _team.user_player_id3, _team.user_player_id4, _team.user_player_id5 };
-        SetPlayingTime(starters, OwnerType.Opponent, _score, _quarter);
+        SetPlayingTime(TeamUtility.GetTeamMemberArray(_team, UserTeamCategory.StartingMember), OwnerType.Opponent, _score, _quarter);
     }
 
     private static void SetPlayingTime(int[] _starters, OwnerType _owner, int _score, QuarterType _quarter)

@@ -43,7 +43,7 @@ namespace GameDecisions
         {
             var gameState = Singleton<GameStateManager>.Instance;
             m_UserTeam = gameState.UserTeams.Value[0].Clone() as UserTeamData;
-            m_OppTeam = ToUserTeam(gameState.OpponentTeam);
+            m_OppTeam = gameState.OpponentTeam.Clone() as UserTeamData;
             m_UserTeamPlayers = GetMembers(m_UserTeam, gameState.UserPlayers.Value);
             m_OpponentTeamPlayers = GetMembers(m_OppTeam, gameState.OpponentPlayers);
 
@@ -173,24 +173,6 @@ namespace GameDecisions
         {
             var ids = TeamUtility.GetTeamMemberArray(_team, UserTeamCategory.All);
             return _players.FindAll(n => System.Array.IndexOf(ids, n.user_player_id) >= 0);
-        }
-
-        static private UserTeamData ToUserTeam(OpponentTeamData _team)
-        {
-            return new UserTeamData
-            {
-                tactics_id            = _team.tactics_id,
-                user_player_id1       = _team.user_player_id1,
-                user_player_id2       = _team.user_player_id2,
-                user_player_id3       = _team.user_player_id3,
-                user_player_id4       = _team.user_player_id4,
-                user_player_id5       = _team.user_player_id5,
-                user_player_id_bench1 = _team.user_player_id_bench1,
-                user_player_id_bench2 = _team.user_player_id_bench2,
-                user_player_id_bench3 = _team.user_player_id_bench3,
-                user_player_id_bench4 = _team.user_player_id_bench4,
-                user_player_id_bench5 = _team.user_player_id_bench5,
-            };
         }
     }
 }

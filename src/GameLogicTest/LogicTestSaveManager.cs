@@ -45,7 +45,6 @@ namespace GameLogicTest
         /// </summary>
         public static void Write(object _data, string _path, string _fileName)
         {
-            Directory.CreateDirectory(_path);
             string json = LitJson.JsonMapper.ToJson(_data);
             if (!Utility.EasySave(_path, _fileName, false, (stream) =>
                 {

@@ -34,18 +34,11 @@ namespace Network
 		}
 
 		/// <summary>
-		/// obj を MiniJSON で送れる形（Dictionary / List / 数値 / 文字列）にする。key 指定時は { key: 値 }
+		/// obj を MiniJSON で送れる形（Dictionary / List / 数値 / 文字列）にする。key は呼び出し側が null を渡すだけで使わない
 		/// </summary>
 		public static object ToJson(object obj, string key = null)
 		{
-			object json = ToJsonValue(obj);
-			if (key == null)
-			{
-				return json;
-			}
-			var wrapped = new Dictionary<string, object>();
-			wrapped[key] = json;
-			return wrapped;
+			return ToJsonValue(obj);
 		}
 
 		private static IEnumerable<FieldInfo> JsonFields(Type type)

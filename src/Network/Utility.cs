@@ -292,11 +292,7 @@ namespace Network
 		/// <summary>子から T を探す。includeInactive なら非アクティブの子も含める</summary>
 		public static T GetComponentInChildren<T>(Component component, bool includeInactive) where T : Component
 		{
-			if (!includeInactive)
-			{
-				return component.GetComponentInChildren<T>();
-			}
-			T[] components = component.GetComponentsInChildren<T>(true);
+			T[] components = component.GetComponentsInChildren<T>(includeInactive);
 			return components.Length > 0 ? components[0] : null;
 		}
 

@@ -28,24 +28,6 @@ namespace RENLEZA
 			set { m_selectedMark.SetActive(value); }
 		}
 
-		void Start()
-		{
-			init();
-		}
-
-		void OnDestroy()
-		{
-			kill();
-		}
-
-		void Update()
-		{
-			if (moveCheck())
-			{
-				checkVisibilty();
-			}
-		}
-
 		void OnClick()
 		{
 			m_listCreator.itemClicked(ItemDataIndex);

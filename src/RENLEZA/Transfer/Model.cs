@@ -75,7 +75,7 @@ namespace RENLEZA.Transfer
         /// <summary>一覧のうち選択できる選手がまだ全部は選ばれていない（全選択できる）</summary>
         public bool CanSelectAll
         {
-            get { return CurrentUserPlayers.Any(n => CanSelect(n.user_player_id) && !IsPlayerSelected(n.user_player_id)); }
+            get { return CurrentUserPlayers.Any(n => CanSelect(n) && !IsPlayerSelected(n.user_player_id)); }
         }
 
         /// <summary>
@@ -95,7 +95,12 @@ namespace RENLEZA.Transfer
         public bool CanSelect(int userPlayerId)
         {
             UserPlayerData userPlayer = PlayerDataUtility.GetUserPlayerData(SourceUserPlayers, userPlayerId);
-            return userPlayer != null && userPlayer.CanTransfer() && PlayerAnalyzer.GetStatus(userPlayerId).IsEnabledForMaterial();
+            return userPlayer != null && CanSelect(userPlayer);
+        }
+
+        private bool CanSelect(UserPlayerData userPlayer)
+        {
+            return userPlayer.CanTransfer() && PlayerAnalyzer.GetStatus(userPlayer.user_player_id).IsEnabledForMaterial();
         }
 
         public bool IsPlayerSelected(int userPlayerId)
@@ -108,7 +113,7 @@ namespace RENLEZA.Transfer
         /// </summary>
         public void SetSelectPlayer(UserPlayerData userPlayer, bool selected)
         {
-            if (IsPlayerSelected(userPlayer.user_player_id) == selected || (selected && !CanSelect(userPlayer.user_player_id)))
+            if (IsPlayerSelected(userPlayer.user_player_id) == selected || (selected && !CanSelect(userPlayer)))
             {
                 return;
             }
@@ -137,7 +142,7 @@ namespace RENLEZA.Transfer
             {
                 foreach (UserPlayerData userPlayer in CurrentUserPlayers)
                 {
-                    if (CanSelect(userPlayer.user_player_id) && !IsPlayerSelected(userPlayer.user_player_id))
+                    if (CanSelect(userPlayer) && !IsPlayerSelected(userPlayer.user_player_id))
                     {
                         m_selectedIds.Add(userPlayer.user_player_id);
                     }
@@ -156,7 +161,7 @@ namespace RENLEZA.Transfer
         /// </summary>
         public void RefreshNumbers()
         {
-            if (ChangedEnabledPlayerCount != null) { ChangedEnabledPlayerCount(SourceUserPlayers.Count(n => CanSelect(n.user_player_id))); }
+            if (ChangedEnabledPlayerCount != null) { ChangedEnabledPlayerCount(SourceUserPlayers.Count(CanSelect)); }
             if (ChangedAllPlayerCount != null) { ChangedAllPlayerCount(SourceUserPlayers.Length); }
             if (ChangedSelectedPlayerCount != null) { ChangedSelectedPlayerCount(SelectedPlayerCount); }
             if (ChangedAcquireTeamPoint != null) { ChangedAcquireTeamPoint(AcquireTeamPoint); }

@@ -36,11 +36,7 @@ namespace RENLEZA.Championship.Views
 			{
 				if (m_sceneState == null)
 				{
-					var states = Scene.GetComponentsInChildren<PlayOffScene>(true);
-					if (states.Length > 0)
-					{
-						m_sceneState = states[0];
-					}
+					m_sceneState = Network.Utility.GetComponentInChildren<PlayOffScene>(Scene, true);
 				}
 				return m_sceneState;
 			}
