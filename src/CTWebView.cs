@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// ゲーム内ブラウザ。開くページの URL を覚え、Show で表示中になり、Close で閉じてコールバックを呼ぶ。
+/// ゲーム内ブラウザ。Show で表示中になり、Close で閉じてコールバックを呼ぶ。
 /// （ページは描画しない。表示中は "WebViewCloseButton" で閉じられる）
 /// </summary>
 public class CTWebView : Singleton<CTWebView>
@@ -10,15 +10,11 @@ public class CTWebView : Singleton<CTWebView>
 	private Action		m_onClose;
 	private GameObject	m_closeButton;
 
-	/// <summary>表示するページの URL</summary>
-	public string Url { get; private set; }
-
 	/// <summary>表示中か</summary>
 	public bool Visible { get; private set; }
 
 	public void LoadUrl(string url)
 	{
-		Url = url;
 	}
 
 	/// <summary>表示する。onClose は閉じた時に呼ばれる。</summary>

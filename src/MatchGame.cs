@@ -256,11 +256,6 @@ public class MatchGame : Singleton<MatchGame>
     private void SendBeginMatch(MatchType _matchType, Action _onBegin)
     {
         var gameState = Singleton<GameStateManager>.Instance;
-        Message.CallbackSuccess callback = (result) =>
-        {
-            _onBegin();
-            return true;
-        };
         var ids = GetUserPlayerIds();
         switch (_matchType)
         {
@@ -268,7 +263,7 @@ public class MatchGame : Singleton<MatchGame>
             new MessageNormalMatchBeginMatch((result) =>
             {
                 var response = (MessageNormalMatchBeginMatch)result;
-                return Begun(response.TransactionId, response.User, callback, result);
+                return Begun(response.TransactionId, response.User, _onBegin);
             })
             { NormalMatchId = gameState.NormalMatchId, UserPlayerIds = ids }.Send();
             break;
@@ -280,7 +275,7 @@ public class MatchGame : Singleton<MatchGame>
                 {
                     gameState.UserItemStacks.UpdateData(response.UserItemStacks);
                 }
-                return Begun(response.TransactionId, response.User, callback, result);
+                return Begun(response.TransactionId, response.User, _onBegin);
             })
             {
                 UserRaidBossId = gameState.SpecialMatchId,
@@ -294,14 +289,14 @@ public class MatchGame : Singleton<MatchGame>
             new MessageQuestBeginMatch((result) =>
             {
                 var response = (MessageQuestBeginMatch)result;
-                return Begun(response.TransactionId, response.User, callback, result);
+                return Begun(response.TransactionId, response.User, _onBegin);
             })
             { QuestId = gameState.QuestId, SpecialQuestId = gameState.SpecialQuestId }.Send();
             break;
         case MatchType.Championship:
             var team = gameState.UserTeams.Value[0];
             new MessageChampionshipBeginMatch((result) =>
-                Begun(((MessageChampionshipBeginMatch)result).TransactionId, null, callback, result))
+                Begun(((MessageChampionshipBeginMatch)result).TransactionId, null, _onBegin))
             {
                 ChampionshipScheduleId = gameState.CurrentPhase.championship_schedule_id,
                 TacticsId = team.tactics_id,
@@ -321,33 +316,33 @@ public class MatchGame : Singleton<MatchGame>
             if (FriendlyMatchScene.CurrentUserMatchType == UserMatchType.FriendlyMatch)
             {
                 new MessageTrainingFriendlyMatchBeginMatch((result) =>
-                    Begun(((MessageTrainingFriendlyMatchBeginMatch)result).TransactionId, null, callback, result))
+                    Begun(((MessageTrainingFriendlyMatchBeginMatch)result).TransactionId, null, _onBegin))
                 { OpponentUserId = gameState.OpponentUser.user_id, UserPlayerIds = ids }.Send();
             }
             else
             {
                 new MessageTrainingUnfriendlyMatchBeginMatch((result) =>
-                    Begun(((MessageTrainingUnfriendlyMatchBeginMatch)result).TransactionId, null, callback, result))
+                    Begun(((MessageTrainingUnfriendlyMatchBeginMatch)result).TransactionId, null, _onBegin))
                 { OpponentUserId = gameState.OpponentUser.user_id, UserPlayerIds = ids }.Send();
             }
             break;
         case MatchType.ArenaMatch:
             new MessageArenaGetBeginMatch((result) =>
-                Begun(((MessageArenaGetBeginMatch)result).TransactionId, null, callback, result))
+                Begun(((MessageArenaGetBeginMatch)result).TransactionId, null, _onBegin))
             { OpponentUserId = gameState.OpponentUser.user_id }.Send();
             break;
         default:
             new MessageSpecialMatchBeginMatch((result) =>
             {
                 var response = (MessageSpecialMatchBeginMatch)result;
-                return Begun(response.TransactionId, response.User, callback, result);
+                return Begun(response.TransactionId, response.User, _onBegin);
             })
             { special_match_id = gameState.SpecialMatchId, UserPlayerIds = ids }.Send();
             break;
         }
     }
 
-    private bool Begun(string _transactionId, UserData _user, Message.CallbackSuccess _callback, Message _result)
+    private bool Begun(string _transactionId, UserData _user, Action _onBegin)
     {
         var gameState = Singleton<GameStateManager>.Instance;
         gameState.TransactionId = _transactionId;
@@ -355,7 +350,8 @@ public class MatchGame : Singleton<MatchGame>
         {
             gameState.User.UpdateData(_user);
         }
-        return _callback(_result);
+        _onBegin();
+        return true;
     }
 
     /// <summary>

@@ -2,23 +2,15 @@ using UnityEngine;
 
 /// <summary>
 /// 広告（オファーウォールとインストール計測）の窓口。
-/// 広告は出さず、頼まれたことを覚えておく。
+/// 広告は出さず、報告もしない。
 /// </summary>
 public class MetapsManager : Singleton<MetapsManager>
 {
-	/// <summary>インストールを報告したか</summary>
-	public bool IsInstallReported { get; private set; }
-
-	/// <summary>最後にオファーウォールを開いた時の取引 ID</summary>
-	public string OfferWallTransactionId { get; private set; }
-
 	public void SendInstallReport()
 	{
-		IsInstallReported = true;
 	}
 
 	public void ShowOfferWall(string transactionId)
 	{
-		OfferWallTransactionId = transactionId;
 	}
 }

@@ -49,7 +49,5 @@ public class TopScene : MonoBehaviour
     {
         dailyLoginBonus.gameObject.SetActive(false);
         dailyLoginBonusCloseButton.gameObject.SetActive(false);
-        dailyLoginBonusCloseButton.gameObject.SetActive(false);
-        EventDelegate.Set(dailyLoginBonusCloseButton.onClick, OnClickDailyLoginBonusClose);
     }
 }
