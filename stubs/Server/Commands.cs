@@ -36,7 +36,7 @@ namespace GameServer
     /// a sign-up copies) and "users" by id, each with the reply keys of user/login plus uuid,
     /// session_id and last_login.
     /// </summary>
-    static class Commands
+    static partial class Commands
     {
         public delegate object Handler(ServerHost host, Request r);
 
@@ -54,6 +54,28 @@ namespace GameServer
             ["app/get_master_data"] = (h, r) => h.MasterZip,
             ["app/get_operation_data"] = (h, r) => h.OperationZip,
         };
+
+        /// <summary>Each area's commands, from its own file (Commands.AREA.cs).</summary>
+        static Commands()
+        {
+            AddAccount(Handlers);
+            AddTeam(Handlers);
+            AddMatch(Handlers);
+            AddMatchModes(Handlers);
+            AddArena(Handlers);
+            AddItems(Handlers);
+            AddInventory(Handlers);
+            AddSocial(Handlers);
+        }
+
+        static partial void AddAccount(Dictionary<string, Handler> handlers);
+        static partial void AddTeam(Dictionary<string, Handler> handlers);
+        static partial void AddMatch(Dictionary<string, Handler> handlers);
+        static partial void AddMatchModes(Dictionary<string, Handler> handlers);
+        static partial void AddArena(Dictionary<string, Handler> handlers);
+        static partial void AddItems(Dictionary<string, Handler> handlers);
+        static partial void AddInventory(Dictionary<string, Handler> handlers);
+        static partial void AddSocial(Dictionary<string, Handler> handlers);
 
         /// <summary>A copy of the named members of o.</summary>
         static JsonObject Pick(JsonObject o, params string[] names)
