@@ -1,0 +1,100 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text.Json.Nodes;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The account, menu and top-screen jobs: sign-up skip, profile change, transfer, menus, missions, options, SNS, web pages, login bonus, reminders.</summary>
+[Collection("game")]
+public class AccountTests
+{
+	[Fact]
+	public void ADebugBuildCanSkipTheTutorialAtSignUpAndLandsOnTheTopScreen()
+	{
+		Environment.SetEnvironmentVariable("UNITY_DEBUG_BUILD", "1");
+		try
+		{
+			using (var game = new Game())
+			{
+				Engine.LoadScene("TitleScene");
+				game.RunUntil(() => Application.loadedLevelName == "SignUpScene");
+				var scene = Scene<SignUpScene>();
+				var views = SignUpViews(scene);
+				game.RunUntil(() => views[0].activeSelf);
+				Assert.True(((GameObject)Get(scene, "tutorialSkipButton")).activeSelf);
+
+				var input = new GameObject("NameInput").AddComponent<UIInput>();
+				input.value = "Skip Hawks";
+				scene.OnUserNameInputtedButton(input.gameObject);
+				((SelectTeam)Get(scene, "selectTeam")).OnNameButton();
+				scene.OnTutorialSkip();
+				game.RunUntil(() => Application.loadedLevelName == "TopScene" && GameStateManager.Instance.IsFinishSceneLoad && GameStateManager.Instance.IsInGame);
+
+				Assert.Equal(6, GameStateManager.Instance.User.Value.tutorial_state);
+				Assert.True(GameStateManager.Instance.IsFinishTutorial);
+				Assert.Equal(GameScene.Top, GameStateManager.Instance.Scene);
+				var saved = State(game)["users"][NetworkManager.Instance.UserId.ToString()]["user"];
+				Assert.Equal("Skip Hawks", (string)saved["nickname"]);
+				Assert.Equal(6, (int)saved["tutorial_state"]);
+			}
+		}
+		finally
+		{
+			Environment.SetEnvironmentVariable("UNITY_DEBUG_BUILD", null);
+		}
+	}
+
+	/// <summary>The sign-up scene's wiring that its scene file would give: the name, team and confirm views and the team picker's parts.</summary>
+	internal static GameObject[] SignUpViews(SignUpScene scene)
+	{
+		var views = new[] { new GameObject("NameView"), new GameObject("TeamView"), new GameObject("ConfirmView") };
+		foreach (var view in views)
+		{
+			view.SetActive(false);
+			view.AddComponent<TweenAlpha>();
+		}
+		Set(scene, "views", views);
+		var picker = (SelectTeam)Get(scene, "selectTeam");
+		foreach (string side in new[] { "Eastern", "WesTern" })
+		{
+			new GameObject(side).AddComponent<UIButton>().transform.parent = picker.transform;
+		}
+		var scroll = (GameObject)Get(picker, "ScrollView");
+		scroll.AddComponent<UIScrollView>();
+		scroll.AddComponent<UIPanel>();
+		var logoButton = (GameObject)Get(picker, "TeamLogoButtonPrefab");
+		logoButton.AddComponent<UIButton>();
+		logoButton.AddComponent<BoxCollider>();
+		new GameObject("Logo").AddComponent<UISprite>().transform.parent = logoButton.transform;
+		return views;
+	}
+
+	internal static T Scene<T>() where T : Component
+	{
+		return Engine.AllObjects.Select(o => o.GetComponent<T>()).First(s => s != null);
+	}
+
+	internal static JsonNode State(Game game)
+	{
+		return JsonNode.Parse(File.ReadAllText(Path.Combine(game.Server.DataDir, "state.json")));
+	}
+
+	/// <summary>The text of the open dialog, or null when none is open.</summary>
+	internal static string DialogMessage()
+	{
+		GameObject label = GameObject.Find("DialogMessage");
+		return label == null ? null : label.GetComponent<UILabel>().text;
+	}
+
+	internal static object Get(object o, string field)
+	{
+		return o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(o);
+	}
+
+	internal static void Set(object o, string field, object value)
+	{
+		o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(o, value);
+	}
+}
