@@ -929,6 +929,7 @@ public partial class GameStateManager : Singleton<GameStateManager>
     {
         Debug.Log("StartMasterData");
         NeedMasterDataUpdate = false;
+        NeedOperationDataUpdate = false;
         LoadingManager.Instance.TitleDataLoadDraw(true);
 
         // マスターデータを読み込む

@@ -46,6 +46,48 @@ public class AccountTests
 		}
 	}
 
+	[Fact]
+	public void TheNicknameAndThenTheFavouriteTeamAreChangedOnTheServerAndTheScreenGoesBack()
+	{
+		using (var game = new Game())
+		{
+			BootToTop(game);
+			GameObject[] views = null;
+			Engine.Wiring = root => { if (root.GetComponent<SignUpScene>() != null) views = SignUpViews(root.GetComponent<SignUpScene>()); };
+			GameStateManager.Instance.GotoScene(GameScene.NameChange);
+			game.RunUntil(() => views != null && views[0].activeSelf);
+			var input = new GameObject("NameInput").AddComponent<UIInput>();
+			input.value = "Night Owls";
+			Scene<SignUpScene>().OnUserNameInputtedButton(input.gameObject);
+			Assert.True(views[2].activeSelf);
+			Scene<SignUpScene>().OnSignUpExit();
+			game.RunUntil(() => Application.loadedLevelName == "TopScene" && GameStateManager.Instance.IsFinishSceneLoad);
+			Assert.Equal("Night Owls", GameStateManager.Instance.User.Value.nickname);
+
+			views = null;
+			GameStateManager.Instance.GotoScene(GameScene.TeamChange);
+			game.RunUntil(() => views != null && views[1].activeSelf);
+			var scene = Scene<SignUpScene>();
+			((SelectTeam)Get(scene, "selectTeam")).OnNameButton();
+			Assert.True(views[2].activeSelf);
+			scene.OnSignUpExit();
+			game.RunUntil(() => Application.loadedLevelName == "TopScene" && GameStateManager.Instance.IsFinishSceneLoad);
+
+			Assert.Equal(3, GameStateManager.Instance.User.Value.original_team_id);
+			Assert.Equal("Night Owls", GameStateManager.Instance.User.Value.nickname);
+			var saved = State(game)["users"]["1"]["user"];
+			Assert.Equal("Night Owls", (string)saved["nickname"]);
+			Assert.Equal(3, (int)saved["original_team_id"]);
+		}
+	}
+
+	/// <summary>Boots to the top screen and waits until the top screen's own start (a second login on a first boot) is done.</summary>
+	internal static void BootToTop(Game game)
+	{
+		game.BootToTop();
+		game.RunUntil(() => NetworkManager.Instance.ProcessCount == 0 && GameStateManager.Instance.IsInGame);
+	}
+
 	/// <summary>The sign-up scene's wiring that its scene file would give: the name, team and confirm views and the team picker's parts.</summary>
 	internal static GameObject[] SignUpViews(SignUpScene scene)
 	{

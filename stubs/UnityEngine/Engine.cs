@@ -26,6 +26,9 @@ namespace UnityEngine
         static float fixedTime;
         internal static string sceneName = "";
         internal static int pendingWww;
+
+        /// <summary>Called with each loaded scene's root object before it wakes: where a test gives what the scene file would.</summary>
+        public static Action<GameObject> Wiring;
         internal static readonly AutoResetEvent wwwDone = new AutoResetEvent(false);
 
         /// <summary>Every GameObject in the scene, active or not.</summary>
@@ -52,6 +55,7 @@ namespace UnityEngine
             fixedTime = 0f;
             Time.Reset();
             Resources.cache.Clear();
+            Wiring = null;
         }
 
         /// <summary>Loads the scene now, as Application.LoadLevel does at the end of a frame.</summary>
@@ -69,7 +73,9 @@ namespace UnityEngine
                 return;
             }
             // The scenes' root object is the one the game's code finds as "SceneState".
-            Place(Build("SceneState", type));
+            GameObject root = Build("SceneState", type);
+            Wiring?.Invoke(root);
+            Place(root);
         }
 
         /// <summary>One frame of deltaTime seconds (scaled by Time.timeScale).</summary>
