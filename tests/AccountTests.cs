@@ -123,10 +123,10 @@ public class AccountTests
 		return JsonNode.Parse(File.ReadAllText(Path.Combine(game.Server.DataDir, "state.json")));
 	}
 
-	/// <summary>The text of the open dialog, or null when none is open.</summary>
-	internal static string DialogMessage()
+	/// <summary>The text of the open simple dialog (or of the dialog with that name prefix), or null when none is open.</summary>
+	internal static string DialogMessage(string prefix = "SimpleDialog")
 	{
-		GameObject label = GameObject.Find("DialogMessage");
+		GameObject label = GameObject.Find(prefix + "Message");
 		return label == null ? null : label.GetComponent<UILabel>().text;
 	}
 
