@@ -1,8 +1,10 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Net.Http;
 using System.Reflection;
 using System.Text.Json.Nodes;
+using Network;
 using UnityEngine;
 using Xunit;
 
@@ -79,6 +81,66 @@ public class AccountTests
 			Assert.Equal("Night Owls", (string)saved["nickname"]);
 			Assert.Equal(3, (int)saved["original_team_id"]);
 		}
+	}
+
+	[Fact]
+	public void AnAccountLinkedToASignInMovesToANewDeviceThatThenPlaysAsThatUser()
+	{
+		using (var game = new Game())
+		{
+			BootToTop(game);
+			SignIn(MISP.StateSave, "owl");
+			game.RunUntil(() => DialogMessage() != null);
+			Assert.Equal("Your data is linked to your account.", DialogMessage());
+			Assert.True(SaveDataManager.Data.mispSaved);
+			Assert.Equal("owl", (string)State(game)["users"]["1"]["misp_sub"]);
+			Click("SimpleDialogRightButton");
+
+			// The pre-registration reward, by the same sign-in.
+			SignIn(MISP.StateGacha, null);
+			game.RunUntil(() => DialogMessage() != null);
+			Assert.Equal("Thank you for registering. Your reward has been sent.", DialogMessage());
+			Assert.Equal(8, (int)State(game)["users"]["1"]["user_item_stacks"][0]["cnt"]);
+			Click("SimpleDialogRightButton");
+
+			// A new device, at sign-up, takes the account over.
+			NewDevice(game, "device-b");
+			Engine.LoadScene("TitleScene");
+			game.RunUntil(() => Application.loadedLevelName == "SignUpScene" && NetworkDefine.UrlMispServer != null);
+			SignIn(MISP.StateLoad, "owl");
+			game.RunUntil(() => DialogMessage() != null);
+			Assert.Equal("Move this data to this device?\n\nID:1\nHarbour Owls", DialogMessage());
+			Click("SimpleDialogRightButton");
+			game.RunUntil(() => Application.loadedLevelName == "TopScene" && GameStateManager.Instance.IsInGame);
+
+			Assert.Equal(1, NetworkManager.Instance.UserId);
+			Assert.Equal("Harbour Owls", GameStateManager.Instance.User.Value.nickname);
+			Assert.Equal(NetworkManager.Instance.Uiid, (string)State(game)["users"]["1"]["uuid"]);
+		}
+	}
+
+	/// <summary>The opener's sign-in request, the browser's visit to the sign-in page (as account, or as the device's own tokens name) and the app's launch by the redirect.</summary>
+	internal static void SignIn(string state, string account)
+	{
+		MISP.AuthorizationRequest(state);
+		using (var browser = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false }))
+		{
+			HttpResponseMessage page = browser.GetAsync(Engine.OpenedUrl + (account == null ? "" : "&login_hint=" + account)).Result;
+			GameStateManager.Instance.OnLaunchURL(page.Headers.Location.OriginalString);
+		}
+	}
+
+	/// <summary>Another device: a fresh engine and its own data folder, without app info yet.</summary>
+	internal static void NewDevice(Game game, string name)
+	{
+		Engine.Boot();
+		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(game.Server.DataDir, "..", name));
+		NetworkDefine.UrlApiServer = null;
+	}
+
+	internal static void Click(string name)
+	{
+		GameObject.Find(name).SendMessage("OnClick");
 	}
 
 	/// <summary>Boots to the top screen and waits until the top screen's own start (a second login on a first boot) is done.</summary>

@@ -161,6 +161,11 @@ namespace GameServer
                 };
                 Send(res, Encoding.UTF8.GetBytes(new JsonObject { ["default"] = info }.ToJsonString()), "text/plain");
             }
+            else if (path == "/misp/connect/authorization")
+            {
+                // The sign-in service's page: signs in and sends the browser back to the app.
+                res.Redirect(Commands.MispAuthorize(req.QueryString));
+            }
             else if (path == "/assets/android_assetbundles.csv")
             {
                 // AssetBundleDownloader: one bundle path per line; there are no bundles.

@@ -20,7 +20,7 @@ namespace UnityEngine
 
         public static bool HasProLicense() { return false; }
 
-        public static void OpenURL(string url) { Debug.Log("Application.OpenURL: " + url); }
+        public static void OpenURL(string url) { Debug.Log("Application.OpenURL: " + url); Engine.OpenedUrl = url; }
 
         public static string dataPath { get { return AppContext.BaseDirectory.TrimEnd('/', '\\'); } }
 

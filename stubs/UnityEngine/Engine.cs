@@ -29,6 +29,9 @@ namespace UnityEngine
 
         /// <summary>Called with each loaded scene's root object before it wakes: where a test gives what the scene file would.</summary>
         public static Action<GameObject> Wiring;
+
+        /// <summary>The last URL the game handed to the device's browser (Application.OpenURL).</summary>
+        public static string OpenedUrl;
         internal static readonly AutoResetEvent wwwDone = new AutoResetEvent(false);
 
         /// <summary>Every GameObject in the scene, active or not.</summary>
@@ -56,6 +59,7 @@ namespace UnityEngine
             Time.Reset();
             Resources.cache.Clear();
             Wiring = null;
+            OpenedUrl = null;
         }
 
         /// <summary>Loads the scene now, as Application.LoadLevel does at the end of a frame.</summary>
