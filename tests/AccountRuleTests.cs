@@ -33,4 +33,30 @@ public class AccountRuleTests
 			Assert.Equal("Harbour Owls", (string)State(game)["users"]["1"]["user"]["nickname"]);
 		}
 	}
+
+	[Fact]
+	public void ALinkedDeviceWhoseAccountMovedAwayIsToldSoAndSentBackToTheTitle()
+	{
+		using (var game = new Game())
+		{
+			NewDevice(game, "device-new");
+			game.BootToTop();
+			string newUuid = NetworkManager.Instance.Uiid;
+
+			NewDevice(game, "device-old");
+			SaveDataManager.Data.mispSaved = true;
+			SaveDataManager.Instance.Save();
+			NetworkManager.GetInstance().SaveUserId(1);
+			Engine.LoadScene("TitleScene");
+			game.RunUntil(() => DialogMessage() != null);
+
+			Assert.Equal("This data has already been moved to another device.", DialogMessage());
+			Assert.False(NetworkManager.Instance.IsSession);
+			var title = Scene<TitleScene>();
+			Click("SimpleDialogRightButton");
+			game.RunUntil(() => Scene<TitleScene>() != null && Scene<TitleScene>() != title);
+			Assert.Equal(GameScene.Title, GameStateManager.Instance.Scene);
+			Assert.Equal(newUuid, (string)State(game)["users"]["1"]["uuid"]);
+		}
+	}
 }

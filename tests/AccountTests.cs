@@ -114,6 +114,8 @@ public class AccountTests
 			game.RunUntil(() => Application.loadedLevelName == "TopScene" && GameStateManager.Instance.IsInGame);
 
 			Assert.Equal(1, NetworkManager.Instance.UserId);
+			// The title goes on to the top screen by LoadLevelAndEffect, which sets the scene to Top.
+			Assert.Equal(GameScene.Top, GameStateManager.Instance.Scene);
 			Assert.Equal("Harbour Owls", GameStateManager.Instance.User.Value.nickname);
 			Assert.Equal(NetworkManager.Instance.Uiid, (string)State(game)["users"]["1"]["uuid"]);
 		}
@@ -177,7 +179,7 @@ public class AccountTests
 
 	internal static T Scene<T>() where T : Component
 	{
-		return Engine.AllObjects.Select(o => o.GetComponent<T>()).First(s => s != null);
+		return Engine.AllObjects.Select(o => o.GetComponent<T>()).FirstOrDefault(s => s != null);
 	}
 
 	internal static JsonNode State(Game game)
