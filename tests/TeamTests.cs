@@ -35,6 +35,45 @@ public class TeamTests
 		}
 	}
 
+	[Fact]
+	public void ATeamSlotIsSavedLoadedOverAChangedLineUpAndDeleted()
+	{
+		using (var game = new Game())
+		{
+			TeamScene scene = OpenTeamScene(game);
+			var organization = (TeamOrganization)scene.TeamBase;
+			var slots = (System.Collections.Generic.List<TeamDataAccess>)Get(scene, "TeamDataAccessArray");
+
+			// The first slot (team 2) takes the line-up as it is.
+			scene.OnTeamSaveLoadDraw();
+			slots[0].OnSave();
+			Click("SimpleDialogRightButton");
+			game.RunUntil(() => GameStateManager.Instance.UserTeams.Value.Any(t => t.team_no == 2));
+			var saved = State(game)["users"]["1"]["user_teams"].AsArray().Single(t => (int)t["team_no"] == 2);
+			Assert.Equal(1, (int)saved["user_player_id1"]);
+			Assert.Equal(6, (int)saved["user_player_id_bench1"]);
+			scene.BackStep();
+			game.RunUntil(() => !((GameObject)Get(scene, "TeamSaveLoadGroup")).activeSelf);
+
+			// Changed, then loaded back from the slot: only the line-up on the screen changes.
+			Swap(game, organization, 1, 6);
+			Assert.Equal(6, TeamUtility._UserTeamData.user_player_id1);
+			scene.OnTeamSaveLoadDraw();
+			slots[0].OnLoad();
+			Click("SimpleDialogRightButton");
+			game.RunUntil(() => TeamUtility._UserTeamData.user_player_id1 == 1);
+			Assert.Equal(6, TeamUtility._UserTeamData.user_player_id_bench1);
+			Assert.Equal(1, GameStateManager.Instance.UserTeams.Value[0].user_player_id1);
+
+			// Deleted: gone from the client's teams and the server's.
+			scene.OnTeamSaveLoadDraw();
+			slots[0].OnDelete();
+			Click("SimpleDialogRightButton");
+			game.RunUntil(() => !GameStateManager.Instance.UserTeams.Value.Any(t => t.team_no == 2));
+			Assert.DoesNotContain(State(game)["users"]["1"]["user_teams"].AsArray(), t => (int)t["team_no"] == 2);
+		}
+	}
+
 	/// <summary>What a drop of one player's model onto another's and a touch on the popup's OK do.</summary>
 	static void Swap(Game game, TeamOrganization organization, int before, int after)
 	{
@@ -77,6 +116,8 @@ public class TeamTests
 	internal static TeamScene OpenTeamScene(Game game)
 	{
 		game.BootToTop();
+		// The top screen's start-up first: a second one would finish this scene's set-up twice.
+		game.RunUntil(() => GameStateManager.Instance.IsInGame);
 		GameStateManager.Instance.GotoSceneFromMenu(GameScene.Team);
 		game.RunUntil(() => Application.loadedLevelName == "TeamScene");
 		Debug.Log("=== TEAM SCENE ===");
