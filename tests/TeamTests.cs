@@ -10,7 +10,7 @@ using Xunit;
 public class TeamTests
 {
 	[Fact]
-	public void SwappingAStarterWithABenchPlayerAndSavingStoresTheLineUpAndReturnsToTheTop()
+	public void ASwapAndATacticsChangeAreSavedAndTheScreenReturnsToTheTop()
 	{
 		using (var game = new Game())
 		{
@@ -22,6 +22,15 @@ public class TeamTests
 			Assert.Equal(6, TeamUtility._UserTeamData.user_player_id1);
 			Assert.Equal(1, TeamUtility._UserTeamData.user_player_id_bench1);
 
+			// The tactics window: the second row chosen, then back.
+			scene.OnSetupTacticsWindowDraw();
+			var tactics = ((GameObject)Get(scene, "TacticsWindowObject")).GetComponent<TacticsSetting>();
+			Row(tactics, "m_tacticsList", 1).SendMessage("OnClick");
+			Assert.Equal(2, TeamUtility._UserTeamData.tactics_id);
+			tactics.OnClickBack();
+			game.RunUntil(() => !tactics.gameObject.activeSelf);
+			Assert.Equal(TacticsName(2), ((UILabel)Get(organization._TeamButtonAccess, "m_tacticsLabel")).text);
+
 			scene.SaveChack();
 			Assert.Equal(TextResources("TEAM_DATA_SAVE_MOVE_MESSAGE"), Dialog());
 			Click("SimpleDialogRightButton");
@@ -32,6 +41,7 @@ public class TeamTests
 			var team = State(game)["users"]["1"]["user_teams"][0];
 			Assert.Equal(6, (int)team["user_player_id1"]);
 			Assert.Equal(1, (int)team["user_player_id_bench1"]);
+			Assert.Equal(2, (int)team["tactics_id"]);
 		}
 	}
 
@@ -90,6 +100,17 @@ public class TeamTests
 		EventDelegate.Execute(popup.Ok_Button.GetComponentInChildren<TweenButtonCustom>().onFinish);
 	}
 
+	/// <summary>The list row showing the data at index, of the list in the named field.</summary>
+	static GameObject Row(object owner, string list, int index)
+	{
+		return ((CListPoolCreator)Get(owner, list)).ItemPool.Single(t => t.name == "Item_" + index).gameObject;
+	}
+
+	static string TacticsName(int id)
+	{
+		return DataBase.TacticsNames.Change(id);
+	}
+
 	static string TextResources(string key)
 	{
 		return DataBase.TextDataManagerBase<DataBase.TextResources>.Change(key);
@@ -141,6 +162,9 @@ public class TeamTests
 		// The effects over the five court positions, and the windows the scene opens.
 		Set(scene, "mKillerPlayerEffects", Enumerable.Range(0, 5).Select(i => Under(new GameObject("KillerEffect" + i), scene.transform)).ToArray());
 		Set(scene, "mComboEffects", Enumerable.Range(0, 5).Select(i => Under(new GameObject("ComboEffect" + i), scene.transform)).ToArray());
+		var tactics = Under((GameObject)UnityEngine.Object.Instantiate(Prefab<TacticsSetting>()), scene.transform);
+		Set(Get(tactics.GetComponent<TacticsSetting>(), "m_tacticsList"), "m_itemPrefab", RowPrefab<TacticsListItem>());
+		Set(scene, "TacticsWindowObject", tactics);
 		Set(scene, "SearchWindowObject", Under((GameObject)UnityEngine.Object.Instantiate(Prefab<SearchPopupGroup>()), Child<UIPanel>(scene).transform));
 		Child<TweenButtonCustom>(popup.Cancel_Button);
 		game.RunUntil(() => (bool)Get(scene, "m_isRunEnd"));
@@ -157,6 +181,17 @@ public class TeamTests
 	{
 		go.transform.parent = parent;
 		return go;
+	}
+
+	/// <summary>A list row's prefab: a T with the collider that gives the row its height.</summary>
+	internal static GameObject RowPrefab<T>() where T : Component
+	{
+		var prefab = Prefab<T>();
+		if (prefab.GetComponent<BoxCollider>() == null)
+		{
+			prefab.AddComponent<BoxCollider>();
+		}
+		return prefab;
 	}
 
 	/// <summary>A new child object of the given component's object, holding a T.</summary>
