@@ -160,6 +160,7 @@ public class MatchGame : Singleton<MatchGame>
             UserScore = gameState.UserScore,
             OpponentScore = gameState.OpponentScore,
             MatchPlayers = GetMatchPlayers(),
+            CheatData = gameState.UserCheat.GetCheatLogDataByEndMatch(),
         }.Send();
     }
 

@@ -20,6 +20,7 @@ namespace Network
 		public int UserScore { get; set; }
 		public int OpponentScore { get; set; }
 		public List<MatchPlayerData> MatchPlayers { get; set; }
+		public List<System.Object> CheatData { get; set; }
 		#endregion
 
 		#region 受信項目
@@ -51,6 +52,7 @@ namespace Network
 				_matchPlayers.Add( JsonHelper.ToJson(player, null) as System.Object );
 			}
 			data["match_players"] = _matchPlayers;
+			data["cheat_log"] = this.CheatData;
 			// need_shoes is always sent as true. It does not come from a property.
 			data["need_shoes"] = true;
 			this.isAutoRetry = true; // リトライをONにします
