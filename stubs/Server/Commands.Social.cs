@@ -8,13 +8,24 @@ using System.Text.Json.Nodes;
 namespace GameServer
 {
     /// <summary>
-    /// State: "friendships", one entry a pair ({user_id: who proposed, target_user_id, accepted}).
+    /// State: "friendships", one entry a pair ({user_id: who proposed, target_user_id, accepted});
+    /// "greetings", each sent one ({user_id: sender, target_user_id, greeting_message_id, created_at}).
     /// </summary>
     static partial class Commands
     {
+        /// <summary>The client's Network.StatusCode values of these commands.</summary>
+        const int FRIENDSHIP_NOT_FOUND = 1103, FRIENDSHIP_ALREADY_PROPOSING = 1111, FRIENDSHIP_ALREADY_PROPOSED = 1112, FRIENDSHIP_ALREADY_ACCEPTED = 1113;
+
         static partial void AddSocial(Dictionary<string, Handler> handlers)
         {
             handlers["user/get_other"] = GetOther;
+            handlers["friend/get_list"] = FriendList;
+            handlers["friend/propose"] = (h, r) => Befriend(h, r, f => f == null, f => h.State["friendships"].AsArray().Add(new JsonObject { ["user_id"] = MyId(h, r), ["target_user_id"] = (int)r.Args["target_user_id"], ["accepted"] = false }));
+            handlers["friend/withdraw"] = (h, r) => Befriend(h, r, f => f != null && !(bool)f["accepted"] && (int)f["user_id"] == MyId(h, r), f => h.State["friendships"].AsArray().Remove(f));
+            handlers["friend/decline"] = (h, r) => Befriend(h, r, f => f != null && !(bool)f["accepted"] && (int)f["target_user_id"] == MyId(h, r), f => h.State["friendships"].AsArray().Remove(f));
+            handlers["friend/accept"] = (h, r) => Befriend(h, r, f => f != null && !(bool)f["accepted"] && (int)f["target_user_id"] == MyId(h, r), f => f["accepted"] = true);
+            handlers["friend/cancel"] = (h, r) => Befriend(h, r, f => f != null && (bool)f["accepted"], f => h.State["friendships"].AsArray().Remove(f));
+            handlers["greeting/send"] = GreetingSend;
         }
 
         /// <summary>The state's user by id, or USER_NOT_FOUND.</summary>
@@ -84,6 +95,73 @@ namespace GameServer
                     ["logged_in_at"] = LoggedInAt(u),
                 },
             };
+        }
+
+        /// <summary>
+        /// A change of the friendship with target_user_id: done when allowed holds of the pair's entry
+        /// (null when there is none), else FRIENDSHIP_NOT_FOUND; each user's friend_cnt follows.
+        /// </summary>
+        static object Befriend(ServerHost h, Request r, Func<JsonObject, bool> allowed, Action<JsonObject> change)
+        {
+            int me = MyId(h, r), other = (int)r.Args["target_user_id"];
+            JsonObject target = UserById(h, other);
+            JsonObject f = Friendship(h, me, other);
+            if (!allowed(f))
+            {
+                throw new ApiError(f == null ? FRIENDSHIP_NOT_FOUND : FriendshipState(h, me, other) == 3 ? FRIENDSHIP_ALREADY_ACCEPTED
+                    : FriendshipState(h, me, other) == 1 ? FRIENDSHIP_ALREADY_PROPOSING : FRIENDSHIP_ALREADY_PROPOSED);
+            }
+            change(f);
+            r.Me["friend_cnt"] = FriendCount(h, me);
+            target["friend_cnt"] = FriendCount(h, other);
+            return new JsonObject();
+        }
+
+        /// <summary>Network.FriendData of a user, as the caller sees it.</summary>
+        static JsonObject FriendData(ServerHost h, int me, int id)
+        {
+            JsonObject u = UserById(h, id);
+            return new JsonObject
+            {
+                ["user_id"] = id,
+                ["nickname"] = (string)u["user"]["nickname"],
+                ["original_team_id"] = (int)u["user"]["original_team_id"],
+                ["level"] = (int)u["user"]["level"],
+                ["key_player_id"] = (int)KeyPlayer(u)["player_id"],
+                ["main_team_power"] = 0,
+                ["logged_in_at"] = LoggedInAt(u),
+                ["trade_state"] = 0,
+                ["trade_expires"] = 0,
+            };
+        }
+
+        /// <summary>The caller's friends, the users it has asked and those who have asked it.</summary>
+        static object FriendList(ServerHost h, Request r)
+        {
+            int me = MyId(h, r);
+            JsonArray friends = new JsonArray(), proposing = new JsonArray(), proposed = new JsonArray();
+            foreach (JsonObject f in h.State["friendships"].AsArray().OfType<JsonObject>().Where(f => (int)f["user_id"] == me || (int)f["target_user_id"] == me))
+            {
+                int other = (int)f["user_id"] == me ? (int)f["target_user_id"] : (int)f["user_id"];
+                ((bool)f["accepted"] ? friends : (int)f["user_id"] == me ? proposing : proposed).Add(FriendData(h, me, other));
+            }
+            return new JsonObject { ["friends"] = friends, ["proposing"] = proposing, ["proposed"] = proposed, ["ban"] = new JsonArray(), ["trade_limit_count"] = 0 };
+        }
+
+        /// <summary>Keeps the greeting for its receiver.</summary>
+        static object GreetingSend(ServerHost h, Request r)
+        {
+            int target = (int)r.Args["target_user_id"];
+            UserById(h, target);
+            JsonArray greetings = (h.State["greetings"] ??= new JsonArray()).AsArray();
+            greetings.Add(new JsonObject
+            {
+                ["user_id"] = MyId(h, r),
+                ["target_user_id"] = target,
+                ["greeting_message_id"] = (int)r.Args["greeting_message_id"],
+                ["created_at"] = new DateTimeOffset(h.Now).ToUnixTimeSeconds(),
+            });
+            return new JsonObject();
         }
     }
 }
