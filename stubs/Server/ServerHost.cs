@@ -210,7 +210,9 @@ namespace GameServer
                 {
                     throw new ApiError(StatusCode.INVALID_JSON);
                 }
-                JsonObject user = State["users"][userId ?? ""] as JsonObject;
+                // A request without ?user_id= is the user whose session it carries.
+                JsonObject user = State["users"][userId ?? ""] as JsonObject
+                    ?? State["users"].AsObject().Select(u => u.Value as JsonObject).FirstOrDefault(u => !string.IsNullOrEmpty(session) && session == (string)u["session_id"]);
                 if (!Commands.NoSession.Contains(command) && (user == null || string.IsNullOrEmpty(session) || session != (string)user["session_id"]))
                 {
                     throw new ApiError(StatusCode.SESSION_ERROR);
