@@ -28,6 +28,32 @@ public class ArenaTests
 		}
 	}
 
+	[Fact]
+	public void MatchingListsTheOtherArenaUsersAndPicksOneForATeamMatch()
+	{
+		using (var game = new Game())
+		{
+			ArenaScene scene = OpenArena(game);
+			View<ArenaTop>().OnClickMatch();
+			game.RunUntil(() => View<ArenaMatch.ArenaMatch>() != null && ((CListPoolCreator)Get(View<ArenaMatch.ArenaMatch>(), "MatchOpponentList")).ListCount > 0);
+			ArenaMatch.ArenaMatch match = View<ArenaMatch.ArenaMatch>();
+
+			// The row of user 20, as the list shows it; its match button is pressed and released.
+			ArenaMatchListItem row = Engine.AllObjects.Select(o => o.GetComponent<ArenaMatchListItem>()).First(r => r != null && r.gameObject.activeInHierarchy);
+			Assert.Equal("Canal Herons", ((UILabel)Get(row, "m_baseLabel")).text);
+			// The shortcut menu is closed, as its prefab holds it.
+			((GameObject)Get(Singleton<GrandMenuManager>.Instance, "m_Menu")).SetActive(false);
+			row.OnMatchButtonClickMoment();
+			EventDelegate.Execute(((TweenButtonCustom)Get(row, "MatchButtonCustomUI")).onFinish);
+			game.RunUntil(() => Application.loadedLevelName == "TeamScene");
+
+			Assert.Equal(GameDecisions.StateTypes.MatchType.ArenaMatch, TeamUtility._MatchType);
+			Assert.Equal(20, GameStateManager.Instance.OpponentUser.user_id);
+			Assert.Equal(7, GameStateManager.Instance.OpponentPlayers.Count);
+			Assert.Equal(1, GameStateManager.Instance.ArenaGroupId);
+		}
+	}
+
 	/// <summary>Boots to the top screen and opens the arena as the menu does, with the wiring of its scene file; waits for its top view.</summary>
 	internal static ArenaScene OpenArena(Game game)
 	{
@@ -38,6 +64,10 @@ public class ArenaTests
 		ArenaScene scene = (ArenaScene)UnityEngine.Object.FindObjectOfType(typeof(ArenaScene));
 		scene.gameObject.AddComponent<UIRoot>();
 		ArenaTop top = Prefab<ArenaTop>();
+		foreach (string button in new[] { "GachaButton", "MatchButton" })
+		{
+			((GameObject)Get(top, button)).AddComponent<UIButton>();
+		}
 		GameObject slot = (GameObject)Resources.Load("InventorySlot");
 		((Component)Get(slot.GetComponent<InventorySlot>(), "BackGroundUI")).gameObject.AddComponent<UIButtonScale>();
 		Set(top, "InventorySlot", slot);
@@ -46,7 +76,11 @@ public class ArenaTests
 			glint.AddComponent<TweenAlpha>();
 			glint.AddComponent<TweenPosition>();
 		}
-		Set(scene, "Views", new ArenaViewBase[] { top });
+		ArenaMatch.ArenaMatch match = Prefab<ArenaMatch.ArenaMatch>();
+		GameObject row = (GameObject)Resources.Load("ArenaMatchListItem");
+		row.AddComponent<BoxCollider>();
+		Set(Get(match, "MatchOpponentList"), "m_itemPrefab", row);
+		Set(scene, "Views", new ArenaViewBase[] { top, match });
 		game.RunUntil(() => View<ArenaTop>() != null);
 		return scene;
 	}
@@ -57,10 +91,6 @@ public class ArenaTests
 		T view = ((GameObject)Resources.Load(typeof(T).Name)).GetComponent<T>();
 		view.gameObject.AddComponent<UIPanel>();
 		Wire(view);
-		foreach (string button in new[] { "GachaButton", "MatchButton" })
-		{
-			(Get(view, button) as GameObject)?.AddComponent<UIButton>();
-		}
 		return view;
 	}
 
@@ -107,13 +137,25 @@ public class ArenaTests
 		return JsonNode.Parse(File.ReadAllText(Path.Combine(game.Server.DataDir, "state.json")));
 	}
 
+	static FieldInfo Field(object o, string field)
+	{
+		for (Type t = o.GetType(); ; t = t.BaseType)
+		{
+			FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
+			if (f != null)
+			{
+				return f;
+			}
+		}
+	}
+
 	internal static object Get(object o, string field)
 	{
-		return o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(o);
+		return Field(o, field).GetValue(o);
 	}
 
 	internal static void Set(object o, string field, object value)
 	{
-		o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(o, value);
+		Field(o, field).SetValue(o, value);
 	}
 }
