@@ -54,6 +54,49 @@ public class ArenaTests
 		}
 	}
 
+	[Fact]
+	public void TheRankingListsTheArenaUsersByTheirPoints()
+	{
+		using (var game = new Game())
+		{
+			ArenaScene scene = OpenArena(game);
+			View<ArenaTop>().OnClickRanking();
+			game.RunUntil(() => View<ArenaMatch.ArenaRanking>() != null && !Sub<ArenaRankingSubViewRanking>().IsBusy);
+
+			ArenaRankingListItemRank[] rows = Engine.AllObjects.Select(o => o.GetComponent<ArenaRankingListItemRank>())
+				.Where(r => r != null && r.transform.parent != null && r.transform.parent.name.StartsWith("Content_")).ToArray();
+			Assert.Equal(new[] { "Canal Herons", "Harbour Owls" }, rows.Select(r => Label(r, "OwnerName")));
+			Assert.Equal(new[] { "300", "120" }, rows.Select(r => Label(r, "ArenaPt")));
+			Assert.Equal("2", Label((Component)Get(Sub<ArenaRankingSubViewRanking>(), "MyTeamInfo"), "RankLabel"));
+		}
+	}
+
+	[Fact]
+	public void TheAwardsTabShowsTheRankAwardTiersAndKeepsTheAwardsReached()
+	{
+		using (var game = new Game())
+		{
+			OpenArena(game);
+			View<ArenaTop>().OnClickAward();
+			game.RunUntil(() => View<ArenaMatch.ArenaRanking>() != null && !Sub<ArenaRankingSubViewAward>().IsBusy);
+
+			ArenaRankingView view = View<ArenaMatch.ArenaRanking>().GetComponentInChildren<ArenaRankingView>();
+			// 120 points reach the 100-point award, not the 200-point one; rank 2 is in the 2-10 tier; grade 2 has its award.
+			Assert.Equal(new[] { 100 }, view.TotalPointAwards.Select(a => a.require_point));
+			Assert.Equal(new[] { 2 }, view.TotalRankingAwards.Select(a => a.rank_start));
+			Assert.Equal(new[] { 2 }, view.FinalGradeAwards.Select(a => a.arena_grade_id));
+			ArenaRankingListItemAward[] rows = Engine.AllObjects.Select(o => o.GetComponent<ArenaRankingListItemAward>())
+				.Where(r => r != null && r.transform.parent != null && r.transform.parent.name.StartsWith("Content_")).ToArray();
+			Assert.Equal(2, rows.Length);
+		}
+	}
+
+	/// <summary>The live sub-view of the ranking screen.</summary>
+	static T Sub<T>() where T : ArenaRankingSubView
+	{
+		return Engine.AllObjects.Select(o => o.GetComponent<T>()).First(v => v != null && v.gameObject.activeInHierarchy && v.GetComponentInParent<ArenaMatch.ArenaRanking>() != null);
+	}
+
 	/// <summary>Boots to the top screen and opens the arena as the menu does, with the wiring of its scene file; waits for its top view.</summary>
 	internal static ArenaScene OpenArena(Game game)
 	{
@@ -68,9 +111,7 @@ public class ArenaTests
 		{
 			((GameObject)Get(top, button)).AddComponent<UIButton>();
 		}
-		GameObject slot = (GameObject)Resources.Load("InventorySlot");
-		((Component)Get(slot.GetComponent<InventorySlot>(), "BackGroundUI")).gameObject.AddComponent<UIButtonScale>();
-		Set(top, "InventorySlot", slot);
+		Set(top, "InventorySlot", SlotPrefab());
 		foreach (GameObject glint in ((GameObject[])Get(top, "Kirari0")).Concat((GameObject[])Get(top, "Kirari1")))
 		{
 			glint.AddComponent<TweenAlpha>();
@@ -80,9 +121,56 @@ public class ArenaTests
 		GameObject row = (GameObject)Resources.Load("ArenaMatchListItem");
 		row.AddComponent<BoxCollider>();
 		Set(Get(match, "MatchOpponentList"), "m_itemPrefab", row);
-		Set(scene, "Views", new ArenaViewBase[] { top, match });
+		Set(scene, "Views", new ArenaViewBase[] { top, match, RankingPrefab() });
 		game.RunUntil(() => View<ArenaTop>() != null);
 		return scene;
+	}
+
+	/// <summary>The inventory slot prefab, with the button scale on its background.</summary>
+	static GameObject SlotPrefab()
+	{
+		GameObject slot = (GameObject)Resources.Load("InventorySlot");
+		Component background = (Component)Get(slot.GetComponent<InventorySlot>(), "BackGroundUI");
+		if (background.GetComponent<UIButtonScale>() == null)
+		{
+			background.gameObject.AddComponent<UIButtonScale>();
+		}
+		return slot;
+	}
+
+	/// <summary>The ranking screen: its view with a tab and a sub-view for the ranking and for the awards, and their list rows.</summary>
+	static ArenaMatch.ArenaRanking RankingPrefab()
+	{
+		ArenaMatch.ArenaRanking ranking = Prefab<ArenaMatch.ArenaRanking>();
+		ArenaRankingView view = ((GameObject)Resources.Load("ArenaRankingView")).GetComponent<ArenaRankingView>();
+		view.transform.parent = ranking.transform;
+		Set(ranking, "ArenaRankingViewPrehab", view.gameObject);
+		var tabs = new[] { ArenaRankingTabButton.TabType.Ranking, ArenaRankingTabButton.TabType.Award }.Select(type =>
+		{
+			ArenaRankingTabButton tab = ((GameObject)UnityEngine.Object.Instantiate(Resources.Load("ArenaRankingTabButton"))).GetComponent<ArenaRankingTabButton>();
+			tab.transform.parent = view.transform;
+			Set(tab, "m_arenaTabType", type);
+			return tab;
+		}).ToArray();
+		var subViews = new[] { typeof(ArenaRankingSubViewRanking), typeof(ArenaRankingSubViewAward) }.Select(type =>
+		{
+			ArenaRankingSubView sub = (ArenaRankingSubView)((GameObject)Resources.Load(type.Name)).GetComponent(type);
+			sub.transform.parent = view.transform;
+			sub.gameObject.SetActive(false);
+			Set(sub, "m_parentView", view);
+			return sub;
+		}).ToArray();
+		Set(Get(subViews[0], "ListAdapter"), "ParentView", view);
+		Set(Get(subViews[0], "ListAdapter"), "RankItemPrefab", Resources.Load("ArenaRankingListItemRank"));
+		// An award row: eight item slots, each with its inventory slot.
+		GameObject award = (GameObject)Resources.Load("ArenaRankingListItemAward");
+		award.AddComponent<BoxCollider>();
+		Wire(award.GetComponent<ArenaRankingListItemAward>(), 8);
+		Set(award.GetComponent<ArenaRankingListItemAward>(), "InventorySlot", SlotPrefab());
+		Set(Get(subViews[1], "ListAdapter"), "AwardItemPrefab", award);
+		Set(view, "m_tabs", tabs);
+		Set(view, "m_subViews", subViews);
+		return ranking;
 	}
 
 	/// <summary>A view prefab as its file would hold it: the panel, and each serialized array of widgets filled with one object an element.</summary>
@@ -94,8 +182,8 @@ public class ArenaTests
 		return view;
 	}
 
-	/// <summary>Fills each serialized array field of widgets (or objects) that is empty or holds nulls, three elements when empty.</summary>
-	internal static void Wire(Component c)
+	/// <summary>Fills each serialized array field of widgets (or objects) that is empty or holds nulls, size elements when empty.</summary>
+	internal static void Wire(Component c, int size = 3)
 	{
 		foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
 		{
@@ -107,7 +195,7 @@ public class ArenaTests
 			}
 			if (a.Length == 0)
 			{
-				a = Array.CreateInstance(t, 3);
+				a = Array.CreateInstance(t, size);
 			}
 			for (int i = 0; i < a.Length; i++)
 			{
