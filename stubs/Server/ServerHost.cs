@@ -70,7 +70,7 @@ namespace GameServer
             Task.Run(Loop);
         }
 
-        string Source(string name)
+        internal string Source(string name)
         {
             string own = Path.Combine(DataDir, name);
             return File.Exists(own) || Directory.Exists(own) ? own : Path.Combine(AppContext.BaseDirectory, "ServerData", name);

@@ -1,0 +1,241 @@
+// Stand-in for the game server: the draft, gacha, item-stack, delivery-box, shop and marketing commands
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.Json.Nodes;
+
+namespace GameServer
+{
+    /// <summary>
+    /// State: "drafts" and "gachas" (what each draft or gacha costs and what it can give: the server's
+    /// draw tables), per user "draft_histories", "gacha_histories", "delivery_box" (unreceived and
+    /// received entries), "purchase_histories", "iap_histories", "iap_receipts".
+    /// </summary>
+    static partial class Commands
+    {
+        /// <summary>The client's DraftPaymentType / gacha payment_type values.</summary>
+        const int PayIapPoint = 1, PayTeamPoint = 2, PayTicket = 3;
+
+        const int NOT_ENOUGH_POINT = 404, INVALID_DRAFT_GROUP = 401, INVALID_REQUEST_PRICE = 402,
+            INSUFFICIENT_ITEM_CNT = 803, ITEM_EXPIRED = 808, USER_ITEM_NOT_FOUND = 801, GACHA_NOT_OPEN = 1801;
+
+        static readonly Random Dice = new Random();
+
+        static partial void AddItems(Dictionary<string, Handler> handlers)
+        {
+            handlers["draft/get"] = (h, r) => DraftReply(h, r.Me);
+            handlers["draft/play"] = DraftPlay;
+            handlers["draft/get_histories"] = (h, r) => Page(r.Me, "draft_histories", (int)r.Args["page"], "draft_histories");
+            handlers["gacha/get_histories"] = (h, r) => Page(r.Me, "gacha_histories", (int)r.Args["page"], "gacha_histories",
+                e => (int)e["gacha_type"] == (int)r.Args["gacha_type"]);
+        }
+
+        static long Unix(ServerHost h)
+        {
+            return new DateTimeOffset(h.Now).ToUnixTimeSeconds();
+        }
+
+        /// <summary>The user's list under key, made when missing.</summary>
+        static JsonArray List(JsonObject o, string key)
+        {
+            return (o[key] ??= new JsonArray()).AsArray();
+        }
+
+        /// <summary>The rows of a shipped CSV table, each a column-name to text map.</summary>
+        static List<Dictionary<string, string>> Csv(ServerHost h, string folder, string table)
+        {
+            string file = Path.Combine(h.Source(folder), table + ".csv");
+            string[] lines = File.Exists(file) ? File.ReadAllLines(file).Where(l => l.Trim().Length > 0).ToArray() : new string[0];
+            if (lines.Length == 0)
+            {
+                return new List<Dictionary<string, string>>();
+            }
+            string[] head = lines[0].TrimStart('\uFEFF').Split(',');
+            return lines.Skip(1).Select(l => l.Split(',')).Select(v => head.Select((c, i) => KeyValuePair.Create(c, i < v.Length ? v[i] : ""))
+                .ToDictionary(p => p.Key, p => p.Value)).ToList();
+        }
+
+        /// <summary>One page (newest first, 10 a page) of the user's history list.</summary>
+        static JsonObject Page(JsonObject u, string key, int page, string replyKey, Func<JsonNode, bool> filter = null)
+        {
+            const int per = 10;
+            List<JsonNode> all = List(u, key).Where(e => filter == null || filter(e)).Reverse().ToList();
+            return new JsonObject
+            {
+                ["max_page"] = Math.Max(1, (all.Count + per - 1) / per),
+                ["count_per_page"] = per,
+                [replyKey] = new JsonArray(all.Skip((Math.Max(page, 1) - 1) * per).Take(per).Select(e => e.DeepClone()).ToArray()),
+            };
+        }
+
+        /// <summary>The user's stack of an item (null when none).</summary>
+        static JsonObject Stack(JsonObject u, int itemId)
+        {
+            return List(u, "user_item_stacks").FirstOrDefault(s => (int)s["item_id"] == itemId)?.AsObject();
+        }
+
+        /// <summary>Adds cnt of an item to the user's stacks.</summary>
+        static void AddItem(JsonObject u, int itemId, int cnt, long expiresAt = 0)
+        {
+            JsonObject s = Stack(u, itemId);
+            if (s == null)
+            {
+                List(u, "user_item_stacks").Add(new JsonObject { ["item_id"] = itemId, ["cnt"] = cnt, ["expires_at"] = expiresAt });
+            }
+            else
+            {
+                s["cnt"] = (int)s["cnt"] + cnt;
+            }
+        }
+
+        /// <summary>Takes cnt of an item from the user's stacks (INSUFFICIENT_ITEM_CNT when short); an empty stack is removed.</summary>
+        static void TakeItem(ServerHost h, JsonObject u, int itemId, int cnt)
+        {
+            JsonObject s = Stack(u, itemId);
+            if (s == null || (int)s["cnt"] < cnt)
+            {
+                throw new ApiError(s == null ? USER_ITEM_NOT_FOUND : INSUFFICIENT_ITEM_CNT);
+            }
+            long expires = (long)s["expires_at"];
+            if (expires != 0 && expires < Unix(h))
+            {
+                throw new ApiError(ITEM_EXPIRED);
+            }
+            s["cnt"] = (int)s["cnt"] - cnt;
+            if ((int)s["cnt"] == 0)
+            {
+                List(u, "user_item_stacks").Remove(s);
+            }
+        }
+
+        /// <summary>Takes a price in the payment type's currency: CT points, team points or a ticket item.</summary>
+        static void Pay(ServerHost h, JsonObject u, int paymentType, int itemId, int price)
+        {
+            if (paymentType == PayTicket)
+            {
+                if ((Stack(u, itemId) == null ? 0 : (int)Stack(u, itemId)["cnt"]) < price)
+                {
+                    throw new ApiError(NOT_ENOUGH_POINT);
+                }
+                TakeItem(h, u, itemId, price);
+                return;
+            }
+            JsonNode purse = paymentType == PayIapPoint ? u : u["user"];
+            string key = paymentType == PayIapPoint ? "iap_point" : "team_point";
+            if ((int)purse[key] < price)
+            {
+                throw new ApiError(NOT_ENOUGH_POINT);
+            }
+            purse[key] = (int)purse[key] - price;
+        }
+
+        /// <summary>A new user player of a master player at a level.</summary>
+        static JsonObject NewPlayer(ServerHost h, int playerId, int level)
+        {
+            Dictionary<string, string> row = Csv(h, "master", "Players").First(p => p["player_id"] == playerId.ToString());
+            string now = h.Now.ToString("yyyy-MM-dd HH:mm:ss");
+            return new JsonObject
+            {
+                ["user_player_id"] = Next(h, "next_user_player_id"), ["player_id"] = playerId, ["level"] = level, ["exp"] = 0, ["exp_total"] = 0,
+                ["rarity_id"] = int.Parse(row["rarity_id"]), ["tiredness"] = 0, ["skill_id1"] = 0, ["skill_id2"] = 0, ["skill_id3"] = 0,
+                ["created_date"] = now, ["updated_date"] = now,
+            };
+        }
+
+        /// <summary>The player slots of the user's team level plus those bought.</summary>
+        static int MaxPlayers(ServerHost h, JsonObject u)
+        {
+            JsonNode user = u["user"];
+            string level = ((int)user["level"]).ToString();
+            return int.Parse(Csv(h, "master", "TeamLevels").First(l => l["level"] == level)["max_player_cnt"]) + (int)user["add_player_cnt"];
+        }
+
+        /// <summary>Gives drawn players: into the team while there are slots, else all into the delivery box (true).</summary>
+        static bool GivePlayers(ServerHost h, JsonObject u, IList<int> playerIds, string reason)
+        {
+            bool toBox = List(u, "user_players").Count + playerIds.Count > MaxPlayers(h, u);
+            foreach (int id in playerIds)
+            {
+                if (toBox)
+                {
+                    Deliver(h, u, "player", new JsonObject { ["player_id"] = id, ["level"] = 1 }, reason);
+                }
+                else
+                {
+                    List(u, "user_players").Add(NewPlayer(h, id, 1));
+                }
+            }
+            return toBox;
+        }
+
+        /// <summary>Puts an entry (an item, an inventory item or a player) into the user's delivery box.</summary>
+        static void Deliver(ServerHost h, JsonObject u, string kind, JsonObject entry, string reason)
+        {
+            entry["kind"] = kind;
+            entry["user_delivery_box_id"] = Next(h, "next_delivery_box_id");
+            entry["reason"] = reason;
+            entry["created_at"] = Unix(h);
+            entry["expires_at"] = Unix(h) + 30 * 24 * 3600;
+            entry["received_at"] = 0;
+            List(u, "delivery_box").Add(entry);
+        }
+
+        static JsonObject DraftReply(ServerHost h, JsonObject u)
+        {
+            return new JsonObject
+            {
+                ["drafts"] = h.State["drafts"].DeepClone(),
+                ["user"] = u["user"].DeepClone(),
+                ["user_item_stacks"] = List(u, "user_item_stacks").DeepClone(),
+                ["iap_point"] = (int)u["iap_point"],
+            };
+        }
+
+        /// <summary>
+        /// Takes the price (its unit price times the plays; another price: INVALID_REQUEST_PRICE) and
+        /// draws each play's player from the draft's list; the players go to the team, or to the
+        /// delivery box when the team has no room for them all (draft_result 1).
+        /// </summary>
+        static object DraftPlay(ServerHost h, JsonObject u, JsonObject a)
+        {
+            JsonNode draft = h.State["drafts"].AsArray().FirstOrDefault(d => (int)d["draft_group_id"] == (int)a["draft_group_id"]);
+            if (draft == null)
+            {
+                throw new ApiError(INVALID_DRAFT_GROUP);
+            }
+            int plays = Math.Max(1, (int)a["play_cnt"]);
+            int price = (int)draft["price"] * plays;
+            if ((int)a["price"] != price)
+            {
+                throw new ApiError(INVALID_REQUEST_PRICE);
+            }
+            int payment = (int)draft["payment_type"];
+            Pay(h, u, payment, (int)draft["payment_item_id"], price);
+            JsonArray pool = draft["players"].AsArray();
+            List<int> drawn = Enumerable.Range(0, plays).Select(i => (int)pool[Dice.Next(pool.Count)]).ToList();
+            bool toBox = GivePlayers(h, u, drawn, "draft");
+            var players = Csv(h, "master", "Players");
+            foreach (int id in drawn)
+            {
+                List(u, "draft_histories").Add(new JsonObject
+                {
+                    ["draft_group_id"] = (int)draft["draft_group_id"], ["name_key"] = (string)draft["name_key"], ["player_id"] = id,
+                    ["rarity_id"] = int.Parse(players.First(p => p["player_id"] == id.ToString())["rarity_id"]), ["level"] = 1,
+                    ["payment_type"] = payment, ["payment_item_id"] = (int)draft["payment_item_id"], ["price"] = (int)draft["price"], ["played_at"] = Unix(h),
+                });
+            }
+            JsonObject reply = DraftReply(h, u);
+            reply["draft_result"] = toBox ? 1 : 0;
+            reply["get_players"] = new JsonArray(drawn.Select(id => (JsonNode)new JsonObject { ["player_id"] = id, ["level"] = 1 }).ToArray());
+            reply["user_players"] = List(u, "user_players").DeepClone();
+            reply["add_bonuses"] = new JsonArray();
+            return reply;
+        }
+
+        static object DraftPlay(ServerHost h, Request r)
+        {
+            return DraftPlay(h, r.Me, r.Args);
+        }
+    }
+}

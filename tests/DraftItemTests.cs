@@ -1,0 +1,108 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text.Json.Nodes;
+using DataBase;
+using Network;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The draft, the item box, the shoes gacha and the delivery box.</summary>
+[Collection("game")]
+public class DraftItemTests
+{
+	internal static object Get(object o, string field)
+	{
+		return o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(o);
+	}
+
+	internal static void Set(object o, string field, object value)
+	{
+		o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(o, value);
+	}
+
+	internal static T Scene<T>() where T : Component
+	{
+		return Engine.AllObjects.Select(o => o.GetComponent<T>()).First(s => s != null);
+	}
+
+	internal static JsonNode SavedUser(Game game)
+	{
+		return JsonNode.Parse(File.ReadAllText(Path.Combine(game.Server.DataDir, "state.json")))["users"]["1"];
+	}
+
+	/// <summary>Clicks a button bound to a handler, as a touch would.</summary>
+	internal static void Click(string name, EventDelegate.Callback handler)
+	{
+		var button = new GameObject(name).AddComponent<UIButton>();
+		button.onClick.Add(new EventDelegate(handler));
+		button.gameObject.SendMessage("OnClick");
+	}
+
+	/// <summary>The draft scene with its banner page wired: two banners with their play-count badges.</summary>
+	static DraftScene OpenDraft(Game game)
+	{
+		game.BootToTop();
+		GameStateManager.Instance.GotoSceneFromMenu(GameScene.Draft);
+		game.RunUntil(() => Application.loadedLevelName == "DraftScene");
+		var scene = Scene<DraftScene>();
+		var banners = (DraftBanners)Get(scene, "bannersTemplate");
+		var buttons = new[] { new GameObject("Banner1").AddComponent<UIButton>(), new GameObject("Banner2").AddComponent<UIButton>() };
+		Set(banners, "m_buttons", buttons);
+		Set(banners, "m_textures", buttons.Select(b => b.gameObject.AddComponent<UITexture>()).ToArray());
+		Set(banners, "m_counts", buttons.Select(b =>
+		{
+			var count = new DraftScene.DraftCountAccess();
+			Set(count, "m_countSprite", new GameObject("Count").AddComponent<UISprite>());
+			Set(count, "m_countLabel", new GameObject("CountLabel").AddComponent<UILabel>());
+			return count;
+		}).ToArray());
+		var preparation = (DraftPreparationGroup)Get(scene, "m_draftPreparationGroup");
+		foreach (string arrow in new[] { "RightButton", "LeftButton" })
+		{
+			((Component)Get(preparation, arrow)).gameObject.AddComponent<TweenPosition>();
+		}
+		foreach (var b in buttons)
+		{
+			b.onClick.Add(new EventDelegate(scene.OnClickMainMenuGroupButton));
+		}
+		game.RunUntil(() => (bool)Get(scene, "m_isReadEnd"));
+		return scene;
+	}
+
+	[Fact]
+	public void ATeamPointDraftOfTenDrawsTenPlayersIntoTheTeamAndTakesTheirPrice()
+	{
+		using (var game = new Game())
+		{
+			var scene = OpenDraft(game);
+			var banners = (DraftBanners)Get(scene, "bannersTemplate");
+			banners.Buttons.First().gameObject.SendMessage("OnClick");
+			Assert.Equal(0, (int)Get(scene, "m_playDraftIndex"));
+			Click("Play_1", scene.OnClickDraftPlay);
+			game.RunUntil(() => Get(scene, "m_eDraftState").ToString() == "DRAFT_Multy_Result");
+
+			// Ten plays (the team points pay for ten) of 100 points each: the list shows the ten drawn players, who joined the team.
+			var drawn = ((System.Collections.Generic.List<LeveledPlayerData>)Get(scene, "m_getPlayerIndexList")).Select(p => p.player_id).ToList();
+			Assert.Equal(10, drawn.Count);
+			Assert.All(drawn, id => Assert.Contains(id, new[] { 1001, 1002 }));
+			Assert.Equal(17, GameStateManager.Instance.UserPlayers.Value.Count);
+			Assert.Equal(0, GameStateManager.Instance.User.Value.team_point);
+			var saved = SavedUser(game);
+			Assert.Equal(0, (int)saved["user"]["team_point"]);
+			Assert.Equal(drawn, saved["user_players"].AsArray().Skip(7).Select(p => (int)p["player_id"]));
+			Assert.Equal(10, saved["draft_histories"].AsArray().Count);
+
+			// The history tab lists the ten draws, newest first, on one page.
+			var history = (DraftHistoryGroup)Get(scene, "HistoryGroupObj");
+			var list = (CListPoolCreator)Get(history, "m_list");
+			Set(list, "m_itemPrefab", Resources.Load("DraftHistoryItem"));
+			scene.OnClickHistory();
+			game.RunUntil(() => list.ListCount == 10);
+			Assert.Equal("1 / 1", ((UILabel)Get(history, "m_pageLabel")).text);
+			var firstRow = list.ItemPool[0].GetComponent<DraftHistoryItem>();
+			Assert.StartsWith(PlayerNames.ChangeFromSamePlayerId(DataBase.Players.Get(drawn[9]).same_player_id), ((UILabel)Get(firstRow, "m_baseLabel")).text);
+		}
+	}
+}
