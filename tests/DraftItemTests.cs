@@ -105,4 +105,53 @@ public class DraftItemTests
 			Assert.StartsWith(PlayerNames.ChangeFromSamePlayerId(DataBase.Players.Get(drawn[9]).same_player_id), ((UILabel)Get(firstRow, "m_baseLabel")).text);
 		}
 	}
+
+	/// <summary>The item box with its list rows, request window and player list wired, once the list is in.</summary>
+	static ItemScene OpenItemBox(Game game)
+	{
+		game.BootToTop();
+		GameStateManager.Instance.GotoSceneFromMenu(GameScene.Item);
+		game.RunUntil(() => Application.loadedLevelName == "ItemScene");
+		var scene = Scene<ItemScene>();
+		var row = (GameObject)Resources.Load("ItemListInfo");
+		((UISprite)Get(row.GetComponent<ItemListInfo>(), "m_Bg")).gameObject.AddComponent<UIButton>();
+		Set(scene.m_listCreator, "m_itemPrefab", row);
+		scene.m_RequestWindow = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("ItemRequestWindow"));
+		var players = (ItemPlayerWindow)Get(scene, "m_ItemPlayerWindow");
+		Set((CListPoolCreator)Get(players, "m_PlayerListPool"), "m_itemPrefab", Resources.Load("UseItemPlayerListItem"));
+		game.RunUntil(() => scene.m_listCreator.ListCount == 6);
+		return scene;
+	}
+
+	/// <summary>Touches the list row of an item.</summary>
+	static void TouchItem(ItemScene scene, int itemId)
+	{
+		var items = (System.Collections.Generic.List<Network.ItemData>)Get(scene, "m_ItemList");
+		int index = items.FindIndex(i => i.item_id == itemId);
+		scene.m_listCreator.ItemPool.Where(t => t != null).Select(t => t.GetComponent<ItemListInfo>()).First(r => r.ItemDataIndex == index).gameObject.SendMessage("OnClick");
+	}
+
+	[Fact]
+	public void AFriendlyMatchLetterFromTheItemBoxGivesBackTheFriendlyMatchesAndLeadsToThem()
+	{
+		using (var game = new Game())
+		{
+			var scene = OpenItemBox(game);
+			TouchItem(scene, 8);
+			var request = scene.m_RequestWindow.GetComponent<ItemRequestWindow>();
+			Assert.Equal("2 >> 1", request.m_ItemCountMainValue.text);
+			request.OnClickOk();
+			game.RunUntil(() => GameStateManager.Instance.User.Value.friendly_match_cnt == 5);
+
+			Assert.StartsWith("UNFRIENDLYMATCH_RECOVERY", GameObject.Find("SimpleDialogMessage").GetComponent<UILabel>().text);
+			Assert.Equal(1, GameStateManager.Instance.UserItemStacks.Value.First(i => i.item_id == 8).cnt);
+			var saved = SavedUser(game);
+			Assert.Equal(5, (int)saved["user"]["friendly_match_cnt"]);
+			Assert.Equal(1, (int)saved["user_item_stacks"].AsArray().First(i => (int)i["item_id"] == 8)["cnt"]);
+
+			GameObject.Find("SimpleDialogRightButton").SendMessage("OnClick");
+			game.RunUntil(() => Application.loadedLevelName == "FriendlyMatchScene");
+			Assert.Equal(RENLEZA.UserMatch.UserMatchType.UnFriendlyMatch, RENLEZA.UserMatch.FriendlyMatchScene.InitialUserMatchType);
+		}
+	}
 }

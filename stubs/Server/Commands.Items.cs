@@ -18,7 +18,7 @@ namespace GameServer
         const int PayIapPoint = 1, PayTeamPoint = 2, PayTicket = 3;
 
         const int NOT_ENOUGH_POINT = 404, INVALID_DRAFT_GROUP = 401, INVALID_REQUEST_PRICE = 402,
-            INSUFFICIENT_ITEM_CNT = 803, ITEM_EXPIRED = 808, USER_ITEM_NOT_FOUND = 801, GACHA_NOT_OPEN = 1801;
+            INSUFFICIENT_ITEM_CNT = 803, ITEM_NOT_FOUND = 804, ITEM_UNAVAILABLE = 807, ITEM_EXPIRED = 808, USER_ITEM_NOT_FOUND = 801, GACHA_NOT_OPEN = 1801;
 
         static readonly Random Dice = new Random();
 
@@ -29,6 +29,11 @@ namespace GameServer
             handlers["draft/get_histories"] = (h, r) => Page(r.Me, "draft_histories", (int)r.Args["page"], "draft_histories");
             handlers["gacha/get_histories"] = (h, r) => Page(r.Me, "gacha_histories", (int)r.Args["page"], "gacha_histories",
                 e => (int)e["gacha_type"] == (int)r.Args["gacha_type"]);
+            handlers["user_item_stack/get_list"] = (h, r) => new JsonObject { ["user_item_stacks"] = List(r.Me, "user_item_stacks").DeepClone() };
+            // Match area's command, in its smallest form until theirs is merged: the point the item's effect names back to full.
+            handlers["user_item_stack/recover_point_by_item"] = RecoverPointByItem;
+            handlers["user_item_stack/add_exp_by_item"] = (h, r) => UsePlayerItem(h, r, false);
+            handlers["user_item_stack/level_up_by_item"] = (h, r) => UsePlayerItem(h, r, true);
         }
 
         static long Unix(ServerHost h)
@@ -179,6 +184,66 @@ namespace GameServer
             entry["expires_at"] = Unix(h) + 30 * 24 * 3600;
             entry["received_at"] = 0;
             List(u, "delivery_box").Add(entry);
+        }
+
+        /// <summary>The master row of an item (ITEM_NOT_FOUND when none).</summary>
+        static Dictionary<string, string> ItemRow(ServerHost h, int itemId)
+        {
+            return Csv(h, "master", "Items").FirstOrDefault(i => i["item_id"] == itemId.ToString()) ?? throw new ApiError(ITEM_NOT_FOUND);
+        }
+
+        /// <summary>The user's stack of an item after a use (a count of 0 when it ran out).</summary>
+        static JsonObject StackAfter(JsonObject u, int itemId)
+        {
+            return Stack(u, itemId)?.DeepClone().AsObject() ?? new JsonObject { ["item_id"] = itemId, ["cnt"] = 0, ["expires_at"] = 0 };
+        }
+
+        /// <summary>One item of a point-recovery effect (match 20, training 21, friendly-match letter 23: to the maximum).</summary>
+        static object RecoverPointByItem(ServerHost h, Request r)
+        {
+            JsonObject u = r.Me;
+            int itemId = (int)r.Args["item_id"];
+            int effect = int.Parse(ItemRow(h, itemId)["effect_id"]);
+            TakeItem(h, u, itemId, 1);
+            JsonObject user = u["user"].AsObject();
+            switch (effect)
+            {
+                case 20: user["match_point"] = (int)user["max_match_point"]; break;
+                case 21: user["training_point"] = (int)user["max_training_point"]; break;
+                case 23: user["friendly_match_cnt"] = (int)user["max_friendly_match_cnt"]; break;
+                default: throw new ApiError(ITEM_UNAVAILABLE);
+            }
+            return new JsonObject { ["user"] = user.DeepClone(), ["user_item_stack"] = StackAfter(u, itemId) };
+        }
+
+        /// <summary>
+        /// cnt items on a player: the item's effect_value in levels each (level_up_by_item) or in EXP each
+        /// (add_exp_by_item, the level following the PlayerLevels table), up to the rarity's max_level.
+        /// </summary>
+        static object UsePlayerItem(ServerHost h, Request r, bool levels)
+        {
+            JsonObject u = r.Me;
+            int itemId = (int)r.Args["item_id"], cnt = (int)r.Args["cnt"];
+            JsonObject p = List(u, "user_players").FirstOrDefault(x => (int)x["user_player_id"] == (int)r.Args["user_player_id"])?.AsObject()
+                ?? throw new ApiError(StatusCode.INVALID_ARGUMENT);
+            int value = int.Parse(ItemRow(h, itemId)["effect_value"]) * cnt;
+            TakeItem(h, u, itemId, cnt);
+            string rarity = ((int)p["rarity_id"]).ToString();
+            int max = int.Parse(Csv(h, "master", "Rarities").First(x => x["rarity_id"] == rarity)["max_level"]);
+            if (levels)
+            {
+                p["level"] = Math.Min(max, (int)p["level"] + value);
+            }
+            else
+            {
+                p["exp"] = (int)p["exp"] + value;
+                p["exp_total"] = (int)p["exp_total"] + value;
+                int total = (int)p["exp_total"];
+                p["level"] = Math.Min(max, Math.Max((int)p["level"], Csv(h, "master", "PlayerLevels")
+                    .Where(l => l["rarity_id"] == rarity && int.Parse(l["exp"]) <= total).Select(l => int.Parse(l["level"])).DefaultIfEmpty(1).Max()));
+            }
+            p["updated_date"] = h.Now.ToString("yyyy-MM-dd HH:mm:ss");
+            return new JsonObject { ["user_player"] = p.DeepClone(), ["user_item_stack"] = StackAfter(u, itemId) };
         }
 
         static JsonObject DraftReply(ServerHost h, JsonObject u)
