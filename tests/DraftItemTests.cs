@@ -115,10 +115,13 @@ public class DraftItemTests
 		var scene = Scene<ItemScene>();
 		var row = (GameObject)Resources.Load("ItemListInfo");
 		((UISprite)Get(row.GetComponent<ItemListInfo>(), "m_Bg")).gameObject.AddComponent<UIButton>();
+		row.AddComponent<BoxCollider>();
 		Set(scene.m_listCreator, "m_itemPrefab", row);
 		scene.m_RequestWindow = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("ItemRequestWindow"));
 		var players = (ItemPlayerWindow)Get(scene, "m_ItemPlayerWindow");
-		Set((CListPoolCreator)Get(players, "m_PlayerListPool"), "m_itemPrefab", Resources.Load("UseItemPlayerListItem"));
+		var playerRow = (GameObject)Resources.Load("UseItemPlayerListItem");
+		playerRow.AddComponent<BoxCollider>();
+		Set((CListPoolCreator)Get(players, "m_PlayerListPool"), "m_itemPrefab", playerRow);
 		game.RunUntil(() => scene.m_listCreator.ListCount == 6);
 		return scene;
 	}
@@ -152,6 +155,31 @@ public class DraftItemTests
 			GameObject.Find("SimpleDialogRightButton").SendMessage("OnClick");
 			game.RunUntil(() => Application.loadedLevelName == "FriendlyMatchScene");
 			Assert.Equal(RENLEZA.UserMatch.UserMatchType.UnFriendlyMatch, RENLEZA.UserMatch.FriendlyMatchScene.InitialUserMatchType);
+		}
+	}
+
+	[Fact]
+	public void ALevelUpTicketUsedOnAChosenPlayerRaisesHisLevel()
+	{
+		using (var game = new Game())
+		{
+			var scene = OpenItemBox(game);
+			var window = (ItemPlayerWindow)Get(scene, "m_ItemPlayerWindow");
+			var pool = (CListPoolCreator)Get(window, "m_PlayerListPool");
+			game.RunUntil(() => pool.ListCount == 7);
+			TouchItem(scene, 5);
+			pool.ItemPool.Select(t => t.GetComponent<UseItemPlayerListItem>()).First(r => r.UserPlayerData.user_player_id == 1).gameObject.SendMessage("OnClick");
+			Assert.Same(GameStateManager.Instance.UserPlayers.Value.First(p => p.user_player_id == 1), window.GetSelectUserPlayerData());
+			window.OnClickUseItem();
+			game.RunUntil(() => GameStateManager.Instance.UserPlayers.Value.First(p => p.user_player_id == 1).level == 2);
+
+			Assert.Equal(1, GameStateManager.Instance.UserItemStacks.Value.First(i => i.item_id == 5).cnt);
+			// The gauge runs, then the level-up popup opens.
+			var popup = (Popups.PlayerLevelUpPopup)Get(window, "mPlayerLevelPouUp");
+			game.RunUntil(() => popup.IsOpened);
+			var saved = SavedUser(game);
+			Assert.Equal(2, (int)saved["user_players"][0]["level"]);
+			Assert.Equal(1, (int)saved["user_item_stacks"].AsArray().First(i => (int)i["item_id"] == 5)["cnt"]);
 		}
 	}
 }

@@ -218,7 +218,7 @@ namespace GameServer
 
         /// <summary>
         /// cnt items on a player: the item's effect_value in levels each (level_up_by_item) or in EXP each
-        /// (add_exp_by_item, the level following the PlayerLevels table), up to the rarity's max_level.
+        /// (add_exp_by_item: each PlayerLevels row is the EXP its level needs), up to the rarity's max_level.
         /// </summary>
         static object UsePlayerItem(ServerHost h, Request r, bool levels)
         {
@@ -236,11 +236,16 @@ namespace GameServer
             }
             else
             {
-                p["exp"] = (int)p["exp"] + value;
                 p["exp_total"] = (int)p["exp_total"] + value;
-                int total = (int)p["exp_total"];
-                p["level"] = Math.Min(max, Math.Max((int)p["level"], Csv(h, "master", "PlayerLevels")
-                    .Where(l => l["rarity_id"] == rarity && int.Parse(l["exp"]) <= total).Select(l => int.Parse(l["level"])).DefaultIfEmpty(1).Max()));
+                int level = (int)p["level"], exp = (int)p["exp"] + value;
+                var needs = Csv(h, "master", "PlayerLevels").Where(l => l["rarity_id"] == rarity).ToDictionary(l => int.Parse(l["level"]), l => int.Parse(l["exp"]));
+                while (level < max && needs.ContainsKey(level) && exp >= needs[level])
+                {
+                    exp -= needs[level];
+                    level++;
+                }
+                p["level"] = level;
+                p["exp"] = level >= max ? 0 : exp;
             }
             p["updated_date"] = h.Now.ToString("yyyy-MM-dd HH:mm:ss");
             return new JsonObject { ["user_player"] = p.DeepClone(), ["user_item_stack"] = StackAfter(u, itemId) };
