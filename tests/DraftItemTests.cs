@@ -106,7 +106,7 @@ public class DraftItemTests
 		}
 	}
 
-	/// <summary>The item box with its list rows, request window and player list wired, once the list is in.</summary>
+	/// <summary>The item box with its list rows, request window, player and shoes lists wired, once the list is in.</summary>
 	static ItemScene OpenItemBox(Game game)
 	{
 		game.BootToTop();
@@ -122,6 +122,12 @@ public class DraftItemTests
 		var playerRow = (GameObject)Resources.Load("UseItemPlayerListItem");
 		playerRow.AddComponent<BoxCollider>();
 		Set((CListPoolCreator)Get(players, "m_PlayerListPool"), "m_itemPrefab", playerRow);
+		var shoesRow = (GameObject)Resources.Load("GetShoesListItem");
+		shoesRow.AddComponent<BoxCollider>();
+		Set(Get(shoesRow.GetComponent<GetShoesListItem>(), "DropShoesIcon"), "IconPrefab", Resources.Load("InventoryIcon"));
+		var shoesWindow = Get(scene, "m_ShoesGachaWindow");
+		Set((CListPoolCreator)Get(shoesWindow, "ShoesListPool"), "m_itemPrefab", shoesRow);
+		Set(Get(shoesWindow, "ShoesDetail"), "PositionIconGroup", Enumerable.Range(0, 5).Select(i => new GameObject("Position").AddComponent<UISprite>()).ToArray());
 		game.RunUntil(() => scene.m_listCreator.ListCount == 6);
 		return scene;
 	}
@@ -180,6 +186,33 @@ public class DraftItemTests
 			var saved = SavedUser(game);
 			Assert.Equal(2, (int)saved["user_players"][0]["level"]);
 			Assert.Equal(1, (int)saved["user_item_stacks"].AsArray().First(i => (int)i["item_id"] == 5)["cnt"]);
+		}
+	}
+
+	[Fact]
+	public void AShoesGachaTicketDrawsAPairOfShoesForItsHundredTickets()
+	{
+		using (var game = new Game())
+		{
+			var scene = OpenItemBox(game);
+			var window = (ShoesGachaWindow)Get(scene, "m_ShoesGachaWindow");
+			var pool = (CListPoolCreator)Get(window, "ShoesListPool");
+			game.RunUntil(() => pool.ListCount == 10);
+			TouchItem(scene, 6);
+			window.OnClickUseItem();
+			var dialog = (ShoesGachaDialog)Get(window, "ShoesGachaDialogScript");
+			game.RunUntil(() => ((UILabel)Get(dialog, "MessageLabel")).text != "");
+
+			var shoes = SavedUser(game)["shoes"].AsArray();
+			Assert.Single(shoes);
+			int drawn = (int)shoes[0]["shoes_id"];
+			Assert.Contains(drawn, new[] { 2009, 2011 });
+			Assert.Contains(ShoesNames.Change(drawn), ((UILabel)Get(dialog, "MessageLabel")).text);
+			Assert.Equal(20, (int)SavedUser(game)["user_item_stacks"].AsArray().First(i => (int)i["item_id"] == 6)["cnt"]);
+			Assert.Equal(20, GameStateManager.Instance.UserItemStacks.Value.First(i => i.item_id == 6).cnt);
+			// Twenty tickets left: fewer than a draw needs, shown in red.
+			Assert.EndsWith("[ff0000]20[-]", ((UILabel)Get(window, "TicketAmount")).text);
+			Assert.True(window.CheckAbleUseItem());
 		}
 	}
 }

@@ -14,7 +14,7 @@ namespace GameServer
     /// </summary>
     static partial class Commands
     {
-        /// <summary>The client's DraftPaymentType / gacha payment_type values.</summary>
+        /// <summary>The client's DraftPaymentType values (a gacha's payment_type too).</summary>
         const int PayIapPoint = 1, PayTeamPoint = 2, PayTicket = 3;
 
         const int NOT_ENOUGH_POINT = 404, INVALID_DRAFT_GROUP = 401, INVALID_REQUEST_PRICE = 402,
@@ -29,6 +29,7 @@ namespace GameServer
             handlers["draft/get_histories"] = (h, r) => Page(r.Me, "draft_histories", (int)r.Args["page"], "draft_histories");
             handlers["gacha/get_histories"] = (h, r) => Page(r.Me, "gacha_histories", (int)r.Args["page"], "gacha_histories",
                 e => (int)e["gacha_type"] == (int)r.Args["gacha_type"]);
+            handlers["gacha/play"] = GachaPlay;
             handlers["user_item_stack/get_list"] = (h, r) => new JsonObject { ["user_item_stacks"] = List(r.Me, "user_item_stacks").DeepClone() };
             // Match area's command, in its smallest form until theirs is merged: the point the item's effect names back to full.
             handlers["user_item_stack/recover_point_by_item"] = RecoverPointByItem;
@@ -301,6 +302,76 @@ namespace GameServer
             reply["user_players"] = List(u, "user_players").DeepClone();
             reply["add_bonuses"] = new JsonArray();
             return reply;
+        }
+
+        /// <summary>
+        /// The gacha of that id: from "gachas" or from another area's list of gachas (a "*gachas" array in a
+        /// top-level object of the state, such as the arena event's).
+        /// </summary>
+        static JsonObject FindGacha(ServerHost h, int id)
+        {
+            IEnumerable<JsonNode> all = h.State["gachas"].AsArray().Concat(h.State.Select(p => p.Value).OfType<JsonObject>()
+                .SelectMany(o => o.Where(p => p.Key.EndsWith("gachas") && p.Value is JsonArray).SelectMany(p => p.Value.AsArray())));
+            return all.FirstOrDefault(g => (int)g["gacha_group_id"] == id)?.AsObject() ?? throw new ApiError(GACHA_NOT_OPEN);
+        }
+
+        /// <summary>
+        /// Takes the gacha's price times the plays (another price: INVALID_REQUEST_PRICE) and draws each
+        /// play's prize from its get_targets: a player (to the team, or the delivery box when full), an
+        /// item, or an inventory item (shoes: category 1, into "shoes"; others into "inventory_items").
+        /// </summary>
+        static object GachaPlay(ServerHost h, Request r)
+        {
+            JsonObject u = r.Me;
+            JsonObject gacha = FindGacha(h, (int)r.Args["gacha_group_id"]);
+            int plays = Math.Max(1, (int)r.Args["play_cnt"]);
+            if ((int)r.Args["price"] != (int)gacha["price"] * plays)
+            {
+                throw new ApiError(INVALID_REQUEST_PRICE);
+            }
+            JsonArray pool = gacha["get_targets"].AsArray();
+            if (pool.Count == 0)
+            {
+                throw new ApiError(GACHA_NOT_OPEN);
+            }
+            Pay(h, u, (int)gacha["payment_type"], (int)gacha["payment_item_id"], (int)r.Args["price"]);
+            JsonArray got = new JsonArray();
+            for (int i = 0; i < plays; i++)
+            {
+                JsonNode t = pool[Dice.Next(pool.Count)];
+                int player = (int?)t["player_id"] ?? 0, item = (int?)t["item_id"] ?? 0, category = (int?)t["inventory_category_id"] ?? 0;
+                int value = (int?)t["inventory_value_id"] ?? 0, cnt = (int?)t["cnt"] ?? 1;
+                if (player != 0)
+                {
+                    GivePlayers(h, u, new[] { player }, "gacha");
+                }
+                else if (item != 0)
+                {
+                    AddItem(u, item, cnt);
+                }
+                else if (category == 1)
+                {
+                    List(u, "shoes").Add(new JsonObject { ["user_shoes_id"] = Next(h, "next_user_shoes_id").ToString(), ["shoes_id"] = value, ["grade"] = 0 });
+                }
+                else
+                {
+                    List(u, "inventory_items").Add(new JsonObject { ["inventory_category_id"] = category, ["inventory_value_id"] = value, ["cnt"] = cnt });
+                }
+                got.Add(new JsonObject { ["player_id"] = player, ["level"] = player != 0 ? 1 : 0, ["item_id"] = item, ["cnt"] = cnt, ["inventory_category_id"] = category, ["inventory_value_id"] = value });
+                List(u, "gacha_histories").Add(new JsonObject
+                {
+                    ["gacha_group_id"] = (int)gacha["gacha_group_id"], ["name_key"] = (string)gacha["name_key"], ["player_id"] = player, ["rarity_id"] = 0,
+                    ["item_id"] = item, ["inventory_category_id"] = category, ["inventory_value_id"] = value, ["rarity"] = 0, ["level"] = 0, ["cnt"] = cnt,
+                    ["gacha_type"] = (int)gacha["gacha_type"], ["price_type"] = (int)gacha["price_type"], ["payment_type"] = (int)gacha["payment_type"],
+                    ["payment_item_id"] = (int)gacha["payment_item_id"], ["price"] = (int)gacha["price"], ["played_at"] = Unix(h),
+                });
+            }
+            gacha["user_played_at"] = Unix(h);
+            return new JsonObject
+            {
+                ["user_get_targets"] = got, ["user_players"] = List(u, "user_players").DeepClone(), ["gachas"] = new JsonArray(gacha.DeepClone()),
+                ["user"] = u["user"].DeepClone(), ["user_item_stacks"] = List(u, "user_item_stacks").DeepClone(), ["iap_point"] = (int)u["iap_point"],
+            };
         }
 
         static object DraftPlay(ServerHost h, Request r)
