@@ -70,7 +70,7 @@ namespace GameServer
             Task.Run(Loop);
         }
 
-        string Source(string name)
+        internal string Source(string name)
         {
             string own = Path.Combine(DataDir, name);
             return File.Exists(own) || Directory.Exists(own) ? own : Path.Combine(AppContext.BaseDirectory, "ServerData", name);
@@ -210,7 +210,9 @@ namespace GameServer
                 {
                     throw new ApiError(StatusCode.INVALID_JSON);
                 }
-                JsonObject user = State["users"][userId ?? ""] as JsonObject;
+                // Some commands name no user_id (GetUrlWithApi): their session names the user.
+                JsonObject user = State["users"][userId ?? ""] as JsonObject
+                    ?? State["users"].AsObject().Select(p => p.Value as JsonObject).FirstOrDefault(u => !string.IsNullOrEmpty(session) && session == (string)u["session_id"]);
                 if (!Commands.NoSession.Contains(command) && (user == null || string.IsNullOrEmpty(session) || session != (string)user["session_id"]))
                 {
                     throw new ApiError(StatusCode.SESSION_ERROR);
