@@ -173,4 +173,68 @@ public class InventoryTests
 			Assert.Equal("3 / 30", count.text);
 		}
 	}
+
+	[Fact]
+	public void TheEnhanceButtonOpensTheEnhanceSceneWhichEnhancesTheShoesWithTheirSpraysForTeamPoints()
+	{
+		using (var game = new Game())
+		{
+			var inventory = OpenInventory(game);
+			ListSlot(inventory, "AllListCreator", 0).OnButtonClick();
+			((GameObject)Get(inventory, "InventoryDetailWindow")).GetComponent<InventoryAccessory>().OnClickEnhanceButton();
+			game.RunUntil(() => Application.loadedLevelName == "AccessoryEnhanceScene");
+
+			// The wiring of the scene file: the list row, the icon, the stat rows, the buttons' colliders, the popups.
+			var scene = Scene<AccessoryEnhanceScene>();
+			GameObject slot = Wire(Prefab<InventorySlot>().GetComponent<InventorySlot>()).gameObject;
+			GameObject row = Prefab<EnhanceInventoryList>();
+			row.AddComponent<BoxCollider>();
+			Set(row.GetComponent<EnhanceInventoryList>(), "InventoryItem", slot);
+			Set(Get(scene, "AccessoryListCreator"), "m_itemPrefab", row);
+			Set(scene, "IconPrefab", slot);
+			Set(scene, "MedalInstance", Object.Instantiate(Prefab<MedalSlot>()));
+			foreach (string stat in new[] { "EnhanceCountObject", "RiseInitValueObject", "RiseScaleValueObject" })
+			{
+				var parameter = (GameObject)Object.Instantiate(Prefab<ParameterAccessory>());
+				new GameObject("ParamName").AddComponent<UILabel>().transform.parent = parameter.transform;
+				foreach (string side in new[] { "m_before", "m_after" })
+				{
+					((ParameterIntLabel)Get(parameter.GetComponent<ParameterAccessory>(), side)).Label.gameObject.AddComponent<ParameterCountup>();
+				}
+				Set(scene, stat, parameter);
+			}
+			((UIButton)Get(scene, "EnhanceButton")).gameObject.AddComponent<BoxCollider>();
+			((UIButton)Get(scene, "ImprovedEnhanceButton")).gameObject.AddComponent<BoxCollider>();
+			GameObject confirm = Prefab<EnhanceConfirmationPopup>();
+			confirm.AddComponent<Dialog>();
+			GameObject animation = Prefab<AnimationUIRoot>();
+			animation.AddComponent<Dialog>();
+			var root = animation.GetComponent<AnimationUIRoot>();
+			((GameObject)Get(root, "AnimationPopup")).AddComponent<UIButton>();
+			((GameObject)Get(root, "Skip")).AddComponent<UIButton>();
+			GameObject result = Prefab<EnhanceResultPopup>();
+			result.AddComponent<Dialog>();
+			Set(root, "EnhanceResult", result);
+			Set(confirm.GetComponent<EnhanceConfirmationPopup>(), "EnhanceAnimation", animation);
+			Set(scene, "EnhanceConfirmationPopup", confirm);
+			game.RunUntil(() => ((UILabel)Get(scene, "TeamPointPay")).text == "100");
+
+			// The shoes from the inventory are chosen; both their sprays are held, so the button is on.
+			Assert.True(((UIButton)Get(scene, "EnhanceButton")).GetComponent<BoxCollider>().enabled);
+			scene.OnClickEnhanceButton();
+			Scene<EnhanceConfirmationPopup>().OnClickYesButton();
+			Assert.Equal(900, GameStateManager.Instance.User.Value.team_point);
+			game.RunUntil(() => Scene<AnimationUIRoot>() != null);
+			Scene<AnimationUIRoot>().OnClickSkip();
+			game.RunUntil(() => Scene<EnhanceResultPopup>() != null);
+			Scene<EnhanceResultPopup>().OnClickOK();
+			game.RunUntil(() => ((InventoryData)Get(scene, "SelectedAccessoryData")).EnhanceCount == 1);
+
+			JsonObject state = State(game);
+			Assert.Equal(900, (int)state["user"]["team_point"]);
+			Assert.Equal(1, (int)state["user_shoes"][0]["enhance_count"]);
+			Assert.Equal(4, (int)state["user_sprays"][0]["amount"]);
+			Assert.Equal(1, (int)state["user_sprays"][1]["amount"]);
+		}
+	}
 }

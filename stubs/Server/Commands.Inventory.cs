@@ -11,7 +11,7 @@ namespace GameServer
     /// State of a user used here: "inventory_limit", "user_shoes" [{user_shoes_id, shoes_id,
     /// enhance_count, equip_player_id, created_date}], "user_sprays" [{spray_id, amount}]. The
     /// master tables Shoes and Sprays carry, beside the
-    /// client's columns, what only the server reads (prices, enhance sprays, success rate).
+    /// client's columns, what only the server reads (prices, enhance sprays, success rates).
     /// </summary>
     static partial class Commands
     {
@@ -174,8 +174,9 @@ namespace GameServer
         }
 
         /// <summary>
-        /// Takes the shoes' enhance price and one of the spray (one of the shoes' enhance sprays);
-        /// succeeds by the spray's success_rate (percent), which adds one to the enhance count.
+        /// Takes the shoes' enhance price and the sprays: with spray_id 0 one of each of the shoes'
+        /// enhance sprays, at the shoes' enhance_success_rate (percent); else one of that special
+        /// spray, at its success_rate. Success adds one to the enhance count.
         /// </summary>
         static object ShoesEnhance(ServerHost h, Request r)
         {
@@ -183,13 +184,27 @@ namespace GameServer
             JsonObject owned = OwnedShoes(u, r.Args["user_shoes_id"]);
             Dictionary<string, string> shoes = Row(h, "Shoes", (int)owned["shoes_id"]);
             int sprayId = (int)r.Args["spray_id"];
-            if (!new[] { 1, 2, 3 }.Any(i => Int(shoes, "enhance_spray_id" + i) == sprayId))
+            int rate;
+            if (sprayId == 0)
             {
-                throw new ApiError(StatusCode.INVALID_ARGUMENT);
+                foreach (int id in new[] { 1, 2, 3 }.Select(i => Int(shoes, "enhance_spray_id" + i)).Where(id => id != 0))
+                {
+                    TakeSpray(u, id, 1);
+                }
+                rate = Int(shoes, "enhance_success_rate");
             }
-            TakeSpray(u, sprayId, 1);
+            else
+            {
+                Dictionary<string, string> spray = Row(h, "Sprays", sprayId);
+                if (Int(spray, "is_special") == 0)
+                {
+                    throw new ApiError(StatusCode.INVALID_ARGUMENT);
+                }
+                TakeSpray(u, sprayId, 1);
+                rate = Int(spray, "success_rate");
+            }
             AddTeamPoint(u, -Int(shoes, "enhance_price"));
-            bool success = Random.Shared.Next(100) < Int(Row(h, "Sprays", sprayId), "success_rate");
+            bool success = Random.Shared.Next(100) < rate;
             if (success)
             {
                 owned["enhance_count"] = (int)owned["enhance_count"] + 1;
