@@ -1,0 +1,249 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text.Json.Nodes;
+using ArenaMatch;
+using UnityEngine;
+using Xunit;
+
+[Collection("game")]
+public class ArenaTests
+{
+	[Fact]
+	public void TheArenaSceneShowsTheRunningEventWithTheUsersRecord()
+	{
+		using (var game = new Game())
+		{
+			ArenaScene scene = OpenArena(game);
+			ArenaTop top = View<ArenaTop>();
+
+			Assert.Equal(1, scene.CurrentEventData.arena_group_id);
+			Assert.True(scene.ArenaOpenFlag);
+			Assert.True(scene.GachaOpenFlag);
+			// User 1 has 120 points, behind user 20's 300.
+			Assert.Equal("2", Label(top, "CurrentRankLabel").Split(' ', 'C')[0].Trim());
+			Assert.Equal("120", Label(top, "CurrentArenaPointsLabel"));
+			Assert.StartsWith("3", Label(top, "WinLabel"));
+		}
+	}
+
+	[Fact]
+	public void MatchingListsTheOtherArenaUsersAndPicksOneForATeamMatch()
+	{
+		using (var game = new Game())
+		{
+			ArenaScene scene = OpenArena(game);
+			View<ArenaTop>().OnClickMatch();
+			game.RunUntil(() => View<ArenaMatch.ArenaMatch>() != null && ((CListPoolCreator)Get(View<ArenaMatch.ArenaMatch>(), "MatchOpponentList")).ListCount > 0);
+			ArenaMatch.ArenaMatch match = View<ArenaMatch.ArenaMatch>();
+
+			// The row of user 20, as the list shows it; its match button is pressed and released.
+			ArenaMatchListItem row = Engine.AllObjects.Select(o => o.GetComponent<ArenaMatchListItem>()).First(r => r != null && r.gameObject.activeInHierarchy);
+			Assert.Equal("Canal Herons", ((UILabel)Get(row, "m_baseLabel")).text);
+			// The shortcut menu is closed, as its prefab holds it.
+			((GameObject)Get(Singleton<GrandMenuManager>.Instance, "m_Menu")).SetActive(false);
+			row.OnMatchButtonClickMoment();
+			EventDelegate.Execute(((TweenButtonCustom)Get(row, "MatchButtonCustomUI")).onFinish);
+			game.RunUntil(() => Application.loadedLevelName == "TeamScene");
+
+			Assert.Equal(GameDecisions.StateTypes.MatchType.ArenaMatch, TeamUtility._MatchType);
+			Assert.Equal(20, GameStateManager.Instance.OpponentUser.user_id);
+			Assert.Equal(7, GameStateManager.Instance.OpponentPlayers.Count);
+			Assert.Equal(1, GameStateManager.Instance.ArenaGroupId);
+		}
+	}
+
+	[Fact]
+	public void TheRankingListsTheArenaUsersByTheirPoints()
+	{
+		using (var game = new Game())
+		{
+			ArenaScene scene = OpenArena(game);
+			View<ArenaTop>().OnClickRanking();
+			game.RunUntil(() => View<ArenaMatch.ArenaRanking>() != null && !Sub<ArenaRankingSubViewRanking>().IsBusy);
+
+			ArenaRankingListItemRank[] rows = Engine.AllObjects.Select(o => o.GetComponent<ArenaRankingListItemRank>())
+				.Where(r => r != null && r.transform.parent != null && r.transform.parent.name.StartsWith("Content_")).ToArray();
+			Assert.Equal(new[] { "Canal Herons", "Harbour Owls" }, rows.Select(r => Label(r, "OwnerName")));
+			Assert.Equal(new[] { "300", "120" }, rows.Select(r => Label(r, "ArenaPt")));
+			Assert.Equal("2", Label((Component)Get(Sub<ArenaRankingSubViewRanking>(), "MyTeamInfo"), "RankLabel"));
+		}
+	}
+
+	[Fact]
+	public void TheAwardsTabShowsTheRankAwardTiersAndKeepsTheAwardsReached()
+	{
+		using (var game = new Game())
+		{
+			OpenArena(game);
+			View<ArenaTop>().OnClickAward();
+			game.RunUntil(() => View<ArenaMatch.ArenaRanking>() != null && !Sub<ArenaRankingSubViewAward>().IsBusy);
+
+			ArenaRankingView view = View<ArenaMatch.ArenaRanking>().GetComponentInChildren<ArenaRankingView>();
+			// 120 points reach the 100-point award, not the 200-point one; rank 2 is in the 2-10 tier; grade 2 has its award.
+			Assert.Equal(new[] { 100 }, view.TotalPointAwards.Select(a => a.require_point));
+			Assert.Equal(new[] { 2 }, view.TotalRankingAwards.Select(a => a.rank_start));
+			Assert.Equal(new[] { 2 }, view.FinalGradeAwards.Select(a => a.arena_grade_id));
+			ArenaRankingListItemAward[] rows = Engine.AllObjects.Select(o => o.GetComponent<ArenaRankingListItemAward>())
+				.Where(r => r != null && r.transform.parent != null && r.transform.parent.name.StartsWith("Content_")).ToArray();
+			Assert.Equal(2, rows.Length);
+		}
+	}
+
+	/// <summary>The live sub-view of the ranking screen.</summary>
+	static T Sub<T>() where T : ArenaRankingSubView
+	{
+		return Engine.AllObjects.Select(o => o.GetComponent<T>()).First(v => v != null && v.gameObject.activeInHierarchy && v.GetComponentInParent<ArenaMatch.ArenaRanking>() != null);
+	}
+
+	/// <summary>Boots to the top screen and opens the arena as the menu does, with the wiring of its scene file; waits for its top view.</summary>
+	internal static ArenaScene OpenArena(Game game)
+	{
+		game.BootToTop();
+		game.RunUntil(() => NetworkManager.Instance.ProcessCount == 0);
+		GameStateManager.Instance.GotoSceneFromMenu(GameScene.Arena);
+		game.RunUntil(() => Application.loadedLevelName == "ArenaScene");
+		ArenaScene scene = (ArenaScene)UnityEngine.Object.FindObjectOfType(typeof(ArenaScene));
+		scene.gameObject.AddComponent<UIRoot>();
+		ArenaTop top = Prefab<ArenaTop>();
+		foreach (string button in new[] { "GachaButton", "MatchButton" })
+		{
+			((GameObject)Get(top, button)).AddComponent<UIButton>();
+		}
+		Set(top, "InventorySlot", SlotPrefab());
+		foreach (GameObject glint in ((GameObject[])Get(top, "Kirari0")).Concat((GameObject[])Get(top, "Kirari1")))
+		{
+			glint.AddComponent<TweenAlpha>();
+			glint.AddComponent<TweenPosition>();
+		}
+		ArenaMatch.ArenaMatch match = Prefab<ArenaMatch.ArenaMatch>();
+		GameObject row = (GameObject)Resources.Load("ArenaMatchListItem");
+		row.AddComponent<BoxCollider>();
+		Set(Get(match, "MatchOpponentList"), "m_itemPrefab", row);
+		Set(scene, "Views", new ArenaViewBase[] { top, match, RankingPrefab() });
+		game.RunUntil(() => View<ArenaTop>() != null);
+		return scene;
+	}
+
+	/// <summary>The inventory slot prefab, with the button scale on its background.</summary>
+	static GameObject SlotPrefab()
+	{
+		GameObject slot = (GameObject)Resources.Load("InventorySlot");
+		Component background = (Component)Get(slot.GetComponent<InventorySlot>(), "BackGroundUI");
+		if (background.GetComponent<UIButtonScale>() == null)
+		{
+			background.gameObject.AddComponent<UIButtonScale>();
+		}
+		return slot;
+	}
+
+	/// <summary>The ranking screen: its view with a tab and a sub-view for the ranking and for the awards, and their list rows.</summary>
+	static ArenaMatch.ArenaRanking RankingPrefab()
+	{
+		ArenaMatch.ArenaRanking ranking = Prefab<ArenaMatch.ArenaRanking>();
+		ArenaRankingView view = ((GameObject)Resources.Load("ArenaRankingView")).GetComponent<ArenaRankingView>();
+		view.transform.parent = ranking.transform;
+		Set(ranking, "ArenaRankingViewPrehab", view.gameObject);
+		var tabs = new[] { ArenaRankingTabButton.TabType.Ranking, ArenaRankingTabButton.TabType.Award }.Select(type =>
+		{
+			ArenaRankingTabButton tab = ((GameObject)UnityEngine.Object.Instantiate(Resources.Load("ArenaRankingTabButton"))).GetComponent<ArenaRankingTabButton>();
+			tab.transform.parent = view.transform;
+			Set(tab, "m_arenaTabType", type);
+			return tab;
+		}).ToArray();
+		var subViews = new[] { typeof(ArenaRankingSubViewRanking), typeof(ArenaRankingSubViewAward) }.Select(type =>
+		{
+			ArenaRankingSubView sub = (ArenaRankingSubView)((GameObject)Resources.Load(type.Name)).GetComponent(type);
+			sub.transform.parent = view.transform;
+			sub.gameObject.SetActive(false);
+			Set(sub, "m_parentView", view);
+			return sub;
+		}).ToArray();
+		Set(Get(subViews[0], "ListAdapter"), "ParentView", view);
+		Set(Get(subViews[0], "ListAdapter"), "RankItemPrefab", Resources.Load("ArenaRankingListItemRank"));
+		// An award row: eight item slots, each with its inventory slot.
+		GameObject award = (GameObject)Resources.Load("ArenaRankingListItemAward");
+		award.AddComponent<BoxCollider>();
+		Wire(award.GetComponent<ArenaRankingListItemAward>(), 8);
+		Set(award.GetComponent<ArenaRankingListItemAward>(), "InventorySlot", SlotPrefab());
+		Set(Get(subViews[1], "ListAdapter"), "AwardItemPrefab", award);
+		Set(view, "m_tabs", tabs);
+		Set(view, "m_subViews", subViews);
+		return ranking;
+	}
+
+	/// <summary>A view prefab as its file would hold it: the panel, and each serialized array of widgets filled with one object an element.</summary>
+	internal static T Prefab<T>() where T : ArenaViewBase
+	{
+		T view = ((GameObject)Resources.Load(typeof(T).Name)).GetComponent<T>();
+		view.gameObject.AddComponent<UIPanel>();
+		Wire(view);
+		return view;
+	}
+
+	/// <summary>Fills each serialized array field of widgets (or objects) that is empty or holds nulls, size elements when empty.</summary>
+	internal static void Wire(Component c, int size = 3)
+	{
+		foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+		{
+			Type t = f.FieldType.GetElementType();
+			Array a = f.GetValue(c) as Array;
+			if (t == null || a == null || !(t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t)) || t.IsAbstract)
+			{
+				continue;
+			}
+			if (a.Length == 0)
+			{
+				a = Array.CreateInstance(t, size);
+			}
+			for (int i = 0; i < a.Length; i++)
+			{
+				if (a.GetValue(i) == null)
+				{
+					GameObject go = new GameObject(f.Name + i);
+					go.transform.parent = c.transform;
+					a.SetValue(t == typeof(GameObject) ? go : (object)go.AddComponent(t), i);
+				}
+			}
+			f.SetValue(c, a);
+		}
+	}
+
+	internal static T View<T>() where T : ArenaViewBase
+	{
+		return Engine.AllObjects.Select(o => o.GetComponent<T>()).FirstOrDefault(v => v != null && v.scene != null);
+	}
+
+	internal static string Label(Component c, string field)
+	{
+		return ((UILabel)Get(c, field)).text;
+	}
+
+	internal static JsonNode State(Game game)
+	{
+		return JsonNode.Parse(File.ReadAllText(Path.Combine(game.Server.DataDir, "state.json")));
+	}
+
+	static FieldInfo Field(object o, string field)
+	{
+		for (Type t = o.GetType(); ; t = t.BaseType)
+		{
+			FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
+			if (f != null)
+			{
+				return f;
+			}
+		}
+	}
+
+	internal static object Get(object o, string field)
+	{
+		return Field(o, field).GetValue(o);
+	}
+
+	internal static void Set(object o, string field, object value)
+	{
+		Field(o, field).SetValue(o, value);
+	}
+}
