@@ -1,0 +1,386 @@
+// Stand-in for the game server: the other match modes (special match, raid, friendly and unfriendly matches, championship)
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.Json.Nodes;
+
+namespace GameServer
+{
+    /// <summary>
+    /// State: the top-level "special_match_groups", "raid_groups" and "championships" (each with its
+    /// "phase_schedules"); per user "user_special_match_groups", "user_special_matches",
+    /// "user_raid_bosses", "user_raid_group_results", "friendly_match_results",
+    /// "unfriendly_match_results", "championship_entries" (by schedule id, with the entered team and
+    /// the results) and "match_transaction" (the match begun and not yet saved).
+    /// </summary>
+    static partial class Commands
+    {
+        const int INSUFFICIENT_POINT = 204, INVALID_SCHEDULE = 501, NO_CHAMPIONSHIP_ENTRY = 502,
+            INVALID_ENTRY_TEAM_REGULATION = 508, FRIENDLY_MATCH_COUNT_EXHAUSTED = 1201, USER_TRANSACTION_NOT_FOUND = 1001;
+
+        static partial void AddMatchModes(Dictionary<string, Handler> handlers)
+        {
+            // The Match area owns special_match/get; this smallest version stands until its own is merged.
+            handlers["special_match/get"] = SpecialMatchGet;
+            handlers["special_match/begin_match"] = SpecialMatchBegin;
+            handlers["special_match/save_match"] = SpecialMatchSave;
+            handlers["raid/begin_match"] = RaidBegin;
+            handlers["raid/save_match"] = RaidSave;
+            handlers["raid/get_ranking"] = RaidRanking;
+            foreach (string kind in new[] { "friendly", "unfriendly" })
+            {
+                string results = kind + "_match_results";
+                handlers["training/" + kind + "_match/get_opponents"] = (h, r) => new JsonObject { ["opponents"] = new JsonArray(
+                    Others(h, r).Select(o => (JsonNode)new JsonObject { ["user"] = FriendOf(o.Key, o.Value), ["challenged_at"] = 0 }).ToArray()) };
+                handlers["training/" + kind + "_match/get_results"] = (h, r) => new JsonObject { ["friendly_match_results"] = List(r.Me, results).DeepClone() };
+                handlers["training/" + kind + "_match/get_opponent_team"] = (h, r) => OpponentTeam(h, (int)r.Args["opponent_user_id"]);
+                handlers["training/" + kind + "_match/begin_match"] = (h, r) => UserMatchBegin(h, r, kind);
+                handlers["training/" + kind + "_match/save_match"] = (h, r) => UserMatchSave(h, r, kind);
+            }
+        }
+
+        static int UnixNow(ServerHost h)
+        {
+            return (int)new DateTimeOffset(h.Now).ToUnixTimeSeconds();
+        }
+
+        /// <summary>The rows of a shipped CSV table, each a column name to value map.</summary>
+        static List<Dictionary<string, string>> Table(ServerHost h, string folder, string table)
+        {
+            string own = Path.Combine(h.DataDir, folder, table + ".csv");
+            string file = File.Exists(own) ? own : Path.Combine(AppContext.BaseDirectory, "ServerData", folder, table + ".csv");
+            string[] lines = File.Exists(file) ? File.ReadAllLines(file).Where(l => l.Trim().Length > 0).ToArray() : new string[0];
+            if (lines.Length == 0)
+            {
+                return new List<Dictionary<string, string>>();
+            }
+            string[] names = lines[0].TrimStart('\uFEFF').Split(',');
+            return lines.Skip(1).Select(l => names.Zip(l.Split(','), KeyValuePair.Create).ToDictionary(p => p.Key, p => p.Value)).ToList();
+        }
+
+        static Dictionary<string, string> Row(ServerHost h, string folder, string table, string key, int id)
+        {
+            return Table(h, folder, table).FirstOrDefault(n => n[key] == id.ToString()) ?? throw new ApiError(StatusCode.INVALID_ARGUMENT);
+        }
+
+        static int Constant(ServerHost h, string key)
+        {
+            var row = Table(h, "master", "GameConstants").FirstOrDefault(n => n["key"] == key);
+            return row == null ? 0 : (int)double.Parse(row["value"], System.Globalization.CultureInfo.InvariantCulture);
+        }
+
+        static JsonArray List(JsonObject o, string key)
+        {
+            return (o[key] ??= new JsonArray()).AsArray();
+        }
+
+        /// <summary>
+        /// Takes cost match or training points ("match"/"training"): the client counts a point as
+        /// max minus the points still to come back by X_point_recovers_at, one each RECOVERY_TIME_X_POINT seconds.
+        /// </summary>
+        static void SpendPoint(ServerHost h, JsonObject user, string point, int cost)
+        {
+            int recovery = Constant(h, "RECOVERY_TIME_" + point.ToUpperInvariant() + "_POINT");
+            int max = int.Parse(Row(h, "master", "TeamLevels", "level", (int)user["level"])["max_" + point + "_point"]);
+            int now = UnixNow(h);
+            int at = Math.Max((int)user[point + "_point_recovers_at"], now);
+            int pending = recovery <= 0 ? 0 : (at - now + recovery - 1) / recovery;
+            if (max - pending < cost)
+            {
+                throw new ApiError(INSUFFICIENT_POINT);
+            }
+            user[point + "_point_recovers_at"] = at + cost * recovery;
+        }
+
+        /// <summary>Remembers the match begun; its save must send the same transaction id.</summary>
+        static JsonObject BeginTransaction(ServerHost h, Request r, JsonObject match)
+        {
+            string id = Guid.NewGuid().ToString("N");
+            match["transaction_id"] = id;
+            r.Me["match_transaction"] = match;
+            return new JsonObject { ["user"] = r.Me["user"].DeepClone(), ["transaction_id"] = id };
+        }
+
+        static JsonObject EndTransaction(Request r, string kind)
+        {
+            JsonObject match = r.Me["match_transaction"] as JsonObject;
+            if (match == null || (string)match["kind"] != kind || (string)match["transaction_id"] != (string)r.Args["transaction_id"])
+            {
+                throw new ApiError(USER_TRANSACTION_NOT_FOUND);
+            }
+            r.Me.Remove("match_transaction");
+            return match;
+        }
+
+        /// <summary>The players sent in match_players get their tiredness stored.</summary>
+        static JsonArray SavePlayers(Request r)
+        {
+            foreach (JsonObject sent in (r.Args["match_players"] as JsonArray ?? new JsonArray()).OfType<JsonObject>())
+            {
+                JsonObject p = r.Me["user_players"].AsArray().OfType<JsonObject>().FirstOrDefault(n => (int)n["user_player_id"] == (int)sent["user_player_id"]);
+                if (p != null && sent["tiredness"] != null)
+                {
+                    p["tiredness"] = (int)sent["tiredness"];
+                }
+            }
+            return r.Me["user_players"].DeepClone().AsArray();
+        }
+
+        /// <summary>The groups and draws of the state and the user's progress in them.</summary>
+        static object SpecialMatchGet(ServerHost h, Request r)
+        {
+            JsonObject reply = Pick(h.State, "special_match_groups", "raid_groups", "gachas");
+            foreach (string key in new[] { "user_special_match_groups", "user_special_matches", "user_item_stacks", "user_raid_group_results", "user_raid_bosses" })
+            {
+                reply[key] = List(r.Me, key).DeepClone();
+            }
+            reply["previous_user_raid_group_result"] = r.Me["previous_user_raid_group_result"]?.DeepClone() ?? new JsonObject();
+            return reply;
+        }
+
+        static object SpecialMatchBegin(ServerHost h, Request r)
+        {
+            int id = (int)r.Args["special_match_id"];
+            SpendPoint(h, r.Me["user"].AsObject(), "match", int.Parse(Row(h, "master", "SpecialMatches", "special_match_id", id)["match_point_cost"]));
+            return BeginTransaction(h, r, new JsonObject { ["kind"] = "special", ["special_match_id"] = id });
+        }
+
+        /// <summary>
+        /// A win completes the match (and its group once every match of the group is complete); the
+        /// match's group counts the tickets of SPECIAL_MATCH_WIN_TICKET per win.
+        /// </summary>
+        static object SpecialMatchSave(ServerHost h, Request r)
+        {
+            JsonObject match = EndTransaction(r, "special");
+            int id = (int)match["special_match_id"];
+            var master = Row(h, "master", "SpecialMatches", "special_match_id", id);
+            int groupId = int.Parse(master["special_match_group_id"]);
+            bool win = (int)r.Args["user_score"] > (int)r.Args["opponent_score"];
+            JsonArray matches = List(r.Me, "user_special_matches");
+            JsonObject um = matches.OfType<JsonObject>().FirstOrDefault(n => (int)n["special_match_id"] == id);
+            if (um == null)
+            {
+                matches.Add(um = new JsonObject { ["special_match_group_id"] = groupId, ["special_match_id"] = id, ["complete_flg"] = 0 });
+            }
+            JsonArray groups = List(r.Me, "user_special_match_groups");
+            JsonObject ug = groups.OfType<JsonObject>().FirstOrDefault(n => (int)n["special_match_group_id"] == groupId);
+            if (ug == null)
+            {
+                groups.Add(ug = new JsonObject { ["special_match_group_id"] = groupId, ["complete_flg"] = 0, ["total_ticket"] = 0, ["rank"] = 0 });
+            }
+            if (win)
+            {
+                um["complete_flg"] = 1;
+                ug["total_ticket"] = (int)ug["total_ticket"] + Constant(h, "SPECIAL_MATCH_WIN_TICKET");
+                bool all = Table(h, "master", "SpecialMatches").Where(n => n["special_match_group_id"] == groupId.ToString())
+                    .All(n => matches.OfType<JsonObject>().Any(m => (string)m["special_match_id"].ToString() == n["special_match_id"] && (int)m["complete_flg"] == 1));
+                ug["complete_flg"] = all ? 1 : 0;
+            }
+            return new JsonObject
+            {
+                ["user"] = r.Me["user"].DeepClone(),
+                ["user_players"] = SavePlayers(r),
+                ["special_match_awards"] = new JsonArray(),
+                ["user_raid_boss"] = List(r.Me, "user_raid_bosses").FirstOrDefault()?.DeepClone() ?? new JsonObject(),
+            };
+        }
+
+        static JsonObject RaidBoss(Request r, int userRaidBossId)
+        {
+            return List(r.Me, "user_raid_bosses").OfType<JsonObject>().FirstOrDefault(n => (int)n["user_raid_boss_id"] == userRaidBossId)
+                ?? throw new ApiError(StatusCode.INVALID_ARGUMENT);
+        }
+
+        /// <summary>Takes the match points the client counted (none on a first challenge) and a boost item when one is named.</summary>
+        static object RaidBegin(ServerHost h, Request r)
+        {
+            JsonObject boss = RaidBoss(r, (int)r.Args["user_raid_boss_id"]);
+            SpendPoint(h, r.Me["user"].AsObject(), "match", (int)r.Args["match_point"]);
+            int item = (int?)r.Args["item_id"] ?? 0;
+            if (item > 0)
+            {
+                JsonObject stack = List(r.Me, "user_item_stacks").OfType<JsonObject>().FirstOrDefault(n => (int)n["item_id"] == item && (int)n["cnt"] > 0)
+                    ?? throw new ApiError(126);
+                stack["cnt"] = (int)stack["cnt"] - 1;
+            }
+            JsonObject reply = BeginTransaction(h, r, new JsonObject
+            {
+                ["kind"] = "raid",
+                ["user_raid_boss_id"] = (int)boss["user_raid_boss_id"],
+                ["team_power"] = (int)r.Args["team_power"],
+            });
+            reply["user_item_stacks"] = r.Me["user_item_stacks"].DeepClone();
+            return reply;
+        }
+
+        /// <summary>
+        /// The boss's damage: the team power of the begin times RAID_DAMAGE_MATCH_WIN_RATE or
+        /// _LOSE_RATE percent, plus the clutch times RAID_DAMAGE_CLUTCHTIME_RATE percent, rounded up.
+        /// The damage is the raid point gained, added to the group's total; a boss brought to 0 HP is
+        /// beaten (raid_status 3; 1 is a first challenge, 2 an escape).
+        /// </summary>
+        internal static int RaidDamage(ServerHost h, int teamPower, bool win, int clutch)
+        {
+            int rate = Constant(h, win ? "RAID_DAMAGE_MATCH_WIN_RATE" : "RAID_DAMAGE_MATCH_LOSE_RATE");
+            return (int)Math.Ceiling(teamPower * rate / 100.0) + (int)Math.Ceiling(clutch * Constant(h, "RAID_DAMAGE_CLUTCHTIME_RATE") / 100.0);
+        }
+
+        static object RaidSave(ServerHost h, Request r)
+        {
+            JsonObject match = EndTransaction(r, "raid");
+            JsonObject boss = RaidBoss(r, (int)match["user_raid_boss_id"]);
+            int damage = RaidDamage(h, (int)match["team_power"], (int)r.Args["user_score"] > (int)r.Args["opponent_score"], (int?)r.Args["clutch_time_cnt"] ?? 0);
+            int begin = (int)boss["begin_match_hp"];
+            int hp = Math.Max(begin - damage, 0);
+            boss["begin_match_hp"] = hp;
+            boss["raid_point"] = (int)boss["raid_point"] + begin - hp;
+            boss["raid_status"] = hp == 0 ? 3 : 0;
+            int groupId = (int)boss["raid_group_id"];
+            JsonArray results = List(r.Me, "user_raid_group_results");
+            JsonObject group = results.OfType<JsonObject>().FirstOrDefault(n => (int)n["raid_group_id"] == groupId);
+            if (group == null)
+            {
+                results.Add(group = new JsonObject { ["raid_group_id"] = groupId, ["raid_level"] = (int)boss["level"], ["total_raid_point"] = 0L, ["rank"] = 0 });
+            }
+            group["total_raid_point"] = (long)group["total_raid_point"] + begin - hp;
+            group["rank"] = RaidRanks(h, groupId).FindIndex(n => n.Key == r.Me) + 1;
+            JsonObject result = boss.DeepClone().AsObject();
+            result["begin_match_hp"] = begin;
+            result["save_match_hp"] = hp;
+            result["stats_list"] = new JsonArray(new JsonObject
+            {
+                ["add_damage"] = begin - hp, ["my_score"] = (int)r.Args["user_score"], ["opponent_score"] = (int)r.Args["opponent_score"],
+                ["team_power"] = (int)match["team_power"], ["clutch_time_cnt"] = (int?)r.Args["clutch_time_cnt"] ?? 0,
+            });
+            return new JsonObject
+            {
+                ["user"] = r.Me["user"].DeepClone(),
+                ["user_players"] = SavePlayers(r),
+                ["user_raid_group_result"] = group.DeepClone(),
+                ["user_raid_boss_result"] = result,
+                ["next_user_raid_boss"] = null,
+                ["raid_awards"] = new JsonArray(),
+                ["raid_point_awards"] = new JsonArray(),
+                ["user_item_stacks"] = r.Me["user_item_stacks"].DeepClone(),
+            };
+        }
+
+        /// <summary>The users with a result in the raid group, highest total first.</summary>
+        static List<KeyValuePair<JsonObject, long>> RaidRanks(ServerHost h, int groupId)
+        {
+            return h.State["users"].AsObject()
+                .Select(u => KeyValuePair.Create(u.Value.AsObject(), (u.Value["user_raid_group_results"] as JsonArray)?.OfType<JsonObject>()
+                    .Where(n => (int)n["raid_group_id"] == groupId).Select(n => (long?)(long)n["total_raid_point"]).FirstOrDefault()))
+                .Where(n => n.Value != null).Select(n => KeyValuePair.Create(n.Key, n.Value.Value))
+                .OrderByDescending(n => n.Value).ToList();
+        }
+
+        /// <summary>One page (RAID_RANKING_COUNT_PER_PAGE, 10 without it) of the raid group's ranking; my_ranking_flg 1 opens the caller's page.</summary>
+        static object RaidRanking(ServerHost h, Request r)
+        {
+            var ranks = RaidRanks(h, (int)r.Args["raid_group_id"]);
+            int per = Math.Max(Constant(h, "RAID_RANKING_COUNT_PER_PAGE"), 0);
+            per = per == 0 ? 10 : per;
+            int mine = ranks.FindIndex(n => n.Key == r.Me);
+            int maxPage = Math.Max((ranks.Count + per - 1) / per, 1);
+            int page = (int)r.Args["my_ranking_flg"] == 1 && mine >= 0 ? mine / per + 1 : Math.Clamp((int)r.Args["page"], 1, maxPage);
+            var ranking = ranks.Select((n, i) => (JsonNode)new JsonObject
+            {
+                ["user_id"] = int.Parse(h.State["users"].AsObject().First(u => u.Value == n.Key).Key),
+                ["nickname"] = (string)n.Key["user"]["nickname"],
+                ["original_team_id"] = (int)n.Key["user"]["original_team_id"],
+                ["level"] = (int)n.Key["user"]["level"],
+                ["rank"] = i + 1,
+                ["raid_point"] = n.Value,
+            }).Skip((page - 1) * per).Take(per).ToArray();
+            return new JsonObject
+            {
+                ["max_page"] = maxPage, ["current_page"] = page, ["count_per_page"] = per, ["ranking"] = new JsonArray(ranking),
+                ["my_rank"] = new JsonObject { ["rank"] = mine + 1, ["raid_point"] = mine < 0 ? 0 : ranks[mine].Value },
+            };
+        }
+
+        /// <summary>The state's users other than the caller.</summary>
+        static IEnumerable<KeyValuePair<int, JsonObject>> Others(ServerHost h, Request r)
+        {
+            return h.State["users"].AsObject().Where(u => u.Value != r.Me).Select(u => KeyValuePair.Create(int.Parse(u.Key), u.Value.AsObject()));
+        }
+
+        /// <summary>A user as the client's FriendData.</summary>
+        static JsonObject FriendOf(int id, JsonObject u)
+        {
+            JsonObject team = u["user_teams"][0].AsObject();
+            int key = (int)team["user_player_id1"];
+            JsonObject keyPlayer = u["user_players"].AsArray().OfType<JsonObject>().FirstOrDefault(p => (int)p["user_player_id"] == key);
+            return new JsonObject
+            {
+                ["user_id"] = id,
+                ["nickname"] = (string)u["user"]["nickname"],
+                ["original_team_id"] = (int)u["user"]["original_team_id"],
+                ["level"] = (int)u["user"]["level"],
+                ["key_player_id"] = keyPlayer == null ? 0 : (int)keyPlayer["player_id"],
+                ["main_team_power"] = 0,
+                ["logged_in_at"] = 0,
+            };
+        }
+
+        static JsonObject OtherUser(ServerHost h, int id)
+        {
+            return h.State["users"][id.ToString()] as JsonObject ?? throw new ApiError(StatusCode.USER_NOT_FOUND);
+        }
+
+        /// <summary>The first team of another user and its players (starters and bench).</summary>
+        static JsonObject OpponentTeam(ServerHost h, int id)
+        {
+            JsonObject u = OtherUser(h, id);
+            JsonObject team = u["user_teams"][0].AsObject();
+            var ids = team.Where(p => p.Key.StartsWith("user_player_id")).Select(p => (int)p.Value).Where(n => n > 0).ToHashSet();
+            return new JsonObject
+            {
+                ["opponent_team"] = team.DeepClone(),
+                ["opponent_players"] = new JsonArray(u["user_players"].AsArray().Where(p => ids.Contains((int)p["user_player_id"])).Select(p => p.DeepClone()).ToArray()),
+            };
+        }
+
+        /// <summary>A friendly match takes FRIENDLY_MATCH_TRAINING_POINT training points and one of the day's friendly_match_cnt.</summary>
+        static object UserMatchBegin(ServerHost h, Request r, string kind)
+        {
+            int opponent = (int)r.Args["opponent_user_id"];
+            OtherUser(h, opponent);
+            JsonObject user = r.Me["user"].AsObject();
+            if (kind == "friendly")
+            {
+                if ((int)user["friendly_match_cnt"] >= (int)user["max_friendly_match_cnt"])
+                {
+                    throw new ApiError(FRIENDLY_MATCH_COUNT_EXHAUSTED);
+                }
+                SpendPoint(h, user, "training", Constant(h, "FRIENDLY_MATCH_TRAINING_POINT"));
+                user["friendly_match_cnt"] = (int)user["friendly_match_cnt"] + 1;
+            }
+            return BeginTransaction(h, r, new JsonObject { ["kind"] = kind, ["opponent_user_id"] = opponent });
+        }
+
+        /// <summary>Stores the result (newest first) and counts the win or loss in user_stats; no exp is given.</summary>
+        static object UserMatchSave(ServerHost h, Request r, string kind)
+        {
+            JsonObject match = EndTransaction(r, kind);
+            int mine = (int)r.Args["user_score"], theirs = (int)r.Args["opponent_score"];
+            int opponent = (int)match["opponent_user_id"];
+            List(r.Me, kind + "_match_results").Insert(0, new JsonObject
+            {
+                ["user"] = FriendOf(opponent, OtherUser(h, opponent)),
+                ["user_score"] = mine,
+                ["opponent_score"] = theirs,
+                ["state"] = 0,
+                ["created_at"] = UnixNow(h),
+            });
+            if (kind == "friendly")
+            {
+                string stat = mine > theirs ? "friendly_match_win" : "friendly_match_lose";
+                r.Me["user_stats"][stat] = (int)r.Me["user_stats"][stat] + 1;
+            }
+            return new JsonObject { ["exp"] = 0, ["user"] = r.Me["user"].DeepClone(), ["user_players"] = SavePlayers(r) };
+        }
+    }
+}
