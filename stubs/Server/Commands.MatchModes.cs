@@ -1,7 +1,6 @@
 // Stand-in for the game server: the other match modes (special match, raid, friendly and unfriendly matches, championship)
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
 
@@ -16,13 +15,13 @@ namespace GameServer
     /// </summary>
     static partial class Commands
     {
-        const int INSUFFICIENT_POINT = 204, INVALID_SCHEDULE = 501, NO_CHAMPIONSHIP_ENTRY = 502,
+        const int INVALID_SCHEDULE = 501, NO_CHAMPIONSHIP_ENTRY = 502,
             INVALID_ENTRY_TEAM_REGULATION = 508, FRIENDLY_MATCH_COUNT_EXHAUSTED = 1201, USER_TRANSACTION_NOT_FOUND = 1001;
 
         static partial void AddMatchModes(Dictionary<string, Handler> handlers)
         {
-            // The Match area owns special_match/get; this smallest version stands until its own is merged.
-            handlers["special_match/get"] = SpecialMatchGet;
+            // The Match area's special_match/get answers empty lists; this one answers the state's groups and raid progress.
+            handlers["special_match/get"] = SpecialMatchGetGroups;
             handlers["special_match/begin_match"] = SpecialMatchBegin;
             handlers["special_match/save_match"] = SpecialMatchSave;
             handlers["raid/begin_match"] = RaidBegin;
@@ -45,28 +44,14 @@ namespace GameServer
             return (int)new DateTimeOffset(h.Now).ToUnixTimeSeconds();
         }
 
-        /// <summary>The rows of a shipped CSV table, each a column name to value map.</summary>
-        static List<Dictionary<string, string>> Table(ServerHost h, string folder, string table)
-        {
-            string own = Path.Combine(h.DataDir, folder, table + ".csv");
-            string file = File.Exists(own) ? own : Path.Combine(AppContext.BaseDirectory, "ServerData", folder, table + ".csv");
-            string[] lines = File.Exists(file) ? File.ReadAllLines(file).Where(l => l.Trim().Length > 0).ToArray() : new string[0];
-            if (lines.Length == 0)
-            {
-                return new List<Dictionary<string, string>>();
-            }
-            string[] names = lines[0].TrimStart('\uFEFF').Split(',');
-            return lines.Skip(1).Select(l => names.Zip(l.Split(','), KeyValuePair.Create).ToDictionary(p => p.Key, p => p.Value)).ToList();
-        }
-
         static Dictionary<string, string> Row(ServerHost h, string folder, string table, string key, int id)
         {
-            return Table(h, folder, table).FirstOrDefault(n => n[key] == id.ToString()) ?? throw new ApiError(StatusCode.INVALID_ARGUMENT);
+            return Csv(h, folder, table).FirstOrDefault(n => n[key] == id.ToString()) ?? throw new ApiError(StatusCode.INVALID_ARGUMENT);
         }
 
         static int Constant(ServerHost h, string key)
         {
-            var row = Table(h, "master", "GameConstants").FirstOrDefault(n => n["key"] == key);
+            var row = Csv(h, "master", "GameConstants").FirstOrDefault(n => n["key"] == key);
             return row == null ? 0 : (int)double.Parse(row["value"], System.Globalization.CultureInfo.InvariantCulture);
         }
 
@@ -128,14 +113,14 @@ namespace GameServer
         }
 
         /// <summary>The groups and draws of the state and the user's progress in them.</summary>
-        static object SpecialMatchGet(ServerHost h, Request r)
+        static object SpecialMatchGetGroups(ServerHost h, Request r)
         {
             JsonObject reply = Pick(h.State, "special_match_groups", "raid_groups", "gachas");
             foreach (string key in new[] { "user_special_match_groups", "user_special_matches", "user_item_stacks", "user_raid_group_results", "user_raid_bosses" })
             {
                 reply[key] = List(r.Me, key).DeepClone();
             }
-            reply["previous_user_raid_group_result"] = r.Me["previous_user_raid_group_result"]?.DeepClone() ?? new JsonObject();
+            reply["previous_user_raid_group_result"] = r.Me["previous_user_raid_group_result"]?.DeepClone();
             return reply;
         }
 
@@ -173,7 +158,7 @@ namespace GameServer
             {
                 um["complete_flg"] = 1;
                 ug["total_ticket"] = (int)ug["total_ticket"] + Constant(h, "SPECIAL_MATCH_WIN_TICKET");
-                bool all = Table(h, "master", "SpecialMatches").Where(n => n["special_match_group_id"] == groupId.ToString())
+                bool all = Csv(h, "master", "SpecialMatches").Where(n => n["special_match_group_id"] == groupId.ToString())
                     .All(n => matches.OfType<JsonObject>().Any(m => (string)m["special_match_id"].ToString() == n["special_match_id"] && (int)m["complete_flg"] == 1));
                 ug["complete_flg"] = all ? 1 : 0;
             }
