@@ -19,8 +19,8 @@ public class MatchModesTests
 			game.BootToTop();
 			var scene = OpenSpecialMatch(game, out var groups, out var detail);
 
-			// The group list shows the state's special match group; a touch opens its matches.
-			MatchGroup row = Get<System.Collections.Generic.List<MatchGroup>>(groups, "groupItems")[0];
+			// The group list shows the state's special match group after its raid group; a touch opens its matches.
+			MatchGroup row = Get<System.Collections.Generic.List<MatchGroup>>(groups, "groupItems")[1];
 			Assert.IsType<Network.SpecialMatchGroupData>(row.GroupData);
 			row.OnSelectGroup();
 			game.RunUntil(() => Settled(scene) && detail.gameObject.activeSelf);
@@ -38,7 +38,65 @@ public class MatchModesTests
 		}
 	}
 
-	/// <summary>Opens the special match scene from the top as the menu does, with the group list and match detail views wired.</summary>
+	[Fact]
+	public void ARaidBossIsChallengedWithTheTeamAtTheMatchPointsItsRaritiesCost()
+	{
+		using (var game = new Game())
+		{
+			game.BootToTop();
+			var scene = OpenSpecialMatch(game, out var groups, out var detail);
+			// The raid group is listed first, for the user has a result in it.
+			MatchGroup row = Get<System.Collections.Generic.List<MatchGroup>>(groups, "groupItems")[0];
+			Assert.IsType<Network.RaidGroupData>(row.GroupData);
+			row.OnSelectGroup();
+			game.RunUntil(() => Settled(scene) && detail.gameObject.activeSelf);
+			Assert.Equal("5000/5000", Get<UILabel>(detail, "raidHp").text);
+			var state = GameStateManager.Instance;
+			// Base 2 plus 10% of the team's rarity sum (ten), rounded down.
+			Assert.Equal(3, state.RaidCost);
+
+			detail.OnClickRaidStart();
+			game.RunUntil(() => state.TransactionId != null);
+			// The points come back one each 300 seconds: three to come.
+			Assert.InRange((int)SavedUser(game)["user"]["match_point_recovers_at"] - DateTimeOffset.UtcNow.ToUnixTimeSeconds(), 601, 900);
+			Assert.Equal(1, state.SpecialMatchId);
+			Assert.Equal(new[] { 1007, 1002, 1003, 1004, 1005 }, state.OpponentPlayers.Select(p => p.player_id));
+			var match = SavedUser(game)["match_transaction"];
+			Assert.Equal("raid", (string)match["kind"]);
+			Assert.Equal(state.RaidBaseTotalPower, (int)match["team_power"]);
+		}
+	}
+
+	[Fact]
+	public void TheRaidRankingListsTheUsersByTheirRaidPointsAPageAtATime()
+	{
+		using (var game = new Game())
+		{
+			game.BootToTop();
+			var scene = OpenSpecialMatch(game, out var groups, out var detail);
+			var ranking = (RaidRankingView)Get<MatchViewBase[]>(scene, "views")[2];
+			var top = Get<RaidRankingSubViewRanking>(ranking, "m_subViewTopRank");
+			var adapter = Get<RaidRankingListAdapter>(top, "m_listAdapter");
+			Get<System.Collections.Generic.List<MatchGroup>>(groups, "groupItems")[0].OnSelectGroup();
+			game.RunUntil(() => Settled(scene) && detail.gameObject.activeSelf);
+
+			detail.OnRanking();
+			game.RunUntil(() => Settled(scene) && !top.IsBusy && adapter.ItemCount > 0);
+			// One user a page: the other user's 1200 points lead; the player is unranked at 0 behind.
+			Assert.Equal("1", Get<UILabel>(top, "m_pageNum").text);
+			Assert.Equal("Bay Comets", Get<UILabel>(adapter.GetListContent(0).GetComponentInChildren<RaidRankingListItemRank>(), "m_OwnerName").text);
+			Assert.Equal(2, ranking.m_lastMyRank);
+			Assert.True(Get<GameObject>(top, "m_groupNextButton").activeSelf);
+
+			top.OnPageNext();
+			game.RunUntil(() => !top.IsBusy);
+			Assert.Equal("2", Get<UILabel>(top, "m_pageNum").text);
+			Assert.Equal("Harbour Owls", Get<UILabel>(adapter.GetListContent(0).GetComponentInChildren<RaidRankingListItemRank>(), "m_OwnerName").text);
+			Assert.False(Get<GameObject>(top, "m_groupNextButton").activeSelf);
+		}
+	}
+
+	/// <summary>Opens the special match scene from the top as the menu does, with the group list, match detail and raid ranking views wired.</summary>
 	internal static SpecialMatchScene OpenSpecialMatch(Game game, out MatchGroupView groups, out MatchDetailView detail)
 	{
 		GotoScene(game, GameScene.SpecialMatch);
@@ -48,7 +106,9 @@ public class MatchModesTests
 		detail = Part<MatchDetailView>();
 		Set(groups, "groupPrefab", Resources.Load("MatchGroup"));
 		Set(detail, "matchItemPrefab", Resources.Load("MatchItem"));
-		Set(scene, "views", new MatchViewBase[] { groups, detail });
+		var ranking = Part<RaidRankingView>();
+		Set(Get<RaidRankingListAdapter>(Get<RaidRankingSubViewRanking>(ranking, "m_subViewTopRank"), "m_listAdapter"), "m_rankItemPrefab", Resources.Load("RaidRankingListItemRank"));
+		Set(scene, "views", new MatchViewBase[] { groups, detail, ranking });
 		Set(scene, "currentView", groups);
 		var list = groups;
 		// The scene is ready once its first view is set up and its fade in is over.

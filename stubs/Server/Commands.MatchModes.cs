@@ -261,12 +261,11 @@ namespace GameServer
                 .OrderByDescending(n => n.Value).ToList();
         }
 
-        /// <summary>One page (RAID_RANKING_COUNT_PER_PAGE, 10 without it) of the raid group's ranking; my_ranking_flg 1 opens the caller's page.</summary>
+        /// <summary>One page ("raid_ranking_per_page" of the state, 10 without it) of the raid group's ranking; my_ranking_flg 1 opens the caller's page.</summary>
         static object RaidRanking(ServerHost h, Request r)
         {
             var ranks = RaidRanks(h, (int)r.Args["raid_group_id"]);
-            int per = Math.Max(Constant(h, "RAID_RANKING_COUNT_PER_PAGE"), 0);
-            per = per == 0 ? 10 : per;
+            int per = Math.Max((int?)h.State["raid_ranking_per_page"] ?? 10, 1);
             int mine = ranks.FindIndex(n => n.Key == r.Me);
             int maxPage = Math.Max((ranks.Count + per - 1) / per, 1);
             int page = (int)r.Args["my_ranking_flg"] == 1 && mine >= 0 ? mine / per + 1 : Math.Clamp((int)r.Args["page"], 1, maxPage);
