@@ -84,7 +84,7 @@ public class MatchModesTests
 			game.RunUntil(() => Settled(scene) && !top.IsBusy && adapter.ItemCount > 0);
 			// One user a page: the other user's 1200 points lead; the player is unranked at 0 behind.
 			Assert.Equal("1", Get<UILabel>(top, "m_pageNum").text);
-			Assert.Equal("Bay Comets", Get<UILabel>(adapter.GetListContent(0).GetComponentInChildren<RaidRankingListItemRank>(), "m_OwnerName").text);
+			Assert.Equal("River Foxes", Get<UILabel>(adapter.GetListContent(0).GetComponentInChildren<RaidRankingListItemRank>(), "m_OwnerName").text);
 			Assert.Equal(2, ranking.m_lastMyRank);
 			Assert.True(Get<GameObject>(top, "m_groupNextButton").activeSelf);
 

@@ -23,36 +23,15 @@ namespace GameServer
             handlers["accessory/shoes_enhance"] = ShoesEnhance;
         }
 
-        /// <summary>The rows of a master or operation CSV table, each by column name (plain commas, no quotes).</summary>
-        internal static List<Dictionary<string, string>> Table(ServerHost h, string folder, string table)
-        {
-            string file = Path.Combine(h.Source(folder), table + ".csv");
-            if (!File.Exists(file))
-            {
-                return new List<Dictionary<string, string>>();
-            }
-            string[] lines = File.ReadAllLines(file).Where(l => l.Trim().Length > 0).ToArray();
-            string[] header = lines[0].Split(',');
-            return lines.Skip(1).Select(l => l.Split(','))
-                .Select(cells => header.Select((name, i) => KeyValuePair.Create(name, i < cells.Length ? cells[i] : "")).ToDictionary(p => p.Key, p => p.Value))
-                .ToList();
-        }
-
         /// <summary>The row of a table whose first column is id (ApiError INVALID_ARGUMENT when there is none).</summary>
         internal static Dictionary<string, string> Row(ServerHost h, string table, object id)
         {
-            return Table(h, "master", table).FirstOrDefault(r => r.Values.First() == id.ToString()) ?? throw new ApiError(StatusCode.INVALID_ARGUMENT);
-        }
-
-        static int Int(Dictionary<string, string> row, string column)
-        {
-            int value;
-            return row.TryGetValue(column, out string cell) && int.TryParse(cell, out value) ? value : 0;
+            return Csv(h, "master", table).FirstOrDefault(r => r.Values.First() == id.ToString()) ?? throw new ApiError(StatusCode.INVALID_ARGUMENT);
         }
 
         static string Text(ServerHost h, string table, object key)
         {
-            return Table(h, "master", table).Where(r => r["key"] == key.ToString()).Select(r => r["text"]).FirstOrDefault() ?? "";
+            return Csv(h, "master", table).Where(r => r["key"] == key.ToString()).Select(r => r["text"]).FirstOrDefault() ?? "";
         }
 
         static void AddTeamPoint(JsonObject u, int points)

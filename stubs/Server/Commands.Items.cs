@@ -18,7 +18,7 @@ namespace GameServer
         const int PayIapPoint = 1, PayTeamPoint = 2, PayTicket = 3;
 
         const int NOT_ENOUGH_POINT = 404, INVALID_DRAFT_GROUP = 401, INVALID_REQUEST_PRICE = 402,
-            INSUFFICIENT_ITEM_CNT = 803, ITEM_NOT_FOUND = 804, ITEM_UNAVAILABLE = 807, ITEM_EXPIRED = 808, USER_ITEM_NOT_FOUND = 801, GACHA_NOT_OPEN = 1801;
+            ITEM_NOT_FOUND = 804, ITEM_UNAVAILABLE = 807, USER_ITEM_NOT_FOUND = 801, GACHA_NOT_OPEN = 1801;
 
         static readonly Random Dice = new Random();
 
@@ -31,8 +31,6 @@ namespace GameServer
                 e => (int)e["gacha_type"] == (int)r.Args["gacha_type"]);
             handlers["gacha/play"] = GachaPlay;
             handlers["user_item_stack/get_list"] = (h, r) => new JsonObject { ["user_item_stacks"] = List(r.Me, "user_item_stacks").DeepClone() };
-            // Match area's command, in its smallest form until theirs is merged: the point the item's effect names back to full.
-            handlers["user_item_stack/recover_point_by_item"] = RecoverPointByItem;
             handlers["user_item_stack/add_exp_by_item"] = (h, r) => UsePlayerItem(h, r, false);
             handlers["user_item_stack/level_up_by_item"] = (h, r) => UsePlayerItem(h, r, true);
         }
@@ -40,26 +38,6 @@ namespace GameServer
         static long Unix(ServerHost h)
         {
             return new DateTimeOffset(h.Now).ToUnixTimeSeconds();
-        }
-
-        /// <summary>The user's list under key, made when missing.</summary>
-        static JsonArray List(JsonObject o, string key)
-        {
-            return (o[key] ??= new JsonArray()).AsArray();
-        }
-
-        /// <summary>The rows of a shipped CSV table, each a column-name to text map.</summary>
-        static List<Dictionary<string, string>> Csv(ServerHost h, string folder, string table)
-        {
-            string file = Path.Combine(h.Source(folder), table + ".csv");
-            string[] lines = File.Exists(file) ? File.ReadAllLines(file).Where(l => l.Trim().Length > 0).ToArray() : new string[0];
-            if (lines.Length == 0)
-            {
-                return new List<Dictionary<string, string>>();
-            }
-            string[] head = lines[0].TrimStart('\uFEFF').Split(',');
-            return lines.Skip(1).Select(l => l.Split(',')).Select(v => head.Select((c, i) => KeyValuePair.Create(c, i < v.Length ? v[i] : ""))
-                .ToDictionary(p => p.Key, p => p.Value)).ToList();
         }
 
         /// <summary>One page (newest first, 10 a page) of the user's history list.</summary>
@@ -197,24 +175,6 @@ namespace GameServer
         static JsonObject StackAfter(JsonObject u, int itemId)
         {
             return Stack(u, itemId)?.DeepClone().AsObject() ?? new JsonObject { ["item_id"] = itemId, ["cnt"] = 0, ["expires_at"] = 0 };
-        }
-
-        /// <summary>One item of a point-recovery effect (match 20, training 21, friendly-match letter 23: to the maximum).</summary>
-        static object RecoverPointByItem(ServerHost h, Request r)
-        {
-            JsonObject u = r.Me;
-            int itemId = (int)r.Args["item_id"];
-            int effect = int.Parse(ItemRow(h, itemId)["effect_id"]);
-            TakeItem(h, u, itemId, 1);
-            JsonObject user = u["user"].AsObject();
-            switch (effect)
-            {
-                case 20: user["match_point"] = (int)user["max_match_point"]; break;
-                case 21: user["training_point"] = (int)user["max_training_point"]; break;
-                case 23: user["friendly_match_cnt"] = (int)user["max_friendly_match_cnt"]; break;
-                default: throw new ApiError(ITEM_UNAVAILABLE);
-            }
-            return new JsonObject { ["user"] = user.DeepClone(), ["user_item_stack"] = StackAfter(u, itemId) };
         }
 
         /// <summary>

@@ -19,6 +19,9 @@ namespace GameServer
         const int INSUFFICIENT_POINT = 204, POINT_ALREADY_FULL = 205, INVALID_MATCH_SCORE = 504,
             INSUFFICIENT_ITEM_CNT = 803, ITEM_EXPIRED = 808;
 
+        /// <summary>The effect_id of the item that gives back the day's friendly matches.</summary>
+        const int FriendlyMatchLetter = 23;
+
         static partial void AddMatch(Dictionary<string, Handler> handlers)
         {
             handlers["special_match/get"] = SpecialMatchGet;
@@ -26,25 +29,6 @@ namespace GameServer
             handlers["normal_match/begin_match"] = NormalMatchBegin;
             handlers["normal_match/save_match"] = NormalMatchSave;
             handlers["user_item_stack/recover_point_by_item"] = RecoverPointByItem;
-        }
-
-        /// <summary>The rows of a master or operation CSV file as column -> value.</summary>
-        internal static List<Dictionary<string, string>> Csv(ServerHost h, string folder, string table)
-        {
-            string file = Path.Combine(h.Source(folder), table + ".csv");
-            if (!File.Exists(file))
-            {
-                return new List<Dictionary<string, string>>();
-            }
-            string[] lines = File.ReadAllLines(file).Where(l => l.Trim().Length > 0).ToArray();
-            string[] head = lines[0].TrimStart('\uFEFF').Split(',');
-            return lines.Skip(1).Select(l => l.Split(',')).Select(v => head.Select((c, i) => KeyValuePair.Create(c, i < v.Length ? v[i] : ""))
-                .ToDictionary(p => p.Key, p => p.Value)).ToList();
-        }
-
-        static int Int(Dictionary<string, string> row, string column)
-        {
-            return int.Parse(row[column]);
         }
 
         static JsonObject NormalMatchState(JsonObject me)
@@ -250,12 +234,19 @@ namespace GameServer
             {
                 throw new ApiError(ITEM_EXPIRED);
             }
-            if (points >= max)
+            var item = Csv(h, "master", "Items").First(i => Int(i, "item_id") == itemId);
+            if (Int(item, "effect_id") == FriendlyMatchLetter)
+            {
+                user["friendly_match_cnt"] = (int)user["max_friendly_match_cnt"];
+            }
+            else if (points >= max)
             {
                 throw new ApiError(POINT_ALREADY_FULL);
             }
-            var item = Csv(h, "master", "Items").First(i => Int(i, "item_id") == itemId);
-            SetMatchPoints(user, Math.Min(points + Int(item, "effect_value"), max), max, now, step);
+            else
+            {
+                SetMatchPoints(user, Math.Min(points + Int(item, "effect_value"), max), max, now, step);
+            }
             stack["cnt"] = (int)stack["cnt"] - 1;
             return new JsonObject { ["user"] = user.DeepClone(), ["user_item_stack"] = stack.DeepClone() };
         }

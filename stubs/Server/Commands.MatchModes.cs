@@ -55,11 +55,6 @@ namespace GameServer
             return row == null ? 0 : (int)double.Parse(row["value"], System.Globalization.CultureInfo.InvariantCulture);
         }
 
-        static JsonArray List(JsonObject o, string key)
-        {
-            return (o[key] ??= new JsonArray()).AsArray();
-        }
-
         /// <summary>
         /// Takes cost match or training points ("match"/"training"): the client counts a point as
         /// max minus the points still to come back by X_point_recovers_at, one each RECOVERY_TIME_X_POINT seconds.

@@ -1,6 +1,7 @@
 // Stand-in for the game server: the API commands (Network.Command paths), each a small handler over the JSON state
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
 
@@ -81,6 +82,32 @@ namespace GameServer
         static JsonObject Pick(JsonObject o, params string[] names)
         {
             return new JsonObject(names.Select(n => KeyValuePair.Create(n, o[n]?.DeepClone())));
+        }
+
+        /// <summary>The rows of a master or operation CSV file as column -> value.</summary>
+        internal static List<Dictionary<string, string>> Csv(ServerHost h, string folder, string table)
+        {
+            string file = Path.Combine(h.Source(folder), table + ".csv");
+            if (!File.Exists(file))
+            {
+                return new List<Dictionary<string, string>>();
+            }
+            string[] lines = File.ReadAllLines(file).Where(l => l.Trim().Length > 0).ToArray();
+            string[] head = lines[0].TrimStart('\uFEFF').Split(',');
+            return lines.Skip(1).Select(l => l.Split(',')).Select(v => head.Select((c, i) => KeyValuePair.Create(c, i < v.Length ? v[i] : ""))
+                .ToDictionary(p => p.Key, p => p.Value)).ToList();
+        }
+
+        static int Int(Dictionary<string, string> row, string column)
+        {
+            int value;
+            return row.TryGetValue(column, out string cell) && int.TryParse(cell, out value) ? value : 0;
+        }
+
+        /// <summary>The list under key, made when missing.</summary>
+        static JsonArray List(JsonObject o, string key)
+        {
+            return (o[key] ??= new JsonArray()).AsArray();
         }
 
         static int Next(ServerHost h, string counter)
