@@ -25,7 +25,58 @@ public class MatchTests
 			game.RunUntil(() => Application.loadedLevelName == "TeamScene");
 			Assert.Equal(101, GameStateManager.Instance.NormalMatchId);
 			Assert.Equal(MatchType.NormalMatch, TeamUtility._MatchType);
+
+			// The team screen's start button: the match begins and the first quarter is decided.
+			TeamScene team = OpenTeamScreen(game);
+			PressStart(team);
+			game.RunUntil(() => Application.loadedLevelName == "MatchScene");
 		}
+	}
+
+	/// <summary>The team screen in match mode with the wiring its scene file gives, once it has set itself up.</summary>
+	internal static TeamScene OpenTeamScreen(Game game)
+	{
+		game.RunUntil(() => Application.loadedLevelName == "TeamScene");
+		var team = (TeamScene)Object.FindObjectOfType(typeof(TeamScene));
+		Parts<GameObject>(team, "mKillerPlayerEffects", 10);
+		Parts<GameObject>(team, "mComboEffects", 10);
+		Set(team, "SearchWindowObject", Spawn<SearchPopupGroup>().gameObject);
+		Set(team, "RecommendWindowObject", Spawn<RecommendMemberSetting>().gameObject);
+		// Each button and its label sit in a group of their own, which the screen shows and hides.
+		foreach (string field in new[] { "RightButton", "CenterButton", "LeftButton" })
+		{
+			var button = (Component)Get(team, field);
+			var label = (Component)Get(team, field + "Label");
+			var group = new GameObject(field + "Group");
+			group.transform.parent = team.transform;
+			button.transform.parent = group.transform;
+			label.transform.parent = group.transform;
+		}
+		var organization = (GameOrganization)Get(team, "m_gameOrganization");
+		Part<UILabel>(((UIButton)Get(organization, "RightButton")).gameObject);
+		var popUp = (PopUpGroupAccess)Get(organization, "PopUpGroup");
+		foreach (string button in new[] { "Ok_Button", "Cancel_Button" })
+		{
+			Part<TweenButtonCustom>(((UIButton)popUp.GetType().GetProperty(button).GetValue(popUp)).gameObject);
+		}
+		var drawData = Spawn<PlayerDrawData>();
+		((UISprite)Get(drawData, "TacticsIcon")).gameObject.AddComponent<TweenAlpha>();
+		Set(organization.TeamPlayerSetting, "m_dataObjPrefab", drawData.gameObject);
+		var names = (TeamNameAndScore)Get(organization, "TeamNameAndScoreAccess");
+		Parts<UITexture>(names, "LogoArray", 2);
+		Parts<UILabel>(names, "TeamNameArray", 2);
+		Parts<UILabel>(names, "UserNameArray", 2);
+		Parts<UISprite>(names, "UserScore", 3);
+		Parts<UISprite>(names, "PartnerScore", 3);
+		Parts<GameObject>(names, "ActiveAccessObj", 3);
+		game.RunUntil(() => (bool)Get(team, "m_isRunEnd"));
+		return team;
+	}
+
+	/// <summary>A touch on the team screen's right (start / next) button.</summary>
+	internal static void PressStart(TeamScene team)
+	{
+		EventDelegate.Execute(((TweenButtonCustom)Get(team, "RightButton")).onFinish);
 	}
 
 	/// <summary>Opens the special-match scene from the menu with the wiring its scene file gives, up to the world map's first stage list.</summary>
@@ -63,7 +114,32 @@ public class MatchTests
 	/// <summary>A live copy of the prefab named after the class, with the parts its file gives.</summary>
 	internal static T Spawn<T>() where T : Component
 	{
-		return ((GameObject)Object.Instantiate(Resources.Load(typeof(T).Name))).GetComponent<T>();
+		return (T)Spawn(typeof(T));
+	}
+
+	static Component Spawn(System.Type type)
+	{
+		var prefab = (GameObject)Resources.Load(type.Name);
+		return prefab != null ? ((GameObject)Object.Instantiate(prefab)).GetComponent(type) : new GameObject(type.Name).AddComponent(type);
+	}
+
+	/// <summary>A child object of parent with a T, as a scene file gives it.</summary>
+	internal static T Part<T>(GameObject parent) where T : Component
+	{
+		T part = Spawn<T>();
+		part.transform.parent = parent.transform;
+		return part;
+	}
+
+	/// <summary>An array field of o given n new objects (GameObjects or components).</summary>
+	internal static void Parts<T>(object o, string field, int n) where T : Object
+	{
+		var parts = new T[n];
+		for (int i = 0; i < n; i++)
+		{
+			parts[i] = typeof(T) == typeof(GameObject) ? (T)(Object)new GameObject(field + i) : (T)(Object)Spawn(typeof(T));
+		}
+		Set(o, field, parts);
 	}
 
 	internal static string Label(object o, string field)
