@@ -29,7 +29,69 @@ public class MatchTests
 			// The team screen's start button: the match begins and the first quarter is decided.
 			TeamScene team = OpenTeamScreen(game);
 			PressStart(team);
+			int quarters = PlayToTheEnd(game);
+			Assert.Equal("SpecialMatchScene", Application.loadedLevelName);
+
+			// Back in the special-match scene: the save, then the result view.
+			var scene = (SpecialMatchScene)Object.FindObjectOfType(typeof(SpecialMatchScene));
+			ResultView result = (ResultView)Get(scene, "resultview");
+			var quarterLabels = new List<UILabel[]>();
+			foreach (bool owner in new[] { true, false })
+			{
+				var side = Part<ResultItem.TeamItem>(result.gameObject);
+				Set(side, "isOwner", owner);
+				var points = (ResultItem.QuaterPoints)Get(side, "m_quaterPointsItem");
+				Parts<UILabel>(points, "m_scoreLabels", 5);
+				quarterLabels.Add(points.m_scoreLabels);
+			}
+			result.m_PlayerItemPrefab = Spawn<ResultItem.PlayerResultInfo>().gameObject;
+			game.RunUntil(() => result.gameObject.activeSelf && GameStateManager.Instance.SaveMatchResponse != null);
+			var state = GameStateManager.Instance;
+			int user = state.UserScore, opponent = state.OpponentScore;
+			Assert.Equal(user, state.UserQuarterPoint.Sum());
+			Assert.Equal(opponent, state.OpponentQuarterPoint.Sum());
+			Assert.Equal(state.UserQuarterPoint.Select(p => p.ToString()), quarterLabels[0].Select(l => l.text));
+			Assert.Equal(state.OpponentQuarterPoint.Select(p => p.ToString()), quarterLabels[1].Select(l => l.text));
+			// One row a player of the team, with the level reached.
+			var rows = result.m_grid.GetComponentsInChildren<ResultItem.PlayerResultInfo>();
+			int[] ids = TeamUtility.GetTeamMemberArray(state.UserTeams.Value[0], UserTeamCategory.All).Where(id => id > 0).ToArray();
+			Assert.Equal(ids.Select(id => state.UserPlayers.Value.First(p => p.user_player_id == id).level.ToString()), rows.Select(r => ((UILabel)Get(r, "m_levelLabel")).text));
+			JsonNode saved = State(game)["users"]["1"];
+			JsonNode last = saved["normal_match"]["last_result"];
+			Assert.Equal(101, (int)last["normal_match_id"]);
+			Assert.Equal(user, (int)last["user_score"]);
+			Assert.Equal(opponent, (int)last["opponent_score"]);
+			Assert.Equal(user > opponent ? 1 : 0, saved["normal_match"]["matches"].AsArray().Count(m => (int)m["normal_match_id"] == 101 && (int)m["complete_flg"] == 1));
+			Assert.Equal(user > opponent, scene.NormalMatchWin);
+			// Each player who played took 10 EXP (five on court each quarter): a level 1 normal player needs 10 for level 2.
+			var players = state.UserPlayers.Value.Where(p => state.UserPlayers.PrevValue.Any(b => b.user_player_id == p.user_player_id)).ToList();
+			int[] gains = players.Select(p => p.exp_total - state.UserPlayers.PrevValue.First(b => b.user_player_id == p.user_player_id).exp_total).ToArray();
+			Assert.All(gains, g => Assert.Contains(g, new[] { 0, 10 }));
+			Assert.True(gains.Count(g => g == 10) >= 5);
+			Assert.All(players.Where((p, i) => p.rarity_id == 11 && gains[i] == 10), p => Assert.Equal(2, p.level));
+			Assert.Equal(state.UserPlayers.Value.Select(p => p.level), saved["user_players"].AsArray().Select(p => (int)p["level"]));
+			Assert.Equal(10, (int)saved["user"]["exp"]);
+			// A win gives the stage's awards (a player and an item) once.
+			Assert.Equal(user > opponent ? 8 : 7, state.UserPlayers.Value.Count);
+			Assert.Equal(user > opponent ? 1 : 0, saved["user_item_stacks"].AsArray().Where(i => (int)i["item_id"] == 2).Sum(i => (int)i["cnt"]));
+
+		}
+	}
+
+	/// <summary>From the first quarter's match scene: each quarter's scene, back to the team screen and its next button, until the match ends in the mode's scene. The quarters played.</summary>
+	internal static int PlayToTheEnd(Game game)
+	{
+		int quarters = 0;
+		while (true)
+		{
 			game.RunUntil(() => Application.loadedLevelName == "MatchScene");
+			quarters++;
+			game.RunUntil(() => Application.loadedLevelName != "MatchScene");
+			if (Application.loadedLevelName != "TeamScene")
+			{
+				return quarters;
+			}
+			PressStart(OpenTeamScreen(game));
 		}
 	}
 
