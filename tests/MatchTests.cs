@@ -35,6 +35,7 @@ public class MatchTests
 			// Back in the special-match scene: the save, then the result view.
 			var scene = (SpecialMatchScene)Object.FindObjectOfType(typeof(SpecialMatchScene));
 			ResultView result = (ResultView)Get(scene, "resultview");
+			NormalMatchWorldView world2 = WireWorldMap(scene);
 			var quarterLabels = new List<UILabel[]>();
 			foreach (bool owner in new[] { true, false })
 			{
@@ -45,6 +46,7 @@ public class MatchTests
 				quarterLabels.Add(points.m_scoreLabels);
 			}
 			result.m_PlayerItemPrefab = Spawn<ResultItem.PlayerResultInfo>().gameObject;
+			EventDelegate.Add(result.m_effect.onFinished, result.OnEffectCompleted);
 			game.RunUntil(() => result.gameObject.activeSelf && GameStateManager.Instance.SaveMatchResponse != null);
 			var state = GameStateManager.Instance;
 			int user = state.UserScore, opponent = state.OpponentScore;
@@ -74,6 +76,17 @@ public class MatchTests
 			// A win gives the stage's awards (a player and an item) once.
 			Assert.Equal(user > opponent ? 8 : 7, state.UserPlayers.Value.Count);
 			Assert.Equal(user > opponent ? 1 : 0, saved["user_item_stacks"].AsArray().Where(i => (int)i["item_id"] == 2).Sum(i => (int)i["cnt"]));
+
+			// Closing the result goes back to the world map, read again from the server.
+			// A touch each second: the effect, the award and level-up windows, then the close itself.
+			for (int touch = 0; touch < 10 && result.gameObject.activeSelf; touch++)
+			{
+				scene.CloseResultView();
+				Engine.RunUntil(() => !result.gameObject.activeSelf, 30);
+			}
+			Assert.False(result.gameObject.activeSelf);
+			game.RunUntil(() => GrandMenuManager.Instance.BackCallback != null && !FadeManager.Instance.IsRunning);
+			Assert.Equal(user > opponent, ((Dictionary<int, NormalMatchStage>)Get(world2, "m_StagesByNormalMatchId"))[102].UnlockedFlag);
 
 		}
 	}
@@ -149,6 +162,15 @@ public class MatchTests
 		GameStateManager.Instance.GotoSceneFromMenu(GameScene.SpecialMatch);
 		game.RunUntil(() => Application.loadedLevelName == "SpecialMatchScene");
 		var scene = (SpecialMatchScene)Object.FindObjectOfType(typeof(SpecialMatchScene));
+		var world = WireWorldMap(scene);
+		// Until the screen has faded in (a touch gets through).
+		game.RunUntil(() => GrandMenuManager.Instance.BackCallback != null && !FadeManager.Instance.IsRunning);
+		return world;
+	}
+
+	/// <summary>The special-match scene's world map view (its default view) with the parts its prefab gives.</summary>
+	internal static NormalMatchWorldView WireWorldMap(SpecialMatchScene scene)
+	{
 		var world = Spawn<NormalMatchWorldView>();
 		Set(scene, "views", new MatchViewBase[] { world });
 		Set(scene, "currentView", world);
@@ -168,8 +190,6 @@ public class MatchTests
 		var ranks = (DropDownList)Get(world, "m_RankDropDownList");
 		Set(ranks, "ListItem", Spawn<DropDownListItem>().gameObject);
 		((UISprite)Get(ranks, "touchDicision")).gameObject.AddComponent<BoxCollider>();
-		// Until the screen has faded in (a touch gets through).
-		game.RunUntil(() => GrandMenuManager.Instance.BackCallback != null && !FadeManager.Instance.IsRunning);
 		return world;
 	}
 
