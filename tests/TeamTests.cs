@@ -68,6 +68,28 @@ public class TeamTests
 	}
 
 	[Fact]
+	public void APlayersDetailButtonOpensHisDetailAndBackClosesIt()
+	{
+		using (var game = new Game())
+		{
+			TeamScene scene = OpenTeamScene(game);
+
+			Click("button_7");
+			PlayerDetail detail = null;
+			game.RunUntil(() => (detail = Engine.AllObjects.Select(o => o.GetComponent<PlayerDetail>()).FirstOrDefault(d => d != null && d.IsCreateEnd)) != null);
+			Assert.Equal("Cheung Yat Long", ((UILabel)Get(Get(detail, "NameGroup"), "PlayerNameLabel")).text);
+			var status = (UILabel[])Get(Get(detail, "ParamGroup"), "StatusValueLabelArray");
+			Assert.All(status, label => Assert.NotEqual("", label.text));
+			Assert.Equal(3 * 21, ((UISprite)Get(Get(detail, "NameGroup"), "RaritySprite")).width);
+			Assert.False(((GameObject)Get(scene, "TeamMemberGroup")).activeSelf);
+
+			scene.BackStep();
+			Assert.False(detail.gameObject.activeSelf);
+			Assert.True(((GameObject)Get(scene, "TeamMemberGroup")).activeSelf);
+		}
+	}
+
+	[Fact]
 	public void ATeamSlotIsSavedLoadedOverAChangedLineUpAndDeleted()
 	{
 		using (var game = new Game())
@@ -189,6 +211,12 @@ public class TeamTests
 		Set(scene, "TacticsWindowObject", tactics);
 		Set(scene, "SearchWindowObject", Under((GameObject)UnityEngine.Object.Instantiate(Prefab<SearchPopupGroup>()), Child<UIPanel>(scene).transform));
 		Child<TweenButtonCustom>(popup.Cancel_Button);
+		// The member list's rows, each with its detail button bound as in the row prefab; the detail view's prefab.
+		var row = RowPrefab<MemberListItem>();
+		var pushButton = (UIButton)Get(row.GetComponent<MemberListItem>(), "PushButton");
+		pushButton.onClick.Add(new EventDelegate(row.GetComponent<MemberListItem>(), "OnPush"));
+		Set(Get(scene, "m_memberList"), "m_itemPrefab", row);
+		Set(organization, "PlayerDetailsPrefab", DetailPrefab());
 		game.RunUntil(() => (bool)Get(scene, "m_isRunEnd"));
 		return scene;
 	}
@@ -203,6 +231,26 @@ public class TeamTests
 	{
 		go.transform.parent = parent;
 		return go;
+	}
+
+	/// <summary>The player detail view's prefab, with the rows of icons and labels its groups fill.</summary>
+	internal static GameObject DetailPrefab()
+	{
+		var prefab = Prefab<PlayerDetail>();
+		var detail = prefab.GetComponent<PlayerDetail>();
+		var names = Get(detail, "NameGroup");
+		Set(names, "SubPositionIconArray", Children<UISprite>(names, 4));
+		Set(Get(detail, "ParamGroup"), "StatusValueLabelArray", Children<UILabel>(Get(detail, "ParamGroup"), 10));
+		// The combo button sits in a group of its own, which the view hides without the combo system.
+		var comboGroup = new GameObject("ComboGroup");
+		comboGroup.transform.parent = prefab.transform;
+		((Component)Get(detail, "comboButton")).transform.parent = comboGroup.transform;
+		return prefab;
+	}
+
+	static T[] Children<T>(object parent, int count) where T : Component
+	{
+		return Enumerable.Range(0, count).Select(i => Child<T>(parent)).ToArray();
 	}
 
 	/// <summary>A list row's prefab: a T with the collider that gives the row its height.</summary>
