@@ -129,7 +129,7 @@ public class TeamTests
 	}
 
 	/// <summary>What a drop of one player's model onto another's and a touch on the popup's OK do.</summary>
-	static void Swap(Game game, TeamOrganization organization, int before, int after)
+	internal static void Swap(Game game, TeamOrganization organization, int before, int after)
 	{
 		var setting = organization.TeamPlayerSetting;
 		foreach (int id in new[] { before, after }.Where(id => setting.GetModel(id, true) == null))

@@ -1,0 +1,84 @@
+using System.Linq;
+using Network;
+using UnityEngine;
+using Xunit;
+using static TeamTests;
+
+/// <summary>The rules the team screen rests on: the rarity limit, the team's total power, a save the server refuses.</summary>
+[Collection("game")]
+public class TeamRuleTests
+{
+	/// <summary>The network error dialog's message, or null.</summary>
+	static string ErrorDialog()
+	{
+		GameObject label = GameObject.Find("DialogMessage");
+		return label == null ? null : label.GetComponent<UILabel>().text;
+	}
+
+	[Fact]
+	public void ALineUpOverTheRarityLimitIsRefusedAndNothingIsSaved()
+	{
+		using (var game = new Game())
+		{
+			TeamScene scene = OpenTeamScene(game);
+			var buttons = scene.TeamBase._TeamButtonAccess;
+			Assert.Equal(6, ((ParameterIntLabel)Get(buttons, "m_totalRarity")).Value);
+
+			// The three-star player 7 in for the one-star starter 1: 8 stars, over level 1's limit of 7.
+			Swap(game, (TeamOrganization)scene.TeamBase, 1, 7);
+			game.RunUntil(() => ((ParameterIntLabel)Get(buttons, "m_totalRarity")).Value == 8);
+			Assert.False(TeamUtility.CheckRarity());
+
+			scene.SaveChack();
+			Assert.Equal(DataBase.TextResources.Change("TEAM_SET_RARITY_MAX_MESSAGE"), Dialog());
+			Click("SimpleDialogRightButton");
+			game.RunUntil(() => NetworkManager.Instance.ProcessCount == 0);
+			Assert.Equal("TeamScene", Application.loadedLevelName);
+			Assert.Equal(1, GameStateManager.Instance.UserTeams.Value[0].user_player_id1);
+			Assert.Equal(1, (int)State(game)["users"]["1"]["user_teams"][0]["user_player_id1"]);
+		}
+	}
+
+	[Fact]
+	public void TheTotalPowerCountsEachStarterAtThePositionHePlays()
+	{
+		using (var game = new Game())
+		{
+			TeamScene scene = OpenTeamScene(game);
+			var seven = TeamUtility.GetUserPlayerData(7, true);
+
+			// Player 7 is a small forward: at point guard (slot 1) he counts for less than at his own position (slot 3).
+			Swap(game, (TeamOrganization)scene.TeamBase, 1, 7);
+			int atGuard = ((ParameterIntLabel)Get(scene.TeamBase._TeamButtonAccess, "m_totalPower")).Value;
+			Assert.True(TeamUtility.TotalPower(PositionId.PointGuard, seven) < TeamUtility.TotalPower(PositionId.SmallForward, seven));
+			Swap(game, (TeamOrganization)scene.TeamBase, 7, 3);
+			Swap(game, (TeamOrganization)scene.TeamBase, 3, 1);
+			var team = TeamUtility._UserTeamData;
+			Assert.Equal(new[] { 1, 2, 7 }, new[] { team.user_player_id1, team.user_player_id2, team.user_player_id3 });
+			int atForward = ((ParameterIntLabel)Get(scene.TeamBase._TeamButtonAccess, "m_totalPower")).Value;
+			Assert.True(atForward > atGuard);
+		}
+	}
+
+	[Fact]
+	public void ASaveTheServerRefusesShowsTheErrorAndKeepsTheScreen()
+	{
+		using (var game = new Game())
+		{
+			TeamScene scene = OpenTeamScene(game);
+			Swap(game, (TeamOrganization)scene.TeamBase, 1, 6);
+			// The program's own switch that signs the save with a wrong hash: the server answers INVALID_REQUEST_HASH.
+			NetworkManager.Instance.debugForceErrorServer = true;
+			NetworkManager.Instance.debugForceErrorLimitIdnt = "MessageTeamSaveUserTeam";
+
+			scene.SaveChack();
+			Click("SimpleDialogRightButton");
+			game.RunUntil(() => ErrorDialog() != null);
+
+			Assert.StartsWith("Communication error 103", ErrorDialog());
+			Assert.Equal("TeamScene", Application.loadedLevelName);
+			Assert.Equal(1, GameStateManager.Instance.UserTeams.Value[0].user_player_id1);
+			Assert.Equal(1, (int)State(game)["users"]["1"]["user_teams"][0]["user_player_id1"]);
+		}
+	}
+}
