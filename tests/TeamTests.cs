@@ -90,6 +90,68 @@ public class TeamTests
 	}
 
 	[Fact]
+	public void ShoesArePutOnAPlayerFromHisDetailAndTakenOffAgain()
+	{
+		using (var game = new Game())
+		{
+			TeamScene scene = OpenTeamScene(game);
+			Click("button_1");
+			PlayerDetail detail = null;
+			game.RunUntil(() => (detail = Engine.AllObjects.Select(o => o.GetComponent<PlayerDetail>()).FirstOrDefault(d => d != null && d.IsCreateEnd)) != null);
+			var accessories = (PlayerDetailAccessoryGroup)Get(detail, "AccessoryGroup");
+			WireAccessorySet(accessories);
+
+			// The shoes frame's touch opens the list of the user's shoes; the first pair is chosen and put on.
+			accessories.OnShoesIconClicked();
+			PlayerAccessorySet set = null;
+			game.RunUntil(() => (set = Engine.AllObjects.Select(o => o.GetComponent<PlayerAccessorySet>()).FirstOrDefault(a => a != null)) != null
+				&& ((CListPoolCreator)Get(set, "AccessoryListCreator")).ItemPool.Count > 0);
+			var row = ((CListPoolCreator)Get(set, "AccessoryListCreator")).ItemPool[0];
+			row.Find("Table/Item_0").GetComponent<InventorySlot>().OnButtonClick();
+			var equip = Engine.AllObjects.Select(o => o.GetComponent<Inventory.PlayerAccessory>()).First(a => a != null);
+			equip.OnClickEquipButton();
+			game.RunUntil(() => PlayerDataUtility.GetUserPlayerData(1).shoes_data != null && set == null);
+
+			Assert.Equal("1", PlayerDataUtility.GetUserPlayerData(1).shoes_data.user_shoes_id);
+			var user = State(game)["users"]["1"];
+			Assert.Equal(1, (int)user["user_shoes"][0]["equip_player_id"]);
+			Assert.Equal(1, (int)user["user_players"][0]["user_shoes"]["shoes_id"]);
+			Assert.NotNull(Get(accessories, "InventorySlotShoes"));
+
+			// Opened again, the remove button takes them off.
+			accessories.OnShoesIconClicked();
+			game.RunUntil(() => (set = Engine.AllObjects.Select(o => o.GetComponent<PlayerAccessorySet>()).FirstOrDefault(a => a != null)) != null
+				&& NetworkManager.Instance.ProcessCount == 0);
+			set.OnClickAccessoryRemove();
+			game.RunUntil(() => PlayerDataUtility.GetUserPlayerData(1).shoes_data == null && set == null);
+			user = State(game)["users"]["1"];
+			Assert.Equal(0, (int)user["user_shoes"][0]["equip_player_id"]);
+			Assert.Null(user["user_players"][0]["user_shoes"]);
+		}
+	}
+
+	/// <summary>The shoes list screen's prefab as the player detail's accessory group holds it.</summary>
+	static void WireAccessorySet(PlayerDetailAccessoryGroup accessories)
+	{
+		Set(accessories, "InventorySlotPrefab", InventoryTests.Wire(Prefab<InventorySlot>().GetComponent<InventorySlot>()).gameObject);
+		var prefab = Prefab<PlayerAccessorySet>();
+		var set = prefab.GetComponent<PlayerAccessorySet>();
+		new GameObject("UI Root").transform.parent = prefab.transform;
+		((Component)Get(set, "TagWindow")).gameObject.AddComponent<TweenPosition>();
+		Set(set, "InventoryWindows", new[] { Under(new GameObject("AccessoryWindow"), prefab.transform) });
+		var row = RowPrefab<PlayerAccessoryList>();
+		Set(row.GetComponent<PlayerAccessoryList>(), "InventoryIcon", InventoryTests.Wire(Prefab<InventorySlot>().GetComponent<InventorySlot>()).gameObject);
+		Set(Get(set, "AccessoryListCreator"), "m_itemPrefab", row);
+		var detail = Prefab<Inventory.PlayerAccessory>();
+		var equip = detail.GetComponent<Inventory.PlayerAccessory>();
+		InventoryTests.Wire((InventorySlot)Get(equip, "AccessorySlot"));
+		Set(equip, "MedalSlotPrefab", Prefab<Inventory.MedalSlot>());
+		Set(equip, "PositionIconGroup", Children<UISprite>(equip, 5));
+		Set(set, "AccessoryDetailWindow", detail);
+		Set(accessories, "PlayerAccessorySetPrefab", prefab);
+	}
+
+	[Fact]
 	public void ATeamSlotIsSavedLoadedOverAChangedLineUpAndDeleted()
 	{
 		using (var game = new Game())
