@@ -59,4 +59,28 @@ public class AccountRuleTests
 			Assert.Equal(newUuid, (string)State(game)["users"]["1"]["uuid"]);
 		}
 	}
+
+	[Fact]
+	public void WhileTheQuestIsClosedItsButtonLeadsToTheSpecialMatchAndAClosedTradeHidesItsMenuEntry()
+	{
+		using (var game = new Game())
+		{
+			BootToTop(game);
+			var menu = GrandMenuManager.Instance;
+			// The scene file has the shortcut menu closed.
+			((GameObject)Get(menu, "m_Menu")).SetActive(false);
+			menu.OnClickMenuButton();
+			Assert.True(((GameObject)Get(menu, "m_TradeObject")).activeSelf);
+			menu.OnClickMenuButton();
+
+			// Both periods are over by the constants; the quest's end has been noted on the device.
+			DataBase.ManagerBase.Setup("GameConstants.csv", "key,value\nQUEST_END_AT,2001-01-01 00:00:00\nTRADE_SYSTEM_END_AT,2001-01-01 00:00:00\nPAST_RANKING_URL,0\n");
+			PlayerPrefs.SetInt("QUEST_END", 1);
+			menu.OnClickMenuButton();
+			Assert.False(((GameObject)Get(menu, "m_TradeObject")).activeSelf);
+			menu.OnClickQuestButton();
+			Assert.Equal(GameScene.SpecialMatch, GameStateManager.Instance.Scene);
+			game.RunUntil(() => Application.loadedLevelName == "SpecialMatchScene");
+		}
+	}
 }

@@ -121,6 +121,73 @@ public class AccountTests
 		}
 	}
 
+	[Fact]
+	public void EachBottomButtonAndTeamSubMenuEntryOfTheGrandMenuLoadsItsScene()
+	{
+		using (var game = new Game())
+		{
+			BootToTop(game);
+			var menu = GrandMenuManager.Instance;
+			var walk = new (Action, GameScene)[]
+			{
+				(menu.OnClickQuestButton, GameScene.Quest), (menu.OnClickChampionshipButton, GameScene.PlayOff),
+				(menu.OnClickTrainingButton, GameScene.Training), (menu.OnClickDraftButton, GameScene.Draft),
+				(menu.OnClickShopButton, GameScene.Shop), (menu.OnClickTopButton, GameScene.Top),
+				(() => menu.OnTeamMenusButton(0), GameScene.Team), (() => menu.OnTeamMenusButton(1), GameScene.Breakthrough),
+				(() => menu.OnTeamMenusButton(2), GameScene.Transfer), (() => menu.OnTeamMenusButton(3), GameScene.Inventory),
+				(() => menu.OnTeamMenusButton(4), GameScene.AccessoryEnhance),
+			};
+			foreach (var (touch, scene) in walk)
+			{
+				touch();
+				Assert.Equal(scene, GameStateManager.Instance.Scene);
+				game.RunUntil(() => Application.loadedLevelName == scene.GetLabel() && GameStateManager.Instance.IsFinishSceneLoad);
+				Assert.Equal(GameScene.Top, GameStateManager.Instance.PrevScene);
+			}
+		}
+	}
+
+	[Fact]
+	public void EachShortcutMenuEntryLoadsItsSceneAfterSettingItsStartingMode()
+	{
+		using (var game = new Game())
+		{
+			BootToTop(game);
+			// By the menu's entry order; News (13) and Help (14) open web pages instead.
+			var scenes = new[]
+			{
+				GameScene.Quest, GameScene.PlayOff, GameScene.FriendlyMatch, GameScene.FriendlyMatch, GameScene.Mission, GameScene.Draft,
+				GameScene.Owner, GameScene.Option, GameScene.Team, GameScene.Training, GameScene.Training, GameScene.Breakthrough,
+				GameScene.Transfer, GameScene.Top, GameScene.Top, GameScene.Other, GameScene.DeliveryBox, GameScene.Item,
+				GameScene.Inventory, GameScene.AccessoryEnhance, GameScene.Shop, GameScene.Friend, GameScene.Trade, GameScene.Title,
+			};
+			for (int id = 0; id < scenes.Length; id++)
+			{
+				if (id == 13 || id == 14)
+				{
+					continue;
+				}
+				GrandMenuManager.Instance.OnMenusButton(id);
+				Assert.Equal(scenes[id], GameStateManager.Instance.Scene);
+				if (id == 3)
+				{
+					Assert.Equal(RENLEZA.UserMatch.UserMatchType.UnFriendlyMatch, RENLEZA.UserMatch.FriendlyMatchScene.InitialUserMatchType);
+				}
+				if (id == 10)
+				{
+					Assert.Equal(Training.Method.NormalTraining, Get<Training.Method>(typeof(Training.TrainingScene), "s_initialMethod"));
+				}
+				if (scenes[id] != GameScene.Title)
+				{
+					game.RunUntil(() => Application.loadedLevelName == scenes[id].GetLabel() && GameStateManager.Instance.IsFinishSceneLoad);
+				}
+			}
+			// The title goes on to the top screen.
+			game.RunUntil(() => Application.loadedLevelName == "TopScene" && GameStateManager.Instance.IsFinishSceneLoad);
+			Assert.Equal(GameScene.Top, GameStateManager.Instance.Scene);
+		}
+	}
+
 	/// <summary>The opener's sign-in request, the browser's visit to the sign-in page (as account, or as the device's own tokens name) and the app's launch by the redirect.</summary>
 	internal static void SignIn(string state, string account)
 	{
@@ -197,6 +264,11 @@ public class AccountTests
 	internal static object Get(object o, string field)
 	{
 		return o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(o);
+	}
+
+	internal static T Get<T>(Type type, string staticField)
+	{
+		return (T)type.GetField(staticField, BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).GetValue(null);
 	}
 
 	internal static void Set(object o, string field, object value)
