@@ -188,6 +188,52 @@ public class AccountTests
 		}
 	}
 
+	[Fact]
+	public void TheMissionsTheClientFindsClearedAreAchievedOnTheServerAndTheirRewardsShownInTurn()
+	{
+		using (var game = new Game())
+		{
+			BootToTop(game);
+			MissionScene scene = null;
+			Engine.Wiring = root =>
+			{
+				scene = root.GetComponent<MissionScene>();
+				if (scene != null)
+				{
+					foreach (string layout in new[] { "missionListLayout", "missionItemLayout" })
+					{
+						var navi = (GameObject)Get(Get(scene, layout), "navi");
+						navi.AddComponent<TweenPosition>();
+						navi.AddComponent<TweenAlpha>();
+					}
+					((GameObject)Get(Get(scene, "missionListLayout"), "missionList")).AddComponent<TweenPosition>();
+					((GameObject)Get(Get(scene, "missionItemLayout"), "popup")).AddComponent<TweenPosition>();
+				}
+			};
+			GrandMenuManager.Instance.OnMenusButton(4);
+			game.RunUntil(() => scene != null && ((MissionItemLayout)Get(scene, "missionItemLayout")).isShowed);
+
+			var popup = (MissionItemLayout)Get(scene, "missionItemLayout");
+			var shown = new System.Collections.Generic.List<string>();
+			while (!(bool)Get(scene, "isAllCompleted"))
+			{
+				game.RunUntil(() => popup.isShowed || (bool)Get(scene, "isAllCompleted"));
+				if (popup.isShowed)
+				{
+					shown.Add(((UILabel)Get(popup, "missionLabel")).text);
+					GrandMenuManager.Instance.BackCallback();
+				}
+			}
+
+			Assert.Equal(new[] { "Sign seven players", "Clear quest 101" }, shown);
+			Assert.Equal("2 / 4 missions cleared", ((UILabel)Get(scene, "countLabel")).text);
+			Assert.Equal(new[] { 1, 3 }, GameStateManager.Instance.CompleteMissionIds);
+			var user = State(game)["users"]["1"];
+			Assert.Equal("[1,3]", user["mission_ids"].ToJsonString());
+			Assert.Equal(new[] { 2, 1 }, user["user_delivery_box_items"].AsArray().Select(i => (int)i["cnt"]));
+		}
+	}
+
 	/// <summary>The opener's sign-in request, the browser's visit to the sign-in page (as account, or as the device's own tokens name) and the app's launch by the redirect.</summary>
 	internal static void SignIn(string state, string account)
 	{

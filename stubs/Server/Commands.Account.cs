@@ -79,6 +79,58 @@ namespace GameServer
                 }
                 return new JsonObject { ["pre_open_campaign_status"] = status };
             };
+
+            // Normal-match progress for the mission check: the user's records, and as the win count
+            // the matches completed.
+            handlers["normal_match/get_complete"] = (h, r) =>
+            {
+                JsonArray matches = (JsonArray)r.Me["user_normal_matches"]?.DeepClone() ?? new JsonArray();
+                return new JsonObject
+                {
+                    ["user_normal_match_groups"] = r.Me["user_normal_match_groups"]?.DeepClone() ?? new JsonArray(),
+                    ["user_normal_matches"] = matches,
+                    ["total_win_count"] = matches.Count(m => (int)m["complete_flg"] != 0),
+                };
+            };
+
+            // The missions the client found cleared (the server trusts its check): each new one is
+            // recorded and its reward (item_id x item_cnt of Missions) goes to the delivery box.
+            handlers["mission/achieve"] = (h, r) =>
+            {
+                JsonArray done = r.Me["mission_ids"].AsArray();
+                JsonArray box = (JsonArray)(r.Me["user_delivery_box_items"] ??= new JsonArray());
+                JsonArray given = new JsonArray();
+                long now = new DateTimeOffset(h.Now).ToUnixTimeSeconds();
+                foreach (int id in r.Args["mission_ids"].AsArray().Select(i => (int)i).Distinct())
+                {
+                    Dictionary<string, string> mission = MasterRows(h, "Missions").FirstOrDefault(m => m["mission_id"] == id.ToString())
+                        ?? throw new ApiError(StatusCode.INVALID_ARGUMENT);
+                    if (done.Any(d => (int)d == id))
+                    {
+                        continue;
+                    }
+                    done.Add(id);
+                    JsonObject item = new JsonObject
+                    {
+                        ["user_delivery_box_item_id"] = Next(h, "next_user_delivery_box_item_id"), ["item_id"] = int.Parse(mission["item_id"]),
+                        ["cnt"] = int.Parse(mission["item_cnt"]), ["reason_id"] = 0, ["state"] = 0, ["expires"] = 0, ["expires_at"] = 0,
+                        ["created_at"] = now, ["updated_at"] = now,
+                    };
+                    box.Add(item);
+                    given.Add(item.DeepClone());
+                }
+                return new JsonObject { ["mission_ids"] = done.DeepClone(), ["user_delivery_box_items"] = given };
+            };
+        }
+
+        /// <summary>The rows of a master CSV (plain cells: no quoted commas) as header name to cell.</summary>
+        static List<Dictionary<string, string>> MasterRows(ServerHost h, string table)
+        {
+            string own = System.IO.Path.Combine(h.DataDir, "master");
+            string file = System.IO.Path.Combine(System.IO.Directory.Exists(own) ? own : System.IO.Path.Combine(AppContext.BaseDirectory, "ServerData", "master"), table + ".csv");
+            string[] lines = System.IO.File.ReadAllLines(file).Where(l => l.Trim().Length > 0).ToArray();
+            string[] header = lines[0].TrimStart('\uFEFF').Split(',');
+            return lines.Skip(1).Select(l => header.Zip(l.Split(','), KeyValuePair.Create).ToDictionary(p => p.Key, p => p.Value)).ToList();
         }
 
         /// <summary>The identity that the sign-in service's id_token names, checked against the request's nonce.</summary>
