@@ -234,6 +234,36 @@ public class AccountTests
 		}
 	}
 
+	[Fact]
+	public void TheOptionsScreenSlidesInAndBackReturnsToTheSceneBefore()
+	{
+		using (var game = new Game())
+		{
+			BootToTop(game);
+			// From the "others" page (its scene has no script in the tree).
+			GrandMenuManager.Instance.OnMenusButton(15);
+			game.RunUntil(() => Application.loadedLevelName == "OtherScene" && GameStateManager.Instance.IsFinishSceneLoad);
+			TweenPosition slide = null;
+			Engine.Wiring = root =>
+			{
+				if (root.GetComponent<OptionScene>() != null)
+				{
+					slide = ((GameObject)Get(root.GetComponent<OptionScene>(), "settingUI")).AddComponent<TweenPosition>();
+					slide.to = new Vector3(0f, 0f, 0f);
+					slide.from = new Vector3(0f, -640f, 0f);
+					new GameObject("DragScrollView").AddComponent<UIGrid>();
+					new GameObject("ScrollView").AddComponent<UIScrollView>();
+				}
+			};
+			GameStateManager.Instance.GotoScene(GameScene.Option);
+			game.RunUntil(() => slide != null && slide.transform.position == slide.to && GameStateManager.Instance.IsFinishSceneLoad);
+
+			GrandMenuManager.Instance.BackCallback();
+			game.RunUntil(() => Application.loadedLevelName == "OtherScene" && GameStateManager.Instance.IsFinishSceneLoad);
+			Assert.Equal(GameScene.Other, GameStateManager.Instance.Scene);
+		}
+	}
+
 	/// <summary>The opener's sign-in request, the browser's visit to the sign-in page (as account, or as the device's own tokens name) and the app's launch by the redirect.</summary>
 	internal static void SignIn(string state, string account)
 	{
