@@ -264,6 +264,32 @@ public class AccountTests
 		}
 	}
 
+	[Fact]
+	public void ASharePostedFromTheSnsPopupIsSavedAndPaysTheDailyBonus()
+	{
+		using (var game = new Game())
+		{
+			BootToTop(game);
+			// As an app info with FULL_FUNCTION_ENABLED gives it.
+			NetworkDefine.FullFunctionEnabled = true;
+			// The popup as its openers instantiate it.
+			var popup = ((GameObject)UnityEngine.Object.Instantiate(Resources.Load("Dialog/SNSLinkPopup"))).GetComponent<SNSLinkPopup>();
+			Engine.Frame();
+			popup.OnClickTwitterButton();
+			game.RunUntil(() => NetworkManager.Instance.ProcessCount == 0 && GameStateManager.Instance.User.Value.sns_share_at != 0);
+
+			Assert.Equal(1100, GameStateManager.Instance.User.Value.team_point);
+			var user = State(game)["users"]["1"]["user"];
+			Assert.Equal(1100, (int)user["team_point"]);
+			Assert.Equal(GameStateManager.Instance.User.Value.sns_share_at, (long)user["sns_share_at"]);
+
+			// A second share the same day pays nothing more.
+			popup.OnClickLINEButton();
+			game.RunUntil(() => NetworkManager.Instance.ProcessCount == 0);
+			Assert.Equal(1100, (int)State(game)["users"]["1"]["user"]["team_point"]);
+		}
+	}
+
 	/// <summary>The opener's sign-in request, the browser's visit to the sign-in page (as account, or as the device's own tokens name) and the app's launch by the redirect.</summary>
 	internal static void SignIn(string state, string account)
 	{

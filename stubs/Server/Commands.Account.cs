@@ -121,6 +121,20 @@ namespace GameServer
                 }
                 return new JsonObject { ["mission_ids"] = done.DeepClone(), ["user_delivery_box_items"] = given };
             };
+
+            // A share on SNS: the first of a day (UTC) pays SNS_SHARE_BONUS_TEAM_POINT; the time is kept.
+            handlers["user/save_sns_connection"] = (h, r) =>
+            {
+                JsonObject user = r.Me["user"].AsObject();
+                DateTime last = DateTimeOffset.FromUnixTimeSeconds((long)user["sns_share_at"]).UtcDateTime;
+                if (last.Date < h.Now.Date)
+                {
+                    string bonus = MasterRows(h, "GameConstants").FirstOrDefault(c => c["key"] == "SNS_SHARE_BONUS_TEAM_POINT")?["value"] ?? "0";
+                    user["team_point"] = (int)user["team_point"] + int.Parse(bonus);
+                }
+                user["sns_share_at"] = new DateTimeOffset(h.Now).ToUnixTimeSeconds();
+                return Pick(r.Me, "user");
+            };
         }
 
         /// <summary>The rows of a master CSV (plain cells: no quoted commas) as header name to cell.</summary>
