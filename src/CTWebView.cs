@@ -13,8 +13,12 @@ public class CTWebView : Singleton<CTWebView>
 	/// <summary>表示中か</summary>
 	public bool Visible { get; private set; }
 
+	/// <summary>読み込んだページのURL</summary>
+	public string Url { get; private set; }
+
 	public void LoadUrl(string url)
 	{
+		Url = url;
 	}
 
 	/// <summary>表示する。onClose は閉じた時に呼ばれる。</summary>

@@ -290,6 +290,31 @@ public class AccountTests
 		}
 	}
 
+	[Fact]
+	public void TheNewsHelpAndMissionHelpPagesOpenAtTheWebServerOfTheAppInfo()
+	{
+		using (var game = new Game())
+		{
+			BootToTop(game);
+			string web = "http://127.0.0.1:" + game.Server.Port + "/web/" + MasterDataManager.RegionString + "/";
+			GrandMenuManager.Instance.OnMenusButton(13);
+			Assert.Equal(web + "announce.html", CTWebView.Instance.Url);
+			Assert.True(CTWebView.Instance.Visible);
+			Click("WebViewCloseButton");
+			Assert.False(CTWebView.Instance.Visible);
+
+			GrandMenuManager.Instance.OnMenusButton(14);
+			Assert.Equal(web + "help.html", CTWebView.Instance.Url);
+			CTWebView.Instance.Close();
+
+			GrandMenuManager.Instance.OnMenusButton(4);
+			game.RunUntil(() => Scene<MissionScene>() != null);
+			Scene<MissionScene>().OnClickHelpButton();
+			Assert.Equal(web + "help_mission.html", CTWebView.Instance.Url);
+			Assert.True(CTWebView.Instance.Visible);
+		}
+	}
+
 	/// <summary>The opener's sign-in request, the browser's visit to the sign-in page (as account, or as the device's own tokens name) and the app's launch by the redirect.</summary>
 	internal static void SignIn(string state, string account)
 	{
