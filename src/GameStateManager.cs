@@ -929,7 +929,6 @@ public partial class GameStateManager : Singleton<GameStateManager>
     {
         Debug.Log("StartMasterData");
         NeedMasterDataUpdate = false;
-        NeedOperationDataUpdate = false;
         LoadingManager.Instance.TitleDataLoadDraw(true);
 
         // マスターデータを読み込む
@@ -1016,6 +1015,7 @@ public partial class GameStateManager : Singleton<GameStateManager>
                 MessageAppGetMasterData response = (MessageAppGetMasterData)result;
                 NetworkManager.Instance.SaveMasterDataPath(response.Path);
                 MasterDataManager.Instance.SetupAll(response.Datas);
+                NeedMasterDataUpdate = false;
                 isLoadingMasterData = false;
                 return true;
             }, null);
@@ -1080,6 +1080,7 @@ public partial class GameStateManager : Singleton<GameStateManager>
                 MessageAppGetOperationData response = (MessageAppGetOperationData)result;
                 NetworkManager.Instance.SaveOperationDataPath(response.Path);
                 OperationDataManager.Instance.SetupAll(response.Datas);
+                NeedOperationDataUpdate = false;
                 isLoadingOperationData = false;
                 return true;
             }, null);

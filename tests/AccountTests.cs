@@ -315,6 +315,47 @@ public class AccountTests
 		}
 	}
 
+	[Fact]
+	public void TheTopScreenOpensTheLoginBonusAtTheDayThatTheLoginGave()
+	{
+		using (var game = new Game())
+		{
+			// The popup's day cells (a month's worth, under the popup), each stamping itself when its tween ends.
+			DailyLoginBonus popup = null;
+			Engine.Wiring = root =>
+			{
+				if (root.GetComponent<TopScene>() == null)
+				{
+					return;
+				}
+				popup = (DailyLoginBonus)Get(root.GetComponent<TopScene>(), "dailyLoginBonus");
+				var cells = new DailyLoginItem[31];
+				for (int i = 0; i < cells.Length; i++)
+				{
+					var cell = ((GameObject)UnityEngine.Object.Instantiate(Resources.Load("DailyLoginItem"))).GetComponent<DailyLoginItem>();
+					cell.transform.parent = popup.transform;
+					((GameObject)Get(cell, "getSprite")).AddComponent<TweenScale>().SetOnFinished(cell.TweenFinished);
+					cells[i] = cell;
+				}
+				Set(popup, "mDaliyLoginItems", cells);
+			};
+			BootToTop(game);
+			game.RunUntil(() => popup.IsStartPopUp);
+
+			Assert.True(popup.gameObject.activeSelf);
+			Assert.Equal(1, popup.dailyId);
+			Assert.Equal("Login bonus: month 1, day 1", popup.m_TitleDailyLabel.text);
+			var today = popup.GetTodayLoginItemObject();
+			Assert.Equal("1", ((UILabel)Get(today, "dailyNumber")).text);
+			Assert.True(((GameObject)Get(today, "getSprite")).activeSelf);
+			Assert.True(today.IsFinishAnimation);
+			Assert.Equal(1, (int)State(game)["users"]["1"]["user"]["daily_login_bonus_day"]);
+
+			Scene<TopScene>().OnClickDailyLoginBonusClose();
+			Assert.False(popup.gameObject.activeSelf);
+		}
+	}
+
 	/// <summary>The opener's sign-in request, the browser's visit to the sign-in page (as account, or as the device's own tokens name) and the app's launch by the redirect.</summary>
 	internal static void SignIn(string state, string account)
 	{
