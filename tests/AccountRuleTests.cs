@@ -83,4 +83,20 @@ public class AccountRuleTests
 			game.RunUntil(() => Application.loadedLevelName == "SpecialMatchScene");
 		}
 	}
+
+	[Fact]
+	public void WithNotificationsTurnedOffInTheOptionsNoReminderIsScheduled()
+	{
+		using (var game = new Game())
+		{
+			BootToTop(game);
+			NotificationPlugin.Scheduled.Clear();
+			NotificationPlugin.Cancelled.Clear();
+			SaveDataManager.Data.notificationEnable = false;
+			GameStateManager.Instance.OnApplicationPause(true);
+			GameStateManager.Instance.OnApplicationPause(false);
+			Assert.Empty(NotificationPlugin.Scheduled);
+			Assert.Empty(NotificationPlugin.Cancelled);
+		}
+	}
 }

@@ -356,6 +356,34 @@ public class AccountTests
 		}
 	}
 
+	[Fact]
+	public void GoingToTheBackgroundSchedulesTheRemindersAtTheComputedTimesAndComingBackCancelsThem()
+	{
+		using (var game = new Game())
+		{
+			BootToTop(game);
+			NotificationPlugin.Scheduled.Clear();
+			NotificationPlugin.Cancelled.Clear();
+			// Match points spent: the server gave the time they are full again; training points are full.
+			int full = (int)DateTimeOffset.UtcNow.AddMinutes(25).ToUnixTimeSeconds();
+			GameStateManager.Instance.User.Value.match_point_recovers_at = full;
+
+			GameStateManager.Instance.OnApplicationPause(true);
+			Assert.Equal(new[] { (int)PUSH_ID.MATCH_MATCHCOST, (int)PUSH_ID.COMMON_PLSCOMEBACK }, NotificationPlugin.Scheduled.Keys.OrderBy(k => k));
+			var match = NotificationPlugin.Scheduled[(int)PUSH_ID.MATCH_MATCHCOST];
+			Assert.Equal(DateTimeOffset.FromUnixTimeSeconds(full).UtcDateTime, match.Time);
+			Assert.Equal("Your match points are full again.", match.Message);
+			Assert.True(match.Sound);
+			// LOCAL_PUSH_PLSCOMEBACK_TIME of the constants: 48 hours.
+			var comeback = NotificationPlugin.Scheduled[(int)PUSH_ID.COMMON_PLSCOMEBACK];
+			Assert.InRange(comeback.Time, DateTime.UtcNow.AddHours(48).AddMinutes(-1), DateTime.UtcNow.AddHours(48));
+
+			GameStateManager.Instance.OnApplicationPause(false);
+			Assert.Empty(NotificationPlugin.Scheduled);
+			Assert.Equal(new[] { (int)PUSH_ID.MATCH_MATCHCOST, (int)PUSH_ID.COMMON_PLSCOMEBACK }, NotificationPlugin.Cancelled);
+		}
+	}
+
 	/// <summary>The opener's sign-in request, the browser's visit to the sign-in page (as account, or as the device's own tokens name) and the app's launch by the redirect.</summary>
 	internal static void SignIn(string state, string account)
 	{
