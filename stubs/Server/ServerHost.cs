@@ -70,7 +70,7 @@ namespace GameServer
             Task.Run(Loop);
         }
 
-        string Source(string name)
+        internal string Source(string name)
         {
             string own = Path.Combine(DataDir, name);
             return File.Exists(own) || Directory.Exists(own) ? own : Path.Combine(AppContext.BaseDirectory, "ServerData", name);
@@ -215,7 +215,9 @@ namespace GameServer
                 {
                     throw new ApiError(StatusCode.INVALID_JSON);
                 }
-                JsonObject user = State["users"][userId ?? ""] as JsonObject;
+                // A request without ?user_id= is the user whose session it carries.
+                JsonObject user = State["users"][userId ?? ""] as JsonObject
+                    ?? State["users"].AsObject().Select(u => u.Value as JsonObject).FirstOrDefault(u => !string.IsNullOrEmpty(session) && session == (string)u["session_id"]);
                 if (!Commands.NoSession.Contains(command) && (user == null || string.IsNullOrEmpty(session) || session != (string)user["session_id"]))
                 {
                     throw new ApiError(StatusCode.SESSION_ERROR);
