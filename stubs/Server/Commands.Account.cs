@@ -80,16 +80,16 @@ namespace GameServer
                 return new JsonObject { ["pre_open_campaign_status"] = status };
             };
 
-            // Normal-match progress for the mission check: the user's records, and as the win count
-            // the matches completed.
+            // Normal-match progress (the match commands' "normal_match" of the user) for the mission
+            // check, and as the win count the matches completed.
             handlers["normal_match/get_complete"] = (h, r) =>
             {
-                JsonArray matches = (JsonArray)r.Me["user_normal_matches"]?.DeepClone() ?? new JsonArray();
+                JsonObject nm = NormalMatchState(r.Me);
                 return new JsonObject
                 {
-                    ["user_normal_match_groups"] = r.Me["user_normal_match_groups"]?.DeepClone() ?? new JsonArray(),
-                    ["user_normal_matches"] = matches,
-                    ["total_win_count"] = matches.Count(m => (int)m["complete_flg"] != 0),
+                    ["user_normal_match_groups"] = nm["groups"].DeepClone(),
+                    ["user_normal_matches"] = nm["matches"].DeepClone(),
+                    ["total_win_count"] = nm["matches"].AsArray().Count(m => (int)m["complete_flg"] != 0),
                 };
             };
 
@@ -98,12 +98,12 @@ namespace GameServer
             handlers["mission/achieve"] = (h, r) =>
             {
                 JsonArray done = r.Me["mission_ids"].AsArray();
-                JsonArray box = (JsonArray)(r.Me["user_delivery_box_items"] ??= new JsonArray());
+                JsonArray box = List(r.Me, "user_delivery_box_items");
                 JsonArray given = new JsonArray();
                 long now = new DateTimeOffset(h.Now).ToUnixTimeSeconds();
                 foreach (int id in r.Args["mission_ids"].AsArray().Select(i => (int)i).Distinct())
                 {
-                    Dictionary<string, string> mission = MasterRows(h, "Missions").FirstOrDefault(m => m["mission_id"] == id.ToString())
+                    Dictionary<string, string> mission = Csv(h, "master", "Missions").FirstOrDefault(m => m["mission_id"] == id.ToString())
                         ?? throw new ApiError(StatusCode.INVALID_ARGUMENT);
                     if (done.Any(d => (int)d == id))
                     {
@@ -129,22 +129,12 @@ namespace GameServer
                 DateTime last = DateTimeOffset.FromUnixTimeSeconds((long)user["sns_share_at"]).UtcDateTime;
                 if (last.Date < h.Now.Date)
                 {
-                    string bonus = MasterRows(h, "GameConstants").FirstOrDefault(c => c["key"] == "SNS_SHARE_BONUS_TEAM_POINT")?["value"] ?? "0";
+                    string bonus = Csv(h, "master", "GameConstants").FirstOrDefault(c => c["key"] == "SNS_SHARE_BONUS_TEAM_POINT")?["value"] ?? "0";
                     user["team_point"] = (int)user["team_point"] + int.Parse(bonus);
                 }
                 user["sns_share_at"] = new DateTimeOffset(h.Now).ToUnixTimeSeconds();
                 return Pick(r.Me, "user");
             };
-        }
-
-        /// <summary>The rows of a master CSV (plain cells: no quoted commas) as header name to cell.</summary>
-        static List<Dictionary<string, string>> MasterRows(ServerHost h, string table)
-        {
-            string own = System.IO.Path.Combine(h.DataDir, "master");
-            string file = System.IO.Path.Combine(System.IO.Directory.Exists(own) ? own : System.IO.Path.Combine(AppContext.BaseDirectory, "ServerData", "master"), table + ".csv");
-            string[] lines = System.IO.File.ReadAllLines(file).Where(l => l.Trim().Length > 0).ToArray();
-            string[] header = lines[0].TrimStart('\uFEFF').Split(',');
-            return lines.Skip(1).Select(l => header.Zip(l.Split(','), KeyValuePair.Create).ToDictionary(p => p.Key, p => p.Value)).ToList();
         }
 
         /// <summary>The identity that the sign-in service's id_token names, checked against the request's nonce.</summary>
