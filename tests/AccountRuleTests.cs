@@ -1,4 +1,5 @@
 using System;
+using Network;
 using UnityEngine;
 using Xunit;
 using static AccountTests;
@@ -97,6 +98,51 @@ public class AccountRuleTests
 			GameStateManager.Instance.OnApplicationPause(false);
 			Assert.Empty(NotificationPlugin.Scheduled);
 			Assert.Empty(NotificationPlugin.Cancelled);
+		}
+	}
+
+	[Fact]
+	public void ASignInWithNoLinkedAccountOrNoPreRegistrationLeftIsToldSoAndNothingMoves()
+	{
+		using (var game = new Game())
+		{
+			BootToTop(game);
+			SignIn(MISP.StateLoad, "stranger");
+			game.RunUntil(() => DialogMessage() != null);
+			Assert.Equal("No linked data was found.", DialogMessage());
+			Click("SimpleDialogRightButton");
+			Assert.Equal(1, NetworkManager.Instance.UserId);
+
+			// The reward of the pre-registration is given once.
+			SignIn(MISP.StateGacha, "owl");
+			game.RunUntil(() => DialogMessage() != null);
+			Click("SimpleDialogRightButton");
+			SignIn(MISP.StateGacha, "owl");
+			game.RunUntil(() => DialogMessage() != null);
+			Assert.Equal("No pre-registration was found for this account.", DialogMessage());
+			Assert.Equal(8, (int)State(game)["users"]["1"]["user_item_stacks"][0]["cnt"]);
+		}
+	}
+
+	[Fact]
+	public void AnEmptyNicknameIsNotTakenAndLeavesTheConfirmButtonOff()
+	{
+		using (var game = new Game())
+		{
+			BootToTop(game);
+			GameObject[] views = null;
+			Engine.Wiring = root => { if (root.GetComponent<SignUpScene>() != null) views = SignUpViews(root.GetComponent<SignUpScene>()); };
+			GameStateManager.Instance.GotoScene(GameScene.NameChange);
+			game.RunUntil(() => views != null && views[0].activeSelf);
+			var scene = Scene<SignUpScene>();
+			var input = new GameObject("NameInput").AddComponent<UIInput>();
+			input.value = "";
+			scene.SubmitInputBox(input.gameObject);
+			scene.OnUserNameInputtedButton(input.gameObject);
+
+			Assert.False(((UIButton)Get(scene, "inputButton")).isEnabled);
+			Assert.True(views[0].activeSelf);
+			Assert.False(views[2].activeSelf);
 		}
 	}
 }
