@@ -145,4 +145,36 @@ public class AccountRuleTests
 			Assert.False(views[2].activeSelf);
 		}
 	}
+
+	[Fact]
+	public void MissionsAlreadyAchievedAreCountedButNotSentOrRewardedAgain()
+	{
+		using (var game = new Game())
+		{
+			BootToTop(game);
+			MissionScene scene = null;
+			Engine.Wiring = MissionWiring(found => scene = found);
+			GrandMenuManager.Instance.OnMenusButton(4);
+			game.RunUntil(() => scene != null && ((MissionItemLayout)Get(scene, "missionItemLayout")).isShowed);
+			while (!(bool)Get(scene, "isAllCompleted"))
+			{
+				if (((MissionItemLayout)Get(scene, "missionItemLayout")).isShowed)
+				{
+					GrandMenuManager.Instance.BackCallback();
+				}
+				Engine.Frame();
+			}
+
+			scene = null;
+			GameStateManager.Instance.GotoScene(GameScene.Top);
+			game.RunUntil(() => Application.loadedLevelName == "TopScene" && GameStateManager.Instance.IsFinishSceneLoad);
+			GrandMenuManager.Instance.OnMenusButton(4);
+			game.RunUntil(() => scene != null && ((UILabel)Get(scene, "countLabel")).text.Length > 0 && NetworkManager.Instance.ProcessCount == 0);
+			Engine.RunUntil(() => false, 60);
+
+			Assert.Equal("2 / 4 missions cleared", ((UILabel)Get(scene, "countLabel")).text);
+			Assert.False(((MissionItemLayout)Get(scene, "missionItemLayout")).isShowed);
+			Assert.Equal(2, State(game)["users"]["1"]["user_delivery_box_items"].AsArray().Count);
+		}
+	}
 }

@@ -195,21 +195,7 @@ public class AccountTests
 		{
 			BootToTop(game);
 			MissionScene scene = null;
-			Engine.Wiring = root =>
-			{
-				scene = root.GetComponent<MissionScene>();
-				if (scene != null)
-				{
-					foreach (string layout in new[] { "missionListLayout", "missionItemLayout" })
-					{
-						var navi = (GameObject)Get(Get(scene, layout), "navi");
-						navi.AddComponent<TweenPosition>();
-						navi.AddComponent<TweenAlpha>();
-					}
-					((GameObject)Get(Get(scene, "missionListLayout"), "missionList")).AddComponent<TweenPosition>();
-					((GameObject)Get(Get(scene, "missionItemLayout"), "popup")).AddComponent<TweenPosition>();
-				}
-			};
+			Engine.Wiring = MissionWiring(found => scene = found);
 			GrandMenuManager.Instance.OnMenusButton(4);
 			game.RunUntil(() => scene != null && ((MissionItemLayout)Get(scene, "missionItemLayout")).isShowed);
 
@@ -382,6 +368,28 @@ public class AccountTests
 			Assert.Empty(NotificationPlugin.Scheduled);
 			Assert.Equal(new[] { (int)PUSH_ID.MATCH_MATCHCOST, (int)PUSH_ID.COMMON_PLSCOMEBACK }, NotificationPlugin.Cancelled);
 		}
+	}
+
+	/// <summary>The mission scene's wiring: the tweens of its list and reward popup.</summary>
+	internal static Action<GameObject> MissionWiring(Action<MissionScene> found)
+	{
+		return root =>
+		{
+			var scene = root.GetComponent<MissionScene>();
+			if (scene == null)
+			{
+				return;
+			}
+			foreach (string layout in new[] { "missionListLayout", "missionItemLayout" })
+			{
+				var navi = (GameObject)Get(Get(scene, layout), "navi");
+				navi.AddComponent<TweenPosition>();
+				navi.AddComponent<TweenAlpha>();
+			}
+			((GameObject)Get(Get(scene, "missionListLayout"), "missionList")).AddComponent<TweenPosition>();
+			((GameObject)Get(Get(scene, "missionItemLayout"), "popup")).AddComponent<TweenPosition>();
+			found(scene);
+		};
 	}
 
 	/// <summary>The opener's sign-in request, the browser's visit to the sign-in page (as account, or as the device's own tokens name) and the app's launch by the redirect.</summary>
