@@ -133,6 +133,89 @@ public class SocialTests
 		}
 	}
 
+	[Fact]
+	public void ANewTradeOfferToAFriendPutsInThePlayerAndItemChosenAndTakesTheFee()
+	{
+		using (var game = new Game())
+		{
+			game.BootToTop();
+			BeFriends(game);
+			FriendScene scene = OpenFriendScene(game);
+			FriendTradeView trade = (FriendTradeView)Get(scene, "m_friendTradeView");
+			GameObject views = TradeViews((GameObject)Get(trade, "m_viewParent"));
+
+			// The friend's profile: trade, in the centre.
+			TapRow(game, scene, 0).OnCenterClick();
+			var players = views.GetComponentInChildren<TradePlayerSelectView>();
+			game.RunUntil(() => players.gameObject.activeSelf && !players.IsBusy && ((CListPoolCreator)Get(players, "m_PlayerListPool")).ListCount > 0);
+			// Only the player outside the team whose player is tradable now (1006, not 1005 whose window has ended).
+			CListPoolCreator playerList = (CListPoolCreator)Get(players, "m_PlayerListPool");
+			Assert.Equal(1, playerList.ListCount);
+			playerList.ItemPool[0].gameObject.SendMessage("OnClick");
+			players.OnClickDecide();
+
+			var items = views.GetComponentInChildren<TradeItemSelectView>();
+			game.RunUntil(() => items.gameObject.activeSelf && !items.IsBusy);
+			CListPoolCreator itemList = (CListPoolCreator)Get(items, "m_ItemListPool");
+			Assert.Equal(1, itemList.ListCount);
+			itemList.ItemPool[0].gameObject.SendMessage("OnClick");
+			itemList.ItemPool[0].gameObject.SendMessage("OnClick");
+			items.OnClickDecide();
+
+			var confirm = views.GetComponentInChildren<TradeConfirmView>();
+			game.RunUntil(() => confirm.gameObject.activeSelf && !confirm.IsBusy);
+			Assert.Equal("River Foxes", Label(confirm, "m_friendOwnerName").text);
+			confirm.OnClickButton2();
+			Answer(game, TextDataManagerBase<TextResources>.Change("TRADE_DIALOG_CONTACT_VERIFY"));
+			game.RunUntil(() => !trade.gameObject.activeSelf && NetworkManager.Instance.ProcessCount == 0);
+
+			Assert.Equal(900, GameStateManager.Instance.User.Value.team_point);
+			Assert.DoesNotContain(GameStateManager.Instance.UserPlayers.Value, p => p.user_player_id == 15);
+			Assert.Equal(1, GameStateManager.Instance.UserItemStacks.Value.Single(i => i.item_id == 1).cnt);
+			JsonNode saved = Saved(game);
+			JsonNode offer = saved["trades"][0];
+			Assert.Equal("proposed", (string)offer["stage"]);
+			Assert.Equal(2, (int)offer["target_user_id"]);
+			Assert.Equal(15, (int)offer["offers"]["1"]["players"][0]["user_player_id"]);
+			Assert.Equal(2, (int)offer["offers"]["1"]["items"][0]["cnt"]);
+			Assert.Equal(900, (int)saved["users"]["1"]["user"]["team_point"]);
+			Assert.DoesNotContain(saved["users"]["1"]["user_players"].AsArray(), p => (int)p["user_player_id"] == 15);
+		}
+	}
+
+	/// <summary>User 1 accepts user 2's friendship, as its profile's accept would.</summary>
+	internal static void BeFriends(Game game)
+	{
+		game.RunUntil(() => NetworkManager.Instance.ProcessCount == 0);
+		var accept = new MessageFriendAccept(m => true) { TargetUserId = 2 };
+		accept.Send();
+		game.RunUntil(() => accept.IsDone);
+	}
+
+	/// <summary>The trade screens under parent, as the scene file holds them, with the rows their lists make.</summary>
+	internal static GameObject TradeViews(GameObject parent)
+	{
+		foreach (string view in new[] { "TradePlayerSelectView", "TradeItemSelectView", "TradeConfirmView", "TradePlayerDetailView" })
+		{
+			var go = (GameObject)Object.Instantiate(Resources.Load("Prefabs/" + view));
+			go.transform.parent = parent.transform;
+		}
+		var itemView = parent.GetComponentInChildren<TradeItemSelectView>();
+		foreach (var (view, list, row) in new[] { ((TradeView)parent.GetComponentInChildren<TradePlayerSelectView>(), "m_PlayerListPool", "TradePlayerListItem"), (itemView, "m_ItemListPool", "TradeItemListItem") })
+		{
+			var prefab = (GameObject)Resources.Load("Prefabs/" + row);
+			prefab.AddComponent<BoxCollider>();
+			Set(Get(view, list), "m_itemPrefab", prefab);
+		}
+		new GameObject("Label").AddComponent<UILabel>().transform.parent = ((UIButton)Get(itemView, "doneButton")).transform;
+		object categories = Get(itemView, "dropDownlist");
+		Set(categories, "ListItem", Resources.Load("Prefabs/DropDownListItem"));
+		((UISprite)Get(categories, "touchDicision")).gameObject.AddComponent<BoxCollider>();
+		// The search popup's tap area fits the panel it sits in.
+		parent.GetComponentInChildren<TradePlayerSelectView>().gameObject.AddComponent<UIPanel>();
+		return parent;
+	}
+
 	/// <summary>The friend screen as the menu opens it, with the wiring of its tabs and of the profile it opens.</summary>
 	internal static FriendScene OpenFriendScene(Game game)
 	{
