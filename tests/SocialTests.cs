@@ -148,7 +148,7 @@ public class SocialTests
 			TapRow(game, scene, 0).OnCenterClick();
 			var players = views.GetComponentInChildren<TradePlayerSelectView>();
 			game.RunUntil(() => players.gameObject.activeSelf && !players.IsBusy && ((CListPoolCreator)Get(players, "m_PlayerListPool")).ListCount > 0);
-			// Only the player outside the team whose player is tradable now (1006, not 1005 whose window has ended).
+			// Only the player outside the team can go.
 			CListPoolCreator playerList = (CListPoolCreator)Get(players, "m_PlayerListPool");
 			Assert.Equal(1, playerList.ListCount);
 			playerList.ItemPool[0].gameObject.SendMessage("OnClick");
