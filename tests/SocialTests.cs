@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -146,7 +147,7 @@ public class SocialTests
 
 			// The friend's profile: trade, in the centre.
 			TapRow(game, scene, 0).OnCenterClick();
-			var players = views.GetComponentInChildren<TradePlayerSelectView>();
+			var players = View<TradePlayerSelectView>(views);
 			game.RunUntil(() => players.gameObject.activeSelf && !players.IsBusy && ((CListPoolCreator)Get(players, "m_PlayerListPool")).ListCount > 0);
 			// Only the player outside the team can go.
 			CListPoolCreator playerList = (CListPoolCreator)Get(players, "m_PlayerListPool");
@@ -154,7 +155,7 @@ public class SocialTests
 			playerList.ItemPool[0].gameObject.SendMessage("OnClick");
 			players.OnClickDecide();
 
-			var items = views.GetComponentInChildren<TradeItemSelectView>();
+			var items = View<TradeItemSelectView>(views);
 			game.RunUntil(() => items.gameObject.activeSelf && !items.IsBusy);
 			CListPoolCreator itemList = (CListPoolCreator)Get(items, "m_ItemListPool");
 			Assert.Equal(1, itemList.ListCount);
@@ -162,7 +163,7 @@ public class SocialTests
 			itemList.ItemPool[0].gameObject.SendMessage("OnClick");
 			items.OnClickDecide();
 
-			var confirm = views.GetComponentInChildren<TradeConfirmView>();
+			var confirm = View<TradeConfirmView>(views);
 			game.RunUntil(() => confirm.gameObject.activeSelf && !confirm.IsBusy);
 			Assert.Equal("River Foxes", Label(confirm, "m_friendOwnerName").text);
 			confirm.OnClickButton2();
@@ -183,6 +184,120 @@ public class SocialTests
 		}
 	}
 
+	[Fact]
+	public void TheFriendAnswersAnOfferWithACounterOfferWhichIsAcceptedAndBothSidesReceiveAndSeeItInTheHistory()
+	{
+		using (var game = new Game())
+		{
+			// User 1 offers its player 15 (Ng Siu Ming) to user 2.
+			game.BootToTop();
+			BeFriends(game);
+			var offer = new MessageTradePropose(m => true) { TargetUserId = 2, TeamPoint = 100, UserPlayerIds = new List<int> { 15 }, Items = new List<TradeItemData>() };
+			offer.Send();
+			game.RunUntil(() => offer.IsDone);
+
+			// User 2 sees it first on the trade screen, opens it and replies with player 17 (Cheung Yat Long) and one item.
+			BootAs(game, 2);
+			GameObject views = OpenTradeScene(game);
+			TradeConfirmView confirm = OpenTrade(game, views);
+			Assert.Equal("River Foxes", Label(confirm, "m_myOwnerName").text);
+			Assert.Equal("Harbour Owls", Label(confirm, "m_friendOwnerName").text);
+			confirm.OnClickButton2();
+			var players = View<TradePlayerSelectView>(views);
+			CListPoolCreator playerList = (CListPoolCreator)Get(players, "m_PlayerListPool");
+			game.RunUntil(() => players.gameObject.activeSelf && !players.IsBusy && playerList.ListCount > 0);
+			// Of the two outside the team, only the tradable one (1007; 1003 is in no tradable row).
+			Assert.Equal(1, playerList.ListCount);
+			playerList.ItemPool[0].gameObject.SendMessage("OnClick");
+			players.OnClickDecide();
+			var items = View<TradeItemSelectView>(views);
+			game.RunUntil(() => items.gameObject.activeSelf && !items.IsBusy);
+			((CListPoolCreator)Get(items, "m_ItemListPool")).ItemPool[0].gameObject.SendMessage("OnClick");
+			items.OnClickDecide();
+			game.RunUntil(() => confirm.gameObject.activeSelf && !confirm.IsBusy);
+			confirm.OnClickButton2();
+			Answer(game, TextRecouceCheckKey.CheckTextResourcesKey("TRADE_DIALOG_REPLY_OK", "#返答"));
+			var top = View<TradeTopView>(views);
+			game.RunUntil(() => top.gameObject.activeSelf && !top.IsBusy);
+			Assert.Equal(1, GameStateManager.Instance.UserItemStacks.Value.Single(i => i.item_id == 1).cnt);
+			Assert.Equal("replied", (string)Saved(game)["trades"][0]["stage"]);
+
+			// User 1 accepts the answer and receives player 17's copy.
+			BootAs(game, 1);
+			views = OpenTradeScene(game);
+			confirm = OpenTrade(game, views);
+			confirm.OnClickButton2();
+			Answer(game, TextRecouceCheckKey.CheckTextResourcesKey("TRADE_DIALOG_FIX_OK", "#成立"));
+			game.RunUntil(() => confirm.gameObject.activeSelf && !confirm.IsBusy && Label(confirm, "m_footer1_ButtonLabel").text == TextRecouceCheckKey.CheckTextResourcesKey("TRADE_BUTTON_RECEIVE", "#受け取る"));
+			confirm.OnClickButton1();
+			Answer(game, TextRecouceCheckKey.CheckTextResourcesKey("TRADE_DIALOG_RECEIVE_OK", "#受け取り確認(成立時)"));
+			Assert.Contains(GameStateManager.Instance.UserPlayers.Value, p => p.player_id == 1007 && p.user_player_id >= 19);
+			Assert.Equal(4, (int)GameStateManager.Instance.UserItemStacks.Value.Single(i => i.item_id == 1).cnt);
+
+			// User 2 receives user 1's player, then finds the trade in its history.
+			BootAs(game, 2);
+			views = OpenTradeScene(game);
+			confirm = OpenTrade(game, views);
+			confirm.OnClickButton1();
+			Answer(game, TextRecouceCheckKey.CheckTextResourcesKey("TRADE_DIALOG_RECEIVE_OK", "#受け取り確認(成立時)"));
+			Assert.Contains(GameStateManager.Instance.UserPlayers.Value, p => p.player_id == 1006 && p.level == 2);
+			JsonNode saved = Saved(game);
+			Assert.Empty(saved["trades"][0]["open"].AsArray());
+			Assert.Contains(saved["users"]["1"]["user_players"].AsArray(), p => (int)p["player_id"] == 1007 && (int)p["level"] == 4);
+			Assert.DoesNotContain(saved["users"]["2"]["user_players"].AsArray(), p => (int)p["user_player_id"] == 17);
+
+			top = View<TradeTopView>(views);
+			game.RunUntil(() => top.gameObject.activeSelf && !top.IsBusy);
+			top.OnClickHistoryButton();
+			var history = View<TradeHistoryView>(views);
+			CListPoolCreator historyList = (CListPoolCreator)Get(history, "m_historyListPool");
+			game.RunUntil(() => history.gameObject.activeSelf && !history.IsBusy && historyList.ListCount == 1);
+			historyList.ItemPool[0].GetComponent<TradeHistoryListItem>().OnClickConfirmButton();
+			game.RunUntil(() => confirm.gameObject.activeSelf && !confirm.IsBusy && Label(confirm, "m_friendOwnerName").text != "");
+			Assert.Equal("Harbour Owls", Label(confirm, "m_friendOwnerName").text);
+			Assert.Equal(2, ((CListPoolCreator)Get(confirm, "m_myExhibitListPool")).ListCount);
+			Assert.Equal(1, ((CListPoolCreator)Get(confirm, "m_friendExhibitListPool")).ListCount);
+		}
+	}
+
+	/// <summary>The trade view of that type under the views' parent, shown or not.</summary>
+	internal static T View<T>(GameObject views)
+	{
+		return views.GetComponentsInChildren<T>(true)[0];
+	}
+
+	/// <summary>A fresh start of the app signed up as user id, to the top screen.</summary>
+	internal static void BootAs(Game game, int id)
+	{
+		Engine.Boot();
+		NetworkManager.GetInstance().SaveUserId(id);
+		Engine.LoadScene("TitleScene");
+		game.RunUntil(() => Application.loadedLevelName == "TopScene" && GameStateManager.Instance.IsFinishSceneLoad && GameStateManager.Instance.User.Value != null);
+		game.RunUntil(() => NetworkManager.Instance.ProcessCount == 0);
+	}
+
+	/// <summary>The trade screen as the menu opens it, with its views; returns their parent once the top view is up.</summary>
+	internal static GameObject OpenTradeScene(Game game)
+	{
+		GameStateManager.Instance.GotoScene(GameScene.Trade);
+		game.RunUntil(() => Application.loadedLevelName == "TradeScene");
+		var scene = (TradeScene)Object.FindObjectOfType(typeof(TradeScene));
+		GameObject views = TradeViews((GameObject)Get(scene, "m_viewParent"), "TradeTopView", "TradeHistoryView");
+		var top = View<TradeTopView>(views);
+		game.RunUntil(() => Get(top, "m_callbackOnDecide") != null && !top.IsBusy);
+		return views;
+	}
+
+	/// <summary>A touch on the first row's button on the trade top: the trade's confirm view once it is set up.</summary>
+	internal static TradeConfirmView OpenTrade(Game game, GameObject views)
+	{
+		var top = View<TradeTopView>(views);
+		((CListPoolCreator)Get(top, "m_friendListPool")).ItemPool[0].GetComponent<TradeFriendListItem>().OnClickTradeButton();
+		var confirm = View<TradeConfirmView>(views);
+		game.RunUntil(() => confirm.gameObject.activeSelf && !confirm.IsBusy && Label(confirm, "m_myOwnerName").text != "");
+		return confirm;
+	}
+
 	/// <summary>User 1 accepts user 2's friendship, as its profile's accept would.</summary>
 	internal static void BeFriends(Game game)
 	{
@@ -193,19 +308,29 @@ public class SocialTests
 	}
 
 	/// <summary>The trade screens under parent, as the scene file holds them, with the rows their lists make.</summary>
-	internal static GameObject TradeViews(GameObject parent)
+	internal static GameObject TradeViews(GameObject parent, params string[] more)
 	{
-		foreach (string view in new[] { "TradePlayerSelectView", "TradeItemSelectView", "TradeConfirmView", "TradePlayerDetailView" })
+		foreach (string view in new[] { "TradePlayerSelectView", "TradeItemSelectView", "TradeConfirmView", "TradePlayerDetailView" }.Concat(more))
 		{
 			var go = (GameObject)Object.Instantiate(Resources.Load("Prefabs/" + view));
 			go.transform.parent = parent.transform;
 		}
 		var itemView = parent.GetComponentInChildren<TradeItemSelectView>();
-		foreach (var (view, list, row) in new[] { ((TradeView)parent.GetComponentInChildren<TradePlayerSelectView>(), "m_PlayerListPool", "TradePlayerListItem"), (itemView, "m_ItemListPool", "TradeItemListItem") })
+		foreach (var (view, list, row) in new[] { ((TradeView)parent.GetComponentInChildren<TradePlayerSelectView>(), "m_PlayerListPool", "TradePlayerListItem"), (itemView, "m_ItemListPool", "TradeItemListItem"),
+			(parent.GetComponentInChildren<TradeTopView>(), "m_friendListPool", "TradeFriendListItem"), (parent.GetComponentInChildren<TradeHistoryView>(), "m_historyListPool", "TradeHistoryListItem") })
 		{
+			if (view == null)
+			{
+				continue;
+			}
 			var prefab = (GameObject)Resources.Load("Prefabs/" + row);
 			prefab.AddComponent<BoxCollider>();
 			Set(Get(view, list), "m_itemPrefab", prefab);
+		}
+		var historyView = parent.GetComponentInChildren<TradeHistoryView>();
+		foreach (string button in historyView == null ? new string[0] : new[] { "m_toNextButton", "m_toPreviousButton", "m_toLastButton", "m_toFirstButton" })
+		{
+			new GameObject("Label").AddComponent<UILabel>().transform.parent = ((UIButton)Get(historyView, button)).transform;
 		}
 		new GameObject("Label").AddComponent<UILabel>().transform.parent = ((UIButton)Get(itemView, "doneButton")).transform;
 		object categories = Get(itemView, "dropDownlist");

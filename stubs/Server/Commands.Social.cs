@@ -322,7 +322,7 @@ namespace GameServer
                 ["offers"] = new JsonObject(),
                 ["open"] = new JsonArray(),
                 ["expires"] = new DateTimeOffset(h.Now + TradeTime).ToUnixTimeSeconds(),
-                ["accept_at"] = 0,
+                ["accept_at"] = 0L,
             };
             JsonObject reply = PutIn(h, r, t);
             ((JsonArray)h.State["trades"]).Add(t);
