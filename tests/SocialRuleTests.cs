@@ -1,6 +1,9 @@
+using System;
+using System.Collections.Generic;
 using DataBase;
 using Network;
 using UnityEngine;
+using System.Linq;
 using Xunit;
 using static SocialTests;
 
@@ -15,7 +18,7 @@ public class SocialRuleTests
 		{
 			game.BootToTop();
 			game.RunUntil(() => NetworkManager.Instance.ProcessCount == 0);
-			var view = ((GameObject)Object.Instantiate(Resources.Load("Prefabs/ArenaRankingView"))).GetComponent<ArenaRankingView>();
+			var view = ((GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/ArenaRankingView"))).GetComponent<ArenaRankingView>();
 			view.DispUserTeamInfo(99);
 			game.RunUntil(() => DialogMessage() != null);
 
@@ -43,5 +46,69 @@ public class SocialRuleTests
 			Assert.Equal(TextRecouceCheckKey.CheckTextResourcesKey("FRIEND_CONNECTION_EXECUTED_MESSAGE_FRIEND", "既にフレンドです No TextResoource"), DialogMessage());
 			Assert.True((bool)Saved(game)["friendships"][0]["accepted"]);
 		}
+	}
+
+	[Fact]
+	public void APlayerIsTradableOnlyWhenATradableRowNamesItAndOneOfItsWindowsIsOpen()
+	{
+		ManagerBase.SetupAll(new Dictionary<string, string>
+		{
+			["TradablePlayers"] = "tradable_player_id,player_id,trade_start_at,trade_end_at\n1,1006,,\n2,1005,2020-01-01 00:00:00,2020-12-31 23:59:59\n3,1007,2020-01-01 00:00:00,2020-12-31 23:59:59\n4,1007,2026-01-01 00:00:00,2026-12-31 23:59:59\n",
+		});
+		var now = new DateTime(2026, 6, 1);
+		var open = new UserPlayerData { player_id = 1006 };
+		var ended = new UserPlayerData { player_id = 1005 };
+		var reopened = new UserPlayerData { player_id = 1007 };
+		var unlisted = new UserPlayerData { player_id = 1001 };
+
+		Assert.Equal(0, UserDataUtility.IsTradePlayerSelect(unlisted));
+		Assert.Equal(1, UserDataUtility.IsTradePlayerSelect(open));
+		Assert.True(UserDataUtility.TradeDeadLineCheck_OnePlayer(open, now));
+		Assert.False(UserDataUtility.TradeDeadLineCheck_OnePlayer(ended, now));
+		Assert.False(UserDataUtility.TradeDeadLineCheck_OnePlayer(unlisted, now));
+		// Two rows: the first window has ended, the second is open.
+		Assert.Equal(2, UserDataUtility.IsTradePlayerSelect(reopened));
+		Assert.True(UserDataUtility.TradeDeadLineCheck_MultiPlayers(reopened, now, 2, 1, 0));
+		Assert.False(UserDataUtility.TradeDeadLineCheck_MultiPlayers(reopened, new DateTime(2027, 1, 1), 2, 1, 0));
+	}
+
+	[Fact]
+	public void ReceivingPlayersIntoAFullListIsRefusedAndOffersTheTransferScreen()
+	{
+		using (var game = new Game())
+		{
+			// User 1 offers player 15; user 2 answers with player 17; user 1 accepts.
+			game.BootToTop();
+			SocialTests.BeFriends(game);
+			Send(game, new MessageTradePropose(m => true) { TargetUserId = 2, TeamPoint = 100, UserPlayerIds = new List<int> { 15 }, Items = new List<TradeItemData>() });
+			BootAs(game, 2);
+			Send(game, new MessageTradeReply(m => true) { UserFriendlyTradeId = 1, TargetUserId = 1, TeamPoint = 100, UserPlayerIds = new List<int> { 17 }, Items = new List<TradeItemData>(), Tenders = new List<TradeDisplayData>() });
+			BootAs(game, 1);
+			Send(game, new MessageTradeAccept(m => true) { UserFriendlyTradeId = 1, TargetUserId = 2, Displays = new List<TradeDisplayData>(), Tenders = new List<TradeDisplayData>() });
+			// Meanwhile user 1's list has filled up to its level's 30.
+			var players = game.Server.State["users"]["1"]["user_players"].AsArray();
+			while (players.Count < 30)
+			{
+				players.Add(players[0].DeepClone());
+			}
+
+			GameObject views = OpenTradeScene(game);
+			TradeConfirmView confirm = OpenTrade(game, views);
+			confirm.OnClickButton1();
+			Answer(game, TextRecouceCheckKey.CheckTextResourcesKey("TRADE_DIALOG_RECEIVE_OK", "#受け取り確認(成立時)"));
+			game.RunUntil(() => DialogMessage() != null);
+			Assert.Equal(TextDataManagerBase<TextResources>.Change("DELIVERYBOX_POP_FULL_PLAYER"), DialogMessage());
+			Assert.Contains(1, Saved(game)["trades"][0]["open"].AsArray().Select(u => (int)u));
+			GameObject.Find("SimpleDialogRightButton").SendMessage("OnClick");
+			Assert.Equal(GameScene.Transfer, GameStateManager.Instance.Scene);
+		}
+	}
+
+	static void Send(Game game, Message message)
+	{
+		game.RunUntil(() => NetworkManager.Instance.ProcessCount == 0);
+		message.Send();
+		game.RunUntil(() => message.IsDone);
+		Assert.True(message.IsSuccess);
 	}
 }

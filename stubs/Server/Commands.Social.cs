@@ -6,6 +6,9 @@ using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
 
+// The tests set up what another device would have done meanwhile (a full player list).
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Tests")]
+
 namespace GameServer
 {
     /// <summary>
