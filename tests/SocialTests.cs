@@ -192,9 +192,7 @@ public class SocialTests
 			// User 1 offers its player 15 (Ng Siu Ming) to user 2.
 			game.BootToTop();
 			BeFriends(game);
-			var offer = new MessageTradePropose(m => true) { TargetUserId = 2, TeamPoint = 100, UserPlayerIds = new List<int> { 15 }, Items = new List<TradeItemData>() };
-			offer.Send();
-			game.RunUntil(() => offer.IsDone);
+			Propose(game);
 
 			// User 2 sees it first on the trade screen, opens it and replies with player 17 (Cheung Yat Long) and one item.
 			BootAs(game, 2);
@@ -264,6 +262,59 @@ public class SocialTests
 	internal static T View<T>(GameObject views)
 	{
 		return views.GetComponentsInChildren<T>(true)[0];
+	}
+
+	[Fact]
+	public void ADeclinedOfferAndAWithdrawnOneGiveTheOfferedPlayerBack()
+	{
+		using (var game = new Game())
+		{
+			game.BootToTop();
+			BeFriends(game);
+			Propose(game);
+
+			// User 2 declines the offer.
+			BootAs(game, 2);
+			GameObject views = OpenTradeScene(game);
+			OpenTrade(game, views).OnClickButton1();
+			Answer(game, TextRecouceCheckKey.CheckTextResourcesKey("TRADE_DIALOG_REPLY_NG", "#拒否"));
+			Assert.Equal("declined", (string)Saved(game)["trades"][0]["stage"]);
+
+			// User 1 receives its player back; the trade top is then empty.
+			BootAs(game, 1);
+			views = OpenTradeScene(game);
+			TradeConfirmView confirm = OpenTrade(game, views);
+			Assert.Equal(TextRecouceCheckKey.CheckTextResourcesKey("TRADE_TEXT_CANCELEDTRADE", "#トレードが中止になりました"), Label(confirm, "m_footer1_DescLabel").text);
+			confirm.OnClickButton1();
+			Answer(game, TextRecouceCheckKey.CheckTextResourcesKey("TRADE_DIALOG_RECEIVE_NG", "#受け取り確認(中止時)"));
+			var top = View<TradeTopView>(views);
+			game.RunUntil(() => top.gameObject.activeSelf && !top.IsBusy && NetworkManager.Instance.ProcessCount == 0);
+			Assert.True(((GameObject)Get(top, "m_NoTradesGroup")).activeSelf);
+			UserPlayerData back = GameStateManager.Instance.UserPlayers.Value.Single(p => p.player_id == 1006 && p.level == 2);
+
+			// A new offer of it, withdrawn by user 1 before user 2 answers: it comes back at once.
+			Propose(game, back.user_player_id);
+			top.Back();
+			game.RunUntil(() => Application.loadedLevelName == "TopScene" && NetworkManager.Instance.ProcessCount == 0);
+			views = OpenTradeScene(game);
+			OpenTrade(game, views).OnClickButton1();
+			Answer(game, TextRecouceCheckKey.CheckTextResourcesKey("TRADE_DIALOG_CHECK_NG", "#取り下げ"));
+			Assert.Contains(GameStateManager.Instance.UserPlayers.Value, p => p.player_id == 1006 && p.level == 2);
+			JsonNode saved = Saved(game);
+			Assert.Equal("withdrawn", (string)saved["trades"][1]["stage"]);
+			Assert.Empty(saved["trades"][1]["open"].AsArray());
+			Assert.Contains(saved["users"]["1"]["user_players"].AsArray(), p => (int)p["player_id"] == 1006 && (int)p["level"] == 2);
+		}
+	}
+
+	/// <summary>User 1 offers user 2 one of its players, as the new-offer screens would send it.</summary>
+	internal static void Propose(Game game, int userPlayerId = 15)
+	{
+		game.RunUntil(() => NetworkManager.Instance.ProcessCount == 0);
+		var offer = new MessageTradePropose(m => true) { TargetUserId = 2, TeamPoint = 100, UserPlayerIds = new List<int> { userPlayerId }, Items = new List<TradeItemData>() };
+		offer.Send();
+		game.RunUntil(() => offer.IsDone);
+		Assert.True(offer.IsSuccess);
 	}
 
 	/// <summary>A fresh start of the app signed up as user id, to the top screen.</summary>

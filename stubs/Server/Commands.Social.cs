@@ -37,7 +37,11 @@ namespace GameServer
             handlers["friend/accept"] = (h, r) => Befriend(h, r, f => f != null && !(bool)f["accepted"] && (int)f["target_user_id"] == MyId(h, r), f => f["accepted"] = true);
             handlers["friend/cancel"] = (h, r) => Befriend(h, r, f => f != null && (bool)f["accepted"], f => h.State["friendships"].AsArray().Remove(f));
             handlers["greeting/send"] = GreetingSend;
-            handlers["trade/get"] = (h, r) => new JsonObject { ["friends"] = new JsonArray(Friends(h, MyId(h, r)).Select(id => (JsonNode)FriendData(h, MyId(h, r), id)).ToArray()), ["trade_limit_count"] = (int?)r.Me["trade_limit_count"] ?? 0 };
+            handlers["trade/get"] = (h, r) => new JsonObject
+            {
+                ["friends"] = new JsonArray(Friends(h, MyId(h, r)).Where(id => CurrentTrade(h, MyId(h, r), id) != null).Select(id => (JsonNode)FriendData(h, MyId(h, r), id)).ToArray()),
+                ["trade_limit_count"] = (int?)r.Me["trade_limit_count"] ?? 0,
+            };
             handlers["trade/get_detail"] = (h, r) => new JsonObject { ["trade"] = TradeDetail(h, MyId(h, r), CurrentTrade(h, MyId(h, r), (int)r.Args["target_user_id"])), ["trade_limit_count"] = (int?)r.Me["trade_limit_count"] ?? 0 };
             handlers["trade/propose"] = TradePropose;
             handlers["trade/reply"] = TradeReply;
