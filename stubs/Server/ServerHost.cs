@@ -70,7 +70,7 @@ namespace GameServer
             Task.Run(Loop);
         }
 
-        string Source(string name)
+        internal string Source(string name)
         {
             string own = Path.Combine(DataDir, name);
             return File.Exists(own) || Directory.Exists(own) ? own : Path.Combine(AppContext.BaseDirectory, "ServerData", name);
@@ -161,6 +161,11 @@ namespace GameServer
                 };
                 Send(res, Encoding.UTF8.GetBytes(new JsonObject { ["default"] = info }.ToJsonString()), "text/plain");
             }
+            else if (path == "/misp/connect/authorization")
+            {
+                // The sign-in service's page: signs in and sends the browser back to the app.
+                res.Redirect(Commands.MispAuthorize(req.QueryString));
+            }
             else if (path == "/assets/android_assetbundles.csv")
             {
                 // AssetBundleDownloader: one bundle path per line; there are no bundles.
@@ -210,7 +215,9 @@ namespace GameServer
                 {
                     throw new ApiError(StatusCode.INVALID_JSON);
                 }
-                JsonObject user = State["users"][userId ?? ""] as JsonObject;
+                // A request without ?user_id= is the user whose session it carries.
+                JsonObject user = State["users"][userId ?? ""] as JsonObject
+                    ?? State["users"].AsObject().Select(u => u.Value as JsonObject).FirstOrDefault(u => !string.IsNullOrEmpty(session) && session == (string)u["session_id"]);
                 if (!Commands.NoSession.Contains(command) && (user == null || string.IsNullOrEmpty(session) || session != (string)user["session_id"]))
                 {
                     throw new ApiError(StatusCode.SESSION_ERROR);
