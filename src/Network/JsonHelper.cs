@@ -14,7 +14,7 @@ namespace Network
 	{
 		/// <summary>
 		/// data（key 指定時は data[key]）の連想配列から T を作る。
-		/// JSON に無いフィールドは初期値のまま。型が合わない値があれば false
+		/// JSON に無いフィールドは初期値のまま。key の値が null なら default で true。型が合わない値があれば false
 		/// </summary>
 		public static bool FromJson<T>(IDictionary data, out T ret, string key = null)
 		{
@@ -23,6 +23,11 @@ namespace Network
 			if (key != null && !JsonUtility.GetData(data, key, out dict))
 			{
 				return false;
+			}
+			if (dict == null && key != null)
+			{
+				// A JSON null under the key gives the default, as JsonUtility.GetData does.
+				return true;
 			}
 			object value;
 			if (dict == null || !TryFromJsonValue(dict, typeof(T), out value))

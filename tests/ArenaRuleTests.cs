@@ -1,0 +1,75 @@
+using System;
+using System.Linq;
+using System.Text.Json.Nodes;
+using ArenaMatch;
+using UnityEngine;
+using Xunit;
+using static ArenaTests;
+
+/// <summary>The rules the arena jobs rest on: the event's open time, the match points a match costs.</summary>
+[Collection("game")]
+public class ArenaRuleTests
+{
+	static string DialogMessage()
+	{
+		GameObject label = GameObject.Find("SimpleDialogMessage");
+		return label == null ? null : label.GetComponent<UILabel>().text;
+	}
+
+	[Fact]
+	public void AnEventPastItsEndKeepsTheDrawOpenButClosesTheMatches()
+	{
+		using (var game = new Game())
+		{
+			game.Server.State["arena_event"]["event_end_at"] = DateTime.Now.AddDays(-1).ToString("yyyy-MM-dd HH:mm:ss");
+			ArenaScene scene = OpenArena(game);
+			ArenaTop top = View<ArenaTop>();
+
+			Assert.True(scene.GachaOpenFlag);
+			Assert.False(scene.ArenaOpenFlag);
+			Assert.False(((GameObject)Get(top, "MatchButton")).GetComponent<UIButton>().isEnabled);
+			Assert.Equal(Label(top, "ArenaDateLabel"), Label(top, "MatchButtonLabel"));
+		}
+	}
+
+	[Fact]
+	public void WithoutARunningEventTheArenaSaysSoAndGoesBackToTheTop()
+	{
+		using (var game = new Game())
+		{
+			game.Server.State["arena_event"] = null;
+			game.BootToTop();
+			game.RunUntil(() => NetworkManager.Instance.ProcessCount == 0);
+			GameStateManager.Instance.GotoSceneFromMenu(GameScene.Arena);
+			game.RunUntil(() => DialogMessage() != null);
+
+			Assert.Equal("ArenaScene", Application.loadedLevelName);
+			Assert.Equal("ARENAMATCH_ERROR_INVALID_SCHEDULE", DialogMessage());
+			GameObject.Find("SimpleDialogRightButton").SendMessage("OnClick");
+			game.RunUntil(() => Application.loadedLevelName == "TopScene");
+		}
+	}
+
+	[Fact]
+	public void TooFewMatchPointsOfferTheShopAndSendNoMatch()
+	{
+		using (var game = new Game())
+		{
+			// The match points are full again only in an hour: none now.
+			game.Server.State["users"]["1"]["user"]["match_point_recovers_at"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 3600;
+			OpenArena(game);
+			View<ArenaTop>().OnClickMatch();
+			game.RunUntil(() => View<ArenaMatch.ArenaMatch>() != null && ((CListPoolCreator)Get(View<ArenaMatch.ArenaMatch>(), "MatchOpponentList")).ListCount > 0);
+			ArenaMatch.ArenaMatch match = View<ArenaMatch.ArenaMatch>();
+
+			match.OnMatchMoment(0);
+			match.OnMatchPreparation(0);
+			game.RunUntil(() => DialogMessage() != null);
+
+			Assert.Equal("CHAMPIONSHIP_MATCHCOST_LACK_MESSAGE_GO_SHOP", DialogMessage());
+			Assert.Null(GameStateManager.Instance.OpponentUser);
+			GameObject.Find("SimpleDialogRightButton").SendMessage("OnClick");
+			game.RunUntil(() => GameStateManager.Instance.Scene == GameScene.Shop);
+		}
+	}
+}
