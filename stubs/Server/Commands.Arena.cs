@@ -20,6 +20,14 @@ namespace GameServer
             handlers["arena/get_match_histories"] = (h, r) => new JsonObject { ["match_histories"] = r.Me["arena"]?["match_histories"]?.DeepClone() ?? new JsonArray() };
             handlers["arena/get_ranking"] = ArenaRanking;
             handlers["arena/get_awards"] = ArenaAwards;
+            // The debug menu's grants (destination 2: straight to the user); each reply echoes what was granted.
+            handlers["debug/add_item"] = DebugAddItem;
+            handlers["debug/add_team_point"] = (h, r) =>
+            {
+                r.Me["user"]["team_point"] = (int)r.Me["user"]["team_point"] + (int)r.Args["team_point"];
+                return Pick(r.Args, "destination", "team_point");
+            };
+            handlers["debug/add_player"] = DebugAddPlayer;
             // The arena's opponent team request (MessageArenaGetOpponentTeam) uses this path.
             handlers["training/unfriendly_match/get_opponent_team"] = OpponentTeam;
         }
@@ -66,6 +74,38 @@ namespace GameServer
                 ev["user_total_point"] = (int?)arena?["total_point"] ?? 0;
             }
             return new JsonObject { ["current_event"] = ev };
+        }
+
+        /// <summary>cnt more of an item in the user's stacks.</summary>
+        static object DebugAddItem(ServerHost h, Request r)
+        {
+            int id = (int)r.Args["item_id"], cnt = (int)r.Args["cnt"];
+            JsonArray stacks = (r.Me["user_item_stacks"] ??= new JsonArray()).AsArray();
+            JsonObject stack = stacks.FirstOrDefault(s => (int)s["item_id"] == id)?.AsObject();
+            if (stack == null)
+            {
+                stacks.Add(new JsonObject { ["item_id"] = id, ["cnt"] = cnt, ["expires_at"] = 0 });
+            }
+            else
+            {
+                stack["cnt"] = (int)stack["cnt"] + cnt;
+            }
+            return Pick(r.Args, "destination", "item_id", "cnt");
+        }
+
+        /// <summary>A new player of the master player at the level, with the master's rarity.</summary>
+        static object DebugAddPlayer(ServerHost h, Request r)
+        {
+            int playerId = (int)r.Args["player_id"];
+            JsonObject master = CsvTable(h, "master", "Players").FirstOrDefault(p => (int)p["player_id"] == playerId) ?? throw new ApiError(StatusCode.INVALID_ARGUMENT);
+            string now = h.Now.ToString("yyyy-MM-dd HH:mm:ss");
+            r.Me["user_players"].AsArray().Add(new JsonObject
+            {
+                ["user_player_id"] = Next(h, "next_user_player_id"), ["player_id"] = playerId, ["level"] = (int)r.Args["level"], ["exp"] = 0, ["exp_total"] = 0,
+                ["rarity_id"] = (int)master["rarity_id"], ["tiredness"] = 0, ["skill_id1"] = 0, ["skill_id2"] = 0, ["skill_id3"] = 0,
+                ["created_date"] = now, ["updated_date"] = now,
+            });
+            return Pick(r.Args, "destination", "player_id", "level");
         }
 
         /// <summary>The other users taking part, as opponents.</summary>
