@@ -115,4 +115,66 @@ public class DebugTests
 		}
 		);
 	}
+
+	[Fact]
+	public void TheMenuSwitchesTheMatchOptionsChangesSceneShowsItsInfoAndReachesTheFeedbackForm()
+	{
+		DebugBuild(game =>
+		{
+			DebugEvent ev = OpenMenu(game);
+			DebugInfo info = ev.GetComponentInChildren<DebugInfo>();
+			game.RunUntil(() => info.mFpsLabel.text.EndsWith("FPS"));
+			Assert.Contains("TopScene", info.mSceneLabel.text);
+			Assert.EndsWith("MB", info.mMemLabel.text);
+
+			// The match switches: each tap turns MatchScene's switch over and shows it.
+			ev.OnClickMatchDebugButton();
+			Assert.True(ev.mMatchDebugButtonSet.activeSelf);
+			ev.OnClickOverTimeOn();
+			Assert.Equal("ON", ev.mOverTimeLabel.text);
+			Assert.True(MatchScene.DebugOverTimeOnOff(false));
+			ev.OnClickOverTimeOn();
+			Assert.False(MatchScene.DebugOverTimeOnOff(false));
+			ev.OnBackButton();
+
+			// The feedback button finds the plug-in's object by name.
+			var hockeyApp = new GameObject("HockeyAppUnityAndroid").AddComponent<HockeyAppPlugin>();
+			ev.OnClickFeedBackButton();
+			Assert.Equal(1, hockeyApp.FeedbackFormRequests);
+
+			// The scene list: its team button.
+			ev.OnSceneMenuButton();
+			ev.mSceneScrollView.GetComponentsInChildren<ButtonState>(true).First(b => b.mName == "TeamScene").gameObject.SendMessage("OnClick");
+			Assert.Equal(GameScene.Team, GameStateManager.Instance.Scene);
+			game.RunUntil(() => Application.loadedLevelName == "TeamScene");
+		});
+	}
+
+	[Fact]
+	public void TheResetButtonForgetsTheDeviceAndStartsTheSignUp()
+	{
+		DebugBuild(game =>
+		{
+			DebugEvent ev = OpenMenu(game);
+			ev.OnResetButton();
+			Assert.False(ev.mDrawSet.activeSelf);
+			GameObject.Find("SimpleDialogRightButton").SendMessage("OnClick");
+			game.RunUntil(() => Application.loadedLevelName == "SignUpScene");
+
+			Assert.Equal(-1, NetworkManager.Instance.UserId);
+			Assert.False(GameStateManager.Instance.IsInGame);
+		});
+	}
+
+	[Fact]
+	public void AReleaseBuildHasNoDebugMenu()
+	{
+		using (var game = new Game())
+		{
+			MenuPrefab();
+			game.BootToTop();
+			Assert.Null(DebugManager.GetInstance());
+			Assert.DoesNotContain(Engine.RootObjects, o => o.GetComponent<DebugManager>() != null);
+		}
+	}
 }

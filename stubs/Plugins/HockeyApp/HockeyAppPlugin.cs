@@ -1,7 +1,10 @@
-// Stand-in for the HockeyApp crash and feedback plug-in: there is no feedback form to show
+// Stand-in for the HockeyApp crash and feedback plug-in: there is no feedback form to show; a request for it is counted
 using UnityEngine;
 
 public class HockeyAppPlugin : MonoBehaviour
 {
-    public void showFeedbackForm() { }
+    /// <summary>How often the feedback form was asked for.</summary>
+    public int FeedbackFormRequests { get; private set; }
+
+    public void showFeedbackForm() { FeedbackFormRequests++; }
 }
