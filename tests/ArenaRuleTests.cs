@@ -51,12 +51,14 @@ public class ArenaRuleTests
 	}
 
 	[Fact]
-	public void TooFewMatchPointsOfferTheShopAndSendNoMatch()
+	public void TooFewMatchPointsWithoutARecoveryItemOfferTheShopAndSendNoMatch()
 	{
 		using (var game = new Game())
 		{
-			// The match points are full again only in an hour: none now.
+			// The match points are full again only in an hour: none now; and no match-point drink (item 2).
 			game.Server.State["users"]["1"]["user"]["match_point_recovers_at"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 3600;
+			JsonArray stacks = game.Server.State["users"]["1"]["user_item_stacks"].AsArray();
+			stacks.Remove(stacks.First(s => (int)s["item_id"] == 2));
 			OpenArena(game);
 			View<ArenaTop>().OnClickMatch();
 			game.RunUntil(() => View<ArenaMatch.ArenaMatch>() != null && ((CListPoolCreator)Get(View<ArenaMatch.ArenaMatch>(), "MatchOpponentList")).ListCount > 0);

@@ -173,7 +173,8 @@ public class DebugTests
 		{
 			MenuPrefab();
 			game.BootToTop();
-			Assert.Null(DebugManager.GetInstance());
+			// (Unity's null: a menu of an earlier run is destroyed.)
+			Assert.True(DebugManager.GetInstance() == null);
 			Assert.DoesNotContain(Engine.RootObjects, o => o.GetComponent<DebugManager>() != null);
 		}
 	}

@@ -14,7 +14,7 @@ namespace Network
 	{
 		/// <summary>
 		/// data（key 指定時は data[key]）の連想配列から T を作る。
-		/// JSON に無いフィールドは初期値のまま。key の値が null なら default で true。型が合わない値があれば false
+		/// JSON に無いフィールドは初期値のまま。型が合わない値があれば false。key の値が null なら null で true
 		/// </summary>
 		public static bool FromJson<T>(IDictionary data, out T ret, string key = null)
 		{
@@ -24,9 +24,8 @@ namespace Network
 			{
 				return false;
 			}
-			if (dict == null && key != null)
+			if (key != null && data[key] == null)
 			{
-				// A JSON null under the key gives the default, as JsonUtility.GetData does.
 				return true;
 			}
 			object value;

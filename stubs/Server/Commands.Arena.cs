@@ -21,15 +21,21 @@ namespace GameServer
             handlers["arena/get_ranking"] = ArenaRanking;
             handlers["arena/get_awards"] = ArenaAwards;
             // The debug menu's grants (destination 2: straight to the user); each reply echoes what was granted.
-            handlers["debug/add_item"] = DebugAddItem;
+            handlers["debug/add_item"] = (h, r) =>
+            {
+                AddItem(r.Me, (int)r.Args["item_id"], (int)r.Args["cnt"]);
+                return Pick(r.Args, "destination", "item_id", "cnt");
+            };
             handlers["debug/add_team_point"] = (h, r) =>
             {
                 r.Me["user"]["team_point"] = (int)r.Me["user"]["team_point"] + (int)r.Args["team_point"];
                 return Pick(r.Args, "destination", "team_point");
             };
-            handlers["debug/add_player"] = DebugAddPlayer;
-            // The arena's opponent team request (MessageArenaGetOpponentTeam) uses this path.
-            handlers["training/unfriendly_match/get_opponent_team"] = OpponentTeam;
+            handlers["debug/add_player"] = (h, r) =>
+            {
+                List(r.Me, "user_players").Add(NewPlayer(h, (int)r.Args["player_id"], (int)r.Args["level"]));
+                return Pick(r.Args, "destination", "player_id", "level");
+            };
         }
 
         /// <summary>The users taking part in the arena, best total first.</summary>
@@ -43,20 +49,6 @@ namespace GameServer
         static int ArenaRank(ServerHost h, JsonObject u)
         {
             return u["arena"] == null ? 0 : ArenaUsers(h).FindIndex(x => x.Value == u) + 1;
-        }
-
-        /// <summary>The rows of a master or operation CSV (plain cells: no quotes), numbers as numbers.</summary>
-        static List<JsonObject> CsvTable(ServerHost h, string folder, string table)
-        {
-            string file = System.IO.Path.Combine(h.Source(folder), table + ".csv");
-            if (!System.IO.File.Exists(file))
-            {
-                return new List<JsonObject>();
-            }
-            string[] lines = System.IO.File.ReadAllLines(file).Where(l => l.Trim().Length > 0).ToArray();
-            string[] names = lines[0].Split(',');
-            return lines.Skip(1).Select(l => new JsonObject(l.Split(',').Select((v, i) =>
-                KeyValuePair.Create(names[i], int.TryParse(v, out int n) ? JsonValue.Create(n) : (JsonNode)JsonValue.Create(v))))).ToList();
         }
 
         /// <summary>The running event with the user's own record, or a null current_event.</summary>
@@ -74,38 +66,6 @@ namespace GameServer
                 ev["user_total_point"] = (int?)arena?["total_point"] ?? 0;
             }
             return new JsonObject { ["current_event"] = ev };
-        }
-
-        /// <summary>cnt more of an item in the user's stacks.</summary>
-        static object DebugAddItem(ServerHost h, Request r)
-        {
-            int id = (int)r.Args["item_id"], cnt = (int)r.Args["cnt"];
-            JsonArray stacks = (r.Me["user_item_stacks"] ??= new JsonArray()).AsArray();
-            JsonObject stack = stacks.FirstOrDefault(s => (int)s["item_id"] == id)?.AsObject();
-            if (stack == null)
-            {
-                stacks.Add(new JsonObject { ["item_id"] = id, ["cnt"] = cnt, ["expires_at"] = 0 });
-            }
-            else
-            {
-                stack["cnt"] = (int)stack["cnt"] + cnt;
-            }
-            return Pick(r.Args, "destination", "item_id", "cnt");
-        }
-
-        /// <summary>A new player of the master player at the level, with the master's rarity.</summary>
-        static object DebugAddPlayer(ServerHost h, Request r)
-        {
-            int playerId = (int)r.Args["player_id"];
-            JsonObject master = CsvTable(h, "master", "Players").FirstOrDefault(p => (int)p["player_id"] == playerId) ?? throw new ApiError(StatusCode.INVALID_ARGUMENT);
-            string now = h.Now.ToString("yyyy-MM-dd HH:mm:ss");
-            r.Me["user_players"].AsArray().Add(new JsonObject
-            {
-                ["user_player_id"] = Next(h, "next_user_player_id"), ["player_id"] = playerId, ["level"] = (int)r.Args["level"], ["exp"] = 0, ["exp_total"] = 0,
-                ["rarity_id"] = (int)master["rarity_id"], ["tiredness"] = 0, ["skill_id1"] = 0, ["skill_id2"] = 0, ["skill_id3"] = 0,
-                ["created_date"] = now, ["updated_date"] = now,
-            });
-            return Pick(r.Args, "destination", "player_id", "level");
         }
 
         /// <summary>The other users taking part, as opponents.</summary>
@@ -159,23 +119,16 @@ namespace GameServer
             int group = (int)r.Args["arena_group_id"];
             JsonObject arena = r.Me["arena"]?.AsObject();
             int point = (int?)arena?["total_point"] ?? 0, grade = (int?)arena?["arena_grade_id"] ?? 0, rank = ArenaRank(h, r.Me);
-            Func<string, Func<JsonObject, bool>, JsonArray> rows = (table, reached) =>
-                new JsonArray(CsvTable(h, "master", table).Where(a => (int)a["arena_group_id"] == group && reached(a)).ToArray());
+            Func<string, Func<Dictionary<string, string>, bool>, JsonArray> rows = (table, reached) => new JsonArray(Csv(h, "master", table)
+                .Where(a => Int(a, "arena_group_id") == group && reached(a)).Select(a => (JsonNode)new JsonObject(a.Select(c => KeyValuePair.Create(c.Key, (JsonNode)Int(a, c.Key))))).ToArray());
             return new JsonObject
             {
-                ["total_point_awards"] = rows("ArenaTotalPointAwards", a => (int)a["require_point"] <= point),
+                ["total_point_awards"] = rows("ArenaTotalPointAwards", a => Int(a, "require_point") <= point),
                 ["daily_point_awards"] = new JsonArray(),
-                ["final_grade_awards"] = rows("ArenaFinalGradeAwards", a => (int)a["arena_grade_id"] == grade),
-                ["total_ranking_awards"] = rows("ArenaTotalRankingAwards", a => (int)a["rank_start"] <= rank && rank <= (int)a["rank_end"]),
+                ["final_grade_awards"] = rows("ArenaFinalGradeAwards", a => Int(a, "arena_grade_id") == grade),
+                ["total_ranking_awards"] = rows("ArenaTotalRankingAwards", a => Int(a, "rank_start") <= rank && rank <= Int(a, "rank_end")),
                 ["grade_ranking_awards"] = new JsonArray(),
             };
-        }
-
-        /// <summary>Another user's first team and its players.</summary>
-        static object OpponentTeam(ServerHost h, Request r)
-        {
-            JsonObject u = h.State["users"][((int)r.Args["opponent_user_id"]).ToString()] as JsonObject ?? throw new ApiError(StatusCode.USER_NOT_FOUND);
-            return new JsonObject { ["opponent_team"] = u["user_teams"][0].DeepClone(), ["opponent_players"] = u["user_players"].DeepClone() };
         }
     }
 }
