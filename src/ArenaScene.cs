@@ -151,6 +151,8 @@ public class ArenaScene : MonoBehaviour
 						// null here is not caught and fails in Initialize.
 						MessageArenaGetStatus item = result as MessageArenaGetStatus;
 						CurrentEventData = item.CurrentEventData;
+						// The match just saved: its result opens first.
+						AutoProcessState = AutoProcess.ArenaMatchResult;
 
 						// StartCoroutine Initialize
 						StartCoroutine(Initialize());

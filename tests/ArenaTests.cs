@@ -91,6 +91,41 @@ public class ArenaTests
 		}
 	}
 
+	[Fact]
+	public void AnArenaMatchIsPlayedSavedAndItsResultShown()
+	{
+		using (var game = new Game())
+		{
+			OpenArena(game);
+			View<ArenaTop>().OnClickMatch();
+			game.RunUntil(() => View<ArenaMatch.ArenaMatch>() != null && ((CListPoolCreator)Get(View<ArenaMatch.ArenaMatch>(), "MatchOpponentList")).ListCount > 0);
+			((GameObject)Get(Singleton<GrandMenuManager>.Instance, "m_Menu")).SetActive(false);
+			View<ArenaMatch.ArenaMatch>().OnMatchMoment(0);
+			View<ArenaMatch.ArenaMatch>().OnMatchPreparation(0);
+			MatchTests.PressStart(MatchTests.OpenTeamScreen(game));
+			MatchTests.PlayToTheEnd(game);
+			Assert.Equal("ArenaScene", Application.loadedLevelName);
+			game.RunUntil(() => View<ArenaMatchResultView>() != null);
+
+			var state = GameStateManager.Instance;
+			var saved = (Network.MessageArenaSaveMatch)state.SaveMatchResponse;
+			bool win = state.UserScore > state.OpponentScore;
+			Assert.Equal(120, saved.BeforeTotalPoint);
+			Assert.Equal(win ? 150 : 130, saved.AfterTotalPoint);
+			Assert.False(saved.IsGradeUp);
+			ArenaMatchResultView result = View<ArenaMatchResultView>();
+			Assert.Contains((win ? 30 : 10).ToString(), Label(result, "AwardAreaPointLabel"));
+			// The ticket award is added to the stacks (item 50), as in the stand-in's state.
+			Assert.Equal(win ? 2 : 1, state.UserItemStacks.Value.First(i => i.item_id == 50).cnt);
+			JsonNode arena = State(game)["users"]["1"]["arena"];
+			Assert.Equal(win ? 150 : 130, (int)arena["total_point"]);
+			Assert.Equal(win ? 4 : 3, (int)arena["wins"]);
+			Assert.Equal(state.UserScore, (int)arena["match_histories"][0]["user_score"]);
+			Assert.Equal(20, (int)arena["match_histories"][0]["opponent_user_id"]);
+			Assert.Equal(win ? 2 : 1, (int)State(game)["users"]["1"]["user_item_stacks"].AsArray().First(i => (int)i["item_id"] == 50)["cnt"]);
+		}
+	}
+
 	/// <summary>The live sub-view of the ranking screen.</summary>
 	static T Sub<T>() where T : ArenaRankingSubView
 	{
@@ -102,10 +137,15 @@ public class ArenaTests
 	{
 		game.BootToTop();
 		game.RunUntil(() => NetworkManager.Instance.ProcessCount == 0);
+		WireArenaScenes();
 		GameStateManager.Instance.GotoSceneFromMenu(GameScene.Arena);
-		game.RunUntil(() => Application.loadedLevelName == "ArenaScene");
-		ArenaScene scene = (ArenaScene)UnityEngine.Object.FindObjectOfType(typeof(ArenaScene));
-		scene.gameObject.AddComponent<UIRoot>();
+		game.RunUntil(() => View<ArenaTop>() != null);
+		return (ArenaScene)UnityEngine.Object.FindObjectOfType(typeof(ArenaScene));
+	}
+
+	/// <summary>From now on each loaded arena scene gets the wiring of its scene file: the UI root and the view prefabs.</summary>
+	internal static void WireArenaScenes()
+	{
 		ArenaTop top = Prefab<ArenaTop>();
 		foreach (string button in new[] { "GachaButton", "MatchButton" })
 		{
@@ -121,9 +161,16 @@ public class ArenaTests
 		GameObject row = (GameObject)Resources.Load("ArenaMatchListItem");
 		row.AddComponent<BoxCollider>();
 		Set(Get(match, "MatchOpponentList"), "m_itemPrefab", row);
-		Set(scene, "Views", new ArenaViewBase[] { top, match, RankingPrefab() });
-		game.RunUntil(() => View<ArenaTop>() != null);
-		return scene;
+		var views = new ArenaViewBase[] { top, match, RankingPrefab(), Prefab<ArenaMatchResultView>() };
+		Engine.Wiring = root =>
+		{
+			ArenaScene scene = root.GetComponent<ArenaScene>();
+			if (scene != null)
+			{
+				root.AddComponent<UIRoot>();
+				Set(scene, "Views", views);
+			}
+		};
 	}
 
 	/// <summary>The inventory slot prefab, with the button scale on its background.</summary>

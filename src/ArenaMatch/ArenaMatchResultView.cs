@@ -114,7 +114,7 @@ namespace ArenaMatch
         Action ResultViewBackKey = null;
         bool ResultFinishFlag=false;  //最後までボタンを押したらtrue
 
-        ResultData ResultData = null; //UI表示用
+        ResultData ResultData = new ResultData(); //UI表示用
 
 
         //指定用の変数

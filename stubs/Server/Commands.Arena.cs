@@ -7,9 +7,11 @@ using System.Text.Json.Nodes;
 namespace GameServer
 {
     /// <summary>
-    /// State: "arena_event" (the running event: arena_group_id, event_start_at, event_end_at, arena_gachas;
-    /// null when none) and, on each user who takes part, "arena" (arena_grade_id, total_point, wins, loses,
-    /// is_grade_down, match_histories).
+    /// State: "arena_event" (the running event: arena_group_id, event_start_at, event_end_at, arena_gachas,
+    /// and what a match gives: win_point / lose_point, grade_up_point (a total that crosses a multiple of it
+    /// moves up a grade of the group's ArenaGrades), ticket_item_id with win_tickets / lose_tickets; null
+    /// when none) and, on each user who takes part, "arena" (arena_grade_id, total_point, wins, loses,
+    /// is_grade_down, match_histories, and the begun match's transaction_id and opponent_user_id).
     /// </summary>
     static partial class Commands
     {
@@ -20,6 +22,8 @@ namespace GameServer
             handlers["arena/get_match_histories"] = (h, r) => new JsonObject { ["match_histories"] = r.Me["arena"]?["match_histories"]?.DeepClone() ?? new JsonArray() };
             handlers["arena/get_ranking"] = ArenaRanking;
             handlers["arena/get_awards"] = ArenaAwards;
+            handlers["arena/begin_match"] = ArenaBegin;
+            handlers["arena/save_match"] = ArenaSave;
             // The debug menu's grants (destination 2: straight to the user); each reply echoes what was granted.
             handlers["debug/add_item"] = (h, r) =>
             {
@@ -128,6 +132,80 @@ namespace GameServer
                 ["final_grade_awards"] = rows("ArenaFinalGradeAwards", a => Int(a, "arena_grade_id") == grade),
                 ["total_ranking_awards"] = rows("ArenaTotalRankingAwards", a => Int(a, "rank_start") <= rank && rank <= Int(a, "rank_end")),
                 ["grade_ranking_awards"] = new JsonArray(),
+            };
+        }
+
+        /// <summary>Takes the grade's match-point cost and opens a transaction against the opponent.</summary>
+        static object ArenaBegin(ServerHost h, Request r)
+        {
+            JsonObject arena = r.Me["arena"]?.AsObject() ?? throw new ApiError(StatusCode.INVALID_ARGUMENT);
+            int opponent = (int)r.Args["opponent_user_id"];
+            OtherUser(h, opponent);
+            JsonObject user = r.Me["user"].AsObject();
+            int points = MatchPoints(h, user, out int max, out long now, out int step);
+            int cost = Int(Csv(h, "master", "ArenaGrades").FirstOrDefault(g => Int(g, "arena_grade_id") == (int)arena["arena_grade_id"]) ?? new Dictionary<string, string>(), "match_point_cost");
+            if (points < cost)
+            {
+                throw new ApiError(INSUFFICIENT_POINT);
+            }
+            SetMatchPoints(user, points - cost, max, now, step);
+            arena["transaction_id"] = Guid.NewGuid().ToString("N");
+            arena["opponent_user_id"] = opponent;
+            return new JsonObject { ["transaction_id"] = (string)arena["transaction_id"] };
+        }
+
+        /// <summary>
+        /// Saves the begun match: the event's points and tickets for a win or a loss, the record and the
+        /// history; the grade moves up when the total crosses a multiple of grade_up_point; the point awards
+        /// of the group passed on the way are given (items to the stacks).
+        /// </summary>
+        static object ArenaSave(ServerHost h, Request r)
+        {
+            JsonObject me = r.Me, arena = me["arena"]?.AsObject(), ev = h.State["arena_event"]?.AsObject();
+            if (arena == null || ev == null || (string)arena["transaction_id"] == null || (string)r.Args["transaction_id"] != (string)arena["transaction_id"])
+            {
+                throw new ApiError(StatusCode.INVALID_ARGUMENT);
+            }
+            int userScore = (int)r.Args["user_score"], opponentScore = (int)r.Args["opponent_score"];
+            bool win = userScore > opponentScore;
+            int before = (int)arena["total_point"], after = before + (int)ev[win ? "win_point" : "lose_point"];
+            int group = (int)ev["arena_group_id"], step = (int)ev["grade_up_point"];
+            arena["total_point"] = after;
+            arena[win ? "wins" : "loses"] = (int)arena[win ? "wins" : "loses"] + 1;
+            bool gradeUp = after / step > before / step && Csv(h, "master", "ArenaGrades").Any(g => Int(g, "arena_group_id") == group && Int(g, "arena_grade_id") == (int)arena["arena_grade_id"] + 1);
+            if (gradeUp)
+            {
+                arena["arena_grade_id"] = (int)arena["arena_grade_id"] + 1;
+            }
+            JsonObject opponent = OtherUser(h, (int)arena["opponent_user_id"]);
+            List(arena, "match_histories").Add(new JsonObject
+            {
+                ["opponent_user_id"] = (int)arena["opponent_user_id"], ["opponent_user_nickname"] = (string)opponent["user"]["nickname"],
+                ["opponent_user_level"] = (int)opponent["user"]["level"], ["opponent_user_team_id"] = (int)opponent["user"]["original_team_id"],
+                ["user_score"] = userScore, ["opponent_score"] = opponentScore, ["match_state"] = 1,
+            });
+            arena.Remove("transaction_id");
+            int ticket = (int)ev["ticket_item_id"], tickets = (int)ev[win ? "win_tickets" : "lose_tickets"];
+            AddItem(me, ticket, tickets);
+            JsonArray awards = new JsonArray();
+            foreach (var a in Csv(h, "master", "ArenaTotalPointAwards").Where(a => Int(a, "arena_group_id") == group && before < Int(a, "require_point") && Int(a, "require_point") <= after))
+            {
+                if (Int(a, "award_item_type") == 2)
+                {
+                    AddItem(me, Int(a, "award_item_id"), Int(a, "award_item_count"));
+                }
+                awards.Add(new JsonObject
+                {
+                    ["arena_group_id"] = group, ["require_point"] = Int(a, "require_point"),
+                    ["award"] = new JsonArray(new JsonObject { ["item_type"] = Int(a, "award_item_type"), ["item_category"] = Int(a, "award_item_category"), ["item_id"] = Int(a, "award_item_id"), ["item_count"] = Int(a, "award_item_count") }),
+                });
+            }
+            return new JsonObject
+            {
+                ["before_total_point"] = before, ["after_total_point"] = after, ["is_grade_up"] = gradeUp,
+                ["total_point_awards"] = awards, ["daily_point_awards"] = new JsonArray(),
+                ["award_gacha_ticket"] = new JsonObject { ["item_type"] = 2, ["item_category"] = 0, ["item_id"] = ticket, ["item_count"] = tickets },
+                ["user"] = me["user"].DeepClone(), ["user_players"] = me["user_players"].DeepClone(), ["arena_grade_id"] = (int)arena["arena_grade_id"],
             };
         }
     }
