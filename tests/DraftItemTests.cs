@@ -12,6 +12,13 @@ using Xunit;
 [Collection("game")]
 public class DraftItemTests
 {
+	/// <summary>Boots to the top screen and lets its own start-up requests finish.</summary>
+	internal static void BootToTop(Game game)
+	{
+		game.BootToTop();
+		game.RunUntil(() => GameStateManager.Instance.IsInGame && NetworkManager.Instance.ProcessCount == 0);
+	}
+
 	internal static object Get(object o, string field)
 	{
 		return o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(o);
@@ -35,7 +42,13 @@ public class DraftItemTests
 	/// <summary>Clicks a button bound to a handler, as a touch would.</summary>
 	internal static void Click(string name, EventDelegate.Callback handler)
 	{
-		var button = new GameObject(name).AddComponent<UIButton>();
+		Click(new GameObject(name), handler);
+	}
+
+	/// <summary>Clicks a button on that object bound to a handler.</summary>
+	internal static void Click(GameObject o, EventDelegate.Callback handler)
+	{
+		var button = o.AddComponent<UIButton>();
 		button.onClick.Add(new EventDelegate(handler));
 		button.gameObject.SendMessage("OnClick");
 	}
@@ -43,7 +56,7 @@ public class DraftItemTests
 	/// <summary>The draft scene with its banner page wired: two banners with their play-count badges.</summary>
 	static DraftScene OpenDraft(Game game)
 	{
-		game.BootToTop();
+		BootToTop(game);
 		GameStateManager.Instance.GotoSceneFromMenu(GameScene.Draft);
 		game.RunUntil(() => Application.loadedLevelName == "DraftScene");
 		var scene = Scene<DraftScene>();
@@ -109,7 +122,7 @@ public class DraftItemTests
 	/// <summary>The item box with its list rows, request window, player and shoes lists wired, once the list is in.</summary>
 	static ItemScene OpenItemBox(Game game)
 	{
-		game.BootToTop();
+		BootToTop(game);
 		GameStateManager.Instance.GotoSceneFromMenu(GameScene.Item);
 		game.RunUntil(() => Application.loadedLevelName == "ItemScene");
 		var scene = Scene<ItemScene>();
@@ -213,6 +226,69 @@ public class DraftItemTests
 			// Twenty tickets left: fewer than a draw needs, shown in red.
 			Assert.EndsWith("[ff0000]20[-]", ((UILabel)Get(window, "TicketAmount")).text);
 			Assert.True(window.CheckAbleUseItem());
+		}
+	}
+
+	/// <summary>The shown delivery-box rows.</summary>
+	static System.Collections.Generic.List<RENLEZA.DeliveryBox.DeliveryListItem> BoxRows()
+	{
+		return Engine.AllObjects.Where(o => o.activeInHierarchy).Select(o => o.GetComponent<RENLEZA.DeliveryBox.DeliveryListItem>()).Where(r => r != null).ToList();
+	}
+
+	[Fact]
+	public void TheDeliveryBoxHandsOverOneItemThenAllThenTheShoesAndKeepsTheirHistory()
+	{
+		using (var game = new Game())
+		{
+			BootToTop(game);
+			GameStateManager.Instance.GotoSceneFromMenu(GameScene.DeliveryBox);
+			game.RunUntil(() => Application.loadedLevelName == "DeliveryBoxScene");
+			var scene = Scene<RENLEZA.DeliveryBox.DeliveryBoxScene>();
+			var adapter = (RENLEZA.DeliveryBox.DeliveryListAdapter)Get(scene.View, "m_listAdapter");
+			var row = (GameObject)Resources.Load("DeliveryListItem");
+			var icon = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("InventoryIcon"));
+			icon.transform.parent = row.transform;
+			Set(row.AddComponent<ItemWindow>(), "Icon", icon.GetComponent<InventoryIcon>());
+			new GameObject("Label").AddComponent<UILabel>().transform.parent = ((Component)Get(row.GetComponent<RENLEZA.DeliveryBox.DeliveryListItem>(), "m_acquireButton")).transform;
+			foreach (string prefab in new[] { "m_listItemPrefab", "ListAccessoryPrefab", "ListMedalPrefab" })
+			{
+				Set(adapter, prefab, row);
+			}
+			((Component)Get(scene.View, "m_searchPopup")).gameObject.AddComponent<UIPanel>();
+			game.RunUntil(() => scene.HasInitialized && BoxRows().Count == 2);
+			var items = scene.Model.ItemViewList;
+			Assert.Equal(2, items.TotalItemCount);
+			Assert.Equal(1, scene.Model.AccessoryViewList.TotalItemCount);
+
+			// One: the draft ticket.
+			BoxRows().First(r => r.DeliveryId == 2).OnClickAcquire();
+			game.RunUntil(() => GameStateManager.Instance.UserItemStacks.Value.Any(i => i.item_id == 3) && !scene.Model.IsCommunicating && BoxRows().Count == 1);
+			Assert.Equal(1, GameStateManager.Instance.UserItemStacks.Value.First(i => i.item_id == 3).cnt);
+			Assert.Equal(1, items.TotalItemCount);
+
+			// All: the five energy drinks join the three held.
+			scene.View.OnClickAllAcquire();
+			game.RunUntil(() => GameStateManager.Instance.UserItemStacks.Value.First(i => i.item_id == 1).cnt == 8 && items.TotalItemCount == 0);
+			var saved = SavedUser(game);
+			Assert.All(saved["delivery_box_items"].AsArray(), e => Assert.Equal(1, (int)e["state"]));
+			Assert.Equal(8, (int)saved["user_item_stacks"].AsArray().First(i => (int)i["item_id"] == 1)["cnt"]);
+
+			// The history lists both.
+			scene.View.OnClickViewChange();
+			game.RunUntil(() => items.ViewType == RENLEZA.DeliveryBox.ViewType.ReceivedHistory && items.ItemCount == 2 && BoxRows().Count == 2);
+
+			// The accessory tab: the shoes go into the stock.
+			scene.View.OnClickViewChange();
+			game.RunUntil(() => items.ViewType == RENLEZA.DeliveryBox.ViewType.NotReceived && !scene.Model.IsCommunicating && !scene.View.IsListLoading);
+			var tab = new GameObject("AccessoryTab").AddComponent<RENLEZA.DeliveryBox.TabButton>();
+			Set(tab, "m_tabType", RENLEZA.DeliveryBox.TabType.Accessories);
+			Click(tab.gameObject, scene.View.OnClickTab);
+			game.RunUntil(() => !scene.View.IsListLoading && BoxRows().Count == 1 && (RENLEZA.DeliveryBox.TabType)Get(BoxRows()[0], "Tab") == RENLEZA.DeliveryBox.TabType.Accessories);
+			BoxRows()[0].OnClickAcquire();
+			game.RunUntil(() => scene.Model.AccessoryViewList.TotalItemCount == 0);
+			saved = SavedUser(game);
+			Assert.Equal(1001, (int)saved["shoes"][0]["shoes_id"]);
+			Assert.Equal(1, (int)saved["delivery_box_inventory_items"][0]["state"]);
 		}
 	}
 }

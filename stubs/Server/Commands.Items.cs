@@ -18,7 +18,10 @@ namespace GameServer
         const int PayIapPoint = 1, PayTeamPoint = 2, PayTicket = 3;
 
         const int NOT_ENOUGH_POINT = 404, INVALID_DRAFT_GROUP = 401, INVALID_REQUEST_PRICE = 402,
-            INSUFFICIENT_ITEM_CNT = 803, ITEM_NOT_FOUND = 804, ITEM_UNAVAILABLE = 807, ITEM_EXPIRED = 808, USER_ITEM_NOT_FOUND = 801, GACHA_NOT_OPEN = 1801;
+            INSUFFICIENT_ITEM_CNT = 803, ITEM_NOT_FOUND = 804, ITEM_UNAVAILABLE = 807, ITEM_EXPIRED = 808, USER_ITEM_NOT_FOUND = 801, GACHA_NOT_OPEN = 1801, ALREADY_RECEIVED_OR_SOLD = 902;
+
+        /// <summary>reason_id of a delivery (DeliveryBoxReasons): from a draft, from a gacha.</summary>
+        const int ReasonDraft = 1, ReasonGacha = 2;
 
         static readonly Random Dice = new Random();
 
@@ -30,6 +33,34 @@ namespace GameServer
             handlers["gacha/get_histories"] = (h, r) => Page(r.Me, "gacha_histories", (int)r.Args["page"], "gacha_histories",
                 e => (int)e["gacha_type"] == (int)r.Args["gacha_type"]);
             handlers["gacha/play"] = GachaPlay;
+            handlers["delivery_box/get_item_list"] = (h, r) =>
+            {
+                JsonObject page = BoxPage(h, r.Me, "item", 0, r.Args, "user_delivery_box_items");
+                page["user_delivery_box_player_cnt"] = BoxCount(r.Me, "player");
+                page["user_delivery_box_inventory_accessory_cnt"] = BoxCount(r.Me, "inventory", e => (int)e["delivery_category_id"] != 4);
+                page["user_delivery_box_inventory_medal_cnt"] = BoxCount(r.Me, "inventory", e => (int)e["delivery_category_id"] == 4);
+                return page;
+            };
+            handlers["delivery_box/get_item_history"] = (h, r) => BoxPage(h, r.Me, "item", 1, r.Args, "user_delivery_box_items");
+            handlers["delivery_box/get_inventory_item_list"] = (h, r) =>
+            {
+                JsonObject page = BoxPage(h, r.Me, "inventory", 0, r.Args, "user_delivery_box_inventory_items");
+                page["user_delivery_box_item_cnt"] = BoxCount(r.Me, "item");
+                page["user_delivery_box_player_cnt"] = BoxCount(r.Me, "player");
+                page["user_delivery_box_inventory_cnt"] = BoxCount(r.Me, "inventory");
+                return page;
+            };
+            handlers["delivery_box/get_inventory_item_history"] = (h, r) => BoxPage(h, r.Me, "inventory", 1, r.Args, "user_delivery_box_inventory_items");
+            handlers["delivery_box/receive_item"] = ReceiveItems;
+            handlers["delivery_box/receive_inventory_item"] = (h, r) =>
+            {
+                List<JsonObject> got = Receive(h, r.Me, "inventory", r.Args["user_delivery_box_inventory_item_ids"].AsArray());
+                foreach (JsonObject e in got)
+                {
+                    AddInventory(h, r.Me, (int)e["delivery_category_id"], (int)e["delivery_value_id"], (int)e["count"]);
+                }
+                return new JsonObject { ["user_delivery_box_inventory_items"] = new JsonArray(got.Select(e => e.DeepClone()).ToArray()) };
+            };
             handlers["user_item_stack/get_list"] = (h, r) => new JsonObject { ["user_item_stacks"] = List(r.Me, "user_item_stacks").DeepClone() };
             // Match area's command, in its smallest form until theirs is merged: the point the item's effect names back to full.
             handlers["user_item_stack/recover_point_by_item"] = RecoverPointByItem;
@@ -158,7 +189,7 @@ namespace GameServer
         }
 
         /// <summary>Gives drawn players: into the team while there are slots, else all into the delivery box (true).</summary>
-        static bool GivePlayers(ServerHost h, JsonObject u, IList<int> playerIds, string reason)
+        static bool GivePlayers(ServerHost h, JsonObject u, IList<int> playerIds, int reason)
         {
             bool toBox = List(u, "user_players").Count + playerIds.Count > MaxPlayers(h, u);
             foreach (int id in playerIds)
@@ -175,16 +206,89 @@ namespace GameServer
             return toBox;
         }
 
-        /// <summary>Puts an entry (an item, an inventory item or a player) into the user's delivery box.</summary>
-        static void Deliver(ServerHost h, JsonObject u, string kind, JsonObject entry, string reason)
+        /// <summary>The delivery-box lists of the user by kind: its state key and its id key.</summary>
+        static readonly Dictionary<string, (string List, string Id)> Box = new Dictionary<string, (string, string)>
         {
-            entry["kind"] = kind;
-            entry["user_delivery_box_id"] = Next(h, "next_delivery_box_id");
-            entry["reason"] = reason;
-            entry["created_at"] = Unix(h);
-            entry["expires_at"] = Unix(h) + 30 * 24 * 3600;
-            entry["received_at"] = 0;
-            List(u, "delivery_box").Add(entry);
+            ["item"] = ("delivery_box_items", "user_delivery_box_item_id"),
+            ["inventory"] = ("delivery_box_inventory_items", "user_delivery_box_inventory_item_id"),
+            ["player"] = ("delivery_box_players", "user_delivery_box_player_id"),
+        };
+
+        /// <summary>Puts an unreceived entry (an item, an inventory item or a player, no expiry) into the user's delivery box.</summary>
+        static void Deliver(ServerHost h, JsonObject u, string kind, JsonObject entry, int reason)
+        {
+            int id = Next(h, "next_delivery_box_id");
+            entry[Box[kind].Id] = kind == "inventory" ? (JsonNode)id.ToString() : id;
+            entry["reason_id"] = reason;
+            entry["state"] = 0;
+            entry["expires"] = 0;
+            entry["expires_at"] = 0;
+            entry["created_at"] = entry["updated_at"] = Unix(h);
+            entry["created_date"] = entry["updated_date"] = h.Now.ToString("yyyy-MM-dd HH:mm:ss");
+            List(u, Box[kind].List).Add(entry);
+        }
+
+        /// <summary>Unreceived (state 0) or received (state 1) entries of a kind, newest first, of the asked categories (0: all).</summary>
+        static List<JsonNode> BoxEntries(ServerHost h, JsonObject u, string kind, int state, JsonObject a)
+        {
+            List<int> categories = a["category_ids"]?.AsArray().Select(c => (int)c).ToList() ?? new List<int>();
+            Func<JsonNode, int> category = kind == "item"
+                ? e => int.Parse(ItemRow(h, (int)e["item_id"])["category_id"])
+                : e => (int)e["delivery_category_id"];
+            return List(u, Box[kind].List).Where(e => (int)e["state"] == state && (categories.Count == 0 || categories.Contains(0) || categories.Contains(category(e))))
+                .Reverse().ToList();
+        }
+
+        /// <summary>One page of a delivery-box list with its counts (page_item_cnt a page, 10 when not sent).</summary>
+        static JsonObject BoxPage(ServerHost h, JsonObject u, string kind, int state, JsonObject a, string replyKey)
+        {
+            int per = (int?)a["page_item_cnt"] is int n && n > 0 ? n : 10, page = Math.Max(1, (int?)a["page"] ?? 1);
+            List<JsonNode> all = BoxEntries(h, u, kind, state, a);
+            return new JsonObject
+            {
+                ["total_cnt"] = List(u, Box[kind].List).Count(e => (int)e["state"] == state),
+                ["condition_cnt"] = all.Count,
+                ["max_page"] = Math.Max(1, (all.Count + per - 1) / per),
+                [replyKey] = new JsonArray(all.Skip((page - 1) * per).Take(per).Select(e => e.DeepClone()).ToArray()),
+            };
+        }
+
+        /// <summary>Unreceived entries of the user's delivery box by kind, and inventory ones of the medal category (4) or not.</summary>
+        static int BoxCount(JsonObject u, string kind, Func<JsonNode, bool> filter = null)
+        {
+            return List(u, Box[kind].List).Count(e => (int)e["state"] == 0 && (filter == null || filter(e)));
+        }
+
+        /// <summary>Marks the named unreceived entries received (another id: ALREADY_RECEIVED_OR_SOLD); they are returned.</summary>
+        static List<JsonObject> Receive(ServerHost h, JsonObject u, string kind, JsonArray ids)
+        {
+            List<JsonObject> got = new List<JsonObject>();
+            foreach (JsonNode id in ids)
+            {
+                JsonObject e = List(u, Box[kind].List).FirstOrDefault(x => x[Box[kind].Id].ToString() == id.ToString() && (int)x["state"] == 0)?.AsObject()
+                    ?? throw new ApiError(ALREADY_RECEIVED_OR_SOLD);
+                e["state"] = 1;
+                e["updated_at"] = Unix(h);
+                e["updated_date"] = h.Now.ToString("yyyy-MM-dd HH:mm:ss");
+                got.Add(e);
+            }
+            return got;
+        }
+
+        /// <summary>Puts an inventory item into the user's stock: shoes (category 1) into "shoes", others into "inventory_items".</summary>
+        static void AddInventory(ServerHost h, JsonObject u, int category, int value, int cnt)
+        {
+            if (category == 1)
+            {
+                for (int i = 0; i < cnt; i++)
+                {
+                    List(u, "shoes").Add(new JsonObject { ["user_shoes_id"] = Next(h, "next_user_shoes_id").ToString(), ["shoes_id"] = value, ["grade"] = 0 });
+                }
+            }
+            else
+            {
+                List(u, "inventory_items").Add(new JsonObject { ["inventory_category_id"] = category, ["inventory_value_id"] = value, ["cnt"] = cnt });
+            }
         }
 
         /// <summary>The master row of an item (ITEM_NOT_FOUND when none).</summary>
@@ -252,6 +356,24 @@ namespace GameServer
             return new JsonObject { ["user_player"] = p.DeepClone(), ["user_item_stack"] = StackAfter(u, itemId) };
         }
 
+        /// <summary>The named delivered items into the user's stacks; the reply carries the stacks they went to.</summary>
+        static object ReceiveItems(ServerHost h, Request r)
+        {
+            JsonObject u = r.Me;
+            List<JsonObject> got = Receive(h, u, "item", r.Args["user_delivery_box_item_ids"].AsArray());
+            foreach (JsonObject e in got)
+            {
+                AddItem(u, (int)e["item_id"], (int)e["cnt"]);
+            }
+            return new JsonObject
+            {
+                ["user_delivery_box_items"] = new JsonArray(got.Select(e => e.DeepClone()).ToArray()),
+                ["user_item_stacks"] = new JsonArray(got.Select(e => (int)e["item_id"]).Distinct().Select(id => (JsonNode)Stack(u, id).DeepClone()).ToArray()),
+                ["user"] = u["user"].DeepClone(),
+                ["iap_point"] = (int)u["iap_point"],
+            };
+        }
+
         static JsonObject DraftReply(ServerHost h, JsonObject u)
         {
             return new JsonObject
@@ -285,7 +407,7 @@ namespace GameServer
             Pay(h, u, payment, (int)draft["payment_item_id"], price);
             JsonArray pool = draft["players"].AsArray();
             List<int> drawn = Enumerable.Range(0, plays).Select(i => (int)pool[Dice.Next(pool.Count)]).ToList();
-            bool toBox = GivePlayers(h, u, drawn, "draft");
+            bool toBox = GivePlayers(h, u, drawn, ReasonDraft);
             var players = Csv(h, "master", "Players");
             foreach (int id in drawn)
             {
@@ -343,19 +465,15 @@ namespace GameServer
                 int value = (int?)t["inventory_value_id"] ?? 0, cnt = (int?)t["cnt"] ?? 1;
                 if (player != 0)
                 {
-                    GivePlayers(h, u, new[] { player }, "gacha");
+                    GivePlayers(h, u, new[] { player }, ReasonGacha);
                 }
                 else if (item != 0)
                 {
                     AddItem(u, item, cnt);
                 }
-                else if (category == 1)
-                {
-                    List(u, "shoes").Add(new JsonObject { ["user_shoes_id"] = Next(h, "next_user_shoes_id").ToString(), ["shoes_id"] = value, ["grade"] = 0 });
-                }
                 else
                 {
-                    List(u, "inventory_items").Add(new JsonObject { ["inventory_category_id"] = category, ["inventory_value_id"] = value, ["cnt"] = cnt });
+                    AddInventory(h, u, category, value, cnt);
                 }
                 got.Add(new JsonObject { ["player_id"] = player, ["level"] = player != 0 ? 1 : 0, ["item_id"] = item, ["cnt"] = cnt, ["inventory_category_id"] = category, ["inventory_value_id"] = value });
                 List(u, "gacha_histories").Add(new JsonObject
