@@ -10,7 +10,8 @@ namespace GameServer
     /// <summary>
     /// State: "drafts" and "gachas" (what each draft or gacha costs and what it can give: the server's
     /// draw tables), per user "draft_histories", "gacha_histories", "delivery_box" (unreceived and
-    /// received entries), "purchase_histories", "iap_histories", "iap_receipts".
+    /// received entries), "purchase_histories", "iap_histories", "iap_receipts", "developer_payload", "inventory_limit";
+    /// "shop_items" and "shop_iap_points" (what the shop sells).
     /// </summary>
     static partial class Commands
     {
@@ -19,6 +20,12 @@ namespace GameServer
 
         const int NOT_ENOUGH_POINT = 404, INVALID_DRAFT_GROUP = 401, INVALID_REQUEST_PRICE = 402,
             INSUFFICIENT_ITEM_CNT = 803, ITEM_NOT_FOUND = 804, ITEM_UNAVAILABLE = 807, ITEM_EXPIRED = 808, USER_ITEM_NOT_FOUND = 801, GACHA_NOT_OPEN = 1801, ALREADY_RECEIVED_OR_SOLD = 902;
+
+        const int SHOP_ITEM_NOT_FOUND = 701, WRONG_SHOP_ITEM_PRICE = 705, PURCHASE_INFO_ALREADY_REGISTER = 1402, IAP_POINT_INSUFFICIENCY = 1407,
+            SHOP_IAP_POINT_NOT_FOUND = 1408, PURCHASE_INFO_NOT_COLLATION = 1445;
+
+        /// <summary>The client's ShopPaymentType: CT points, team points.</summary>
+        const int ShopPayIapPoint = 1, ShopPayInGamePoint = 2;
 
         /// <summary>reason_id of a delivery (DeliveryBoxReasons): from a draft, from a gacha.</summary>
         const int ReasonDraft = 1, ReasonGacha = 2;
@@ -61,6 +68,61 @@ namespace GameServer
                 }
                 return new JsonObject { ["user_delivery_box_inventory_items"] = new JsonArray(got.Select(e => e.DeepClone()).ToArray()) };
             };
+            handlers["shop/get_info_list"] = (h, r) =>
+            {
+                List<int> categories = r.Args["category_ids"].AsArray().Select(c => (int)c).ToList();
+                return new JsonObject
+                {
+                    ["shop_items"] = new JsonArray(h.State["shop_items"].AsArray().Where(i => categories.Contains((int)i["category_id"])).Select(i => i.DeepClone()).ToArray()),
+                    ["user"] = r.Me["user"].DeepClone(), ["iap_point"] = (int)r.Me["iap_point"], ["inventory_limit"] = (int)r.Me["inventory_limit"],
+                };
+            };
+            handlers["shop/purchase_item"] = (h, r) =>
+            {
+                JsonObject u = r.Me;
+                JsonNode item = BuyShopItem(h, r, 1);
+                foreach (JsonNode c in item["shop_item_contents"].AsArray())
+                {
+                    AddItem(u, (int)c["item_id"], (int)c["cnt"]);
+                }
+                return new JsonObject
+                {
+                    ["user_item_stacks"] = new JsonArray(item["shop_item_contents"].AsArray().Select(c => Stack(u, (int)c["item_id"]).DeepClone()).ToArray()),
+                    ["sum_price"] = (int)r.Args["price"], ["user"] = u["user"].DeepClone(), ["iap_point"] = (int)u["iap_point"],
+                };
+            };
+            handlers["shop/purchase_player_count"] = (h, r) =>
+            {
+                JsonNode item = BuyShopItem(h, r, 2);
+                JsonNode user = r.Me["user"];
+                user["add_player_cnt"] = (int)user["add_player_cnt"] + item["shop_item_contents"].AsArray().Sum(c => (int)c["cnt"]);
+                return new JsonObject { ["sum_price"] = (int)r.Args["price"], ["user"] = user.DeepClone(), ["iap_point"] = (int)r.Me["iap_point"] };
+            };
+            handlers["shop/PurchaseInventoryCount"] = (h, r) =>
+            {
+                JsonNode item = BuyShopItem(h, r, 3);
+                r.Me["inventory_limit"] = (int)r.Me["inventory_limit"] + item["shop_item_contents"].AsArray().Sum(c => (int)c["cnt"]);
+                return new JsonObject { ["iap_point"] = (int)r.Me["iap_point"], ["inventory_limit"] = (int)r.Me["inventory_limit"] };
+            };
+            handlers["shop/get_purchase_history"] = (h, r) =>
+            {
+                List<int> types = r.Args["payment_types"]?.AsArray().Select(t => (int)t).ToList() ?? new List<int>();
+                JsonObject page = Page(r.Me, "purchase_histories", (int)r.Args["page"], "user_log_purchases", e => types.Count == 0 || types.Contains((int)e["payment_type"]));
+                return new JsonObject { ["cnt"] = List(r.Me, "purchase_histories").Count(e => types.Count == 0 || types.Contains((int)e["payment_type"])), ["page_cnt"] = page["max_page"].DeepClone(), ["user_log_purchases"] = page["user_log_purchases"].DeepClone() };
+            };
+            handlers["shop/get_iap_history"] = (h, r) =>
+            {
+                JsonObject page = Page(r.Me, "iap_histories", (int)r.Args["page"], "user_iap_point_additions");
+                return new JsonObject { ["cnt"] = List(r.Me, "iap_histories").Count, ["page_cnt"] = page["max_page"].DeepClone(), ["user_iap_point_additions"] = page["user_iap_point_additions"].DeepClone() };
+            };
+            handlers["shop/get_iap_point_balance"] = (h, r) => new JsonObject { ["iap_point"] = (int)r.Me["iap_point"], ["additional_iap_point"] = (int?)r.Me["additional_iap_point"] ?? 0 };
+            handlers["shop/get_info_iap_android"] = (h, r) =>
+            {
+                r.Me["developer_payload"] = Guid.NewGuid().ToString("N");
+                return new JsonObject { ["shop_iap_points"] = h.State["shop_iap_points"].DeepClone(), ["iap_point"] = (int)r.Me["iap_point"], ["developer_payload"] = (string)r.Me["developer_payload"] };
+            };
+            handlers["shop/add_iap_point_android"] = AddIapPoint;
+            handlers["marketing/offer_board/get_scn"] = (h, r) => new JsonObject { ["scn"] = Guid.NewGuid().ToString("N") };
             handlers["user_item_stack/get_list"] = (h, r) => new JsonObject { ["user_item_stacks"] = List(r.Me, "user_item_stacks").DeepClone() };
             // Match area's command, in its smallest form until theirs is merged: the point the item's effect names back to full.
             handlers["user_item_stack/recover_point_by_item"] = RecoverPointByItem;
@@ -372,6 +434,64 @@ namespace GameServer
                 ["user"] = u["user"].DeepClone(),
                 ["iap_point"] = (int)u["iap_point"],
             };
+        }
+
+        /// <summary>
+        /// A shop item of the category bought at its price (its campaign price when it has one; another
+        /// price: WRONG_SHOP_ITEM_PRICE), paid in CT points or team points; the purchase is logged.
+        /// </summary>
+        static JsonNode BuyShopItem(ServerHost h, Request r, int category)
+        {
+            JsonObject u = r.Me;
+            JsonNode item = h.State["shop_items"].AsArray().FirstOrDefault(i => (int)i["shop_item_id"] == (int)r.Args["shop_item_id"] && (int)i["category_id"] == category)
+                ?? throw new ApiError(SHOP_ITEM_NOT_FOUND);
+            int price = (int)item["campaign_price"] > 0 ? (int)item["campaign_price"] : (int)item["price"];
+            if ((int)r.Args["price"] != price)
+            {
+                throw new ApiError(WRONG_SHOP_ITEM_PRICE);
+            }
+            int payment = (int)item["payment_type"];
+            JsonNode purse = payment == ShopPayInGamePoint ? u["user"] : u;
+            string key = payment == ShopPayInGamePoint ? "team_point" : "iap_point";
+            if ((int)purse[key] < price)
+            {
+                throw new ApiError(payment == ShopPayInGamePoint ? NOT_ENOUGH_POINT : IAP_POINT_INSUFFICIENCY);
+            }
+            purse[key] = (int)purse[key] - price;
+            List(u, "purchase_histories").Add(new JsonObject
+            {
+                ["user_log_purchase_id"] = List(u, "purchase_histories").Count + 1, ["shop_item_id"] = (int)item["shop_item_id"], ["icon"] = (string)item["icon"],
+                ["payment_type"] = payment, ["price"] = price, ["created_at"] = Unix(h),
+            });
+            return item;
+        }
+
+        /// <summary>
+        /// A store receipt: the CT points of its product are added once (a receipt whose order_id is
+        /// already registered: PURCHASE_INFO_ALREADY_REGISTER; a payload other than the one handed out:
+        /// PURCHASE_INFO_NOT_COLLATION); the receipt and the addition are kept.
+        /// </summary>
+        static object AddIapPoint(ServerHost h, Request r)
+        {
+            JsonObject u = r.Me, a = r.Args;
+            if (List(u, "iap_receipts").Any(x => (string)x["order_id"] == (string)a["order_id"]))
+            {
+                throw new ApiError(PURCHASE_INFO_ALREADY_REGISTER);
+            }
+            if ((string)a["developer_payload"] != (string)u["developer_payload"])
+            {
+                throw new ApiError(PURCHASE_INFO_NOT_COLLATION);
+            }
+            JsonNode product = h.State["shop_iap_points"].AsArray().FirstOrDefault(p => (string)p["product_id"] == (string)a["product_id"])
+                ?? throw new ApiError(SHOP_IAP_POINT_NOT_FOUND);
+            u["iap_point"] = (int)u["iap_point"] + (int)product["iap_point"];
+            List(u, "iap_receipts").Add(a.DeepClone());
+            List(u, "iap_histories").Add(new JsonObject
+            {
+                ["shop_iap_point_id"] = (int)product["shop_iap_point_id"], ["iap_point"] = (int)product["iap_point"], ["icon"] = (string)product["icon"],
+                ["price"] = (string)product["price"], ["updated_at"] = Unix(h),
+            });
+            return new JsonObject { ["iap_point"] = (int)u["iap_point"], ["developer_payload"] = (string)u["developer_payload"] };
         }
 
         static JsonObject DraftReply(ServerHost h, JsonObject u)

@@ -1,10 +1,12 @@
 // Stand-in for the Prime31 Google in-app billing plug-in: a store that sells nothing; no purchase succeeds unless a test set it up
 using System.Collections.Generic;
+using System.Linq;
 
 public static class GoogleIAB
 {
     static GooglePurchase setUp;
     static readonly List<GooglePurchase> owned = new List<GooglePurchase>();
+    static readonly List<GoogleSkuInfo> listed = new List<GoogleSkuInfo>();
 
     /// <summary>Test hook: the next purchaseProduct of this purchase's productId succeeds with it.</summary>
     public static void SetUpPurchase(GooglePurchase purchase)
@@ -12,15 +14,22 @@ public static class GoogleIAB
         setUp = purchase;
     }
 
+    /// <summary>Test hook: the products the store lists from now on (none by default); listing sells nothing.</summary>
+    public static void SetUpSkus(params GoogleSkuInfo[] skus)
+    {
+        listed.Clear();
+        listed.AddRange(skus);
+    }
+
     public static void init(string publicKey)
     {
         GoogleIABManager.billingSupportedEvent?.Invoke();
     }
 
-    /// <summary>Answers with the owned, unconsumed purchases; the store knows no products.</summary>
+    /// <summary>Answers with the owned, unconsumed purchases and the asked products that the store lists.</summary>
     public static void queryInventory(string[] skus)
     {
-        GoogleIABManager.queryInventorySucceededEvent?.Invoke(new List<GooglePurchase>(owned), new List<GoogleSkuInfo>());
+        GoogleIABManager.queryInventorySucceededEvent?.Invoke(new List<GooglePurchase>(owned), listed.Where(s => skus.Contains(s.productId)).ToList());
     }
 
     public static void purchaseProduct(string sku, string developerPayload)
