@@ -114,4 +114,68 @@ public class ShopTests
 			game.RunUntil(() => NetworkManager.Instance.ProcessCount == 0);
 		}
 	}
+
+	/// <summary>The store lists the shop's CT-point product; the shop is opened on its point list.</summary>
+	internal static ShopScene OpenPointShop(Game game)
+	{
+		GoogleIAB.SetUpSkus(new GoogleSkuInfo { productId = "ct_point_100", price = "HK$15" });
+		var scene = OpenShop(game);
+		Assert.Equal(1, ((CListPoolCreator)Get(scene, "m_CtlistCreator")).ListCount);
+		return scene;
+	}
+
+	/// <summary>A purchase of the CT-point product as the store would report it.</summary>
+	internal static GooglePurchase Purchase(string orderId)
+	{
+		return new GooglePurchase { productId = "ct_point_100", orderId = orderId, packageName = "test.package", purchaseToken = "token-" + orderId, signature = "sig", purchaseTime = 1767225600000 };
+	}
+
+	/// <summary>Touches the point product and says yes to it.</summary>
+	internal static void BuyPoints(ShopScene scene)
+	{
+		Touch(scene, "m_CtlistCreator", 0);
+		((ShopItemDetail)Get(scene, "m_ItemDetail")).OnClickYesButton();
+	}
+
+	[Fact]
+	public void CtPointsBoughtInTheStoreAreAddedOnceTheServerHasTheReceiptWhichIsThenConsumed()
+	{
+		using (var game = new Game())
+		{
+			try
+			{
+				var scene = OpenPointShop(game);
+
+				// Nothing set up: the store turns the purchase down and the player is told.
+				BuyPoints(scene);
+				game.RunUntil(() => Dialog() != null);
+				Assert.Equal("ANDROID_PURCHASE_RETRY_MESSAGE", Dialog());
+				GameObject.Find("SimpleDialogRightButton").SendMessage("OnClick");
+				Assert.Equal(100, (int)SavedUser(game)["iap_point"]);
+
+				// The test's own purchase: the receipt goes to the server, the points come back, the purchase is consumed.
+				GoogleIAB.SetUpPurchase(Purchase("GPA.0001"));
+				BuyPoints(scene);
+				game.RunUntil(() => Dialog() == "SHOP_BUY_RESULT_MESSAGE");
+				Assert.Equal(200, (int)Get(scene, "m_UserIapPoint"));
+				Assert.Null(SaveDataManager.Data.shopOrderId);
+				var saved = SavedUser(game);
+				Assert.Equal(200, (int)saved["iap_point"]);
+				Assert.Equal("GPA.0001", (string)saved["iap_receipts"][0]["order_id"]);
+				Assert.Equal((string)saved["developer_payload"], (string)saved["iap_receipts"][0]["developer_payload"]);
+				GameObject.Find("SimpleDialogRightButton").SendMessage("OnClick");
+
+				// The in-app history shows it.
+				var history = (History)Get(scene, "m_ShopHistory");
+				history.CurrentViewType = HistoryViewType.InAppPurchaseItems;
+				scene.OnClickTagHistory();
+				game.RunUntil(() => ((CListPoolCreator)Get(scene, "m_HistorylistCreator")).ListCount == 1);
+				Assert.Equal(100, ((System.Collections.Generic.List<HistoryData>)Get(scene, "m_HistoryData"))[0].iap_point);
+			}
+			finally
+			{
+				GoogleIAB.SetUpSkus();
+			}
+		}
+	}
 }

@@ -5,6 +5,8 @@ using System.Linq;
 public static class GoogleIAB
 {
     static GooglePurchase setUp;
+    static string failure = "Item unavailable";
+    static int failureResponse = 4;
     static readonly List<GooglePurchase> owned = new List<GooglePurchase>();
     static readonly List<GoogleSkuInfo> listed = new List<GoogleSkuInfo>();
 
@@ -12,6 +14,13 @@ public static class GoogleIAB
     public static void SetUpPurchase(GooglePurchase purchase)
     {
         setUp = purchase;
+    }
+
+    /// <summary>Test hook: how the store turns down the next purchase that has none set up (by default "Item unavailable", 4).</summary>
+    public static void SetUpFailure(string error, int response)
+    {
+        failure = error;
+        failureResponse = response;
     }
 
     /// <summary>Test hook: the products the store lists from now on (none by default); listing sells nothing.</summary>
@@ -37,7 +46,9 @@ public static class GoogleIAB
         GooglePurchase purchase = setUp;
         if (purchase == null || purchase.productId != sku)
         {
-            GoogleIABManager.purchaseFailedEvent?.Invoke("Item unavailable", 4);
+            GoogleIABManager.purchaseFailedEvent?.Invoke(failure, failureResponse);
+            failure = "Item unavailable";
+            failureResponse = 4;
             return;
         }
         setUp = null;
