@@ -45,7 +45,7 @@ public class InventoryTests
 	/// <summary>A prefab holding the component T, its serialized references filled as its prefab file would.</summary>
 	internal static GameObject Prefab<T>() where T : Component
 	{
-		return (GameObject)Resources.Load(typeof(T).Name);
+		return (GameObject)Resources.Load(typeof(T).FullName);
 	}
 
 	internal static JsonObject State(Game game)
@@ -235,6 +235,64 @@ public class InventoryTests
 			Assert.Equal(1, (int)state["user_shoes"][0]["enhance_count"]);
 			Assert.Equal(4, (int)state["user_sprays"][0]["amount"]);
 			Assert.Equal(1, (int)state["user_sprays"][1]["amount"]);
+		}
+	}
+
+	[Fact]
+	public void ABreakthroughWithAMaterialPlayerRaisesTheBasePlayersRarityAndRemovesTheMaterial()
+	{
+		using (var game = new Game())
+		{
+			BootToTop(game);
+			GameStateManager.Instance.GotoScene(GameScene.Breakthrough);
+			game.RunUntil(() => Application.loadedLevelName == "BreakthroughScene");
+
+			// The wiring of the scene file: the views (player select and the execution), the player list's row.
+			var scene = Scene<RENLEZA.Breakthrough.BreakthroughScene>();
+			var select = ((GameObject)Object.Instantiate(Prefab<RENLEZA.Breakthrough.PlayerSelectView>())).GetComponent<RENLEZA.Breakthrough.PlayerSelectView>();
+			var execute = ((GameObject)Object.Instantiate(Prefab<RENLEZA.Breakthrough.ExecuteView>())).GetComponent<RENLEZA.Breakthrough.ExecuteView>();
+			var views = new GameObject[] { select.gameObject, execute.gameObject, new GameObject("Result") };
+			foreach (GameObject view in views)
+			{
+				view.SetActive(false);
+			}
+			Set(scene, "m_goViews", views);
+			Set(scene, "m_views", new RENLEZA.Breakthrough.AbstractView[] { select, execute, null });
+			GameObject row = Prefab<RENLEZA.PlayerListItem>();
+			row.AddComponent<BoxCollider>();
+			foreach (string indicator in new[] { "m_basePlayerIndicator", "m_materialPlayerIndicator", "m_brokenPlayerIndicator" })
+			{
+				((UISprite)Get(((RENLEZA.Breakthrough.PlayerIndicator)Get(select, indicator)).PlayerWindow, "m_expGaugeSprite")).type = UISprite.Type.Filled;
+			}
+			var list = (CListPoolCreator)Get(select, "m_memberList");
+			Set(list, "m_itemPrefab", row);
+			game.RunUntil(() => select.HasInitialized);
+
+			// The base player (1001, first of the list), then the material player of the same player.
+			var model = scene.Model;
+			int baseIndex = System.Array.FindIndex(model.GetBasePlayerList(), p => p.user_player_id == 1);
+			list.itemClicked(baseIndex);
+			Assert.Equal(1, model.BaseUserPlayer.user_player_id);
+			Assert.Equal(new[] { 15 }, model.GetMaterialPlayerList().Select(p => p.user_player_id));
+			list.itemClicked(0);
+			Assert.Equal(15, model.MaterialUserPlayer.user_player_id);
+			select.OnClickDecideButton();
+			game.RunUntil(() => GameObject.Find("SimpleDialogRightButton") != null);
+			GameObject.Find("SimpleDialogRightButton").SendMessage("OnClick");
+			Settle(game);
+
+			var player = GameStateManager.Instance.UserPlayers.Value.Single(p => p.user_player_id == 1);
+			Assert.Equal(12, player.rarity_id);
+			Assert.Equal(2, player.level);
+			Assert.DoesNotContain(GameStateManager.Instance.UserPlayers.Value, p => p.user_player_id == 15);
+			Assert.True(model.IsSucceeded);
+			Assert.Equal(990, GameStateManager.Instance.User.Value.team_point);
+			Assert.Equal(RENLEZA.Breakthrough.ViewType.Execute, scene.CurrentViewType);
+			JsonObject state = State(game);
+			Assert.Equal(990, (int)state["user"]["team_point"]);
+			Assert.DoesNotContain(state["user_players"].AsArray(), p => (int)p["user_player_id"] == 15);
+			Assert.Equal(12, (int)state["user_players"][0]["rarity_id"]);
+			Assert.Equal(25, (int)state["user_players"][0]["exp_total"]);
 		}
 	}
 }

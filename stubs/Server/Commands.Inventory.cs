@@ -1,7 +1,6 @@
 // Stand-in for the game server: the inventory commands (shoes and sprays), the breakthrough, the transfer sale and the personal training
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
 
@@ -21,38 +20,21 @@ namespace GameServer
             handlers["accessory/shoes_sell"] = ShoesSell;
             handlers["material/spray_sell"] = SpraySell;
             handlers["accessory/shoes_enhance"] = ShoesEnhance;
-        }
-
-        /// <summary>The rows of a master or operation CSV table, each by column name (plain commas, no quotes).</summary>
-        internal static List<Dictionary<string, string>> Table(ServerHost h, string folder, string table)
-        {
-            string file = Path.Combine(h.Source(folder), table + ".csv");
-            if (!File.Exists(file))
-            {
-                return new List<Dictionary<string, string>>();
-            }
-            string[] lines = File.ReadAllLines(file).Where(l => l.Trim().Length > 0).ToArray();
-            string[] header = lines[0].Split(',');
-            return lines.Skip(1).Select(l => l.Split(','))
-                .Select(cells => header.Select((name, i) => KeyValuePair.Create(name, i < cells.Length ? cells[i] : "")).ToDictionary(p => p.Key, p => p.Value))
-                .ToList();
+            handlers["breakthrough/use_player"] = BreakthroughUsePlayer;
+            handlers["breakthrough/use_item"] = BreakthroughUseItem;
+            // Owned by the championship commands; the smallest version, for the breakthrough and transfer lists.
+            handlers["championship/get_entry_teams"] = (h, r) => new JsonObject { ["entry_teams"] = (r.Me["entry_teams"] ?? new JsonArray()).DeepClone() };
         }
 
         /// <summary>The row of a table whose first column is id (ApiError INVALID_ARGUMENT when there is none).</summary>
         internal static Dictionary<string, string> Row(ServerHost h, string table, object id)
         {
-            return Table(h, "master", table).FirstOrDefault(r => r.Values.First() == id.ToString()) ?? throw new ApiError(StatusCode.INVALID_ARGUMENT);
-        }
-
-        static int Int(Dictionary<string, string> row, string column)
-        {
-            int value;
-            return row.TryGetValue(column, out string cell) && int.TryParse(cell, out value) ? value : 0;
+            return Csv(h, "master", table).FirstOrDefault(r => r.Values.First() == id.ToString()) ?? throw new ApiError(StatusCode.INVALID_ARGUMENT);
         }
 
         static string Text(ServerHost h, string table, object key)
         {
-            return Table(h, "master", table).Where(r => r["key"] == key.ToString()).Select(r => r["text"]).FirstOrDefault() ?? "";
+            return Csv(h, "master", table).Where(r => r["key"] == key.ToString()).Select(r => r["text"]).FirstOrDefault() ?? "";
         }
 
         static void AddTeamPoint(JsonObject u, int points)
@@ -210,6 +192,109 @@ namespace GameServer
                 owned["enhance_count"] = (int)owned["enhance_count"] + 1;
             }
             return new JsonObject { ["is_successful"] = success };
+        }
+
+        static JsonObject OwnedPlayer(JsonObject u, JsonNode id)
+        {
+            return Owned(u, "user_players").Select(p => p.AsObject()).FirstOrDefault(p => (int)p["user_player_id"] == (int)id) ?? throw new ApiError(StatusCode.INVALID_ARGUMENT);
+        }
+
+        /// <summary>
+        /// Adds exp to a player: exp (within the level) and exp_total grow, and levels are taken while
+        /// the PlayerLevels row (level, rarity_id) asks no more than exp holds, up to the rarity's max_level.
+        /// </summary>
+        internal static void AddPlayerExp(ServerHost h, JsonObject player, int exp)
+        {
+            player["exp"] = (int)player["exp"] + exp;
+            player["exp_total"] = (int)player["exp_total"] + exp;
+            int maxLevel = Int(Row(h, "Rarities", (int)player["rarity_id"]), "max_level");
+            List<Dictionary<string, string>> levels = Csv(h, "master", "PlayerLevels");
+            while ((int)player["level"] < maxLevel)
+            {
+                Dictionary<string, string> next = levels.FirstOrDefault(l => Int(l, "level") == (int)player["level"] && Int(l, "rarity_id") == (int)player["rarity_id"]);
+                if (next == null || (int)player["exp"] < Int(next, "exp"))
+                {
+                    break;
+                }
+                player["exp"] = (int)player["exp"] - Int(next, "exp");
+                player["level"] = (int)player["level"] + 1;
+            }
+            player["updated_date"] = h.Now.ToString("yyyy-MM-dd HH:mm:ss");
+        }
+
+        /// <summary>
+        /// The breakthrough of the base player: to the rarity's next_rarity_id for the rarity's team
+        /// points; at the last rarity, each skill to its next_skill_id for the skills' team points.
+        /// </summary>
+        static void Breakthrough(ServerHost h, JsonObject u, JsonObject player)
+        {
+            Dictionary<string, string> rarity = Row(h, "Rarities", (int)player["rarity_id"]);
+            if (Int(rarity, "next_rarity_id") != 0)
+            {
+                AddTeamPoint(u, -Int(rarity, "team_point"));
+                player["rarity_id"] = Int(rarity, "next_rarity_id");
+                return;
+            }
+            bool raised = false;
+            foreach (string slot in new[] { "skill_id1", "skill_id2", "skill_id3" })
+            {
+                Dictionary<string, string> skill = (int)player[slot] == 0 ? null : Row(h, "Skills", (int)player[slot]);
+                if (skill != null && Int(skill, "next_skill_id") != 0)
+                {
+                    AddTeamPoint(u, -Int(skill, "team_point"));
+                    player[slot] = Int(skill, "next_skill_id");
+                    raised = true;
+                }
+            }
+            if (!raised)
+            {
+                throw new ApiError(StatusCode.INVALID_ARGUMENT);
+            }
+        }
+
+        static JsonObject BreakthroughReply(JsonObject u, JsonObject player)
+        {
+            return new JsonObject { ["user"] = u["user"].DeepClone(), ["user_player"] = player.DeepClone() };
+        }
+
+        /// <summary>
+        /// Breakthrough with a material player (the same player_id, of no higher rarity, in no team):
+        /// the material is removed, its exp goes to the base, who starts again from level 1.
+        /// </summary>
+        static object BreakthroughUsePlayer(ServerHost h, Request r)
+        {
+            JsonObject u = r.Me;
+            JsonObject player = OwnedPlayer(u, r.Args["base_user_player_id"]);
+            JsonObject material = OwnedPlayer(u, r.Args["material_user_player_id"]);
+            if (material == player || (int)material["player_id"] != (int)player["player_id"] || (int)material["rarity_id"] > (int)player["rarity_id"] || InTeam(u, (int)material["user_player_id"]))
+            {
+                throw new ApiError(StatusCode.INVALID_ARGUMENT);
+            }
+            Breakthrough(h, u, player);
+            Owned(u, "user_players").Remove(material);
+            int exp = (int)player["exp_total"] + (int)material["exp_total"];
+            player["level"] = 1;
+            player["exp"] = 0;
+            player["exp_total"] = 0;
+            AddPlayerExp(h, player, exp);
+            return BreakthroughReply(u, player);
+        }
+
+        /// <summary>Breakthrough with an item of the user's stock, which loses one.</summary>
+        static object BreakthroughUseItem(ServerHost h, Request r)
+        {
+            JsonObject u = r.Me;
+            JsonObject player = OwnedPlayer(u, r.Args["base_user_player_id"]);
+            JsonObject item = Owned(u, "user_item_stacks").Select(i => i.AsObject()).FirstOrDefault(i => (int)i["item_id"] == (int)r.Args["item_id"] && (int)i["cnt"] > 0)
+                ?? throw new ApiError(StatusCode.INVALID_ARGUMENT);
+            Breakthrough(h, u, player);
+            item["cnt"] = (int)item["cnt"] - 1;
+            return BreakthroughReply(u, player);
+        }
+
+        static bool InTeam(JsonObject u, int userPlayerId)
+        {
+            return Owned(u, "user_teams").Any(t => t.AsObject().Any(p => p.Key.StartsWith("user_player_id") && (int)p.Value == userPlayerId));
         }
     }
 }

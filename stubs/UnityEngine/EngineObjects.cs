@@ -15,7 +15,7 @@ namespace UnityEngine
         const int BuildDepth = 4;
         static readonly Dictionary<string, Type> types = new Dictionary<string, Type>();
 
-        /// <summary>A non-abstract class of that name deriving from baseType, in any loaded assembly.</summary>
+        /// <summary>A non-abstract class of that name (or full name) deriving from baseType, in any loaded assembly.</summary>
         internal static Type FindType(string name, Type baseType)
         {
             string key = baseType.Name + ":" + name;
@@ -40,7 +40,7 @@ namespace UnityEngine
                 {
                     all = e.Types.Where(t => t != null).ToArray();
                 }
-                found = all.FirstOrDefault(t => t.Name == name && !t.IsAbstract && baseType.IsAssignableFrom(t));
+                found = all.FirstOrDefault(t => (t.Name == name || t.FullName == name) && !t.IsAbstract && baseType.IsAssignableFrom(t));
                 if (found != null)
                 {
                     break;
