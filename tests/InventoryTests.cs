@@ -295,4 +295,51 @@ public class InventoryTests
 			Assert.Equal(25, (int)state["user_players"][0]["exp_total"]);
 		}
 	}
+
+	[Fact]
+	public void TheTransferSellsTheSelectedPlayersForTeamPoints()
+	{
+		using (var game = new Game())
+		{
+			BootToTop(game);
+			GameStateManager.Instance.GotoScene(GameScene.Transfer);
+			game.RunUntil(() => Application.loadedLevelName == "TransferScene");
+			var scene = Scene<RENLEZA.Transfer.TransferScene>();
+			var view = (RENLEZA.Transfer.MainView)Get(scene, "m_view");
+			GameObject row = Prefab<RENLEZA.PlayerListItem>();
+			row.AddComponent<BoxCollider>();
+			var list = (CListPoolCreator)Get(view, "m_memberList");
+			Set(list, "m_itemPrefab", row);
+			// The confirmation starts hidden, under a panel.
+			scene.ConfirmPopup.gameObject.SetActive(false);
+			Set(scene.ConfirmPopup, "m_visible", false);
+			scene.ConfirmPopup.transform.parent.gameObject.AddComponent<UIPanel>();
+			game.RunUntil(() => view.HasInitialized);
+
+			// Only the player in no team can go: a touch selects it and a second one lets it go; "all" takes it again.
+			var model = scene.Model;
+			int index = System.Array.FindIndex(model.CurrentUserPlayers, p => p.user_player_id == 15);
+			list.itemClicked(index);
+			Assert.Equal(10, model.AcquireTeamPoint);
+			list.itemClicked(index);
+			Assert.Equal(0, model.SelectedPlayerCount);
+			list.itemClicked(System.Array.FindIndex(model.CurrentUserPlayers, p => p.user_player_id == 1));
+			Assert.Equal(0, model.SelectedPlayerCount);
+			view.OnClickSelectAll();
+			Assert.Equal(new[] { 15 }, model.GetSelectedPlayers().Select(p => p.user_player_id));
+			view.OnClickDone();
+			Assert.True(scene.ConfirmPopup.IsOpened);
+			Assert.Equal("Transfer these players for 10 team points?", ((UILabel)Get(scene.ConfirmPopup, "m_messageLabel")).text);
+			scene.ConfirmPopup.OnPositive();
+			game.RunUntil(() => GameObject.Find("SimpleDialogRightButton") != null);
+
+			Assert.Equal("The players have been transferred.", GameObject.Find("SimpleDialogMessage").GetComponent<UILabel>().text);
+			Assert.Equal(1010, GameStateManager.Instance.User.Value.team_point);
+			Assert.DoesNotContain(GameStateManager.Instance.UserPlayers.Value, p => p.user_player_id == 15);
+			Assert.Equal(7, model.SourceUserPlayers.Length);
+			JsonObject state = State(game);
+			Assert.Equal(1010, (int)state["user"]["team_point"]);
+			Assert.Equal(7, state["user_players"].AsArray().Count);
+		}
+	}
 }

@@ -22,6 +22,7 @@ namespace GameServer
             handlers["accessory/shoes_enhance"] = ShoesEnhance;
             handlers["breakthrough/use_player"] = BreakthroughUsePlayer;
             handlers["breakthrough/use_item"] = BreakthroughUseItem;
+            handlers["player/sell"] = PlayerSell;
             // Owned by the championship commands; the smallest version, for the breakthrough and transfer lists.
             handlers["championship/get_entry_teams"] = (h, r) => new JsonObject { ["entry_teams"] = (r.Me["entry_teams"] ?? new JsonArray()).DeepClone() };
         }
@@ -258,7 +259,7 @@ namespace GameServer
         }
 
         /// <summary>
-        /// Breakthrough with a material player (the same player_id, of no higher rarity, in no team):
+        /// Breakthrough with a material player (the same player_id, of no higher rarity, in no team or entry):
         /// the material is removed, its exp goes to the base, who starts again from level 1.
         /// </summary>
         static object BreakthroughUsePlayer(ServerHost h, Request r)
@@ -292,9 +293,38 @@ namespace GameServer
             return BreakthroughReply(u, player);
         }
 
+        /// <summary>Whether the player is in one of the user's teams or championship entry teams.</summary>
         static bool InTeam(JsonObject u, int userPlayerId)
         {
-            return Owned(u, "user_teams").Any(t => t.AsObject().Any(p => p.Key.StartsWith("user_player_id") && (int)p.Value == userPlayerId));
+            return new[] { "user_teams", "entry_teams" }.SelectMany(k => u[k]?.AsArray() ?? new JsonArray())
+                .Any(t => t.AsObject().Any(p => p.Key.StartsWith("user_player_id") && (int)p.Value == userPlayerId));
+        }
+
+        /// <summary>
+        /// The transfer: removes the players (each sellable, in no team or championship entry) and
+        /// pays their Players sell_price, raised by level (PlayerDataUtility.CalculateTransferPrice's bands).
+        /// </summary>
+        static object PlayerSell(ServerHost h, Request r)
+        {
+            JsonObject u = r.Me;
+            int[] bands = { 10, 20, 30, 40, 50, 60 }, rates = { 100, 110, 120, 130, 150, 170 };
+            int paid = 0;
+            foreach (JsonNode id in r.Args["user_player_ids"].AsArray())
+            {
+                JsonObject player = OwnedPlayer(u, id);
+                Dictionary<string, string> master = Row(h, "Players", (int)player["player_id"]);
+                if (Int(master, "sell_flg") != 1 || InTeam(u, (int)id))
+                {
+                    throw new ApiError(StatusCode.INVALID_ARGUMENT);
+                }
+                int band = System.Array.FindIndex(bands, b => (int)player["level"] <= b);
+                paid += Int(master, "sell_price") * (band < 0 ? 200 : rates[band]) / 100;
+                Owned(u, "user_players").Remove(player);
+            }
+            AddTeamPoint(u, paid);
+            JsonObject reply = Pick(u, "user", "user_players");
+            reply["team_point"] = paid;
+            return reply;
         }
     }
 }
