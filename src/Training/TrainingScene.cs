@@ -109,18 +109,21 @@ namespace Training
 		private void Initialize()
 		{
 			Personal = new Personal(this);
-			if (s_initialMethod != Method.Unknown)
+			Personal.CommunicateToGetPersonalTraining(response =>
 			{
-				// メニューから練習を指定して来た
-				Personal.SetMethod(s_initialMethod);
-				s_initialMethod = Method.Unknown;
-				ActiveViewType = ViewType.PlayerSelect;
-			}
-			else
-			{
-				ActiveViewType = ViewType.PersonalTrainingSelect;
-			}
-			Singleton<FadeManager>.Instance.FadeIn(0.5f);
+				if (s_initialMethod != Method.Unknown)
+				{
+					// メニューから練習を指定して来た
+					Personal.SetMethod(s_initialMethod);
+					s_initialMethod = Method.Unknown;
+					ActiveViewType = ViewType.PlayerSelect;
+				}
+				else
+				{
+					ActiveViewType = ViewType.PersonalTrainingSelect;
+				}
+				Singleton<FadeManager>.Instance.FadeIn(0.5f);
+			});
 		}
 
 		private void Back()

@@ -23,6 +23,10 @@ namespace GameServer
             handlers["breakthrough/use_player"] = BreakthroughUsePlayer;
             handlers["breakthrough/use_item"] = BreakthroughUseItem;
             handlers["player/sell"] = PlayerSell;
+            handlers["training/get_personal_training"] = (h, r) => new JsonObject { ["personal_training_campaign"] = null };
+            handlers["training/begin_personal_training"] = BeginPersonalTraining;
+            handlers["training/save_personal_training"] = SavePersonalTraining;
+            handlers["training/save_personal_training_auto"] = SavePersonalTrainingAuto;
             // Owned by the championship commands; the smallest version, for the breakthrough and transfer lists.
             handlers["championship/get_entry_teams"] = (h, r) => new JsonObject { ["entry_teams"] = (r.Me["entry_teams"] ?? new JsonArray()).DeepClone() };
         }
@@ -325,6 +329,91 @@ namespace GameServer
             JsonObject reply = Pick(u, "user", "user_players");
             reply["team_point"] = paid;
             return reply;
+        }
+
+        /// <summary>
+        /// Takes training points as the client counts them: full (the team level's max_training_point)
+        /// once training_point_recovers_at has passed, one less for each RECOVERY_TIME_TRAINING_POINT
+        /// seconds still to go; the recovery time moves on by what was taken.
+        /// </summary>
+        static void TakeTrainingPoints(ServerHost h, JsonObject user, int cost)
+        {
+            int max = Int(Csv(h, "master", "TeamLevels").First(l => Int(l, "level") == (int)user["level"]), "max_training_point");
+            int step = Int(Csv(h, "master", "GameConstants").First(c => c["key"] == "RECOVERY_TIME_TRAINING_POINT"), "value");
+            long now = new DateTimeOffset(h.Now).ToUnixTimeSeconds();
+            long left = (int)user["training_point_recovers_at"] - now;
+            int points = left <= 0 ? max : Math.Max(max - (int)((left + step - 1) / step), 0);
+            if (points < cost || points == 0)
+            {
+                throw new ApiError(StatusCode.INVALID_ARGUMENT);
+            }
+            user["training_point_recovers_at"] = (int)(now + (long)(max - points + cost) * step);
+        }
+
+        static JsonObject TrainingReply(JsonObject u, JsonObject player)
+        {
+            return new JsonObject { ["user"] = u["user"].DeepClone(), ["user_player"] = player.DeepClone() };
+        }
+
+        /// <summary>Takes the mini-game's training point cost times the scale and opens a transaction for its save.</summary>
+        static object BeginPersonalTraining(ServerHost h, Request r)
+        {
+            JsonObject u = r.Me;
+            OwnedPlayer(u, r.Args["user_player_id"]);
+            Dictionary<string, string> training = Row(h, "PersonalTrainings", (int)r.Args["personal_training_id"]);
+            Dictionary<string, string> scale = Csv(h, "master", "PersonalTrainingScales").FirstOrDefault(s => Int(s, "personal_training_scale_id") == (int)r.Args["personal_training_scale_id"]
+                && Int(s, "personal_training_id") == Int(training, "personal_training_id")) ?? throw new ApiError(StatusCode.INVALID_ARGUMENT);
+            TakeTrainingPoints(h, u["user"].AsObject(), Int(training, "training_point_cost") * Int(scale, "scale"));
+            string transaction = Guid.NewGuid().ToString("N");
+            u["personal_training"] = new JsonObject
+            {
+                ["transaction_id"] = transaction,
+                ["user_player_id"] = (int)r.Args["user_player_id"],
+                ["personal_training_id"] = Int(training, "personal_training_id"),
+                ["scale"] = Int(scale, "scale"),
+            };
+            return new JsonObject { ["user"] = u["user"].DeepClone(), ["transaction_id"] = transaction };
+        }
+
+        /// <summary>
+        /// Closes the begun mini-game: the player gets the player_exp of the highest PersonalTrainingScoreExps
+        /// score the sent score reaches, times the scale.
+        /// </summary>
+        static object SavePersonalTraining(ServerHost h, Request r)
+        {
+            JsonObject u = r.Me;
+            JsonObject begun = u["personal_training"] as JsonObject;
+            if (begun == null || (string)begun["transaction_id"] != (string)r.Args["transaction_id"])
+            {
+                throw new ApiError(StatusCode.INVALID_ARGUMENT);
+            }
+            int score = (int)r.Args["score"];
+            int exp = Csv(h, "master", "PersonalTrainingScoreExps")
+                .Where(e => Int(e, "personal_training_id") == (int)begun["personal_training_id"] && Int(e, "score") <= score)
+                .OrderBy(e => Int(e, "score")).Select(e => Int(e, "player_exp")).LastOrDefault();
+            JsonObject player = OwnedPlayer(u, begun["user_player_id"]);
+            AddPlayerExp(h, player, exp * (int)begun["scale"]);
+            u.Remove("personal_training");
+            UserStat(u, "personal_training_cnt");
+            return TrainingReply(u, player);
+        }
+
+        /// <summary>Auto training: the cost of PersonalTrainingAutos 1 times the scale, and EXP between its min and max times the scale.</summary>
+        static object SavePersonalTrainingAuto(ServerHost h, Request r)
+        {
+            JsonObject u = r.Me;
+            JsonObject player = OwnedPlayer(u, r.Args["user_player_id"]);
+            Dictionary<string, string> auto = Row(h, "PersonalTrainingAutos", 1);
+            int scale = Int(Row(h, "PersonalTrainingScaleAutos", (int)r.Args["personal_training_scale_auto_id"]), "scale");
+            TakeTrainingPoints(h, u["user"].AsObject(), Int(auto, "training_point_cost") * scale);
+            AddPlayerExp(h, player, Random.Shared.Next(Int(auto, "min_player_exp"), Int(auto, "max_player_exp") + 1) * scale);
+            UserStat(u, "auto_training_cnt");
+            return TrainingReply(u, player);
+        }
+
+        static void UserStat(JsonObject u, string key)
+        {
+            u["user_stats"][key] = (int)u["user_stats"][key] + 1;
         }
     }
 }

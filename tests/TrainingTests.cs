@@ -1,0 +1,101 @@
+using System.Linq;
+using System.Text.Json.Nodes;
+using Training;
+using UnityEngine;
+using Xunit;
+using static InventoryTests;
+
+/// <summary>Personal training: the mini-game training and the auto training, from the menu's choice of method.</summary>
+[Collection("game")]
+public class TrainingTests
+{
+	/// <summary>The training scene, entered with a method as the menu does, with the views of its scene file, on its player list.</summary>
+	internal static TrainingScene OpenTraining(Game game, Method method)
+	{
+		BootToTop(game);
+		TrainingScene.SetInitialTrainingMethod(method);
+		GameStateManager.Instance.GotoScene(GameScene.Training);
+		game.RunUntil(() => Application.loadedLevelName == "TrainingScene");
+		var scene = Scene<TrainingScene>();
+		var views = new AbstractView[7];
+		views[(int)ViewType.PersonalTrainingSelect] = View<PersonalTrainingView>(scene);
+		views[(int)ViewType.PlayerSelect] = View<Training.PlayerSelectView>(scene);
+		views[(int)ViewType.AutoTraining] = View<AutoTrainingView>(scene);
+		views[(int)ViewType.Result] = View<Training.ResultView>(scene);
+		Set(scene, "m_views", views);
+		GameObject row = Prefab<RENLEZA.PlayerListItem>();
+		row.AddComponent<BoxCollider>();
+		Set(Get(views[(int)ViewType.PlayerSelect], "m_memberList"), "m_itemPrefab", row);
+		foreach (AbstractView view in views.Where(v => v != null))
+		{
+			foreach (PlayerWindow window in view.GetComponentsInChildren<PlayerWindow>(true))
+			{
+				((UISprite)Get(window, "m_expGaugeSprite")).type = UISprite.Type.Filled;
+			}
+		}
+		// The popups start hidden, under a panel.
+		foreach (string popup in new[] { "m_teamLevelUpPopup", "m_playerLevelUpPopup", "m_selectItemPopup" })
+		{
+			var hidden = (Popups.PopupBase)Get(scene, popup);
+			hidden.gameObject.SetActive(false);
+			Set(hidden, "m_visible", false);
+		}
+		scene.gameObject.AddComponent<UIPanel>();
+		var levelUpWindow = ((GameObject)Object.Instantiate(Prefab<PlayerWindow>())).GetComponent<PlayerWindow>();
+		((UISprite)Get(levelUpWindow, "m_expGaugeSprite")).type = UISprite.Type.Filled;
+		Set(Get(scene, "m_playerLevelUpPopup"), "m_playerWindow", levelUpWindow);
+		game.RunUntil(() => scene.ActiveView != null && scene.ActiveView.HasInitialized);
+		return scene;
+	}
+
+	static T View<T>(TrainingScene scene) where T : AbstractView
+	{
+		var view = ((GameObject)Object.Instantiate(Prefab<T>())).GetComponent<T>();
+		view.transform.parent = scene.transform;
+		view.gameObject.SetActive(false);
+		return view;
+	}
+
+	/// <summary>Picks the player as a touch on the list would.</summary>
+	static void SelectPlayer(TrainingScene scene, int userPlayerId)
+	{
+		var list = (CListPoolCreator)Get(scene.ActiveView, "m_memberList");
+		var players = GameStateManager.Instance.UserPlayers.Value.GetTrainingPlayers().ToArray();
+		list.itemClicked(System.Array.FindIndex(players, p => p.user_player_id == userPlayerId));
+		Assert.Equal(userPlayerId, scene.Personal.SelectedPlayer.user_player_id);
+	}
+
+	[Fact]
+	public void TheMiniGameTrainingTakesItsPointsAndGivesTheScoresExpToThePlayer()
+	{
+		using (var game = new Game())
+		{
+			var scene = OpenTraining(game, Method.SpecialTraining);
+			var select = (Training.PlayerSelectView)scene.ActiveView;
+			SelectPlayer(scene, 1);
+			var multiple = (UILabel)Get(select, "m_multipleLabel");
+			select.OnClickMultiple();
+			Assert.StartsWith("x3", multiple.text);
+			select.OnClickMultiple();
+			Assert.StartsWith("x1", multiple.text);
+			select.OnClickStart();
+			game.RunUntil(() => scene.ActiveViewType == ViewType.MiniGame);
+			// Two points taken of ten: full again in two recovery times (180 s each); the client counts from its clock.
+			Assert.InRange(GameStateManager.Instance.User.Value.training_point, 7, 8);
+			Assert.InRange((int)State(game)["user"]["training_point_recovers_at"] - System.DateTimeOffset.UtcNow.ToUnixTimeSeconds(), 355, 360);
+
+			// The mini-game's own screen is not in the tree: its score, then the result as it would end.
+			scene.Personal.MiniGame.Score = 750;
+			scene.ActiveViewType = ViewType.Result;
+			game.RunUntil(() => scene.IsShowingPlayerLevelUpPopup);
+
+			var player = GameStateManager.Instance.UserPlayers.Value.Single(p => p.user_player_id == 1);
+			Assert.Equal(2, player.level);
+			Assert.Equal(12, player.exp_total);
+			JsonObject state = State(game);
+			Assert.Equal(2, (int)state["user_players"][0]["level"]);
+			Assert.Equal(2, (int)state["user_players"][0]["exp"]);
+			Assert.Equal(1, (int)state["user_stats"]["personal_training_cnt"]);
+		}
+	}
+}
