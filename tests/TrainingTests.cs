@@ -98,4 +98,31 @@ public class TrainingTests
 			Assert.Equal(1, (int)state["user_stats"]["personal_training_cnt"]);
 		}
 	}
+
+	[Fact]
+	public void AutoTrainingTakesItsPointsAndGivesThePlayerExp()
+	{
+		using (var game = new Game())
+		{
+			var scene = OpenTraining(game, Method.NormalTraining);
+			var select = (Training.PlayerSelectView)scene.ActiveView;
+			SelectPlayer(scene, 2);
+			select.OnClickMultiple();
+			Assert.StartsWith("x5", ((UILabel)Get(select, "m_multipleLabel")).text);
+			select.OnClickStart();
+			Assert.Equal(ViewType.AutoTraining, scene.ActiveViewType);
+			var auto = (AutoTrainingView)scene.ActiveView;
+			var acquired = (ParameterIntLabel)Get(auto, "m_acquireExp");
+			game.RunUntil(() => !acquired.IsUnknown && !acquired.Countup.IsRunning);
+
+			// Between 1 and 2 EXP, five times.
+			var player = GameStateManager.Instance.UserPlayers.Value.Single(p => p.user_player_id == 2);
+			Assert.InRange(player.exp_total, 5, 10);
+			Assert.Equal(player.exp_total, acquired.Value);
+			JsonObject state = State(game);
+			Assert.Equal(player.exp_total, (int)state["user_players"][1]["exp_total"]);
+			Assert.Equal(1, (int)state["user_stats"]["auto_training_cnt"]);
+			Assert.InRange((int)state["user"]["training_point_recovers_at"] - System.DateTimeOffset.UtcNow.ToUnixTimeSeconds(), 895, 900);
+		}
+	}
 }
