@@ -96,6 +96,46 @@ public class MatchModesTests
 		}
 	}
 
+	[Fact]
+	public void AFriendlyMatchOpponentIsTakenFromTheOtherUsersAndItsTeamFetchedBeforeTheTeamScene()
+	{
+		using (var game = new Game())
+		{
+			game.BootToTop();
+			var scene = OpenFriendlyMatch(game, RENLEZA.UserMatch.UserMatchType.FriendlyMatch);
+			var opponents = Get<Network.FriendlyMatchOpponentData[]>(scene, "m_opponentUsers");
+			Assert.Equal("Bay Comets", opponents.Single().user.nickname);
+			Assert.Equal(1, Get<CListPoolCreator>(scene, "m_FriendList").ListCount);
+
+			// The training points (10) cover the match (3): the opponent's team is fetched for the match info.
+			scene.OnMatchPreparation(0);
+			var info = Get<RENLEZA.UserMatch.FriendlyMatchInfo>(scene, "FriendMatchInfoObj");
+			var state = GameStateManager.Instance;
+			game.RunUntil(() => state.OpponentUser != null && state.OpponentUser.user_id == 2 && !Singleton<FadeManager>.Instance.IsRunning);
+			Assert.Equal(new[] { 8, 9, 10, 11, 12 }, TeamUtility.GetTeamMemberArray(TeamUtility._PartnerTeamData, UserTeamCategory.StartingMember));
+
+			game.RunUntil(() => info.CheckMoveEnd());
+			info.OnClickStart();
+			game.RunUntil(() => Application.loadedLevelName == "TeamScene");
+			Assert.Equal(GameDecisions.StateTypes.MatchType.FriendlyMatch, TeamUtility._MatchType);
+			Assert.Equal(RENLEZA.UserMatch.UserMatchType.FriendlyMatch, RENLEZA.UserMatch.FriendlyMatchScene.CurrentUserMatchType);
+		}
+	}
+
+	/// <summary>Opens the friendly (or unfriendly) match scene as the menu does, with its opponent list wired, once the opponents and results are in.</summary>
+	internal static RENLEZA.UserMatch.FriendlyMatchScene OpenFriendlyMatch(Game game, RENLEZA.UserMatch.UserMatchType type)
+	{
+		RENLEZA.UserMatch.FriendlyMatchScene.InitialUserMatchType = type;
+		GotoScene(game, GameScene.FriendlyMatch);
+		game.RunUntil(() => Application.loadedLevelName == "FriendlyMatchScene");
+		var scene = (RENLEZA.UserMatch.FriendlyMatchScene)Object.FindObjectOfType(typeof(RENLEZA.UserMatch.FriendlyMatchScene));
+		Set(Get<CListPoolCreator>(scene, "m_FriendList"), "m_itemPrefab", Resources.Load("FriendlyMatchListItem"));
+		Set(Get<CListPoolCreator>(scene, "m_FriendResultList"), "m_itemPrefab", Resources.Load("FriendlyMatchListItem"));
+		game.RunUntil(() => Get<bool>(scene, "m_isMsgGetResultStart") && Get<Network.FriendlyMatchResultData[]>(scene, "m_matchResultUsers") != null
+			&& NetworkManager.Instance.ProcessCount == 0 && !Singleton<FadeManager>.Instance.IsRunning);
+		return scene;
+	}
+
 	/// <summary>Opens the special match scene from the top as the menu does, with the group list, match detail and raid ranking views wired.</summary>
 	internal static SpecialMatchScene OpenSpecialMatch(Game game, out MatchGroupView groups, out MatchDetailView detail)
 	{
