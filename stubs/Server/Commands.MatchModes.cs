@@ -16,7 +16,7 @@ namespace GameServer
     static partial class Commands
     {
         const int INVALID_SCHEDULE = 501, NO_CHAMPIONSHIP_ENTRY = 502,
-            INVALID_ENTRY_TEAM_REGULATION = 508, FRIENDLY_MATCH_COUNT_EXHAUSTED = 1201, USER_TRANSACTION_NOT_FOUND = 1001;
+            INVALID_ENTRY_TEAM_REGULATION = 508, MATCH_SCHEDULE_NOT_FOUND = 505, FRIENDLY_MATCH_COUNT_EXHAUSTED = 1201, USER_TRANSACTION_NOT_FOUND = 1001;
 
         static partial void AddMatchModes(Dictionary<string, Handler> handlers)
         {
@@ -37,6 +37,13 @@ namespace GameServer
                 handlers["training/" + kind + "_match/begin_match"] = (h, r) => UserMatchBegin(h, r, kind);
                 handlers["training/" + kind + "_match/save_match"] = (h, r) => UserMatchSave(h, r, kind);
             }
+            handlers["championship/get_list"] = (h, r) => new JsonObject { ["championships"] = new JsonArray(
+                List(h.State, "championships").OfType<JsonObject>().Where(c => OpenPhase(h, c) != null).Select(c => (JsonNode)Pick(c, "open_number", "min_rarity", "max_rarity")).ToArray()) };
+            handlers["championship/get_detail"] = ChampionshipDetail;
+            handlers["championship/entry"] = ChampionshipEntry;
+            handlers["championship/get_match_opponent"] = ChampionshipOpponent;
+            handlers["championship/begin_match"] = ChampionshipBegin;
+            handlers["championship/save_match"] = ChampionshipSave;
         }
 
         static int UnixNow(ServerHost h)
@@ -365,6 +372,195 @@ namespace GameServer
                 r.Me["user_stats"][stat] = (int)r.Me["user_stats"][stat] + 1;
             }
             return new JsonObject { ["exp"] = 0, ["user"] = r.Me["user"].DeepClone(), ["user_players"] = SavePlayers(r) };
+        }
+
+        /// <summary>The phase of a championship that is running now (null when none is).</summary>
+        static JsonObject OpenPhase(ServerHost h, JsonObject championship)
+        {
+            int now = UnixNow(h);
+            return championship["phase_schedules"].AsArray().OfType<JsonObject>().FirstOrDefault(p => (int)p["start_at"] <= now && now < (int)p["end_at"]);
+        }
+
+        static JsonObject Championship(ServerHost h, Func<JsonObject, bool> match)
+        {
+            return List(h.State, "championships").OfType<JsonObject>().FirstOrDefault(match) ?? throw new ApiError(INVALID_SCHEDULE);
+        }
+
+        static JsonObject ChampionshipOf(ServerHost h, int scheduleId)
+        {
+            return Championship(h, c => c["phase_schedules"].AsArray().Any(p => (int)p["championship_schedule_id"] == scheduleId));
+        }
+
+        /// <summary>The user's entry in a phase (null when there is none).</summary>
+        static JsonObject Entry(JsonObject me, int scheduleId)
+        {
+            return (me["championship_entries"] as JsonObject)?[scheduleId.ToString()] as JsonObject;
+        }
+
+        static JsonObject EntryResult(JsonObject entry)
+        {
+            return entry == null ? null : Pick(entry, "entry_category", "win", "lose", "goal_diff", "rank");
+        }
+
+        /// <summary>
+        /// The running phase and the user's entry in it: NoEntry, Entried, or Finished once the
+        /// phase's matches ("match_cnt" of the championship) are played.
+        /// </summary>
+        static JsonObject CurrentSchedule(ServerHost h, JsonObject me, JsonObject championship)
+        {
+            JsonObject open = OpenPhase(h, championship);
+            if (open == null)
+            {
+                return null;
+            }
+            JsonObject entry = Entry(me, (int)open["championship_schedule_id"]);
+            int status = entry == null ? 1 : (int)entry["win"] + (int)entry["lose"] >= (int)championship["match_cnt"] ? 3 : 2;
+            return new JsonObject
+            {
+                ["open_number"] = (int)championship["open_number"],
+                ["current_phase_number"] = (int)open["phase_number"],
+                ["entry_status"] = status,
+                ["match_point_cost"] = (int)championship["match_point_cost"],
+                ["phase_schedules"] = new JsonArray(championship["phase_schedules"].AsArray().OfType<JsonObject>().Select(p =>
+                {
+                    JsonObject phase = Pick(p, "championship_schedule_id", "phase_number", "start_at", "end_at");
+                    phase["user_result"] = EntryResult(Entry(me, (int)p["championship_schedule_id"]));
+                    return (JsonNode)phase;
+                }).ToArray()),
+            };
+        }
+
+        /// <summary>The running phase, and the user's "championship_previous_results" of the championship (the last finished competition, with its champion).</summary>
+        static object ChampionshipDetail(ServerHost h, Request r)
+        {
+            int number = (int)r.Args["open_number"];
+            JsonObject championship = Championship(h, c => (int)c["open_number"] == number);
+            return new JsonObject
+            {
+                ["current_schedule"] = CurrentSchedule(h, r.Me, championship),
+                ["previous_result"] = (r.Me["championship_previous_results"] as JsonObject)?[number.ToString()]?.DeepClone(),
+            };
+        }
+
+        static readonly string[] TeamSlots = { "user_player_id1", "user_player_id2", "user_player_id3", "user_player_id4", "user_player_id5",
+            "user_player_id_bench1", "user_player_id_bench2", "user_player_id_bench3", "user_player_id_bench4", "user_player_id_bench5" };
+
+        /// <summary>
+        /// Enters the team sent (tactics, starters and bench) in the running phase. Every player's
+        /// rarity (Rarities) must lie in the championship's min_rarity..max_rarity (a max of 0: any).
+        /// </summary>
+        static object ChampionshipEntry(ServerHost h, Request r)
+        {
+            int id = (int)r.Args["championship_schedule_id"];
+            JsonObject championship = ChampionshipOf(h, id);
+            JsonObject open = OpenPhase(h, championship);
+            if (open == null || (int)open["championship_schedule_id"] != id)
+            {
+                throw new ApiError(INVALID_SCHEDULE);
+            }
+            if (Entry(r.Me, id) != null)
+            {
+                throw new ApiError(StatusCode.INVALID_ARGUMENT);
+            }
+            JsonObject team = new JsonObject { ["tactics_id"] = (int)r.Args["tactics_id"] };
+            int max = (int)championship["max_rarity"], min = (int)championship["min_rarity"];
+            var rarities = Csv(h, "master", "Rarities");
+            foreach (string slot in TeamSlots)
+            {
+                int playerId = (int?)r.Args[slot] ?? 0;
+                team[slot] = playerId;
+                if (playerId == 0)
+                {
+                    continue;
+                }
+                JsonObject p = r.Me["user_players"].AsArray().OfType<JsonObject>().FirstOrDefault(n => (int)n["user_player_id"] == playerId)
+                    ?? throw new ApiError(StatusCode.INVALID_ARGUMENT);
+                int rarity = int.Parse(rarities.First(n => n["rarity_id"] == p["rarity_id"].ToString())["rarity"]);
+                if (max > 0 && (rarity < min || rarity > max))
+                {
+                    throw new ApiError(INVALID_ENTRY_TEAM_REGULATION);
+                }
+            }
+            ((r.Me["championship_entries"] ??= new JsonObject()).AsObject())[id.ToString()] = new JsonObject
+            {
+                ["team"] = team, ["entry_category"] = 1, ["win"] = 0, ["lose"] = 0, ["goal_diff"] = 0, ["rank"] = 0, ["played"] = new JsonArray(),
+            };
+            return new JsonObject
+            {
+                ["championship_schedule_id"] = id,
+                ["current_schedule"] = CurrentSchedule(h, r.Me, championship),
+                ["entry_awards"] = new JsonArray(),
+            };
+        }
+
+        /// <summary>The entry of the user in the phase, or NO_CHAMPIONSHIP_ENTRY.</summary>
+        static JsonObject MyEntry(Request r, int scheduleId)
+        {
+            return Entry(r.Me, scheduleId) ?? throw new ApiError(NO_CHAMPIONSHIP_ENTRY);
+        }
+
+        /// <summary>The next opponent: the first other user entered in the same phase whom the user has not played yet.</summary>
+        static object ChampionshipOpponent(ServerHost h, Request r)
+        {
+            int id = (int)r.Args["championship_schedule_id"];
+            JsonObject mine = MyEntry(r, id);
+            var played = mine["played"].AsArray().Select(n => (int)n).ToHashSet();
+            var other = Others(h, r).FirstOrDefault(o => Entry(o.Value, id) != null && !played.Contains(o.Key));
+            if (other.Value == null)
+            {
+                throw new ApiError(MATCH_SCHEDULE_NOT_FOUND);
+            }
+            JsonObject entry = Entry(other.Value, id);
+            JsonObject opponent = OpponentTeam(h, other.Key);
+            JsonObject team = opponent["opponent_team"].AsObject();
+            foreach (var slot in entry["team"].AsObject())
+            {
+                team[slot.Key] = slot.Value.DeepClone();
+            }
+            JsonObject user = EntryResult(entry);
+            user["user_id"] = other.Key;
+            user["nickname"] = (string)other.Value["user"]["nickname"];
+            user["original_team_id"] = (int)other.Value["user"]["original_team_id"];
+            user["level"] = (int)other.Value["user"]["level"];
+            opponent["opponent_user"] = user;
+            opponent["user_players"] = r.Me["user_players"].DeepClone();
+            return opponent;
+        }
+
+        /// <summary>Takes the championship's match points for a match of the phase the user entered.</summary>
+        static object ChampionshipBegin(ServerHost h, Request r)
+        {
+            int id = (int)r.Args["championship_schedule_id"];
+            MyEntry(r, id);
+            SpendPoint(h, r.Me["user"].AsObject(), "match", (int)ChampionshipOf(h, id)["match_point_cost"]);
+            JsonObject reply = BeginTransaction(h, r, new JsonObject { ["kind"] = "championship", ["championship_schedule_id"] = id });
+            reply.Remove("user");
+            return reply;
+        }
+
+        /// <summary>
+        /// Counts the result in the entry (win or loss, goal difference, the opponent played) and in
+        /// user_stats; the rank is the place among the phase's entries by wins, then goal difference.
+        /// </summary>
+        static object ChampionshipSave(ServerHost h, Request r)
+        {
+            JsonObject match = EndTransaction(r, "championship");
+            int id = (int)match["championship_schedule_id"];
+            JsonObject entry = MyEntry(r, id);
+            int mine = (int)r.Args["owner_score"], theirs = (int)r.Args["opponent_score"];
+            bool win = mine > theirs;
+            entry[win ? "win" : "lose"] = (int)entry[win ? "win" : "lose"] + 1;
+            entry["goal_diff"] = (int)entry["goal_diff"] + mine - theirs;
+            entry["played"].AsArray().Add((int)r.Args["opponent_id"]);
+            string stat = win ? "championship_win" : "championship_lose";
+            r.Me["user_stats"][stat] = (int)r.Me["user_stats"][stat] + 1;
+            var entries = h.State["users"].AsObject().Select(u => Entry(u.Value.AsObject(), id)).Where(e => e != null)
+                .OrderByDescending(e => (int)e["win"]).ThenByDescending(e => (int)e["goal_diff"]).ToList();
+            foreach (JsonObject e in entries)
+            {
+                e["rank"] = entries.IndexOf(e) + 1;
+            }
+            return new JsonObject { ["user"] = r.Me["user"].DeepClone(), ["user_result"] = EntryResult(entry), ["user_players"] = SavePlayers(r) };
         }
     }
 }
