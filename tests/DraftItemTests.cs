@@ -1,0 +1,218 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text.Json.Nodes;
+using DataBase;
+using Network;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The draft, the item box, the shoes gacha and the delivery box.</summary>
+[Collection("game")]
+public class DraftItemTests
+{
+	internal static object Get(object o, string field)
+	{
+		return o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(o);
+	}
+
+	internal static void Set(object o, string field, object value)
+	{
+		o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(o, value);
+	}
+
+	internal static T Scene<T>() where T : Component
+	{
+		return Engine.AllObjects.Select(o => o.GetComponent<T>()).First(s => s != null);
+	}
+
+	internal static JsonNode SavedUser(Game game)
+	{
+		return JsonNode.Parse(File.ReadAllText(Path.Combine(game.Server.DataDir, "state.json")))["users"]["1"];
+	}
+
+	/// <summary>Clicks a button bound to a handler, as a touch would.</summary>
+	internal static void Click(string name, EventDelegate.Callback handler)
+	{
+		var button = new GameObject(name).AddComponent<UIButton>();
+		button.onClick.Add(new EventDelegate(handler));
+		button.gameObject.SendMessage("OnClick");
+	}
+
+	/// <summary>The draft scene with its banner page wired: two banners with their play-count badges.</summary>
+	static DraftScene OpenDraft(Game game)
+	{
+		game.BootToTop();
+		GameStateManager.Instance.GotoSceneFromMenu(GameScene.Draft);
+		game.RunUntil(() => Application.loadedLevelName == "DraftScene");
+		var scene = Scene<DraftScene>();
+		var banners = (DraftBanners)Get(scene, "bannersTemplate");
+		var buttons = new[] { new GameObject("Banner1").AddComponent<UIButton>(), new GameObject("Banner2").AddComponent<UIButton>() };
+		Set(banners, "m_buttons", buttons);
+		Set(banners, "m_textures", buttons.Select(b => b.gameObject.AddComponent<UITexture>()).ToArray());
+		Set(banners, "m_counts", buttons.Select(b =>
+		{
+			var count = new DraftScene.DraftCountAccess();
+			Set(count, "m_countSprite", new GameObject("Count").AddComponent<UISprite>());
+			Set(count, "m_countLabel", new GameObject("CountLabel").AddComponent<UILabel>());
+			return count;
+		}).ToArray());
+		var preparation = (DraftPreparationGroup)Get(scene, "m_draftPreparationGroup");
+		foreach (string arrow in new[] { "RightButton", "LeftButton" })
+		{
+			((Component)Get(preparation, arrow)).gameObject.AddComponent<TweenPosition>();
+		}
+		foreach (var b in buttons)
+		{
+			b.onClick.Add(new EventDelegate(scene.OnClickMainMenuGroupButton));
+		}
+		game.RunUntil(() => (bool)Get(scene, "m_isReadEnd"));
+		return scene;
+	}
+
+	[Fact]
+	public void ATeamPointDraftOfTenDrawsTenPlayersIntoTheTeamAndTakesTheirPrice()
+	{
+		using (var game = new Game())
+		{
+			var scene = OpenDraft(game);
+			var banners = (DraftBanners)Get(scene, "bannersTemplate");
+			banners.Buttons.First().gameObject.SendMessage("OnClick");
+			Assert.Equal(0, (int)Get(scene, "m_playDraftIndex"));
+			Click("Play_1", scene.OnClickDraftPlay);
+			game.RunUntil(() => Get(scene, "m_eDraftState").ToString() == "DRAFT_Multy_Result");
+
+			// Ten plays (the team points pay for ten) of 100 points each: the list shows the ten drawn players, who joined the team.
+			var drawn = ((System.Collections.Generic.List<LeveledPlayerData>)Get(scene, "m_getPlayerIndexList")).Select(p => p.player_id).ToList();
+			Assert.Equal(10, drawn.Count);
+			Assert.All(drawn, id => Assert.Contains(id, new[] { 1001, 1002 }));
+			Assert.Equal(17, GameStateManager.Instance.UserPlayers.Value.Count);
+			Assert.Equal(0, GameStateManager.Instance.User.Value.team_point);
+			var saved = SavedUser(game);
+			Assert.Equal(0, (int)saved["user"]["team_point"]);
+			Assert.Equal(drawn, saved["user_players"].AsArray().Skip(7).Select(p => (int)p["player_id"]));
+			Assert.Equal(10, saved["draft_histories"].AsArray().Count);
+
+			// The history tab lists the ten draws, newest first, on one page.
+			var history = (DraftHistoryGroup)Get(scene, "HistoryGroupObj");
+			var list = (CListPoolCreator)Get(history, "m_list");
+			Set(list, "m_itemPrefab", Resources.Load("DraftHistoryItem"));
+			scene.OnClickHistory();
+			game.RunUntil(() => list.ListCount == 10);
+			Assert.Equal("1 / 1", ((UILabel)Get(history, "m_pageLabel")).text);
+			var firstRow = list.ItemPool[0].GetComponent<DraftHistoryItem>();
+			Assert.StartsWith(PlayerNames.ChangeFromSamePlayerId(DataBase.Players.Get(drawn[9]).same_player_id), ((UILabel)Get(firstRow, "m_baseLabel")).text);
+		}
+	}
+
+	/// <summary>The item box with its list rows, request window, player and shoes lists wired, once the list is in.</summary>
+	static ItemScene OpenItemBox(Game game)
+	{
+		game.BootToTop();
+		GameStateManager.Instance.GotoSceneFromMenu(GameScene.Item);
+		game.RunUntil(() => Application.loadedLevelName == "ItemScene");
+		var scene = Scene<ItemScene>();
+		var row = (GameObject)Resources.Load("ItemListInfo");
+		((UISprite)Get(row.GetComponent<ItemListInfo>(), "m_Bg")).gameObject.AddComponent<UIButton>();
+		row.AddComponent<BoxCollider>();
+		Set(scene.m_listCreator, "m_itemPrefab", row);
+		scene.m_RequestWindow = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("ItemRequestWindow"));
+		var players = (ItemPlayerWindow)Get(scene, "m_ItemPlayerWindow");
+		var playerRow = (GameObject)Resources.Load("UseItemPlayerListItem");
+		playerRow.AddComponent<BoxCollider>();
+		Set((CListPoolCreator)Get(players, "m_PlayerListPool"), "m_itemPrefab", playerRow);
+		var shoesRow = (GameObject)Resources.Load("GetShoesListItem");
+		shoesRow.AddComponent<BoxCollider>();
+		Set(Get(shoesRow.GetComponent<GetShoesListItem>(), "DropShoesIcon"), "IconPrefab", Resources.Load("InventoryIcon"));
+		var shoesWindow = Get(scene, "m_ShoesGachaWindow");
+		Set((CListPoolCreator)Get(shoesWindow, "ShoesListPool"), "m_itemPrefab", shoesRow);
+		Set(Get(shoesWindow, "ShoesDetail"), "PositionIconGroup", Enumerable.Range(0, 5).Select(i => new GameObject("Position").AddComponent<UISprite>()).ToArray());
+		game.RunUntil(() => scene.m_listCreator.ListCount == 6);
+		return scene;
+	}
+
+	/// <summary>Touches the list row of an item.</summary>
+	static void TouchItem(ItemScene scene, int itemId)
+	{
+		var items = (System.Collections.Generic.List<Network.ItemData>)Get(scene, "m_ItemList");
+		int index = items.FindIndex(i => i.item_id == itemId);
+		scene.m_listCreator.ItemPool.Where(t => t != null).Select(t => t.GetComponent<ItemListInfo>()).First(r => r.ItemDataIndex == index).gameObject.SendMessage("OnClick");
+	}
+
+	[Fact]
+	public void AFriendlyMatchLetterFromTheItemBoxGivesBackTheFriendlyMatchesAndLeadsToThem()
+	{
+		using (var game = new Game())
+		{
+			var scene = OpenItemBox(game);
+			TouchItem(scene, 8);
+			var request = scene.m_RequestWindow.GetComponent<ItemRequestWindow>();
+			Assert.Equal("2 >> 1", request.m_ItemCountMainValue.text);
+			request.OnClickOk();
+			game.RunUntil(() => GameStateManager.Instance.User.Value.friendly_match_cnt == 5);
+
+			Assert.StartsWith("UNFRIENDLYMATCH_RECOVERY", GameObject.Find("SimpleDialogMessage").GetComponent<UILabel>().text);
+			Assert.Equal(1, GameStateManager.Instance.UserItemStacks.Value.First(i => i.item_id == 8).cnt);
+			var saved = SavedUser(game);
+			Assert.Equal(5, (int)saved["user"]["friendly_match_cnt"]);
+			Assert.Equal(1, (int)saved["user_item_stacks"].AsArray().First(i => (int)i["item_id"] == 8)["cnt"]);
+
+			GameObject.Find("SimpleDialogRightButton").SendMessage("OnClick");
+			game.RunUntil(() => Application.loadedLevelName == "FriendlyMatchScene");
+			Assert.Equal(RENLEZA.UserMatch.UserMatchType.UnFriendlyMatch, RENLEZA.UserMatch.FriendlyMatchScene.InitialUserMatchType);
+		}
+	}
+
+	[Fact]
+	public void ALevelUpTicketUsedOnAChosenPlayerRaisesHisLevel()
+	{
+		using (var game = new Game())
+		{
+			var scene = OpenItemBox(game);
+			var window = (ItemPlayerWindow)Get(scene, "m_ItemPlayerWindow");
+			var pool = (CListPoolCreator)Get(window, "m_PlayerListPool");
+			game.RunUntil(() => pool.ListCount == 7);
+			TouchItem(scene, 5);
+			pool.ItemPool.Select(t => t.GetComponent<UseItemPlayerListItem>()).First(r => r.UserPlayerData.user_player_id == 1).gameObject.SendMessage("OnClick");
+			Assert.Same(GameStateManager.Instance.UserPlayers.Value.First(p => p.user_player_id == 1), window.GetSelectUserPlayerData());
+			window.OnClickUseItem();
+			game.RunUntil(() => GameStateManager.Instance.UserPlayers.Value.First(p => p.user_player_id == 1).level == 2);
+
+			Assert.Equal(1, GameStateManager.Instance.UserItemStacks.Value.First(i => i.item_id == 5).cnt);
+			// The gauge runs, then the level-up popup opens.
+			var popup = (Popups.PlayerLevelUpPopup)Get(window, "mPlayerLevelPouUp");
+			game.RunUntil(() => popup.IsOpened);
+			var saved = SavedUser(game);
+			Assert.Equal(2, (int)saved["user_players"][0]["level"]);
+			Assert.Equal(1, (int)saved["user_item_stacks"].AsArray().First(i => (int)i["item_id"] == 5)["cnt"]);
+		}
+	}
+
+	[Fact]
+	public void AShoesGachaTicketDrawsAPairOfShoesForItsHundredTickets()
+	{
+		using (var game = new Game())
+		{
+			var scene = OpenItemBox(game);
+			var window = (ShoesGachaWindow)Get(scene, "m_ShoesGachaWindow");
+			var pool = (CListPoolCreator)Get(window, "ShoesListPool");
+			game.RunUntil(() => pool.ListCount == 10);
+			TouchItem(scene, 6);
+			window.OnClickUseItem();
+			var dialog = (ShoesGachaDialog)Get(window, "ShoesGachaDialogScript");
+			game.RunUntil(() => ((UILabel)Get(dialog, "MessageLabel")).text != "");
+
+			var shoes = SavedUser(game)["shoes"].AsArray();
+			Assert.Single(shoes);
+			int drawn = (int)shoes[0]["shoes_id"];
+			Assert.Contains(drawn, new[] { 2009, 2011 });
+			Assert.Contains(ShoesNames.Change(drawn), ((UILabel)Get(dialog, "MessageLabel")).text);
+			Assert.Equal(20, (int)SavedUser(game)["user_item_stacks"].AsArray().First(i => (int)i["item_id"] == 6)["cnt"]);
+			Assert.Equal(20, GameStateManager.Instance.UserItemStacks.Value.First(i => i.item_id == 6).cnt);
+			// Twenty tickets left: fewer than a draw needs, shown in red.
+			Assert.EndsWith("[ff0000]20[-]", ((UILabel)Get(window, "TicketAmount")).text);
+			Assert.True(window.CheckAbleUseItem());
+		}
+	}
+}
