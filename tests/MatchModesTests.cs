@@ -104,8 +104,8 @@ public class MatchModesTests
 			game.BootToTop();
 			var scene = OpenFriendlyMatch(game, RENLEZA.UserMatch.UserMatchType.FriendlyMatch);
 			var opponents = Get<Network.FriendlyMatchOpponentData[]>(scene, "m_opponentUsers");
-			Assert.Equal("Bay Comets", opponents.Single().user.nickname);
-			Assert.Equal(1, Get<CListPoolCreator>(scene, "m_FriendList").ListCount);
+			Assert.Equal(new[] { "River Foxes", "Canal Herons" }, opponents.Select(o => o.user.nickname));
+			Assert.Equal(2, Get<CListPoolCreator>(scene, "m_FriendList").ListCount);
 
 			// The training points (10) cover the match (3): the opponent's team is fetched for the match info.
 			scene.OnMatchPreparation(0);
