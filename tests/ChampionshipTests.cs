@@ -55,19 +55,21 @@ public class ChampionshipTests
 	/// views and the play-off state under it; the engine stand-in builds the label's class, PlayOffScene,
 	/// so the wiring puts it under a ChampionshipScene with the views.
 	/// </summary>
-	internal static ChampionshipScene OpenChampionship(Game game, out PlayOffScene playOff)
+	internal static ChampionshipScene OpenChampionship(Game game, out PlayOffScene playOff, bool listed = false)
 	{
 		ChampionshipScene scene = null;
+		CompetitionSelectView select = null;
 		CompetitionTop top = null;
+		PlayOffScene state = null;
 		Engine.Wiring = root =>
 		{
-			var state = root.GetComponent<PlayOffScene>();
-			if (state == null)
+			if (root.GetComponent<PlayOffScene>() == null)
 			{
 				return;
 			}
+			state = root.GetComponent<PlayOffScene>();
 			scene = Part<ChampionshipScene>();
-			var select = Part<CompetitionSelectView>();
+			select = Part<CompetitionSelectView>();
 			top = Part<CompetitionTop>();
 			foreach (Component part in new Component[] { select, top, state })
 			{
@@ -79,10 +81,16 @@ public class ChampionshipTests
 		};
 		ChampionshipScene.InitialViewType = ViewType.CompetitionSelect;
 		GotoScene(game, GameScene.PlayOff);
-		game.RunUntil(() => top != null && (top.HasInitialized || Application.loadedLevelName != "PlayOffScene"));
-		var state = playOff = (PlayOffScene)Object.FindObjectOfType(typeof(PlayOffScene));
-		// The buttons take touches once the left set has slid in.
-		game.RunUntil(() => !Get<bool>(state, "m_isOnButton") || Application.loadedLevelName != "PlayOffScene");
+		game.RunUntil(() => scene != null);
+		playOff = state;
+		if (listed)
+		{
+			// The list of competitions is shown, or the notice that none is open.
+			game.RunUntil(() => select.HasInitialized || MatchModesRuleTests.DialogMessage() != null);
+			return scene;
+		}
+		// The buttons take touches once the left set of the competition's top has slid in.
+		game.RunUntil(() => (top.HasInitialized && !Get<bool>(state, "m_isOnButton")) || Application.loadedLevelName != "PlayOffScene");
 		return scene;
 	}
 }
