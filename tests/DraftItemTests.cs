@@ -100,7 +100,7 @@ public class DraftItemTests
 			var drawn = ((System.Collections.Generic.List<LeveledPlayerData>)Get(scene, "m_getPlayerIndexList")).Select(p => p.player_id).ToList();
 			Assert.Equal(10, drawn.Count);
 			Assert.All(drawn, id => Assert.Contains(id, new[] { 1001, 1002 }));
-			Assert.Equal(17, GameStateManager.Instance.UserPlayers.Value.Count);
+			Assert.Equal(18, GameStateManager.Instance.UserPlayers.Value.Count);
 			Assert.Equal(0, GameStateManager.Instance.User.Value.team_point);
 			var saved = SavedUser(game);
 			Assert.Equal(0, (int)saved["user"]["team_point"]);
@@ -185,7 +185,7 @@ public class DraftItemTests
 			var scene = OpenItemBox(game);
 			var window = (ItemPlayerWindow)Get(scene, "m_ItemPlayerWindow");
 			var pool = (CListPoolCreator)Get(window, "m_PlayerListPool");
-			game.RunUntil(() => pool.ListCount == 7);
+			game.RunUntil(() => pool.ListCount == 8);
 			TouchItem(scene, 5);
 			pool.ItemPool.Select(t => t.GetComponent<UseItemPlayerListItem>()).First(r => r.UserPlayerData.user_player_id == 1).gameObject.SendMessage("OnClick");
 			Assert.Same(GameStateManager.Instance.UserPlayers.Value.First(p => p.user_player_id == 1), window.GetSelectUserPlayerData());

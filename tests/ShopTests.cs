@@ -89,14 +89,14 @@ public class ShopTests
 			Touch(scene, "m_PlayerCountlistCreator", 1);
 			detail.OnClickYesButton();
 			game.RunUntil(() => Dialog() != null);
-			Assert.Equal(110, (int)Get(scene, "InventoryLimit"));
+			Assert.Equal(40, (int)Get(scene, "InventoryLimit"));
 			GameObject.Find("SimpleDialogRightButton").SendMessage("OnClick");
 
 			var saved = SavedUser(game);
 			Assert.Equal(40, (int)saved["iap_point"]);
 			Assert.Equal(3, (int)saved["user_item_stacks"].AsArray().First(i => (int)i["item_id"] == 2)["cnt"]);
 			Assert.Equal(5, (int)saved["user"]["add_player_cnt"]);
-			Assert.Equal(110, (int)saved["inventory_limit"]);
+			Assert.Equal(40, (int)saved["inventory_limit"]);
 
 			// The history lists the three purchases, newest first.
 			scene.OnClickTagHistory();

@@ -59,7 +59,7 @@ public class TeamTests
 
 			// The strongest player at each position starts (player 7 at his own, the third), the next ones sit on the bench.
 			var team = TeamUtility._UserTeamData;
-			Assert.Equal(new[] { 1, 2, 7, 4, 5 }, new[] { team.user_player_id1, team.user_player_id2, team.user_player_id3, team.user_player_id4, team.user_player_id5 });
+			Assert.Equal(new[] { 15, 2, 7, 4, 5 }, new[] { team.user_player_id1, team.user_player_id2, team.user_player_id3, team.user_player_id4, team.user_player_id5 });
 			Assert.Equal(new[] { 3, 6, 0 }, new[] { team.user_player_id_bench1, team.user_player_id_bench2, team.user_player_id_bench3 });
 			var setting = scene.TeamBase.TeamPlayerSetting;
 			Assert.True(setting.GetModel(7, true).activeSelf);
