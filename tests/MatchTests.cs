@@ -91,6 +91,55 @@ public class MatchTests
 		}
 	}
 
+	[Fact]
+	public void WithTooFewMatchPointsAnItemRecoversThemAndTheStageStarts()
+	{
+		using (var game = new Game())
+		{
+			// One match point of ten left (nine still recovering), and a drink that gives ten (item 2).
+			JsonNode me = game.Server.State["users"]["1"];
+			me["user"]["match_point_recovers_at"] = (int)(System.DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 9 * 300);
+			me["user_item_stacks"].AsArray().Add(new JsonObject { ["item_id"] = 2, ["cnt"] = 1, ["expires_at"] = 0 });
+			game.BootToTop();
+			NormalMatchWorldView world = OpenWorldMap(game);
+			Assert.Equal(1, GameStateManager.Instance.User.Value.match_point);
+
+			// The item popup's wiring: its list, a row prefab, its tween and touch area on a panel.
+			var panel = new GameObject("PopupPanel").AddComponent<UIPanel>();
+			var holder = new GameObject("SelectItemToUsePopup");
+			holder.transform.parent = panel.transform;
+			holder.AddComponent<UIPlayTween>();
+			holder.AddComponent<BoxCollider>();
+			Part<TweenScale>(holder);
+			var list = Part<Popups.SelectItemToUse.ListAdapter>(holder);
+			Set(list, "m_listItemPrefab", Spawn<Popups.SelectItemToUse.ListAdapterItem>().gameObject);
+			holder.SetActive(false);
+			var popup = holder.AddComponent<Popups.SelectItemToUse.Popup>();
+			Set(popup, "m_listAdapter", list);
+			Set(Get(world, "m_MatchSetupUtility"), "m_SelectItemPopUp", popup);
+
+			// The stage costs three: the popup offers the drink; touch it, then decide.
+			world.OnClickNormalMatchStart();
+			game.RunUntil(() => popup.IsOpened && !popup.IsTweenRunning && list.ItemCount == 1);
+			Assert.Equal("SpecialMatchScene", Application.loadedLevelName);
+			list.GetListContent(0).GetComponentInChildren<Popups.SelectItemToUse.ListAdapterItem>().gameObject.SendMessage("OnClick");
+			Assert.Equal(2, popup.SelectedItem.item_id);
+			popup.OnClickDecide();
+
+			// Recovered: the dialog shows the points before and after; its button goes on to the team screen.
+			game.RunUntil(() => GameObject.Find("SimpleDialogMessage") != null && GameObject.Find("SimpleDialogMessage").activeInHierarchy);
+			Assert.EndsWith("1 >> 10", GameObject.Find("SimpleDialogMessage").GetComponent<UILabel>().text);
+			Assert.Equal(10, GameStateManager.Instance.User.Value.match_point);
+			Assert.Equal(0, GameStateManager.Instance.UserItemStacks.Value.Where(i => i.item_id == 2).Sum(i => i.cnt));
+			GameObject.Find("SimpleDialogRightButton").SendMessage("OnClick");
+			game.RunUntil(() => Application.loadedLevelName == "TeamScene");
+			Assert.Equal(101, GameStateManager.Instance.NormalMatchId);
+			JsonNode saved = State(game)["users"]["1"];
+			Assert.Equal(0, (int)saved["user"]["match_point_recovers_at"]);
+			Assert.Equal(0, saved["user_item_stacks"].AsArray().Where(i => (int)i["item_id"] == 2).Sum(i => (int)i["cnt"]));
+		}
+	}
+
 	/// <summary>From the first quarter's match scene: each quarter's scene, back to the team screen and its next button, until the match ends in the mode's scene. The quarters played.</summary>
 	internal static int PlayToTheEnd(Game game)
 	{
