@@ -119,6 +119,32 @@ public class MatchRuleTests
 	}
 
 	[Fact]
+	public void AnExpiredRecoveryItemIsRefusedByTheServerAndDroppedFromTheListWithNoPointsGiven()
+	{
+		using (var game = new Game())
+		{
+			int expired = (int)System.DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 60;
+			MatchTests.ShortOfPoints(game, expired);
+			game.BootToTop();
+			NormalMatchWorldView world = MatchTests.OpenWorldMap(game);
+			var popup = MatchTests.WireItemPopup(world);
+			world.OnClickNormalMatchStart();
+			MatchTests.UseTheOfferedItem(game, popup);
+
+			// ITEM_EXPIRED: the expired-item dialog; its button drops the expired stack.
+			game.RunUntil(() => GameObject.Find("SimpleDialogMessage") != null && GameObject.Find("SimpleDialogMessage").activeInHierarchy);
+			Assert.Equal(DataBase.TextResources.Change("ITEM_EXPIRED_MESSAGE"), GameObject.Find("SimpleDialogMessage").GetComponent<UILabel>().text);
+			GameObject.Find("SimpleDialogRightButton").SendMessage("OnClick");
+			game.RunUntil(() => !GameStateManager.Instance.UserItemStacks.Value.Any(i => i.item_id == 2));
+			Assert.Equal(1, GameStateManager.Instance.User.Value.match_point);
+			Engine.RunUntil(() => false, 30);
+			Assert.Equal("SpecialMatchScene", Application.loadedLevelName);
+			var stack = MatchTests.State(game)["users"]["1"]["user_item_stacks"].AsArray().Single(i => (int)i["item_id"] == 2);
+			Assert.Equal(1, (int)stack["cnt"]);
+		}
+	}
+
+	[Fact]
 	public void TheCheatLogReportsAScoreThatDiffersFromItsQuarters()
 	{
 		using (var game = new Game())

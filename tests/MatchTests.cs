@@ -96,35 +96,18 @@ public class MatchTests
 	{
 		using (var game = new Game())
 		{
-			// One match point of ten left (nine still recovering), and a drink that gives ten (item 2).
-			JsonNode me = game.Server.State["users"]["1"];
-			me["user"]["match_point_recovers_at"] = (int)(System.DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 9 * 300);
-			me["user_item_stacks"].AsArray().Add(new JsonObject { ["item_id"] = 2, ["cnt"] = 1, ["expires_at"] = 0 });
+			ShortOfPoints(game, 0);
 			game.BootToTop();
 			NormalMatchWorldView world = OpenWorldMap(game);
 			Assert.Equal(1, GameStateManager.Instance.User.Value.match_point);
 
-			// The item popup's wiring: its list, a row prefab, its tween and touch area on a panel.
-			var panel = new GameObject("PopupPanel").AddComponent<UIPanel>();
-			var holder = new GameObject("SelectItemToUsePopup");
-			holder.transform.parent = panel.transform;
-			holder.AddComponent<UIPlayTween>();
-			holder.AddComponent<BoxCollider>();
-			Part<TweenScale>(holder);
-			var list = Part<Popups.SelectItemToUse.ListAdapter>(holder);
-			Set(list, "m_listItemPrefab", Spawn<Popups.SelectItemToUse.ListAdapterItem>().gameObject);
-			holder.SetActive(false);
-			var popup = holder.AddComponent<Popups.SelectItemToUse.Popup>();
-			Set(popup, "m_listAdapter", list);
-			Set(Get(world, "m_MatchSetupUtility"), "m_SelectItemPopUp", popup);
+			var popup = WireItemPopup(world);
+			var list = (Popups.SelectItemToUse.ListAdapter)Get(popup, "m_listAdapter");
 
 			// The stage costs three: the popup offers the drink; touch it, then decide.
 			world.OnClickNormalMatchStart();
-			game.RunUntil(() => popup.IsOpened && !popup.IsTweenRunning && list.ItemCount == 1);
-			Assert.Equal("SpecialMatchScene", Application.loadedLevelName);
-			list.GetListContent(0).GetComponentInChildren<Popups.SelectItemToUse.ListAdapterItem>().gameObject.SendMessage("OnClick");
+			UseTheOfferedItem(game, popup);
 			Assert.Equal(2, popup.SelectedItem.item_id);
-			popup.OnClickDecide();
 
 			// Recovered: the dialog shows the points before and after; its button goes on to the team screen.
 			game.RunUntil(() => GameObject.Find("SimpleDialogMessage") != null && GameObject.Find("SimpleDialogMessage").activeInHierarchy);
@@ -138,6 +121,42 @@ public class MatchTests
 			Assert.Equal(0, (int)saved["user"]["match_point_recovers_at"]);
 			Assert.Equal(0, saved["user_item_stacks"].AsArray().Where(i => (int)i["item_id"] == 2).Sum(i => (int)i["cnt"]));
 		}
+	}
+
+	/// <summary>Stage 101's cost is 3: one match point left (nine recovering), and a drink that gives ten (item 2) expiring at expiresAt (0: never).</summary>
+	internal static void ShortOfPoints(Game game, int expiresAt)
+	{
+		JsonNode me = game.Server.State["users"]["1"];
+		me["user"]["match_point_recovers_at"] = (int)(System.DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 9 * 300);
+		me["user_item_stacks"].AsArray().Add(new JsonObject { ["item_id"] = 2, ["cnt"] = 1, ["expires_at"] = expiresAt });
+	}
+
+	/// <summary>The world map's item popup with the wiring its prefab gives: its list and a row prefab, its tween and touch area, on a panel.</summary>
+	internal static Popups.SelectItemToUse.Popup WireItemPopup(NormalMatchWorldView world)
+	{
+		var panel = new GameObject("PopupPanel").AddComponent<UIPanel>();
+		var holder = new GameObject("SelectItemToUsePopup");
+		holder.transform.parent = panel.transform;
+		holder.AddComponent<UIPlayTween>();
+		holder.AddComponent<BoxCollider>();
+		Part<TweenScale>(holder);
+		var list = Part<Popups.SelectItemToUse.ListAdapter>(holder);
+		Set(list, "m_listItemPrefab", Spawn<Popups.SelectItemToUse.ListAdapterItem>().gameObject);
+		holder.SetActive(false);
+		var popup = holder.AddComponent<Popups.SelectItemToUse.Popup>();
+		Set(popup, "m_listAdapter", list);
+		Set(Get(world, "m_MatchSetupUtility"), "m_SelectItemPopUp", popup);
+		return popup;
+	}
+
+	/// <summary>Once the popup has opened with its one item: a touch on the item, then on decide.</summary>
+	internal static void UseTheOfferedItem(Game game, Popups.SelectItemToUse.Popup popup)
+	{
+		var list = (Popups.SelectItemToUse.ListAdapter)Get(popup, "m_listAdapter");
+		game.RunUntil(() => popup.IsOpened && !popup.IsTweenRunning && list.ItemCount == 1);
+		Assert.Equal("SpecialMatchScene", Application.loadedLevelName);
+		list.GetListContent(0).GetComponentInChildren<Popups.SelectItemToUse.ListAdapterItem>().gameObject.SendMessage("OnClick");
+		popup.OnClickDecide();
 	}
 
 	/// <summary>From the first quarter's match scene: each quarter's scene, back to the team screen and its next button, until the match ends in the mode's scene. The quarters played.</summary>
