@@ -18,6 +18,9 @@ public class MatchTests
 		using (var game = new Game())
 		{
 			game.BootToTop();
+			JsonNode before = State(game)["users"]["1"];
+			int drinks = before["user_item_stacks"].AsArray().Where(i => (int)i["item_id"] == 2).Sum(i => (int)i["cnt"]);
+			int roster = before["user_players"].AsArray().Count, teamExp = (int)before["user"]["exp_total"], matchExp = (int)game.Server.State["match_exp"];
 			NormalMatchWorldView world = OpenWorldMap(game);
 			Assert.Equal("1", Label(world, "m_DropDownListCurrentRankLabel"));
 
@@ -65,17 +68,18 @@ public class MatchTests
 			Assert.Equal(opponent, (int)last["opponent_score"]);
 			Assert.Equal(user > opponent ? 1 : 0, saved["normal_match"]["matches"].AsArray().Count(m => (int)m["normal_match_id"] == 101 && (int)m["complete_flg"] == 1));
 			Assert.Equal(user > opponent, scene.NormalMatchWin);
-			// Each player who played took 10 EXP (five on court each quarter): a level 1 normal player needs 10 for level 2.
-			var players = state.UserPlayers.Value.Where(p => state.UserPlayers.PrevValue.Any(b => b.user_player_id == p.user_player_id)).ToList();
-			int[] gains = players.Select(p => p.exp_total - state.UserPlayers.PrevValue.First(b => b.user_player_id == p.user_player_id).exp_total).ToArray();
-			Assert.All(gains, g => Assert.Contains(g, new[] { 0, 10 }));
-			Assert.True(gains.Count(g => g == 10) >= 5);
-			Assert.All(players.Where((p, i) => p.rarity_id == 11 && gains[i] == 10), p => Assert.Equal(2, p.level));
+			// Each team player who played took the match's EXP (five on court each quarter), and rose a level when it reached PlayerLevels' need.
+			var players = ids.Select(id => state.UserPlayers.Value.First(p => p.user_player_id == id)).ToList();
+			var prev = ids.Select(id => state.UserPlayers.PrevValue.First(p => p.user_player_id == id)).ToList();
+			int[] gains = players.Select((p, i) => p.exp_total - prev[i].exp_total).ToArray();
+			Assert.All(gains, g => Assert.Contains(g, new[] { 0, matchExp }));
+			Assert.True(gains.Count(g => g == matchExp) >= 5);
+			Assert.All(players.Select((p, i) => i), i => Assert.Equal(prev[i].exp + gains[i] >= DataBase.PlayerLevels.Get(prev[i].level, prev[i].rarity_id).exp ? prev[i].level + 1 : prev[i].level, players[i].level));
 			Assert.Equal(state.UserPlayers.Value.Select(p => p.level), saved["user_players"].AsArray().Select(p => (int)p["level"]));
-			Assert.Equal(10, (int)saved["user"]["exp"]);
+			Assert.Equal(teamExp + matchExp, (int)saved["user"]["exp_total"]);
 			// A win gives the stage's awards (a player and an item) once.
-			Assert.Equal(user > opponent ? 8 : 7, state.UserPlayers.Value.Count);
-			Assert.Equal(user > opponent ? 1 : 0, saved["user_item_stacks"].AsArray().Where(i => (int)i["item_id"] == 2).Sum(i => (int)i["cnt"]));
+			Assert.Equal(roster + (user > opponent ? 1 : 0), state.UserPlayers.Value.Count);
+			Assert.Equal(drinks + (user > opponent ? 1 : 0), saved["user_item_stacks"].AsArray().Where(i => (int)i["item_id"] == 2).Sum(i => (int)i["cnt"]));
 
 			// Closing the result goes back to the world map, read again from the server.
 			// A touch each second: the effect, the award and level-up windows, then the close itself.
@@ -128,7 +132,12 @@ public class MatchTests
 	{
 		JsonNode me = game.Server.State["users"]["1"];
 		me["user"]["match_point_recovers_at"] = (int)(System.DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 9 * 300);
-		me["user_item_stacks"].AsArray().Add(new JsonObject { ["item_id"] = 2, ["cnt"] = 1, ["expires_at"] = expiresAt });
+		JsonArray stacks = me["user_item_stacks"].AsArray();
+		foreach (JsonNode drink in stacks.Where(i => (int)i["item_id"] == 2).ToArray())
+		{
+			stacks.Remove(drink);
+		}
+		stacks.Add(new JsonObject { ["item_id"] = 2, ["cnt"] = 1, ["expires_at"] = expiresAt });
 	}
 
 	/// <summary>The world map's item popup with the wiring its prefab gives: its list and a row prefab, its tween and touch area, on a panel.</summary>
