@@ -18,7 +18,9 @@ public class MatchTests
 		using (var game = new Game())
 		{
 			game.BootToTop();
-			int drinks = State(game)["users"]["1"]["user_item_stacks"].AsArray().Where(i => (int)i["item_id"] == 2).Sum(i => (int)i["cnt"]);
+			JsonNode before = State(game)["users"]["1"];
+			int drinks = before["user_item_stacks"].AsArray().Where(i => (int)i["item_id"] == 2).Sum(i => (int)i["cnt"]);
+			int roster = before["user_players"].AsArray().Count, teamExp = (int)before["user"]["exp_total"], matchExp = (int)game.Server.State["match_exp"];
 			NormalMatchWorldView world = OpenWorldMap(game);
 			Assert.Equal("1", Label(world, "m_DropDownListCurrentRankLabel"));
 
@@ -66,16 +68,17 @@ public class MatchTests
 			Assert.Equal(opponent, (int)last["opponent_score"]);
 			Assert.Equal(user > opponent ? 1 : 0, saved["normal_match"]["matches"].AsArray().Count(m => (int)m["normal_match_id"] == 101 && (int)m["complete_flg"] == 1));
 			Assert.Equal(user > opponent, scene.NormalMatchWin);
-			// Each player who played took 10 EXP (five on court each quarter): a level 1 normal player needs 10 for level 2.
-			var players = state.UserPlayers.Value.Where(p => state.UserPlayers.PrevValue.Any(b => b.user_player_id == p.user_player_id)).ToList();
-			int[] gains = players.Select(p => p.exp_total - state.UserPlayers.PrevValue.First(b => b.user_player_id == p.user_player_id).exp_total).ToArray();
-			Assert.All(gains, g => Assert.Contains(g, new[] { 0, 10 }));
-			Assert.True(gains.Count(g => g == 10) >= 5);
-			Assert.All(players.Where((p, i) => p.rarity_id == 11 && gains[i] == 10), p => Assert.Equal(2, p.level));
+			// Each team player who played took the match's EXP (five on court each quarter), and rose a level when it reached PlayerLevels' need.
+			var players = ids.Select(id => state.UserPlayers.Value.First(p => p.user_player_id == id)).ToList();
+			var prev = ids.Select(id => state.UserPlayers.PrevValue.First(p => p.user_player_id == id)).ToList();
+			int[] gains = players.Select((p, i) => p.exp_total - prev[i].exp_total).ToArray();
+			Assert.All(gains, g => Assert.Contains(g, new[] { 0, matchExp }));
+			Assert.True(gains.Count(g => g == matchExp) >= 5);
+			Assert.All(players.Select((p, i) => i), i => Assert.Equal(prev[i].exp + gains[i] >= DataBase.PlayerLevels.Get(prev[i].level, prev[i].rarity_id).exp ? prev[i].level + 1 : prev[i].level, players[i].level));
 			Assert.Equal(state.UserPlayers.Value.Select(p => p.level), saved["user_players"].AsArray().Select(p => (int)p["level"]));
-			Assert.Equal(10, (int)saved["user"]["exp"]);
+			Assert.Equal(teamExp + matchExp, (int)saved["user"]["exp_total"]);
 			// A win gives the stage's awards (a player and an item) once.
-			Assert.Equal(user > opponent ? 8 : 7, state.UserPlayers.Value.Count);
+			Assert.Equal(roster + (user > opponent ? 1 : 0), state.UserPlayers.Value.Count);
 			Assert.Equal(drinks + (user > opponent ? 1 : 0), saved["user_item_stacks"].AsArray().Where(i => (int)i["item_id"] == 2).Sum(i => (int)i["cnt"]));
 
 			// Closing the result goes back to the world map, read again from the server.
@@ -90,6 +93,79 @@ public class MatchTests
 			Assert.Equal(user > opponent, ((Dictionary<int, NormalMatchStage>)Get(world2, "m_StagesByNormalMatchId"))[102].UnlockedFlag);
 
 		}
+	}
+
+	[Fact]
+	public void WithTooFewMatchPointsAnItemRecoversThemAndTheStageStarts()
+	{
+		using (var game = new Game())
+		{
+			ShortOfPoints(game, 0);
+			game.BootToTop();
+			NormalMatchWorldView world = OpenWorldMap(game);
+			Assert.Equal(1, GameStateManager.Instance.User.Value.match_point);
+
+			var popup = WireItemPopup(world);
+			var list = (Popups.SelectItemToUse.ListAdapter)Get(popup, "m_listAdapter");
+
+			// The stage costs three: the popup offers the drink; touch it, then decide.
+			world.OnClickNormalMatchStart();
+			UseTheOfferedItem(game, popup);
+			Assert.Equal(2, popup.SelectedItem.item_id);
+
+			// Recovered: the dialog shows the points before and after; its button goes on to the team screen.
+			game.RunUntil(() => GameObject.Find("SimpleDialogMessage") != null && GameObject.Find("SimpleDialogMessage").activeInHierarchy);
+			Assert.EndsWith("1 >> 10", GameObject.Find("SimpleDialogMessage").GetComponent<UILabel>().text);
+			Assert.Equal(10, GameStateManager.Instance.User.Value.match_point);
+			Assert.Equal(0, GameStateManager.Instance.UserItemStacks.Value.Where(i => i.item_id == 2).Sum(i => i.cnt));
+			GameObject.Find("SimpleDialogRightButton").SendMessage("OnClick");
+			game.RunUntil(() => Application.loadedLevelName == "TeamScene");
+			Assert.Equal(101, GameStateManager.Instance.NormalMatchId);
+			JsonNode saved = State(game)["users"]["1"];
+			Assert.Equal(0, (int)saved["user"]["match_point_recovers_at"]);
+			Assert.Equal(0, saved["user_item_stacks"].AsArray().Where(i => (int)i["item_id"] == 2).Sum(i => (int)i["cnt"]));
+		}
+	}
+
+	/// <summary>Stage 101's cost is 3: one match point left (nine recovering), and a drink that gives ten (item 2) expiring at expiresAt (0: never).</summary>
+	internal static void ShortOfPoints(Game game, int expiresAt)
+	{
+		JsonNode me = game.Server.State["users"]["1"];
+		me["user"]["match_point_recovers_at"] = (int)(System.DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 9 * 300);
+		JsonArray stacks = me["user_item_stacks"].AsArray();
+		foreach (JsonNode drink in stacks.Where(i => (int)i["item_id"] == 2).ToArray())
+		{
+			stacks.Remove(drink);
+		}
+		stacks.Add(new JsonObject { ["item_id"] = 2, ["cnt"] = 1, ["expires_at"] = expiresAt });
+	}
+
+	/// <summary>The world map's item popup with the wiring its prefab gives: its list and a row prefab, its tween and touch area, on a panel.</summary>
+	internal static Popups.SelectItemToUse.Popup WireItemPopup(NormalMatchWorldView world)
+	{
+		var panel = new GameObject("PopupPanel").AddComponent<UIPanel>();
+		var holder = new GameObject("SelectItemToUsePopup");
+		holder.transform.parent = panel.transform;
+		holder.AddComponent<UIPlayTween>();
+		holder.AddComponent<BoxCollider>();
+		Part<TweenScale>(holder);
+		var list = Part<Popups.SelectItemToUse.ListAdapter>(holder);
+		Set(list, "m_listItemPrefab", Spawn<Popups.SelectItemToUse.ListAdapterItem>().gameObject);
+		holder.SetActive(false);
+		var popup = holder.AddComponent<Popups.SelectItemToUse.Popup>();
+		Set(popup, "m_listAdapter", list);
+		Set(Get(world, "m_MatchSetupUtility"), "m_SelectItemPopUp", popup);
+		return popup;
+	}
+
+	/// <summary>Once the popup has opened with its one item: a touch on the item, then on decide.</summary>
+	internal static void UseTheOfferedItem(Game game, Popups.SelectItemToUse.Popup popup)
+	{
+		var list = (Popups.SelectItemToUse.ListAdapter)Get(popup, "m_listAdapter");
+		game.RunUntil(() => popup.IsOpened && !popup.IsTweenRunning && list.ItemCount == 1);
+		Assert.Equal("SpecialMatchScene", Application.loadedLevelName);
+		list.GetListContent(0).GetComponentInChildren<Popups.SelectItemToUse.ListAdapterItem>().gameObject.SendMessage("OnClick");
+		popup.OnClickDecide();
 	}
 
 	/// <summary>From the first quarter's match scene: each quarter's scene, back to the team screen and its next button, until the match ends in the mode's scene. The quarters played.</summary>
