@@ -54,7 +54,7 @@ public class DraftItemTests
 	}
 
 	/// <summary>The draft scene with its banner page wired: two banners with their play-count badges.</summary>
-	static DraftScene OpenDraft(Game game)
+	internal static DraftScene OpenDraft(Game game)
 	{
 		BootToTop(game);
 		GameStateManager.Instance.GotoSceneFromMenu(GameScene.Draft);
@@ -120,7 +120,7 @@ public class DraftItemTests
 	}
 
 	/// <summary>The item box with its list rows, request window, player and shoes lists wired, once the list is in.</summary>
-	static ItemScene OpenItemBox(Game game)
+	internal static ItemScene OpenItemBox(Game game)
 	{
 		BootToTop(game);
 		GameStateManager.Instance.GotoSceneFromMenu(GameScene.Item);
@@ -146,7 +146,7 @@ public class DraftItemTests
 	}
 
 	/// <summary>Touches the list row of an item.</summary>
-	static void TouchItem(ItemScene scene, int itemId)
+	internal static void TouchItem(ItemScene scene, int itemId)
 	{
 		var items = (System.Collections.Generic.List<Network.ItemData>)Get(scene, "m_ItemList");
 		int index = items.FindIndex(i => i.item_id == itemId);

@@ -168,10 +168,10 @@ namespace GameServer
             };
         }
 
-        /// <summary>The user's stack of an item (null when none).</summary>
-        static JsonObject Stack(JsonObject u, int itemId)
+        /// <summary>The user's stack of an item (of that expiry when one is given; null when none).</summary>
+        static JsonObject Stack(JsonObject u, int itemId, long? expiresAt = null)
         {
-            return List(u, "user_item_stacks").FirstOrDefault(s => (int)s["item_id"] == itemId)?.AsObject();
+            return List(u, "user_item_stacks").FirstOrDefault(s => (int)s["item_id"] == itemId && (expiresAt == null || (long)s["expires_at"] == expiresAt))?.AsObject();
         }
 
         /// <summary>Adds cnt of an item to the user's stacks.</summary>
@@ -189,9 +189,9 @@ namespace GameServer
         }
 
         /// <summary>Takes cnt of an item from the user's stacks (INSUFFICIENT_ITEM_CNT when short); an empty stack is removed.</summary>
-        static void TakeItem(ServerHost h, JsonObject u, int itemId, int cnt)
+        static void TakeItem(ServerHost h, JsonObject u, int itemId, int cnt, long? expiresAt = null)
         {
-            JsonObject s = Stack(u, itemId);
+            JsonObject s = Stack(u, itemId, expiresAt);
             if (s == null || (int)s["cnt"] < cnt)
             {
                 throw new ApiError(s == null ? USER_ITEM_NOT_FOUND : INSUFFICIENT_ITEM_CNT);
@@ -371,7 +371,7 @@ namespace GameServer
             JsonObject u = r.Me;
             int itemId = (int)r.Args["item_id"];
             int effect = int.Parse(ItemRow(h, itemId)["effect_id"]);
-            TakeItem(h, u, itemId, 1);
+            TakeItem(h, u, itemId, 1, (long?)r.Args["expires_at"]);
             JsonObject user = u["user"].AsObject();
             switch (effect)
             {
