@@ -34,9 +34,9 @@ public class DraftItemTests
 		return Engine.AllObjects.Select(o => o.GetComponent<T>()).First(s => s != null);
 	}
 
-	internal static JsonNode SavedUser(Game game)
+	internal static JsonNode SavedUser(Game game, int id = 1)
 	{
-		return JsonNode.Parse(File.ReadAllText(Path.Combine(game.Server.DataDir, "state.json")))["users"]["1"];
+		return JsonNode.Parse(File.ReadAllText(Path.Combine(game.Server.DataDir, "state.json")))["users"][id.ToString()];
 	}
 
 	/// <summary>Clicks a button bound to a handler, as a touch would.</summary>
@@ -216,9 +216,9 @@ public class DraftItemTests
 			var dialog = (ShoesGachaDialog)Get(window, "ShoesGachaDialogScript");
 			game.RunUntil(() => ((UILabel)Get(dialog, "MessageLabel")).text != "");
 
-			var shoes = SavedUser(game)["shoes"].AsArray();
-			Assert.Single(shoes);
-			int drawn = (int)shoes[0]["shoes_id"];
+			var shoes = SavedUser(game)["user_shoes"].AsArray();
+			Assert.Equal(3, shoes.Count);
+			int drawn = (int)shoes[2]["shoes_id"];
 			Assert.Contains(drawn, new[] { 2009, 2011 });
 			Assert.Contains(ShoesNames.Change(drawn), ((UILabel)Get(dialog, "MessageLabel")).text);
 			Assert.Equal(20, (int)SavedUser(game)["user_item_stacks"].AsArray().First(i => (int)i["item_id"] == 6)["cnt"]);
@@ -240,7 +240,10 @@ public class DraftItemTests
 	{
 		using (var game = new Game())
 		{
-			BootToTop(game);
+			// User 2, whose box holds two items and a pair of shoes.
+			NetworkManager.GetInstance().SaveUserId(2);
+			Engine.LoadScene("TitleScene");
+			game.RunUntil(() => Application.loadedLevelName == "TopScene" && GameStateManager.Instance.IsInGame && NetworkManager.Instance.ProcessCount == 0);
 			GameStateManager.Instance.GotoSceneFromMenu(GameScene.DeliveryBox);
 			game.RunUntil(() => Application.loadedLevelName == "DeliveryBoxScene");
 			var scene = Scene<RENLEZA.DeliveryBox.DeliveryBoxScene>();
@@ -266,12 +269,13 @@ public class DraftItemTests
 			Assert.Equal(1, GameStateManager.Instance.UserItemStacks.Value.First(i => i.item_id == 3).cnt);
 			Assert.Equal(1, items.TotalItemCount);
 
-			// All: the five energy drinks join the three held.
+			// All: the five energy drinks.
+			int held = GameStateManager.Instance.UserItemStacks.Value.Where(i => i.item_id == 1).Sum(i => i.cnt);
 			scene.View.OnClickAllAcquire();
-			game.RunUntil(() => GameStateManager.Instance.UserItemStacks.Value.First(i => i.item_id == 1).cnt == 8 && items.TotalItemCount == 0);
-			var saved = SavedUser(game);
-			Assert.All(saved["delivery_box_items"].AsArray(), e => Assert.Equal(1, (int)e["state"]));
-			Assert.Equal(8, (int)saved["user_item_stacks"].AsArray().First(i => (int)i["item_id"] == 1)["cnt"]);
+			game.RunUntil(() => GameStateManager.Instance.UserItemStacks.Value.Any(i => i.item_id == 1 && i.cnt == held + 5) && items.TotalItemCount == 0);
+			var saved = SavedUser(game, 2);
+			Assert.All(saved["user_delivery_box_items"].AsArray(), e => Assert.Equal(1, (int)e["state"]));
+			Assert.Equal(held + 5, (int)saved["user_item_stacks"].AsArray().First(i => (int)i["item_id"] == 1)["cnt"]);
 
 			// The history lists both.
 			scene.View.OnClickViewChange();
@@ -286,9 +290,9 @@ public class DraftItemTests
 			game.RunUntil(() => !scene.View.IsListLoading && BoxRows().Count == 1 && (RENLEZA.DeliveryBox.TabType)Get(BoxRows()[0], "Tab") == RENLEZA.DeliveryBox.TabType.Accessories);
 			BoxRows()[0].OnClickAcquire();
 			game.RunUntil(() => scene.Model.AccessoryViewList.TotalItemCount == 0);
-			saved = SavedUser(game);
-			Assert.Equal(1001, (int)saved["shoes"][0]["shoes_id"]);
-			Assert.Equal(1, (int)saved["delivery_box_inventory_items"][0]["state"]);
+			saved = SavedUser(game, 2);
+			Assert.Equal(1001, (int)saved["user_shoes"][0]["shoes_id"]);
+			Assert.Equal(1, (int)saved["user_delivery_box_inventory_items"][0]["state"]);
 		}
 	}
 }

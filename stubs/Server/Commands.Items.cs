@@ -9,8 +9,8 @@ namespace GameServer
 {
     /// <summary>
     /// State: "drafts" and "gachas" (what each draft or gacha costs and what it can give: the server's
-    /// draw tables), per user "draft_histories", "gacha_histories", "delivery_box" (unreceived and
-    /// received entries), "purchase_histories", "iap_histories", "iap_receipts", "developer_payload", "inventory_limit";
+    /// draw tables), per user "draft_histories", "gacha_histories", "user_delivery_box_items",
+    /// "user_delivery_box_inventory_items", "user_delivery_box_players" (state 0 unreceived, 1 received), "purchase_histories", "iap_histories", "iap_receipts", "developer_payload", "inventory_limit";
     /// "shop_items" and "shop_iap_points" (what the shop sells).
     /// </summary>
     static partial class Commands
@@ -19,7 +19,7 @@ namespace GameServer
         const int PayIapPoint = 1, PayTeamPoint = 2, PayTicket = 3;
 
         const int NOT_ENOUGH_POINT = 404, INVALID_DRAFT_GROUP = 401, INVALID_REQUEST_PRICE = 402,
-            INSUFFICIENT_ITEM_CNT = 803, ITEM_NOT_FOUND = 804, ITEM_UNAVAILABLE = 807, ITEM_EXPIRED = 808, USER_ITEM_NOT_FOUND = 801, GACHA_NOT_OPEN = 1801, ALREADY_RECEIVED_OR_SOLD = 902;
+            ITEM_NOT_FOUND = 804, ITEM_UNAVAILABLE = 807, USER_ITEM_NOT_FOUND = 801, GACHA_NOT_OPEN = 1801, ALREADY_RECEIVED_OR_SOLD = 902;
 
         const int SHOP_ITEM_NOT_FOUND = 701, WRONG_SHOP_ITEM_PRICE = 705, PURCHASE_INFO_ALREADY_REGISTER = 1402, IAP_POINT_INSUFFICIENCY = 1407,
             SHOP_IAP_POINT_NOT_FOUND = 1408, PURCHASE_INFO_NOT_COLLATION = 1445;
@@ -124,8 +124,6 @@ namespace GameServer
             handlers["shop/add_iap_point_android"] = AddIapPoint;
             handlers["marketing/offer_board/get_scn"] = (h, r) => new JsonObject { ["scn"] = Guid.NewGuid().ToString("N") };
             handlers["user_item_stack/get_list"] = (h, r) => new JsonObject { ["user_item_stacks"] = List(r.Me, "user_item_stacks").DeepClone() };
-            // Match area's command, in its smallest form until theirs is merged: the point the item's effect names back to full.
-            handlers["user_item_stack/recover_point_by_item"] = RecoverPointByItem;
             handlers["user_item_stack/add_exp_by_item"] = (h, r) => UsePlayerItem(h, r, false);
             handlers["user_item_stack/level_up_by_item"] = (h, r) => UsePlayerItem(h, r, true);
         }
@@ -133,26 +131,6 @@ namespace GameServer
         static long Unix(ServerHost h)
         {
             return new DateTimeOffset(h.Now).ToUnixTimeSeconds();
-        }
-
-        /// <summary>The user's list under key, made when missing.</summary>
-        static JsonArray List(JsonObject o, string key)
-        {
-            return (o[key] ??= new JsonArray()).AsArray();
-        }
-
-        /// <summary>The rows of a shipped CSV table, each a column-name to text map.</summary>
-        static List<Dictionary<string, string>> Csv(ServerHost h, string folder, string table)
-        {
-            string file = Path.Combine(h.Source(folder), table + ".csv");
-            string[] lines = File.Exists(file) ? File.ReadAllLines(file).Where(l => l.Trim().Length > 0).ToArray() : new string[0];
-            if (lines.Length == 0)
-            {
-                return new List<Dictionary<string, string>>();
-            }
-            string[] head = lines[0].TrimStart('\uFEFF').Split(',');
-            return lines.Skip(1).Select(l => l.Split(',')).Select(v => head.Select((c, i) => KeyValuePair.Create(c, i < v.Length ? v[i] : ""))
-                .ToDictionary(p => p.Key, p => p.Value)).ToList();
         }
 
         /// <summary>One page (newest first, 10 a page) of the user's history list.</summary>
@@ -168,10 +146,10 @@ namespace GameServer
             };
         }
 
-        /// <summary>The user's stack of an item (of that expiry when one is given; null when none).</summary>
-        static JsonObject Stack(JsonObject u, int itemId, long? expiresAt = null)
+        /// <summary>The user's stack of an item (null when none).</summary>
+        static JsonObject Stack(JsonObject u, int itemId)
         {
-            return List(u, "user_item_stacks").FirstOrDefault(s => (int)s["item_id"] == itemId && (expiresAt == null || (long)s["expires_at"] == expiresAt))?.AsObject();
+            return List(u, "user_item_stacks").FirstOrDefault(s => (int)s["item_id"] == itemId)?.AsObject();
         }
 
         /// <summary>Adds cnt of an item to the user's stacks.</summary>
@@ -189,9 +167,9 @@ namespace GameServer
         }
 
         /// <summary>Takes cnt of an item from the user's stacks (INSUFFICIENT_ITEM_CNT when short); an empty stack is removed.</summary>
-        static void TakeItem(ServerHost h, JsonObject u, int itemId, int cnt, long? expiresAt = null)
+        static void TakeItem(ServerHost h, JsonObject u, int itemId, int cnt)
         {
-            JsonObject s = Stack(u, itemId, expiresAt);
+            JsonObject s = Stack(u, itemId);
             if (s == null || (int)s["cnt"] < cnt)
             {
                 throw new ApiError(s == null ? USER_ITEM_NOT_FOUND : INSUFFICIENT_ITEM_CNT);
@@ -271,15 +249,15 @@ namespace GameServer
         /// <summary>The delivery-box lists of the user by kind: its state key and its id key.</summary>
         static readonly Dictionary<string, (string List, string Id)> Box = new Dictionary<string, (string, string)>
         {
-            ["item"] = ("delivery_box_items", "user_delivery_box_item_id"),
-            ["inventory"] = ("delivery_box_inventory_items", "user_delivery_box_inventory_item_id"),
-            ["player"] = ("delivery_box_players", "user_delivery_box_player_id"),
+            ["item"] = ("user_delivery_box_items", "user_delivery_box_item_id"),
+            ["inventory"] = ("user_delivery_box_inventory_items", "user_delivery_box_inventory_item_id"),
+            ["player"] = ("user_delivery_box_players", "user_delivery_box_player_id"),
         };
 
         /// <summary>Puts an unreceived entry (an item, an inventory item or a player, no expiry) into the user's delivery box.</summary>
         static void Deliver(ServerHost h, JsonObject u, string kind, JsonObject entry, int reason)
         {
-            int id = Next(h, "next_delivery_box_id");
+            int id = Next(h, "next_user_delivery_box_item_id");
             entry[Box[kind].Id] = kind == "inventory" ? (JsonNode)id.ToString() : id;
             entry["reason_id"] = reason;
             entry["state"] = 0;
@@ -337,14 +315,30 @@ namespace GameServer
             return got;
         }
 
-        /// <summary>Puts an inventory item into the user's stock: shoes (category 1) into "shoes", others into "inventory_items".</summary>
+        /// <summary>Puts an inventory item into the user's stock: shoes (category 1) into "user_shoes", sprays (2) into "user_sprays", others into "inventory_items".</summary>
         static void AddInventory(ServerHost h, JsonObject u, int category, int value, int cnt)
         {
             if (category == 1)
             {
                 for (int i = 0; i < cnt; i++)
                 {
-                    List(u, "shoes").Add(new JsonObject { ["user_shoes_id"] = Next(h, "next_user_shoes_id").ToString(), ["shoes_id"] = value, ["grade"] = 0 });
+                    List(u, "user_shoes").Add(new JsonObject
+                    {
+                        ["user_shoes_id"] = Next(h, "next_user_shoes_id"), ["shoes_id"] = value, ["enhance_count"] = 0, ["equip_player_id"] = 0,
+                        ["created_date"] = h.Now.ToString("yyyy-MM-dd HH:mm:ss"),
+                    });
+                }
+            }
+            else if (category == 2)
+            {
+                JsonNode spray = List(u, "user_sprays").FirstOrDefault(x => (int)x["spray_id"] == value);
+                if (spray == null)
+                {
+                    List(u, "user_sprays").Add(new JsonObject { ["spray_id"] = value, ["amount"] = cnt });
+                }
+                else
+                {
+                    spray["amount"] = (int)spray["amount"] + cnt;
                 }
             }
             else
@@ -363,24 +357,6 @@ namespace GameServer
         static JsonObject StackAfter(JsonObject u, int itemId)
         {
             return Stack(u, itemId)?.DeepClone().AsObject() ?? new JsonObject { ["item_id"] = itemId, ["cnt"] = 0, ["expires_at"] = 0 };
-        }
-
-        /// <summary>One item of a point-recovery effect (match 20, training 21, friendly-match letter 23: to the maximum).</summary>
-        static object RecoverPointByItem(ServerHost h, Request r)
-        {
-            JsonObject u = r.Me;
-            int itemId = (int)r.Args["item_id"];
-            int effect = int.Parse(ItemRow(h, itemId)["effect_id"]);
-            TakeItem(h, u, itemId, 1, (long?)r.Args["expires_at"]);
-            JsonObject user = u["user"].AsObject();
-            switch (effect)
-            {
-                case 20: user["match_point"] = (int)user["max_match_point"]; break;
-                case 21: user["training_point"] = (int)user["max_training_point"]; break;
-                case 23: user["friendly_match_cnt"] = (int)user["max_friendly_match_cnt"]; break;
-                default: throw new ApiError(ITEM_UNAVAILABLE);
-            }
-            return new JsonObject { ["user"] = user.DeepClone(), ["user_item_stack"] = StackAfter(u, itemId) };
         }
 
         /// <summary>
