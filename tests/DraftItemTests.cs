@@ -90,6 +90,7 @@ public class DraftItemTests
 		using (var game = new Game())
 		{
 			var scene = OpenDraft(game);
+			int before = GameStateManager.Instance.UserPlayers.Value.Count;
 			var banners = (DraftBanners)Get(scene, "bannersTemplate");
 			banners.Buttons.First().gameObject.SendMessage("OnClick");
 			Assert.Equal(0, (int)Get(scene, "m_playDraftIndex"));
@@ -100,11 +101,11 @@ public class DraftItemTests
 			var drawn = ((System.Collections.Generic.List<LeveledPlayerData>)Get(scene, "m_getPlayerIndexList")).Select(p => p.player_id).ToList();
 			Assert.Equal(10, drawn.Count);
 			Assert.All(drawn, id => Assert.Contains(id, new[] { 1001, 1002 }));
-			Assert.Equal(17, GameStateManager.Instance.UserPlayers.Value.Count);
+			Assert.Equal(before + 10, GameStateManager.Instance.UserPlayers.Value.Count);
 			Assert.Equal(0, GameStateManager.Instance.User.Value.team_point);
 			var saved = SavedUser(game);
 			Assert.Equal(0, (int)saved["user"]["team_point"]);
-			Assert.Equal(drawn, saved["user_players"].AsArray().Skip(7).Select(p => (int)p["player_id"]));
+			Assert.Equal(drawn, saved["user_players"].AsArray().Skip(before).Select(p => (int)p["player_id"]));
 			Assert.Equal(10, saved["draft_histories"].AsArray().Count);
 
 			// The history tab lists the ten draws, newest first, on one page.
@@ -185,7 +186,7 @@ public class DraftItemTests
 			var scene = OpenItemBox(game);
 			var window = (ItemPlayerWindow)Get(scene, "m_ItemPlayerWindow");
 			var pool = (CListPoolCreator)Get(window, "m_PlayerListPool");
-			game.RunUntil(() => pool.ListCount == 7);
+			game.RunUntil(() => pool.ListCount == GameStateManager.Instance.UserPlayers.Value.Count);
 			TouchItem(scene, 5);
 			pool.ItemPool.Select(t => t.GetComponent<UseItemPlayerListItem>()).First(r => r.UserPlayerData.user_player_id == 1).gameObject.SendMessage("OnClick");
 			Assert.Same(GameStateManager.Instance.UserPlayers.Value.First(p => p.user_player_id == 1), window.GetSelectUserPlayerData());

@@ -56,7 +56,7 @@ public class ItemRuleTests
 			game.RunUntil(() => GameObject.Find("DialogMessage") != null && GameObject.Find("DialogMessage").activeInHierarchy);
 
 			Assert.Equal("DRAFT_ERROR_PRICECHANGE_MESSAGE", GameObject.Find("DialogMessage").GetComponent<UILabel>().text);
-			Assert.Equal(7, SavedUser(game)["user_players"].AsArray().Count);
+			Assert.Equal(GameStateManager.Instance.UserPlayers.Value.Count, SavedUser(game)["user_players"].AsArray().Count);
 			Assert.Equal(1000, (int)SavedUser(game)["user"]["team_point"]);
 		}
 	}
