@@ -120,6 +120,26 @@ public class DraftItemTests
 		}
 	}
 
+	[Fact]
+	public void ASingleDrawShowsTheDrawnPlayersDetail()
+	{
+		using (var game = new Game())
+		{
+			var scene = OpenDraft(game);
+			Set(scene, "PlayerDetailsPrefab", Resources.Load("PlayerDetail"));
+			((DraftBanners)Get(scene, "bannersTemplate")).Buttons.First().gameObject.SendMessage("OnClick");
+			Click("Play_0", scene.OnClickDraftPlay);
+			game.RunUntil(() => Get(scene, "m_eDraftState").ToString() == "DRAFT_Result" && Get(scene, "PlayerDetailsObj") != null);
+
+			var drawn = ((System.Collections.Generic.List<LeveledPlayerData>)Get(scene, "m_getPlayerIndexList")).Single();
+			Assert.True(((GameObject)Get(scene, "PlayerDetailsObj")).activeSelf);
+			Assert.Equal(900, GameStateManager.Instance.User.Value.team_point);
+			var saved = SavedUser(game);
+			Assert.Equal(900, (int)saved["user"]["team_point"]);
+			Assert.Equal(drawn.player_id, (int)saved["user_players"].AsArray().Last()["player_id"]);
+		}
+	}
+
 	/// <summary>The item box with its list rows, request window, player and shoes lists wired, once the list is in.</summary>
 	internal static ItemScene OpenItemBox(Game game)
 	{
