@@ -19,6 +19,14 @@ public class DraftItemTests
 		game.RunUntil(() => GameStateManager.Instance.IsInGame && NetworkManager.Instance.ProcessCount == 0);
 	}
 
+	/// <summary>The same as another user of the state (user 2: two draft tickets, a delivery box with two items and a pair of shoes).</summary>
+	static void BootToTop(Game game, int user)
+	{
+		NetworkManager.GetInstance().SaveUserId(user);
+		Engine.LoadScene("TitleScene");
+		game.RunUntil(() => Application.loadedLevelName == "TopScene" && GameStateManager.Instance.IsInGame && NetworkManager.Instance.ProcessCount == 0);
+	}
+
 	internal static object Get(object o, string field)
 	{
 		return o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(o);
@@ -141,9 +149,9 @@ public class DraftItemTests
 	}
 
 	/// <summary>The item box with its list rows, request window, player and shoes lists wired, once the list is in.</summary>
-	internal static ItemScene OpenItemBox(Game game)
+	internal static ItemScene OpenItemBox(Game game, int user = 1)
 	{
-		BootToTop(game);
+		BootToTop(game, user);
 		GameStateManager.Instance.GotoSceneFromMenu(GameScene.Item);
 		game.RunUntil(() => Application.loadedLevelName == "ItemScene");
 		var scene = Scene<ItemScene>();
@@ -162,7 +170,7 @@ public class DraftItemTests
 		var shoesWindow = Get(scene, "m_ShoesGachaWindow");
 		Set((CListPoolCreator)Get(shoesWindow, "ShoesListPool"), "m_itemPrefab", shoesRow);
 		Set(Get(shoesWindow, "ShoesDetail"), "PositionIconGroup", Enumerable.Range(0, 5).Select(i => new GameObject("Position").AddComponent<UISprite>()).ToArray());
-		game.RunUntil(() => scene.m_listCreator.ListCount == 6);
+		game.RunUntil(() => scene.m_listCreator.ListCount == GameStateManager.Instance.UserItemStacks.Value.Count);
 		return scene;
 	}
 
@@ -195,6 +203,21 @@ public class DraftItemTests
 			GameObject.Find("SimpleDialogRightButton").SendMessage("OnClick");
 			game.RunUntil(() => Application.loadedLevelName == "FriendlyMatchScene");
 			Assert.Equal(RENLEZA.UserMatch.UserMatchType.UnFriendlyMatch, RENLEZA.UserMatch.FriendlyMatchScene.InitialUserMatchType);
+		}
+	}
+
+	[Fact]
+	public void ADraftTicketFromTheItemBoxLeadsToTheDraft()
+	{
+		using (var game = new Game())
+		{
+			var scene = OpenItemBox(game, 2);
+			TouchItem(scene, 3);
+			scene.m_RequestWindow.GetComponent<ItemRequestWindow>().OnClickOk();
+			Assert.StartsWith("ITEM_RECOMMEND_MESSAGE", ShopTests.Dialog());
+			GameObject.Find("SimpleDialogRightButton").SendMessage("OnClick");
+			game.RunUntil(() => Application.loadedLevelName == "DraftScene");
+			Assert.Equal(2, (int)SavedUser(game, 2)["user_item_stacks"].AsArray().First(i => (int)i["item_id"] == 3)["cnt"]);
 		}
 	}
 
@@ -261,10 +284,7 @@ public class DraftItemTests
 	{
 		using (var game = new Game())
 		{
-			// User 2, whose box holds two items and a pair of shoes.
-			NetworkManager.GetInstance().SaveUserId(2);
-			Engine.LoadScene("TitleScene");
-			game.RunUntil(() => Application.loadedLevelName == "TopScene" && GameStateManager.Instance.IsInGame && NetworkManager.Instance.ProcessCount == 0);
+			BootToTop(game, 2);
 			GameStateManager.Instance.GotoSceneFromMenu(GameScene.DeliveryBox);
 			game.RunUntil(() => Application.loadedLevelName == "DeliveryBoxScene");
 			var scene = Scene<RENLEZA.DeliveryBox.DeliveryBoxScene>();
@@ -286,8 +306,7 @@ public class DraftItemTests
 
 			// One: the draft ticket.
 			BoxRows().First(r => r.DeliveryId == 2).OnClickAcquire();
-			game.RunUntil(() => GameStateManager.Instance.UserItemStacks.Value.Any(i => i.item_id == 3) && !scene.Model.IsCommunicating && BoxRows().Count == 1);
-			Assert.Equal(1, GameStateManager.Instance.UserItemStacks.Value.First(i => i.item_id == 3).cnt);
+			game.RunUntil(() => GameStateManager.Instance.UserItemStacks.Value.Any(i => i.item_id == 3 && i.cnt == 3) && !scene.Model.IsCommunicating && BoxRows().Count == 1);
 			Assert.Equal(1, items.TotalItemCount);
 
 			// All: the five energy drinks.

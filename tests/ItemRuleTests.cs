@@ -81,7 +81,7 @@ public class ItemRuleTests
 			request.OnClickOk();
 			game.RunUntil(() => Dialog() == "ITEM_EXPIRED_MESSAGE");
 			GameObject.Find("SimpleDialogRightButton").SendMessage("OnClick");
-			game.RunUntil(() => scene.m_listCreator.ListCount == 5);
+			game.RunUntil(() => scene.m_listCreator.ListCount == GameStateManager.Instance.UserItemStacks.Value.Count && !GameStateManager.Instance.UserItemStacks.Value.Any(i => i.item_id == 7));
 			Assert.DoesNotContain(GameStateManager.Instance.UserItemStacks.Value, i => i.item_id == 7);
 			Assert.Equal(1, (int)SavedUser(game)["user_item_stacks"].AsArray().First(i => (int)i["item_id"] == 7)["cnt"]);
 			Assert.Equal(0, GameStateManager.Instance.User.Value.friendly_match_cnt);
