@@ -17,6 +17,11 @@ public class MatchTests
 	{
 		using (var game = new Game())
 		{
+			// Stage 101 not yet won, so that a win clears it, unlocks 102 and gives its awards.
+			foreach (JsonNode stage in game.Server.State["users"]["1"]["normal_match"]?["matches"]?.AsArray().Where(m => (int)m["normal_match_id"] == 101) ?? Enumerable.Empty<JsonNode>())
+			{
+				stage["complete_flg"] = 0;
+			}
 			game.BootToTop();
 			JsonNode before = State(game)["users"]["1"];
 			int drinks = before["user_item_stacks"].AsArray().Where(i => (int)i["item_id"] == 2).Sum(i => (int)i["cnt"]);
