@@ -177,4 +177,20 @@ public class AccountRuleTests
 			Assert.Equal(2, State(game)["users"]["1"]["user_delivery_box_items"].AsArray().Count);
 		}
 	}
+
+	[Fact]
+	public void TheTopScreenAfterTheTitlesFirstDownloadGoesOnInTheSameSession()
+	{
+		using (var game = new Game())
+		{
+			// A new device: the title logs in and downloads both data zips, then the top screen starts the game.
+			game.BootToTop();
+			string session = NetworkManager.Instance.SessionId;
+			game.RunUntil(() => GameStateManager.Instance.IsInGame && NetworkManager.Instance.ProcessCount == 0);
+			Engine.RunUntil(() => false, 30);
+
+			Assert.Equal(session, NetworkManager.Instance.SessionId);
+			Assert.Equal(session, (string)State(game)["users"]["1"]["session_id"]);
+		}
+	}
 }
