@@ -94,13 +94,14 @@ namespace GameServer
             };
 
             // The missions the client found cleared (the server trusts its check): each new one is
-            // recorded and its reward (item_id x item_cnt of Missions) goes to the delivery box.
+            // recorded and its reward (item_id x item_cnt of Missions) goes to the delivery box's item list.
             handlers["mission/achieve"] = (h, r) =>
             {
                 JsonArray done = r.Me["mission_ids"].AsArray();
                 JsonArray box = List(r.Me, "user_delivery_box_items");
                 JsonArray given = new JsonArray();
                 long now = new DateTimeOffset(h.Now).ToUnixTimeSeconds();
+                string date = h.Now.ToString("yyyy-MM-dd HH:mm:ss");
                 foreach (int id in r.Args["mission_ids"].AsArray().Select(i => (int)i).Distinct())
                 {
                     Dictionary<string, string> mission = Csv(h, "master", "Missions").FirstOrDefault(m => m["mission_id"] == id.ToString())
@@ -112,9 +113,9 @@ namespace GameServer
                     done.Add(id);
                     JsonObject item = new JsonObject
                     {
-                        ["user_delivery_box_item_id"] = Next(h, "next_user_delivery_box_item_id"), ["item_id"] = int.Parse(mission["item_id"]),
+                        ["user_delivery_box_item_id"] = Next(h, "next_delivery_box_id"), ["item_id"] = int.Parse(mission["item_id"]),
                         ["cnt"] = int.Parse(mission["item_cnt"]), ["reason_id"] = 0, ["state"] = 0, ["expires"] = 0, ["expires_at"] = 0,
-                        ["created_at"] = now, ["updated_at"] = now,
+                        ["created_at"] = now, ["updated_at"] = now, ["created_date"] = date, ["updated_date"] = date,
                     };
                     box.Add(item);
                     given.Add(item.DeepClone());
