@@ -113,7 +113,7 @@ namespace GameServer
                     done.Add(id);
                     JsonObject item = new JsonObject
                     {
-                        ["user_delivery_box_item_id"] = Next(h, "next_delivery_box_id"), ["item_id"] = int.Parse(mission["item_id"]),
+                        ["user_delivery_box_item_id"] = Next(h, "next_user_delivery_box_item_id"), ["item_id"] = int.Parse(mission["item_id"]),
                         ["cnt"] = int.Parse(mission["item_cnt"]), ["reason_id"] = 0, ["state"] = 0, ["expires"] = 0, ["expires_at"] = 0,
                         ["created_at"] = now, ["updated_at"] = now, ["created_date"] = date, ["updated_date"] = date,
                     };
