@@ -1,10 +1,12 @@
 using System.Linq;
+using System.Reflection;
+using System.Text.Json.Nodes;
 using Network;
 using UnityEngine;
 using Xunit;
 using static TeamTests;
 
-/// <summary>The rules the team screen rests on: the rarity limit, the team's total power, a save the server refuses.</summary>
+/// <summary>The rules the team screen rests on: the same player twice, the rarity limit, the team's total power, a save the server refuses.</summary>
 [Collection("game")]
 public class TeamRuleTests
 {
@@ -36,6 +38,39 @@ public class TeamRuleTests
 			Assert.Equal("TeamScene", Application.loadedLevelName);
 			Assert.Equal(1, GameStateManager.Instance.UserTeams.Value[0].user_player_id1);
 			Assert.Equal(1, (int)State(game)["users"]["1"]["user_teams"][0]["user_player_id1"]);
+		}
+	}
+
+	/// <summary>User 1 with a second card of player 1001 (user player 15, level 2), unless he has one.</summary>
+	static void SecondCard(Game game)
+	{
+		var state = (JsonObject)typeof(GameServer.ServerHost).GetField("State", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(game.Server);
+		var players = state["users"]["1"]["user_players"].AsArray();
+		if (players.Count(p => (int)p["player_id"] == 1001) < 2)
+		{
+			var card = players[0].DeepClone();
+			card["user_player_id"] = 15;
+			card["level"] = 2;
+			players.Add(card);
+		}
+	}
+
+	[Fact]
+	public void ASecondCardOfAPlayerAlreadyInTheTeamIsRefused()
+	{
+		using (var game = new Game())
+		{
+			SecondCard(game);
+			TeamScene scene = OpenTeamScene(game);
+
+			// Player 15 is another card of player 1001, who starts as player 1.
+			Swap(game, (TeamOrganization)scene.TeamBase, 2, 15);
+			Assert.Equal(DataBase.TextResources.Change("TEAM_SET_SAME_PLAYER_MESSAGE"), Dialog());
+			Click("SimpleDialogRightButton");
+
+			Assert.Null(Dialog());
+			Assert.Equal(2, TeamUtility._UserTeamData.user_player_id2);
+			Assert.DoesNotContain(15, TeamUtility.GetTeamMemberArray(UserTeamCategory.All));
 		}
 	}
 

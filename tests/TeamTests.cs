@@ -57,9 +57,11 @@ public class TeamTests
 			window.OnClickRecommend();
 			game.RunUntil(() => !GameStateManager.Instance.IsStartUpdateOrganization);
 
-			// The strongest player at each position starts (player 7 at his own, the third), the next ones sit on the bench.
+			// The strongest player at each position starts (player 7 at his own, the third), the next ones sit on the
+			// bench; player 1001 (whichever card of his is the strongest) only once.
 			var team = TeamUtility._UserTeamData;
-			Assert.Equal(new[] { 1, 2, 7, 4, 5 }, new[] { team.user_player_id1, team.user_player_id2, team.user_player_id3, team.user_player_id4, team.user_player_id5 });
+			Assert.Equal(1001, TeamUtility.GetUserPlayerData(team.user_player_id1, true).player_id);
+			Assert.Equal(new[] { 2, 7, 4, 5 }, new[] { team.user_player_id2, team.user_player_id3, team.user_player_id4, team.user_player_id5 });
 			Assert.Equal(new[] { 3, 6, 0 }, new[] { team.user_player_id_bench1, team.user_player_id_bench2, team.user_player_id_bench3 });
 			var setting = scene.TeamBase.TeamPlayerSetting;
 			Assert.True(setting.GetModel(7, true).activeSelf);
