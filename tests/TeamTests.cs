@@ -154,6 +154,46 @@ public class TeamTests
 	}
 
 	[Fact]
+	public void TheSortWindowNarrowsTheListToAPosition()
+	{
+		using (var game = new Game())
+		{
+			TeamScene scene = OpenTeamScene(game);
+			var search = scene.SearchWindowComponent;
+			// The window's toggles, named by the value they stand for; the position ones call the window on a change.
+			var positions = Toggles(search, "Position", 5);
+			foreach (var toggle in positions)
+			{
+				toggle.onChange.Add(new EventDelegate(search, "OnTogglePositionPush"));
+			}
+			Set(search, "PositionToggleArray", positions);
+			Set(search, "RarityToggleArray", Toggles(search, "Rarity", 8));
+			Set(search, "ConditionToggleArray", Toggles(search, "Condition", 5));
+			Set(search, "RarityLabel", Children<UILabel>(search, 8));
+
+			scene.OnSetupMemberSortWindowDraw();
+			game.RunUntil(() => !search.IsTweenRunning && (bool)Get(search, "m_isRun"));
+			positions[2].value = true;
+			search.OnSearchCheck();
+			game.RunUntil(() => !search.gameObject.activeSelf);
+
+			// Only the small forwards (players 3 and 7) are left in the list.
+			var rows = scene.MemberList.ItemPool.Where(t => t.gameObject.activeSelf).Select(t => t.GetComponent<MemberListItem>().UserPlayerID);
+			Assert.Equal(new[] { 3, 7 }, rows.OrderBy(id => id));
+		}
+	}
+
+	static UIToggle[] Toggles(Component parent, string name, int count)
+	{
+		var toggles = Children<UIToggle>(parent, count);
+		for (int i = 0; i < count; i++)
+		{
+			toggles[i].name = name + "_" + (i + 1);
+		}
+		return toggles;
+	}
+
+	[Fact]
 	public void ATeamSlotIsSavedLoadedOverAChangedLineUpAndDeleted()
 	{
 		using (var game = new Game())
