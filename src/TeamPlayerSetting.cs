@@ -125,11 +125,11 @@ public class TeamPlayerSetting : MonoBehaviour
         }
     }
 
-    /// <summary>選手 1 人の待機アニメーションを始める</summary>
+    /// <summary>選手 1 人の待機アニメーションを始める（隠れているモデルはそのまま）</summary>
     public void AnimationChangeOnec(int in_userPlayerId, bool in_isUser)
     {
         var model = GetModel(in_userPlayerId, in_isUser);
-        if (model != null)
+        if (model != null && model.activeInHierarchy)
         {
             AnimationControll.ChangeAnim(model, IDLE_ANIMATION);
         }

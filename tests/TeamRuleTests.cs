@@ -69,6 +69,7 @@ public class TeamRuleTests
 			Click("SimpleDialogRightButton");
 
 			Assert.Null(Dialog());
+			Assert.Equal(TeamScene.eTeamSceneStep.Main, Get(scene, "m_eStep"));
 			Assert.Equal(2, TeamUtility._UserTeamData.user_player_id2);
 			Assert.DoesNotContain(15, TeamUtility.GetTeamMemberArray(UserTeamCategory.All));
 		}

@@ -243,6 +243,7 @@ public class TeamTests
 		}
 		game.RunUntil(() => setting.GetModel(before, true) != null && setting.GetModel(after, true) != null);
 		var popup = (PopUpGroupAccess)Get(organization, "PopUpGroup");
+		organization.StepChange(TeamScene.eTeamSceneStep.ChangePlayer);
 		popup.gameObject.SetActive(true);
 		popup.SetPlayer(before, setting.GetModel(before, true), after, setting.GetModel(after, true));
 		EventDelegate.Execute(popup.Ok_Button.GetComponentInChildren<TweenButtonCustom>().onFinish);
