@@ -22,13 +22,17 @@ public class TeamRuleTests
 	{
 		using (var game = new Game())
 		{
+			int twoStars = AddCard(game, 1008, 1);
 			TeamScene scene = OpenTeamScene(game);
 			var buttons = scene.TeamBase._TeamButtonAccess;
 			Assert.Equal(6, ((ParameterIntLabel)Get(buttons, "m_totalRarity")).Value);
 
-			// The three-star player 7 in for the one-star starter 1: 8 stars, over level 1's limit of 7.
+			// The three-star player 7 in for the one-star starter 1 (8 stars, level 1's limit), then a two-star player
+			// in for the one-star starter 2: 9 stars.
 			Swap(game, (TeamOrganization)scene.TeamBase, 1, 7);
-			game.RunUntil(() => ((ParameterIntLabel)Get(buttons, "m_totalRarity")).Value == 8);
+			Assert.True(TeamUtility.CheckRarity());
+			Swap(game, (TeamOrganization)scene.TeamBase, 2, twoStars);
+			game.RunUntil(() => ((ParameterIntLabel)Get(buttons, "m_totalRarity")).Value == 9);
 			Assert.False(TeamUtility.CheckRarity());
 
 			scene.SaveChack();
@@ -41,18 +45,19 @@ public class TeamRuleTests
 		}
 	}
 
-	/// <summary>User 1 with a second card of player 1001 (user player 15, level 2), unless he has one.</summary>
-	static void SecondCard(Game game)
+	/// <summary>Gives user 1 a card of the player (a new user player, numbered as the server numbers them); returns its id.</summary>
+	static int AddCard(Game game, int playerId, int level)
 	{
 		var state = (JsonObject)typeof(GameServer.ServerHost).GetField("State", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(game.Server);
 		var players = state["users"]["1"]["user_players"].AsArray();
-		if (players.Count(p => (int)p["player_id"] == 1001) < 2)
-		{
-			var card = players[0].DeepClone();
-			card["user_player_id"] = 15;
-			card["level"] = 2;
-			players.Add(card);
-		}
+		int id = (int)state["next_user_player_id"];
+		state["next_user_player_id"] = id + 1;
+		var card = players[0].DeepClone();
+		card["user_player_id"] = id;
+		card["player_id"] = playerId;
+		card["level"] = level;
+		players.Add(card);
+		return id;
 	}
 
 	[Fact]
@@ -60,18 +65,18 @@ public class TeamRuleTests
 	{
 		using (var game = new Game())
 		{
-			SecondCard(game);
+			int second = AddCard(game, 1001, 2);
 			TeamScene scene = OpenTeamScene(game);
 
-			// Player 15 is another card of player 1001, who starts as player 1.
-			Swap(game, (TeamOrganization)scene.TeamBase, 2, 15);
+			// Another card of player 1001, who starts as player 1, in for starter 2.
+			Swap(game, (TeamOrganization)scene.TeamBase, 2, second);
 			Assert.Equal(DataBase.TextResources.Change("TEAM_SET_SAME_PLAYER_MESSAGE"), Dialog());
 			Click("SimpleDialogRightButton");
 
 			Assert.Null(Dialog());
 			Assert.Equal(TeamScene.eTeamSceneStep.Main, Get(scene, "m_eStep"));
 			Assert.Equal(2, TeamUtility._UserTeamData.user_player_id2);
-			Assert.DoesNotContain(15, TeamUtility.GetTeamMemberArray(UserTeamCategory.All));
+			Assert.DoesNotContain(second, TeamUtility.GetTeamMemberArray(UserTeamCategory.All));
 		}
 	}
 
