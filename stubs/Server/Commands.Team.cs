@@ -1,4 +1,4 @@
-// Stand-in for the game server: the team commands (team slots, the shoes on a player, the inventory list)
+// Stand-in for the game server: the team commands (the team slots, the shoes on a player; inventory/get_list is with the inventory commands)
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
