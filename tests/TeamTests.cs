@@ -57,9 +57,11 @@ public class TeamTests
 			window.OnClickRecommend();
 			game.RunUntil(() => !GameStateManager.Instance.IsStartUpdateOrganization);
 
-			// The strongest player at each position starts (player 7 at his own, the third), the next ones sit on the bench.
+			// The strongest player at each position starts (player 7 at his own, the third), the next ones sit on the
+			// bench; player 1001 (whichever card of his is the strongest) only once.
 			var team = TeamUtility._UserTeamData;
-			Assert.Equal(new[] { 15, 2, 7, 4, 5 }, new[] { team.user_player_id1, team.user_player_id2, team.user_player_id3, team.user_player_id4, team.user_player_id5 });
+			Assert.Equal(1001, TeamUtility.GetUserPlayerData(team.user_player_id1, true).player_id);
+			Assert.Equal(new[] { 2, 7, 4, 5 }, new[] { team.user_player_id2, team.user_player_id3, team.user_player_id4, team.user_player_id5 });
 			Assert.Equal(new[] { 3, 6, 0 }, new[] { team.user_player_id_bench1, team.user_player_id_bench2, team.user_player_id_bench3 });
 			var setting = scene.TeamBase.TeamPlayerSetting;
 			Assert.True(setting.GetModel(7, true).activeSelf);
@@ -152,6 +154,46 @@ public class TeamTests
 	}
 
 	[Fact]
+	public void TheSortWindowNarrowsTheListToAPosition()
+	{
+		using (var game = new Game())
+		{
+			TeamScene scene = OpenTeamScene(game);
+			var search = scene.SearchWindowComponent;
+			// The window's toggles, named by the value they stand for; the position ones call the window on a change.
+			var positions = Toggles(search, "Position", 5);
+			foreach (var toggle in positions)
+			{
+				toggle.onChange.Add(new EventDelegate(search, "OnTogglePositionPush"));
+			}
+			Set(search, "PositionToggleArray", positions);
+			Set(search, "RarityToggleArray", Toggles(search, "Rarity", 8));
+			Set(search, "ConditionToggleArray", Toggles(search, "Condition", 5));
+			Set(search, "RarityLabel", Children<UILabel>(search, 8));
+
+			scene.OnSetupMemberSortWindowDraw();
+			game.RunUntil(() => !search.IsTweenRunning && (bool)Get(search, "m_isRun"));
+			positions[2].value = true;
+			search.OnSearchCheck();
+			game.RunUntil(() => !search.gameObject.activeSelf);
+
+			// Only the small forwards (players 3 and 7) are left in the list.
+			var rows = scene.MemberList.ItemPool.Where(t => t.gameObject.activeSelf).Select(t => t.GetComponent<MemberListItem>().UserPlayerID);
+			Assert.Equal(new[] { 3, 7 }, rows.OrderBy(id => id));
+		}
+	}
+
+	static UIToggle[] Toggles(Component parent, string name, int count)
+	{
+		var toggles = Children<UIToggle>(parent, count);
+		for (int i = 0; i < count; i++)
+		{
+			toggles[i].name = name + "_" + (i + 1);
+		}
+		return toggles;
+	}
+
+	[Fact]
 	public void ATeamSlotIsSavedLoadedOverAChangedLineUpAndDeleted()
 	{
 		using (var game = new Game())
@@ -201,6 +243,7 @@ public class TeamTests
 		}
 		game.RunUntil(() => setting.GetModel(before, true) != null && setting.GetModel(after, true) != null);
 		var popup = (PopUpGroupAccess)Get(organization, "PopUpGroup");
+		organization.StepChange(TeamScene.eTeamSceneStep.ChangePlayer);
 		popup.gameObject.SetActive(true);
 		popup.SetPlayer(before, setting.GetModel(before, true), after, setting.GetModel(after, true));
 		EventDelegate.Execute(popup.Ok_Button.GetComponentInChildren<TweenButtonCustom>().onFinish);
