@@ -18,6 +18,7 @@ public class MatchTests
 		using (var game = new Game())
 		{
 			game.BootToTop();
+			int drinks = State(game)["users"]["1"]["user_item_stacks"].AsArray().Where(i => (int)i["item_id"] == 2).Sum(i => (int)i["cnt"]);
 			NormalMatchWorldView world = OpenWorldMap(game);
 			Assert.Equal("1", Label(world, "m_DropDownListCurrentRankLabel"));
 
@@ -75,7 +76,7 @@ public class MatchTests
 			Assert.Equal(10, (int)saved["user"]["exp"]);
 			// A win gives the stage's awards (a player and an item) once.
 			Assert.Equal(user > opponent ? 8 : 7, state.UserPlayers.Value.Count);
-			Assert.Equal(user > opponent ? 1 : 0, saved["user_item_stacks"].AsArray().Where(i => (int)i["item_id"] == 2).Sum(i => (int)i["cnt"]));
+			Assert.Equal(drinks + (user > opponent ? 1 : 0), saved["user_item_stacks"].AsArray().Where(i => (int)i["item_id"] == 2).Sum(i => (int)i["cnt"]));
 
 			// Closing the result goes back to the world map, read again from the server.
 			// A touch each second: the effect, the award and level-up windows, then the close itself.
