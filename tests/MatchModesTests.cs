@@ -35,7 +35,39 @@ public class MatchModesTests
 			Assert.Equal(GameDecisions.StateTypes.MatchType.SpecialMatch, TeamUtility._MatchType);
 			Assert.Equal(new[] { 1006, 1002, 1003, 1004, 1005 }, state.OpponentPlayers.Select(p => p.player_id));
 			Assert.Equal(2, state.OpponentUser.original_team_id);
+
+			// The match from the team screen (special_match/begin_match) to its end back in this scene (save_match) and the result.
+			MatchTests.PressStart(MatchTests.OpenTeamScreen(game));
+			MatchTests.PlayToTheEnd(game);
+			Assert.Equal("SpecialMatchScene", Application.loadedLevelName);
+			var result = WireResultView((SpecialMatchScene)Object.FindObjectOfType(typeof(SpecialMatchScene)));
+			game.RunUntil(() => result.gameObject.activeSelf && state.SaveMatchResponse != null);
+			Assert.IsType<Network.MessageSpecialMatchSaveMatch>(state.SaveMatchResponse);
+			bool win = state.UserScore > state.OpponentScore;
+			var saved = SavedUser(game);
+			Assert.Null(saved["match_transaction"]);
+			// The begin took the match's 3 match points: they come back one each 300 seconds.
+			Assert.InRange((int)saved["user"]["match_point_recovers_at"] - DateTimeOffset.UtcNow.ToUnixTimeSeconds(), 500, 900);
+			Assert.Equal(win ? 1 : 0, (int)saved["user_special_matches"][0]["complete_flg"]);
+			// A win completes the group's only match and counts its SPECIAL_MATCH_WIN_TICKET tickets.
+			Assert.Equal(win ? 10 : 0, (int)saved["user_special_match_groups"][0]["total_ticket"]);
+			Assert.Equal(win ? 1 : 0, (int)saved["user_special_match_groups"][0]["complete_flg"]);
 		}
+	}
+
+	/// <summary>The result view of the special match scene with the parts its prefab gives (both teams' quarter points, a player row, the effect's end).</summary>
+	internal static ResultView WireResultView(SpecialMatchScene scene)
+	{
+		var result = Get<ResultView>(scene, "resultview");
+		foreach (bool owner in new[] { true, false })
+		{
+			var side = MatchTests.Part<ResultItem.TeamItem>(result.gameObject);
+			Set(side, "isOwner", owner);
+			MatchTests.Parts<UILabel>(Get<ResultItem.QuaterPoints>(side, "m_quaterPointsItem"), "m_scoreLabels", 5);
+		}
+		result.m_PlayerItemPrefab = MatchTests.Spawn<ResultItem.PlayerResultInfo>().gameObject;
+		EventDelegate.Add(result.m_effect.onFinished, result.OnEffectCompleted);
+		return result;
 	}
 
 	[Fact]
