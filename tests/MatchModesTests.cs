@@ -96,6 +96,21 @@ public class MatchModesTests
 			var match = SavedUser(game)["match_transaction"];
 			Assert.Equal("raid", (string)match["kind"]);
 			Assert.Equal(state.RaidBaseTotalPower, (int)match["team_power"]);
+
+			// The match to its end back in this scene: raid/save_match, the group list read again, the raid result view.
+			MatchTests.PlayToTheEnd(game);
+			Assert.Equal("SpecialMatchScene", Application.loadedLevelName);
+			var back = (SpecialMatchScene)Object.FindObjectOfType(typeof(SpecialMatchScene));
+			var views = WireViews(back);
+			var raidResult = (RaidResultView)views[3];
+			game.RunUntil(() => back.UserRaidBossResult != null && raidResult.gameObject.activeSelf && Settled(back) && NetworkManager.Instance.ProcessCount == 0);
+			var boss = SavedUser(game)["user_raid_bosses"][0];
+			int damage = 5000 - (int)boss["begin_match_hp"];
+			Assert.True(damage > 0);
+			Assert.Equal(damage.ToString(), Get<UILabel>(raidResult, "m_damage").text);
+			Assert.Equal(damage.ToString(), Get<UILabel>(raidResult, "m_raidPoint").text);
+			Assert.Equal(damage, (int)SavedUser(game)["user_raid_group_results"][0]["total_raid_point"]);
+			Assert.Null(SavedUser(game)["match_transaction"]);
 		}
 	}
 
@@ -174,18 +189,28 @@ public class MatchModesTests
 		GotoScene(game, GameScene.SpecialMatch);
 		game.RunUntil(() => Application.loadedLevelName == "SpecialMatchScene");
 		var scene = (SpecialMatchScene)Object.FindObjectOfType(typeof(SpecialMatchScene));
-		groups = Part<MatchGroupView>();
-		detail = Part<MatchDetailView>();
-		Set(groups, "groupPrefab", Resources.Load("MatchGroup"));
-		Set(detail, "matchItemPrefab", Resources.Load("MatchItem"));
-		var ranking = Part<RaidRankingView>();
-		Set(Get<RaidRankingListAdapter>(Get<RaidRankingSubViewRanking>(ranking, "m_subViewTopRank"), "m_listAdapter"), "m_rankItemPrefab", Resources.Load("RaidRankingListItemRank"));
-		Set(scene, "views", new MatchViewBase[] { groups, detail, ranking });
-		Set(scene, "currentView", groups);
+		var views = WireViews(scene);
+		groups = (MatchGroupView)views[0];
+		detail = (MatchDetailView)views[1];
 		var list = groups;
 		// The scene is ready once its first view is set up and its fade in is over.
 		game.RunUntil(() => list.gameObject.activeSelf && GrandMenuManager.Instance.BackCallback != null && Settled(scene));
 		return scene;
+	}
+
+	/// <summary>The special match scene's views (group list, match detail, raid ranking, raid result, raid appear) with the parts their prefabs give; the group list first.</summary>
+	internal static MatchViewBase[] WireViews(SpecialMatchScene scene)
+	{
+		var groups = Part<MatchGroupView>();
+		var detail = Part<MatchDetailView>();
+		Set(groups, "groupPrefab", Resources.Load("MatchGroup"));
+		Set(detail, "matchItemPrefab", Resources.Load("MatchItem"));
+		var ranking = Part<RaidRankingView>();
+		Set(Get<RaidRankingListAdapter>(Get<RaidRankingSubViewRanking>(ranking, "m_subViewTopRank"), "m_listAdapter"), "m_rankItemPrefab", Resources.Load("RaidRankingListItemRank"));
+		var views = new MatchViewBase[] { groups, detail, ranking, Part<RaidResultView>(), Part<RaidAppearView>() };
+		Set(scene, "views", views);
+		Set(scene, "currentView", groups);
+		return views;
 	}
 
 	/// <summary>No view slides and no fade runs: the screen takes touches.</summary>
