@@ -40,7 +40,7 @@ public class MatchModesTests
 			MatchTests.PressStart(MatchTests.OpenTeamScreen(game));
 			MatchTests.PlayToTheEnd(game);
 			Assert.Equal("SpecialMatchScene", Application.loadedLevelName);
-			var result = WireResultView((SpecialMatchScene)Object.FindObjectOfType(typeof(SpecialMatchScene)));
+			var result = WireResultView(Get<ResultView>(Object.FindObjectOfType(typeof(SpecialMatchScene)), "resultview"));
 			game.RunUntil(() => result.gameObject.activeSelf && state.SaveMatchResponse != null);
 			Assert.IsType<Network.MessageSpecialMatchSaveMatch>(state.SaveMatchResponse);
 			bool win = state.UserScore > state.OpponentScore;
@@ -55,10 +55,9 @@ public class MatchModesTests
 		}
 	}
 
-	/// <summary>The result view of the special match scene with the parts its prefab gives (both teams' quarter points, a player row, the effect's end).</summary>
-	internal static ResultView WireResultView(SpecialMatchScene scene)
+	/// <summary>A mode's result view with the parts its prefab gives (both teams' quarter points, a player row, the effect's end).</summary>
+	internal static ResultView WireResultView(ResultView result)
 	{
-		var result = Get<ResultView>(scene, "resultview");
 		foreach (bool owner in new[] { true, false })
 		{
 			var side = MatchTests.Part<ResultItem.TeamItem>(result.gameObject);
@@ -144,7 +143,7 @@ public class MatchModesTests
 	}
 
 	[Fact]
-	public void AFriendlyMatchOpponentIsTakenFromTheOtherUsersAndItsTeamFetchedBeforeTheTeamScene()
+	public void AFriendlyMatchAgainstAnotherUsersTeamIsPlayedSavedAndEndsWithAFriendRequest()
 	{
 		using (var game = new Game())
 		{
@@ -154,19 +153,51 @@ public class MatchModesTests
 			Assert.Equal(new[] { "River Foxes", "Canal Herons" }, opponents.Select(o => o.user.nickname));
 			Assert.Equal(2, Get<CListPoolCreator>(scene, "m_FriendList").ListCount);
 
-			// The training points (10) cover the match (3): the opponent's team is fetched for the match info.
-			scene.OnMatchPreparation(0);
+			// The training points (10) cover the match (3): the second opponent's team is fetched for the match info.
+			scene.OnMatchPreparation(1);
 			var info = Get<RENLEZA.UserMatch.FriendlyMatchInfo>(scene, "FriendMatchInfoObj");
 			var state = GameStateManager.Instance;
-			game.RunUntil(() => state.OpponentUser != null && state.OpponentUser.user_id == 2 && !Singleton<FadeManager>.Instance.IsRunning);
-			Assert.Equal(new[] { 8, 9, 10, 11, 12 }, TeamUtility.GetTeamMemberArray(TeamUtility._PartnerTeamData, UserTeamCategory.StartingMember));
+			game.RunUntil(() => state.OpponentUser != null && state.OpponentUser.user_id == 20 && !Singleton<FadeManager>.Instance.IsRunning);
+			Assert.Equal(new[] { 200, 201, 202, 203, 204 }, TeamUtility.GetTeamMemberArray(TeamUtility._PartnerTeamData, UserTeamCategory.StartingMember));
 
 			game.RunUntil(() => info.CheckMoveEnd());
 			info.OnClickStart();
 			game.RunUntil(() => Application.loadedLevelName == "TeamScene");
 			Assert.Equal(GameDecisions.StateTypes.MatchType.FriendlyMatch, TeamUtility._MatchType);
-			Assert.Equal(RENLEZA.UserMatch.UserMatchType.FriendlyMatch, RENLEZA.UserMatch.FriendlyMatchScene.CurrentUserMatchType);
+
+			// The match (training/friendly_match/begin_match) to its end back in the friendly match scene: save_match and the result.
+			MatchTests.PressStart(MatchTests.OpenTeamScreen(game));
+			MatchTests.PlayToTheEnd(game);
+			Assert.Equal("FriendlyMatchScene", Application.loadedLevelName);
+			var back = (RENLEZA.UserMatch.FriendlyMatchScene)Object.FindObjectOfType(typeof(RENLEZA.UserMatch.FriendlyMatchScene));
+			WireFriendlyMatch(back);
+			var result = WireResultView(Get<ResultView>(back, "ResultViewObj"));
+			var root = Get<UIRoot>(back, "ResultViewRootObj");
+			game.RunUntil(() => root.gameObject.activeSelf && Get<bool>(back, "m_setupCompleted") && NetworkManager.Instance.ProcessCount == 0);
+			var saved = SavedUser(game);
+			var stored = saved["friendly_match_results"][0];
+			Assert.Equal(20, (int)stored["user"]["user_id"]);
+			Assert.Equal(state.UserScore, (int)stored["user_score"]);
+			Assert.Equal(state.OpponentScore, (int)stored["opponent_score"]);
+			Assert.Equal(1, (int)saved["user_stats"][state.UserScore > state.OpponentScore ? "friendly_match_win" : "friendly_match_lose"]);
+			Assert.Equal(1, (int)saved["user"]["friendly_match_cnt"]);
+			Assert.Null(saved["match_transaction"]);
+
+			// Next: the opponent's profile (user/get_other) offers a friend request, which is sent (friend/propose).
+			back.OnNextMatch();
+			var propose = Get<RENLEZA.UserMatch.FriendlyProposePopup>(back, "ProposePopup");
+			game.RunUntil(() => propose.Active);
+			propose.OnOk();
+			game.RunUntil(() => MatchModesRuleTests.DialogMessage() != null);
+			Assert.Contains(State(game)["friendships"].AsArray(), f => (int)f["user_id"] == 1 && (int)f["target_user_id"] == 20);
 		}
+	}
+
+	/// <summary>The friendly match scene's opponent and result lists with their row prefab.</summary>
+	internal static void WireFriendlyMatch(RENLEZA.UserMatch.FriendlyMatchScene scene)
+	{
+		Set(Get<CListPoolCreator>(scene, "m_FriendList"), "m_itemPrefab", Resources.Load("FriendlyMatchListItem"));
+		Set(Get<CListPoolCreator>(scene, "m_FriendResultList"), "m_itemPrefab", Resources.Load("FriendlyMatchListItem"));
 	}
 
 	/// <summary>Opens the friendly (or unfriendly) match scene as the menu does, with its opponent list wired, once the opponents and results are in.</summary>
@@ -176,8 +207,7 @@ public class MatchModesTests
 		GotoScene(game, GameScene.FriendlyMatch);
 		game.RunUntil(() => Application.loadedLevelName == "FriendlyMatchScene");
 		var scene = (RENLEZA.UserMatch.FriendlyMatchScene)Object.FindObjectOfType(typeof(RENLEZA.UserMatch.FriendlyMatchScene));
-		Set(Get<CListPoolCreator>(scene, "m_FriendList"), "m_itemPrefab", Resources.Load("FriendlyMatchListItem"));
-		Set(Get<CListPoolCreator>(scene, "m_FriendResultList"), "m_itemPrefab", Resources.Load("FriendlyMatchListItem"));
+		WireFriendlyMatch(scene);
 		game.RunUntil(() => Get<bool>(scene, "m_isMsgGetResultStart") && Get<Network.FriendlyMatchResultData[]>(scene, "m_matchResultUsers") != null
 			&& NetworkManager.Instance.ProcessCount == 0 && !Singleton<FadeManager>.Instance.IsRunning);
 		return scene;
@@ -234,7 +264,12 @@ public class MatchModesTests
 
 	internal static JsonObject SavedUser(Game game, int id = 1)
 	{
-		return JsonNode.Parse(File.ReadAllText(Path.Combine(game.Server.DataDir, "state.json")))["users"][id.ToString()].AsObject();
+		return State(game)["users"][id.ToString()].AsObject();
+	}
+
+	internal static JsonNode State(Game game)
+	{
+		return JsonNode.Parse(File.ReadAllText(Path.Combine(game.Server.DataDir, "state.json")));
 	}
 
 	internal static T Get<T>(object o, string field)

@@ -34,6 +34,8 @@ namespace RENLEZA.UserMatch
 			{
 				GameStateManager gameState = Singleton<GameStateManager>.Instance;
 				gameState.OpponentUser = opponentUser;
+				gameState.OpponentTeam = team;
+				gameState.OpponentPlayers = new System.Collections.Generic.List<UserPlayerData>(players);
 				TeamUtility.SetAllOpponentPlayerData(players);
 				TeamUtility.SetPartnerTeamData(team);
 
