@@ -46,6 +46,21 @@ public class ChampionshipTests
 			game.RunUntil(() => Application.loadedLevelName == "TeamScene");
 			Assert.Equal(GameDecisions.StateTypes.MatchType.Championship, TeamUtility._MatchType);
 			Assert.Equal(ViewType.CompetitionTop, ChampionshipScene.InitialViewType);
+
+			// The match (championship/begin_match) to its end back in the championship: save_match, then the competition's top again.
+			MatchTests.PressStart(MatchTests.OpenTeamScreen(game));
+			MatchTests.PlayToTheEnd(game);
+			Assert.Equal("PlayOffScene", Application.loadedLevelName);
+			game.RunUntil(() => state.UserResult != null && NetworkManager.Instance.ProcessCount == 0 && !state.IsStartGaming);
+			bool win = state.UserScore > state.OpponentScore;
+			var entry = SavedUser(game)["championship_entries"]["11"];
+			Assert.Equal(win ? 1 : 0, (int)entry["win"]);
+			Assert.Equal(win ? 0 : 1, (int)entry["lose"]);
+			Assert.Equal(state.UserScore - state.OpponentScore, (int)entry["goal_diff"]);
+			Assert.Equal(2, (int)entry["played"][0]);
+			Assert.Equal((int)entry["rank"], state.UserResult.rank);
+			Assert.Equal(1, (int)SavedUser(game)["user_stats"][win ? "championship_win" : "championship_lose"]);
+			Assert.Null(SavedUser(game)["match_transaction"]);
 		}
 	}
 
