@@ -64,13 +64,75 @@ public class ChampionshipTests
 		}
 	}
 
+	[Fact]
+	public void AChampionInTheLastCompetitionsResultOpensTheWinProductionWhichEndsBackAtTheChampionship()
+	{
+		using (var game = new Game())
+		{
+			// The last competition of open number 1 ended with the user as its champion.
+			var user = game.Server.State["users"]["1"];
+			var players = new JsonArray(user["user_players"].AsArray().Take(5).Select(p => p.DeepClone()).ToArray());
+			user["championship_previous_results"] = new JsonObject
+			{
+				["1"] = new JsonObject
+				{
+					["championship_schedule_id"] = 9, ["open_number"] = 1, ["phase_number"] = 3, ["start_at"] = 1690000000, ["end_at"] = 1695000000,
+					["user_result"] = new JsonObject { ["entry_category"] = 1, ["win"] = 3, ["lose"] = 0, ["goal_diff"] = 21, ["rank"] = 1 },
+					["champion_result"] = new JsonObject
+					{
+						["user_id"] = 1, ["nickname"] = "Harbour Owls", ["original_team_id"] = 1, ["level"] = 1, ["win"] = 3, ["lose"] = 0,
+						["goal_diff"] = 21, ["rank"] = 1, ["user_players"] = players,
+					},
+					["ranking_awards"] = new JsonArray(), ["stats_mvps"] = null, ["stats_award"] = new JsonObject(),
+				},
+			};
+			game.BootToTop();
+			ProductionChampionsWinLayer layer = null;
+			// The production scene's layers: the championship win's.
+			OpenChampionship(game, out var playOff, more: root =>
+			{
+				if (root.GetComponent<ProductionScene>() != null)
+				{
+					layer = Part<ProductionChampionsWinLayer>();
+					// The flow's MVP popup is the near-MVP kind.
+					var flow = Get<RENLEZA.Championship.FinalResult.Flow>(layer, "mChampionsFlow");
+					var mvp = Part<RENLEZA.Championship.FinalResult.NearMvpPopup>();
+					mvp.transform.parent = flow.transform;
+					Set(flow, "m_mvpAwardsPopup", mvp);
+					// The rank popup's localized label and its digit prefab.
+					var rank = Get<RENLEZA.Championship.FinalResult.YourTeamRankPopup>(flow, "m_yourTeamRankPopup");
+					Set(Get<UILabel>(rank, "m_messagePreLabel").gameObject.AddComponent<CTLocalize>(), "m_key", "CHAMPIONSHIP_FINAL_RANK_ORDER");
+					Set(rank, "m_rankDigitPrefab", Resources.Load("RankNumberDigit"));
+					layer.transform.parent = root.transform;
+					Set(root.GetComponent<ProductionScene>(), "mProductionLayers", new ProductionBaseLayer[] { layer });
+				}
+			});
+			game.RunUntil(() => Application.loadedLevelName == "ProductionScene");
+			Assert.Equal(1, GameStateManager.Instance.ChampionshipPreviousResult.champion_result.user_id);
+			// The cut-scene plays, then the final result's popups one by one: a touch each second closes the open one.
+			var results = Get<RENLEZA.Championship.FinalResult.Flow>(layer, "mChampionsFlow");
+			for (int second = 0; second < 120 && Application.loadedLevelName == "ProductionScene"; second++)
+			{
+				Engine.RunUntil(() => Application.loadedLevelName != "ProductionScene", 30);
+				results.OnClickNext();
+			}
+			Assert.True(results.IsFinished);
+			// The competition is running: back to the championship, whose top asks the detail again; the result was announced once.
+			game.RunUntil(() => Application.loadedLevelName == "PlayOffScene");
+			game.RunUntil(() => GameStateManager.Instance.ChampionshipPreviousResult == null && NetworkManager.Instance.ProcessCount == 0);
+			Engine.RunUntil(() => false, 60);
+			Assert.Equal("PlayOffScene", Application.loadedLevelName);
+			Assert.Null(SavedUser(game)["championship_previous_results"]["1"]);
+		}
+	}
+
 	/// <summary>
 	/// Opens the championship from the grand menu (InitialViewType CompetitionSelect) and waits until the
 	/// competition's top is shown. The scene file of the label has ChampionshipScene at its root with the
 	/// views and the play-off state under it; the engine stand-in builds the label's class, PlayOffScene,
 	/// so the wiring puts it under a ChampionshipScene with the views.
 	/// </summary>
-	internal static ChampionshipScene OpenChampionship(Game game, out PlayOffScene playOff, bool listed = false)
+	internal static ChampionshipScene OpenChampionship(Game game, out PlayOffScene playOff, bool listed = false, System.Action<GameObject> more = null)
 	{
 		ChampionshipScene scene = null;
 		CompetitionSelectView select = null;
@@ -78,6 +140,7 @@ public class ChampionshipTests
 		PlayOffScene state = null;
 		Engine.Wiring = root =>
 		{
+			more?.Invoke(root);
 			if (root.GetComponent<PlayOffScene>() == null)
 			{
 				return;

@@ -425,15 +425,21 @@ namespace GameServer
             };
         }
 
-        /// <summary>The running phase, and the user's "championship_previous_results" of the championship (the last finished competition, with its champion).</summary>
+        /// <summary>
+        /// The running phase, and the user's "championship_previous_results" of the championship (the
+        /// last finished competition, with its champion), answered once: the client announces it each time it gets it.
+        /// </summary>
         static object ChampionshipDetail(ServerHost h, Request r)
         {
             int number = (int)r.Args["open_number"];
             JsonObject championship = Championship(h, c => (int)c["open_number"] == number);
+            JsonObject previous = r.Me["championship_previous_results"] as JsonObject;
+            JsonNode result = previous?[number.ToString()];
+            previous?.Remove(number.ToString());
             return new JsonObject
             {
                 ["current_schedule"] = CurrentSchedule(h, r.Me, championship),
-                ["previous_result"] = (r.Me["championship_previous_results"] as JsonObject)?[number.ToString()]?.DeepClone(),
+                ["previous_result"] = result,
             };
         }
 
