@@ -139,6 +139,18 @@ public class MatchModesTests
 			Assert.Equal("2", Get<UILabel>(top, "m_pageNum").text);
 			Assert.Equal("Harbour Owls", Get<UILabel>(adapter.GetListContent(0).GetComponentInChildren<RaidRankingListItemRank>(), "m_OwnerName").text);
 			Assert.False(Get<GameObject>(top, "m_groupNextButton").activeSelf);
+
+			// Back to page 1: the other user's row opens the profile (user/get_other, OwnerDetail).
+			top.OnPagePrev();
+			game.RunUntil(() => !top.IsBusy);
+			var parent = Get<GameObject>(ranking, "m_ownerDetailParent");
+			parent.AddComponent<UIRoot>();
+			Set(ranking, "m_ownerDetailPrefab", ProfilePrefab());
+			adapter.GetListContent(0).GetComponentInChildren<RaidRankingListItemRank>().OnClickTeamInfo();
+			OwnerDetail profile = null;
+			game.RunUntil(() => (profile = parent.GetComponentInChildren<OwnerDetail>()) != null && Get<object>(profile, "m_playerModel") != null);
+			Assert.Equal("River Foxes", Get<UILabel>(profile, "OwnerName").text);
+			Assert.False(Get<GameObject>(ranking, "m_groupTop").activeSelf);
 		}
 	}
 
@@ -241,6 +253,27 @@ public class MatchModesTests
 		Set(scene, "views", views);
 		Set(scene, "currentView", groups);
 		return views;
+	}
+
+	/// <summary>The profile prefab: its buttons' icons and labels, no rarity lamps or sub-positions, the greeting picker.</summary>
+	internal static GameObject ProfilePrefab()
+	{
+		var prefab = (GameObject)Resources.Load("Prefabs/OwnerDetail");
+		OwnerDetail detail = prefab.GetComponent<OwnerDetail>();
+		if (Get<UIButton>(detail, "LeftButton").transform.FindChild("Icon") != null)
+		{
+			return prefab;
+		}
+		foreach (string side in new[] { "Left", "Center", "Right" })
+		{
+			UIButton button = Get<UIButton>(detail, side + "Button");
+			new GameObject("Icon").AddComponent<UISprite>().transform.parent = button.transform;
+			new GameObject("Label").AddComponent<UILabel>().transform.parent = button.transform;
+		}
+		Set(detail, "SubPositionArray", new UISprite[0]);
+		Set(detail, "Breakthroughs", new UISprite[0]);
+		Set(detail, "GreetingPatternPrefab", Resources.Load("Prefabs/GreetingController"));
+		return prefab;
 	}
 
 	/// <summary>No view slides and no fade runs: the screen takes touches.</summary>
