@@ -126,6 +126,39 @@ public class ArenaTests
 		}
 	}
 
+	[Fact]
+	public void TheArenaGachaTakesItsTicketsAndShowsWhatItDrew()
+	{
+		using (var game = new Game())
+		{
+			game.Server.State["users"]["1"]["user_item_stacks"].AsArray().Add(new JsonObject { ["item_id"] = 50, ["cnt"] = 3, ["expires_at"] = 0L });
+			OpenArena(game);
+			View<ArenaTop>().OnClickDraft();
+			game.RunUntil(() => View<ArenaDraft>() != null);
+			ArenaDraft draft = View<ArenaDraft>();
+			Assert.StartsWith("3", Label(draft, "haveTicket"));
+			Assert.True(((UIButton)Get(draft, "multiGachaButton")).gameObject.activeSelf);
+
+			// Three tickets at one a play: the multiple draw plays three times.
+			draft.PlayMultiGacha();
+			game.RunUntil(() => View<ArenaDraftProductionView>() != null);
+			ArenaScene scene = (ArenaScene)UnityEngine.Object.FindObjectOfType(typeof(ArenaScene));
+			Assert.Equal(3, scene.UserGetTargets.Count);
+			Assert.All(scene.UserGetTargets, t => Assert.Contains(t.item_id, new[] { 2, 4 }));
+			JsonNode user = State(game)["users"]["1"];
+			Assert.DoesNotContain(user["user_item_stacks"].AsArray(), i => (int)i["item_id"] == 50);
+			Assert.DoesNotContain(GameStateManager.Instance.UserItemStacks.Value, i => i.item_id == 50);
+			Assert.Equal(3, user["gacha_histories"].AsArray().Count(h => (int)h["gacha_group_id"] == 901));
+
+			// The production: taps on the screen (the back key's handler) until the result list opens.
+			game.RunUntil(() =>
+			{
+				View<ArenaDraftProductionView>()?.Back();
+				return View<ArenaDraftResultView>() != null;
+			});
+		}
+	}
+
 	/// <summary>The live sub-view of the ranking screen.</summary>
 	static T Sub<T>() where T : ArenaRankingSubView
 	{
@@ -161,7 +194,12 @@ public class ArenaTests
 		GameObject row = (GameObject)Resources.Load("ArenaMatchListItem");
 		row.AddComponent<BoxCollider>();
 		Set(Get(match, "MatchOpponentList"), "m_itemPrefab", row);
-		var views = new ArenaViewBase[] { top, match, RankingPrefab(), Prefab<ArenaMatchResultView>() };
+		ArenaDraft draft = Prefab<ArenaDraft>();
+		Set(draft, "gachaAward", Resources.Load("GachaAward"));
+		ArenaDraftProductionView production = Prefab<ArenaDraftProductionView>();
+		var path = new ArenaDraftProductionView.BallMovement { mStartPos = Vector3.zero, mEndPos = Vector3.one, mHeight = 1f, mSpeed = 1f };
+		Set(production, "mBallMovement", new[] { path, path, path });
+		var views = new ArenaViewBase[] { top, match, RankingPrefab(), Prefab<ArenaMatchResultView>(), draft, production, Prefab<ArenaDraftResultView>() };
 		Engine.Wiring = root =>
 		{
 			ArenaScene scene = root.GetComponent<ArenaScene>();
