@@ -74,4 +74,41 @@ public class ArenaRuleTests
 			game.RunUntil(() => GameStateManager.Instance.Scene == GameScene.Shop);
 		}
 	}
+
+	[Fact]
+	public void ADrawWhosePriceChangedOnTheServerIsRefusedAndLeadsToTheTop()
+	{
+		using (var game = new Game())
+		{
+			game.Server.State["users"]["1"]["user_item_stacks"].AsArray().Add(new JsonObject { ["item_id"] = 50, ["cnt"] = 3, ["expires_at"] = 0L });
+			OpenArena(game);
+			View<ArenaTop>().OnClickDraft();
+			game.RunUntil(() => View<ArenaDraft>() != null);
+			// The operator raises the price after the screen has read it.
+			game.Server.State["arena_event"]["arena_gachas"][0]["price"] = 2;
+			View<ArenaDraft>().PlaySingleGacha();
+			game.RunUntil(() => GameObject.Find("DialogMessage") != null);
+
+			Assert.Equal("SPECIAL_MATCH_ERROR_PRICECHANGE_MESSAGE", GameObject.Find("DialogMessage").GetComponent<UILabel>().text);
+			Assert.Equal(3, (int)State(game)["users"]["1"]["user_item_stacks"].AsArray().First(i => (int)i["item_id"] == 50)["cnt"]);
+			GameObject.Find("DialogRightButton").SendMessage("OnClick");
+			game.RunUntil(() => Application.loadedLevelName == "TopScene");
+		}
+	}
+
+	[Fact]
+	public void AUserMovedDownAGradeIsToldOnceOnTheArenaTop()
+	{
+		using (var game = new Game())
+		{
+			game.Server.State["users"]["1"]["arena"]["is_grade_down"] = true;
+			ArenaScene scene = OpenArena(game);
+			ArenaTop top = View<ArenaTop>();
+
+			Assert.True(scene.IsGradeDownDialogOpened);
+			Assert.NotNull(((GameObject)Get(top, "GradeDownDialogInstance")).GetComponent<GradeDownDialog>());
+			top.GradeDownCheck();
+			Assert.Single(Engine.AllObjects, o => o.GetComponent<GradeDownDialog>() != null && o.transform.parent != null);
+		}
+	}
 }

@@ -185,6 +185,7 @@ public class ArenaTests
 			((GameObject)Get(top, button)).AddComponent<UIButton>();
 		}
 		Set(top, "InventorySlot", SlotPrefab());
+		Set(top, "GradeDownDialogPrefab", Resources.Load("GradeDownDialog"));
 		foreach (GameObject glint in ((GameObject[])Get(top, "Kirari0")).Concat((GameObject[])Get(top, "Kirari1")))
 		{
 			glint.AddComponent<TweenAlpha>();
