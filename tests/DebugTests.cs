@@ -178,4 +178,44 @@ public class DebugTests
 			Assert.DoesNotContain(Engine.RootObjects, o => o.GetComponent<DebugManager>() != null);
 		}
 	}
+
+	[Fact]
+	public void TheLogicTestSceneClonesTheTeamRecommendsAndSavesItToItsFile()
+	{
+		DebugBuild(game =>
+		{
+			DebugEvent ev = OpenMenu(game);
+			// The scene file's ten player slots of the team setting.
+			Engine.Wiring = root =>
+			{
+				var setting = (GameLogicTest.LogicTestTeamSetting)Get(root.GetComponent<GameLogicTest.GameLogicTestScene>(), "m_teamSetting");
+				setting.m_StartingNames = Enumerable.Range(0, 10).Select(i => ((GameObject)UnityEngine.Object.Instantiate(Resources.Load("LogicTestPlayerItem"))).GetComponent<GameLogicTest.LogicTestPlayerItem>()).ToArray();
+			};
+			ev.OnClickLogicTestButton();
+			game.RunUntil(() => Application.loadedLevelName == "GameLogicTestScene");
+			var scene = (GameLogicTest.GameLogicTestScene)UnityEngine.Object.FindObjectOfType(typeof(GameLogicTest.GameLogicTestScene));
+			game.RunUntil(() => ((GameObject)Get(scene, "m_top")).activeSelf && Label(scene, "m_teamPower") != "");
+			Assert.Equal(TeamUtility.GetTeamTotalPower().ToString(), Label(scene, "m_teamPower"));
+
+			scene.OnClickTeamSetting();
+			var setting = (GameLogicTest.LogicTestTeamSetting)Get(scene, "m_teamSetting");
+			Assert.Equal(DataBase.PlayerNames.ChangeFromPlayerId(1001), Label(setting.m_StartingNames[0], "m_name"));
+			Assert.Equal("-----", Label(setting.m_StartingNames[7], "m_name"));
+
+			// The recommended five come back into the setting's copy.
+			setting.OnRecommend();
+			Assert.True(setting.m_Recommend.gameObject.activeSelf);
+			setting.m_Recommend.OnClickRecommend();
+			Assert.False(setting.m_Recommend.gameObject.activeSelf);
+			var team = ((GameLogicTest.LogicTestTeamData)Get(setting, "m_TeamData")).team;
+			Assert.Equal(TeamUtility._UserTeamData.user_player_id1, team.user_player_id1);
+
+			setting.OnClickSave();
+			string file = System.IO.Path.Combine(GameLogicTest.LogicTestSaveManager.GetTeamDataPath(), GameLogicTest.LogicTestSaveManager.SAVE_FILENAME);
+			var saved = System.Text.Json.Nodes.JsonNode.Parse(System.IO.File.ReadAllText(file))["m_Teams"].AsArray();
+			Assert.Equal("新規チーム", (string)saved.Last()["name"]);
+			Assert.Equal(7, saved.Last()["players"].AsArray().Count);
+			Assert.Equal(team.user_player_id1, (int)saved.Last()["team"]["user_player_id1"]);
+		});
+	}
 }
