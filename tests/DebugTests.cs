@@ -218,4 +218,31 @@ public class DebugTests
 			Assert.Equal(team.user_player_id1, (int)saved.Last()["team"]["user_player_id1"]);
 		});
 	}
+
+	[Fact]
+	public void TheModelViewSceneShowsAPlayersModelAndStepsToTheNext()
+	{
+		DebugBuild(game =>
+		{
+			DebugEvent ev = OpenMenu(game);
+			// The scene file's next-player button under the UI root.
+			ButtonState next = null;
+			Engine.Wiring = root =>
+			{
+				next = Child(((Component)Get(root.GetComponent<ModelViewScene>(), "m_uiRoot")).gameObject, "ToRight").AddComponent<ButtonState>();
+				next.mName = "ToRight";
+			};
+			ev.OnModelViewButton();
+			game.RunUntil(() => Application.loadedLevelName == "ModelViewScene");
+			var scene = (ModelViewScene)UnityEngine.Object.FindObjectOfType(typeof(ModelViewScene));
+			game.RunUntil(() => (bool)Get(scene, "m_isInitialized") && Label(scene, "playerIdLabel") != "");
+			Assert.Equal("PlayerID : 0001", Label(scene, "playerIdLabel"));
+			Assert.NotNull(Get(scene, "m_viewModel"));
+
+			next.gameObject.SendMessage("OnClick");
+			game.RunUntil(() => !(bool)Get(scene, "isRefreshing"));
+			Assert.Equal("PlayerID : 0002", Label(scene, "playerIdLabel"));
+			Assert.EndsWith(DataBase.PlayerNames.ChangeFromSamePlayerId(2), Label(scene, "m_labelName"));
+		});
+	}
 }
