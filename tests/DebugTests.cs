@@ -245,4 +245,46 @@ public class DebugTests
 			Assert.EndsWith(DataBase.PlayerNames.ChangeFromSamePlayerId(2), Label(scene, "m_labelName"));
 		});
 	}
+
+	[Fact]
+	public void TheModelTestSceneLoadsTheModelDataAndPlacesTenPlayers()
+	{
+		DebugBuild(game =>
+		{
+			OpenMenu(game);
+			Application.LoadLevel("ModelTestScene");
+			game.RunUntil(() => Application.loadedLevelName == "ModelTestScene");
+			var scene = (ModelTestScene)UnityEngine.Object.FindObjectOfType(typeof(ModelTestScene));
+			game.RunUntil(() => scene.mPlayers.All(p => p != null));
+			Assert.Equal(10, scene.mPlayers.Distinct().Count());
+		});
+	}
+
+	[Fact]
+	public void TheTestSceneRunsTheChampionshipFinalResultFlowToItsEnd()
+	{
+		DebugBuild(game =>
+		{
+			OpenMenu(game);
+			// The scene file's MVP popup is the near-MVP one.
+			Engine.Wiring = root =>
+			{
+				var mvp = ((GameObject)UnityEngine.Object.Instantiate(Resources.Load("NearMvpPopup"))).GetComponent<RENLEZA.Championship.FinalResult.NearMvpPopup>();
+				Set(Get(root.GetComponent<Test>(), "m_flow"), "m_mvpAwardsPopup", mvp);
+			};
+			Application.LoadLevel("Test");
+			game.RunUntil(() => Application.loadedLevelName == "Test");
+			var flow = (RENLEZA.Championship.FinalResult.Flow)Get(UnityEngine.Object.FindObjectOfType(typeof(Test)), "m_flow");
+			game.RunUntil(() => Get(flow, "m_popups") != null);
+			// A tap closes each popup in turn, until the last.
+			game.RunUntil(() =>
+			{
+				flow.OnClickNext();
+				return flow.IsFinished;
+			});
+			// Without a previous championship result only the next-phase notice has anything to show.
+			Assert.False(((RENLEZA.Championship.FinalResult.AbstractPopup)Get(flow, "m_nextPhasePopup")).IsSkipped);
+			Assert.True(((RENLEZA.Championship.FinalResult.AbstractPopup)Get(flow, "m_yourTeamRankPopup")).IsSkipped);
+		});
+	}
 }
