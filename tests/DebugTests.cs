@@ -287,4 +287,36 @@ public class DebugTests
 			Assert.True(((RENLEZA.Championship.FinalResult.AbstractPopup)Get(flow, "m_yourTeamRankPopup")).IsSkipped);
 		});
 	}
+
+	[Fact]
+	public void TheDebugScenePreviewsTheMonthlyRankingNoticeAndDecidesAQuarter()
+	{
+		DebugBuild(game =>
+		{
+			OpenMenu(game);
+			Application.LoadLevel("DebugScene");
+			game.RunUntil(() => Application.loadedLevelName == "DebugScene");
+			var scene = (DebugScene)UnityEngine.Object.FindObjectOfType(typeof(DebugScene));
+			game.RunUntil(() => scene.m_Announce.gameObject.activeSelf && Label(scene.m_Announce, "m_rankLabel") != "");
+			Assert.Equal("100", Label(scene.m_Announce, "m_rankLabel"));
+			Assert.Equal("3000", Label(scene.m_Announce, "m_scoreLabel"));
+			// From league 3 to league 1: up.
+			Assert.True(((GameObject)Get(scene.m_Announce, "m_up")).activeSelf);
+
+			// A match begun earlier against user 20's team (the arena's opponent team request).
+			var opponent = new Network.MessageArenaGetOpponentTeam(m => true) { OpponentUserId = 20 };
+			opponent.Send();
+			game.RunUntil(() => opponent.IsDone);
+			GameStateManager.Instance.OpponentTeam = opponent.OpponentTeam;
+			GameStateManager.Instance.OpponentPlayers = opponent.OpponentPlayers;
+			GameDecisions.GameDecision.InitGame();
+			// The team screen's part: the team in play and the opponent's.
+			TeamUtility.SetUserTeamData(GameStateManager.Instance.UserTeams.Value[0]);
+			TeamUtility.SetPartnerTeamData(opponent.OpponentTeam);
+
+			scene.OnButtonClick();
+			Assert.Equal(GameDecisions.StateTypes.QuarterType.Q2, GameDecisions.GameDecision.m_Quarter);
+			Assert.Equal(GameStateManager.Instance.UserQuarterPoint[0], GameDecisions.GameDecision.m_UserScore);
+		});
+	}
 }
