@@ -167,6 +167,30 @@ public class DebugTests
 	}
 
 	[Fact]
+	public void AGrantOfNoneOrOfAPlayerThatDoesNotExistSendsNothing()
+	{
+		DebugBuild(game =>
+		{
+			DebugEvent ev = OpenMenu(game);
+			UIInput count = ev.mSendSet.transform.FindChild("CountInput").GetComponent<UIInput>();
+			ev.OnItemMenuButton();
+			count.value = "abc";
+			ev.OnInputItemCount();
+			ev.OnSendButton();
+			ev.OnPlayerMenuButton();
+			count.value = "0";
+			ev.OnInputItemCount();
+			Assert.Equal("Not Exist", SendLabel(ev, "Label").text);
+			ev.OnSendButton();
+
+			Assert.Equal(0, NetworkManager.Instance.ProcessCount);
+			Engine.RunUntil(() => false, 30);
+			Assert.Equal(3, (int)State(game)["users"]["1"]["user_item_stacks"].AsArray().First(s => (int)s["item_id"] == 1)["cnt"]);
+			Assert.Equal(7, State(game)["users"]["1"]["user_players"].AsArray().Count);
+		});
+	}
+
+	[Fact]
 	public void AReleaseBuildHasNoDebugMenu()
 	{
 		using (var game = new Game())
