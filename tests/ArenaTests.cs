@@ -41,8 +41,16 @@ public class ArenaTests
 			// The row of user 20, as the list shows it; its match button is pressed and released.
 			ArenaMatchListItem row = Engine.AllObjects.Select(o => o.GetComponent<ArenaMatchListItem>()).First(r => r != null && r.gameObject.activeInHierarchy);
 			Assert.Equal("Canal Herons", ((UILabel)Get(row, "m_baseLabel")).text);
-			// The shortcut menu is closed, as its prefab holds it.
+
+			// A tap on the row opens the user's profile (user/get_other); back closes it.
 			((GameObject)Get(Singleton<GrandMenuManager>.Instance, "m_Menu")).SetActive(false);
+			row.gameObject.SendMessage("OnClick");
+			OwnerDetail profile = null;
+			game.RunUntil(() => (profile = Engine.AllObjects.Select(o => o.GetComponent<OwnerDetail>()).FirstOrDefault(d => d != null && d.transform.parent != null)) != null && Get(match, "TweenOwnerObjectUI") != null);
+			Assert.Equal(ArenaMatch.ArenaMatch.ViewType.Owner, Get(match, "NowViewType"));
+			match.Back();
+			game.RunUntil(() => Get(match, "OwnerDatailObject") == null);
+			Assert.Equal(ArenaMatch.ArenaMatch.ViewType.Main, Get(match, "NowViewType"));
 			row.OnMatchButtonClickMoment();
 			EventDelegate.Execute(((TweenButtonCustom)Get(row, "MatchButtonCustomUI")).onFinish);
 			game.RunUntil(() => Application.loadedLevelName == "TeamScene");
@@ -195,6 +203,8 @@ public class ArenaTests
 		GameObject row = (GameObject)Resources.Load("ArenaMatchListItem");
 		row.AddComponent<BoxCollider>();
 		Set(Get(match, "MatchOpponentList"), "m_itemPrefab", row);
+		Set(match, "OwnerDetailPrefab", SocialTests.ProfilePrefab());
+		((GameObject)Get(match, "UIRootPopupObj")).AddComponent<UIRoot>();
 		ArenaDraft draft = Prefab<ArenaDraft>();
 		Set(draft, "gachaAward", Resources.Load("GachaAward"));
 		ArenaDraftProductionView production = Prefab<ArenaDraftProductionView>();

@@ -205,7 +205,7 @@ public class SocialTests
 	}
 
 	/// <summary>The profile prefab: its buttons' icons and labels, no rarity lamps or sub-positions, the greeting picker.</summary>
-	static GameObject ProfilePrefab()
+	internal static GameObject ProfilePrefab()
 	{
 		var prefab = (GameObject)Resources.Load("Prefabs/OwnerDetail");
 		OwnerDetail detail = prefab.GetComponent<OwnerDetail>();
