@@ -172,6 +172,7 @@ public class DebugTests
 		DebugBuild(game =>
 		{
 			DebugEvent ev = OpenMenu(game);
+			int players = State(game)["users"]["1"]["user_players"].AsArray().Count;
 			UIInput count = ev.mSendSet.transform.FindChild("CountInput").GetComponent<UIInput>();
 			ev.OnItemMenuButton();
 			count.value = "abc";
@@ -186,7 +187,7 @@ public class DebugTests
 			Assert.Equal(0, NetworkManager.Instance.ProcessCount);
 			Engine.RunUntil(() => false, 30);
 			Assert.Equal(3, (int)State(game)["users"]["1"]["user_item_stacks"].AsArray().First(s => (int)s["item_id"] == 1)["cnt"]);
-			Assert.Equal(7, State(game)["users"]["1"]["user_players"].AsArray().Count);
+			Assert.Equal(players, State(game)["users"]["1"]["user_players"].AsArray().Count);
 		});
 	}
 
@@ -238,7 +239,7 @@ public class DebugTests
 			string file = System.IO.Path.Combine(GameLogicTest.LogicTestSaveManager.GetTeamDataPath(), GameLogicTest.LogicTestSaveManager.SAVE_FILENAME);
 			var saved = System.Text.Json.Nodes.JsonNode.Parse(System.IO.File.ReadAllText(file))["m_Teams"].AsArray();
 			Assert.Equal("新規チーム", (string)saved.Last()["name"]);
-			Assert.Equal(7, saved.Last()["players"].AsArray().Count);
+			Assert.Equal(GameStateManager.Instance.UserPlayers.Value.Count, saved.Last()["players"].AsArray().Count);
 			Assert.Equal(team.user_player_id1, (int)saved.Last()["team"]["user_player_id1"]);
 		});
 	}
