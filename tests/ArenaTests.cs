@@ -167,6 +167,26 @@ public class ArenaTests
 		}
 	}
 
+	[Fact]
+	public void TheMissionTabListsThePointAwardsAndWhichAreReached()
+	{
+		using (var game = new Game())
+		{
+			OpenArena(game);
+			View<ArenaTop>().OnClickMission();
+			game.RunUntil(() => View<ArenaMatch.ArenaRanking>() != null && !Sub<ArenaRankingSubViewMission>().IsBusy);
+
+			Assert.StartsWith("120", Label(Sub<ArenaRankingSubViewMission>(), "LabelPoint"));
+			ArenaRankingListItemMission[] rows = Engine.AllObjects.Select(o => o.GetComponent<ArenaRankingListItemMission>())
+				.Where(r => r != null && r.transform.parent != null && r.transform.parent.name.StartsWith("Content_")).ToArray();
+			// The 100 and 200 point awards, in order; 120 points have reached the first only.
+			Assert.Equal(2, rows.Length);
+			Assert.Equal(Color.gray, ((UILabel)Get(rows[0], "Name")).color);
+			Assert.NotEqual(Color.gray, ((UILabel)Get(rows[1], "Name")).color);
+			Assert.False(((UISprite)Get(rows[1], "IconClear")).gameObject.activeSelf);
+		}
+	}
+
 	/// <summary>The live sub-view of the ranking screen.</summary>
 	static T Sub<T>() where T : ArenaRankingSubView
 	{
@@ -241,14 +261,14 @@ public class ArenaTests
 		ArenaRankingView view = ((GameObject)Resources.Load("ArenaRankingView")).GetComponent<ArenaRankingView>();
 		view.transform.parent = ranking.transform;
 		Set(ranking, "ArenaRankingViewPrehab", view.gameObject);
-		var tabs = new[] { ArenaRankingTabButton.TabType.Ranking, ArenaRankingTabButton.TabType.Award }.Select(type =>
+		var tabs = new[] { ArenaRankingTabButton.TabType.Ranking, ArenaRankingTabButton.TabType.Award, ArenaRankingTabButton.TabType.Mission }.Select(type =>
 		{
 			ArenaRankingTabButton tab = ((GameObject)UnityEngine.Object.Instantiate(Resources.Load("ArenaRankingTabButton"))).GetComponent<ArenaRankingTabButton>();
 			tab.transform.parent = view.transform;
 			Set(tab, "m_arenaTabType", type);
 			return tab;
 		}).ToArray();
-		var subViews = new[] { typeof(ArenaRankingSubViewRanking), typeof(ArenaRankingSubViewAward) }.Select(type =>
+		var subViews = new[] { typeof(ArenaRankingSubViewRanking), typeof(ArenaRankingSubViewAward), typeof(ArenaRankingSubViewMission) }.Select(type =>
 		{
 			ArenaRankingSubView sub = (ArenaRankingSubView)((GameObject)Resources.Load(type.Name)).GetComponent(type);
 			sub.transform.parent = view.transform;
@@ -264,6 +284,12 @@ public class ArenaTests
 		Wire(award.GetComponent<ArenaRankingListItemAward>(), 8);
 		Set(award.GetComponent<ArenaRankingListItemAward>(), "InventorySlot", SlotPrefab());
 		Set(Get(subViews[1], "ListAdapter"), "AwardItemPrefab", award);
+		// A point-award row: its two icons, each with an inventory slot.
+		GameObject mission = (GameObject)Resources.Load("ArenaRankingListItemMission");
+		Wire(mission.GetComponent<ArenaRankingListItemMission>(), 2);
+		Set(mission.GetComponent<ArenaRankingListItemMission>(), "InventorySlot", SlotPrefab());
+		Set(Get(subViews[2], "ListAdapter"), "ParentView", view);
+		Set(Get(subViews[2], "ListAdapter"), "MissionItemPrefab", mission);
 		Set(view, "m_tabs", tabs);
 		Set(view, "m_subViews", subViews);
 		return ranking;
