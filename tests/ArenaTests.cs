@@ -187,10 +187,32 @@ public class ArenaTests
 		}
 	}
 
+	[Fact]
+	public void TheGradeTabOfTheRankingListsTheFinalGradeAwards()
+	{
+		using (var game = new Game())
+		{
+			OpenArena(game);
+			View<ArenaTop>().OnClickRanking();
+			game.RunUntil(() => View<ArenaMatch.ArenaRanking>() != null && !Sub<ArenaRankingSubViewRanking>().IsBusy);
+
+			// A touch on the grade tab: its button calls the view's tab handler.
+			ArenaRankingView view = View<ArenaMatch.ArenaRanking>().GetComponentInChildren<ArenaRankingView>();
+			ArenaRankingTabButton tab = view.GetComponentsInChildren<ArenaRankingTabButton>(true).First(t => t.Type == ArenaRankingTabButton.TabType.Grade);
+			EventDelegate.Add(tab.gameObject.AddComponent<UIButton>().onClick, view.OnClickTab);
+			tab.gameObject.SendMessage("OnClick");
+			game.RunUntil(() => Sub<ArenaRankingSubViewGrade>() != null && !Sub<ArenaRankingSubViewGrade>().IsBusy);
+
+			Assert.False(Sub<ArenaRankingSubViewRanking>() != null);
+			Assert.Equal(new[] { 2 }, view.FinalGradeAwards.Select(a => a.arena_grade_id));
+			Assert.Single(Engine.AllObjects, o => o.GetComponent<ArenaRankingListItemGrade>() != null && o.transform.parent != null && o.transform.parent.name.StartsWith("Content_"));
+		}
+	}
+
 	/// <summary>The live sub-view of the ranking screen.</summary>
 	static T Sub<T>() where T : ArenaRankingSubView
 	{
-		return Engine.AllObjects.Select(o => o.GetComponent<T>()).First(v => v != null && v.gameObject.activeInHierarchy && v.GetComponentInParent<ArenaMatch.ArenaRanking>() != null);
+		return Engine.AllObjects.Select(o => o.GetComponent<T>()).FirstOrDefault(v => v != null && v.gameObject.activeInHierarchy && v.GetComponentInParent<ArenaMatch.ArenaRanking>() != null);
 	}
 
 	/// <summary>Boots to the top screen and opens the arena as the menu does, with the wiring of its scene file; waits for its top view.</summary>
@@ -261,14 +283,14 @@ public class ArenaTests
 		ArenaRankingView view = ((GameObject)Resources.Load("ArenaRankingView")).GetComponent<ArenaRankingView>();
 		view.transform.parent = ranking.transform;
 		Set(ranking, "ArenaRankingViewPrehab", view.gameObject);
-		var tabs = new[] { ArenaRankingTabButton.TabType.Ranking, ArenaRankingTabButton.TabType.Award, ArenaRankingTabButton.TabType.Mission }.Select(type =>
+		var tabs = new[] { ArenaRankingTabButton.TabType.Ranking, ArenaRankingTabButton.TabType.Award, ArenaRankingTabButton.TabType.Mission, ArenaRankingTabButton.TabType.Grade }.Select(type =>
 		{
 			ArenaRankingTabButton tab = ((GameObject)UnityEngine.Object.Instantiate(Resources.Load("ArenaRankingTabButton"))).GetComponent<ArenaRankingTabButton>();
 			tab.transform.parent = view.transform;
 			Set(tab, "m_arenaTabType", type);
 			return tab;
 		}).ToArray();
-		var subViews = new[] { typeof(ArenaRankingSubViewRanking), typeof(ArenaRankingSubViewAward), typeof(ArenaRankingSubViewMission) }.Select(type =>
+		var subViews = new[] { typeof(ArenaRankingSubViewRanking), typeof(ArenaRankingSubViewAward), typeof(ArenaRankingSubViewMission), typeof(ArenaRankingSubViewGrade) }.Select(type =>
 		{
 			ArenaRankingSubView sub = (ArenaRankingSubView)((GameObject)Resources.Load(type.Name)).GetComponent(type);
 			sub.transform.parent = view.transform;
@@ -290,6 +312,12 @@ public class ArenaTests
 		Set(mission.GetComponent<ArenaRankingListItemMission>(), "InventorySlot", SlotPrefab());
 		Set(Get(subViews[2], "ListAdapter"), "ParentView", view);
 		Set(Get(subViews[2], "ListAdapter"), "MissionItemPrefab", mission);
+		// A final-grade award row, as the award row.
+		GameObject grade = (GameObject)Resources.Load("ArenaRankingListItemGrade");
+		grade.AddComponent<BoxCollider>();
+		Wire(grade.GetComponent<ArenaRankingListItemGrade>(), 8);
+		Set(grade.GetComponent<ArenaRankingListItemGrade>(), "InventorySlot", SlotPrefab());
+		Set(Get(subViews[3], "ListAdapter"), "ArenaRankingGradeItemPrefab", grade);
 		Set(view, "m_tabs", tabs);
 		Set(view, "m_subViews", subViews);
 		return ranking;
