@@ -41,8 +41,16 @@ public class ArenaTests
 			// The row of user 20, as the list shows it; its match button is pressed and released.
 			ArenaMatchListItem row = Engine.AllObjects.Select(o => o.GetComponent<ArenaMatchListItem>()).First(r => r != null && r.gameObject.activeInHierarchy);
 			Assert.Equal("Canal Herons", ((UILabel)Get(row, "m_baseLabel")).text);
-			// The shortcut menu is closed, as its prefab holds it.
+
+			// A tap on the row opens the user's profile (user/get_other); back closes it.
 			((GameObject)Get(Singleton<GrandMenuManager>.Instance, "m_Menu")).SetActive(false);
+			row.gameObject.SendMessage("OnClick");
+			OwnerDetail profile = null;
+			game.RunUntil(() => (profile = Engine.AllObjects.Select(o => o.GetComponent<OwnerDetail>()).FirstOrDefault(d => d != null && d.transform.parent != null)) != null && Get(match, "TweenOwnerObjectUI") != null);
+			Assert.Equal(ArenaMatch.ArenaMatch.ViewType.Owner, Get(match, "NowViewType"));
+			match.Back();
+			game.RunUntil(() => Get(match, "OwnerDatailObject") == null);
+			Assert.Equal(ArenaMatch.ArenaMatch.ViewType.Main, Get(match, "NowViewType"));
 			row.OnMatchButtonClickMoment();
 			EventDelegate.Execute(((TweenButtonCustom)Get(row, "MatchButtonCustomUI")).onFinish);
 			game.RunUntil(() => Application.loadedLevelName == "TeamScene");
@@ -126,10 +134,85 @@ public class ArenaTests
 		}
 	}
 
+	[Fact]
+	public void TheArenaGachaTakesItsTicketsAndShowsWhatItDrew()
+	{
+		using (var game = new Game())
+		{
+			game.Server.State["users"]["1"]["user_item_stacks"].AsArray().Add(new JsonObject { ["item_id"] = 50, ["cnt"] = 3, ["expires_at"] = 0L });
+			OpenArena(game);
+			View<ArenaTop>().OnClickDraft();
+			game.RunUntil(() => View<ArenaDraft>() != null);
+			ArenaDraft draft = View<ArenaDraft>();
+			Assert.StartsWith("3", Label(draft, "haveTicket"));
+			Assert.True(((UIButton)Get(draft, "multiGachaButton")).gameObject.activeSelf);
+
+			// Three tickets at one a play: the multiple draw plays three times.
+			draft.PlayMultiGacha();
+			game.RunUntil(() => View<ArenaDraftProductionView>() != null);
+			ArenaScene scene = (ArenaScene)UnityEngine.Object.FindObjectOfType(typeof(ArenaScene));
+			Assert.Equal(3, scene.UserGetTargets.Count);
+			Assert.All(scene.UserGetTargets, t => Assert.Contains(t.item_id, new[] { 2, 4 }));
+			JsonNode user = State(game)["users"]["1"];
+			Assert.DoesNotContain(user["user_item_stacks"].AsArray(), i => (int)i["item_id"] == 50);
+			Assert.DoesNotContain(GameStateManager.Instance.UserItemStacks.Value, i => i.item_id == 50);
+			Assert.Equal(3, user["gacha_histories"].AsArray().Count(h => (int)h["gacha_group_id"] == 901));
+
+			// The production: taps on the screen (the back key's handler) until the result list opens.
+			game.RunUntil(() =>
+			{
+				View<ArenaDraftProductionView>()?.Back();
+				return View<ArenaDraftResultView>() != null;
+			});
+		}
+	}
+
+	[Fact]
+	public void TheMissionTabListsThePointAwardsAndWhichAreReached()
+	{
+		using (var game = new Game())
+		{
+			OpenArena(game);
+			View<ArenaTop>().OnClickMission();
+			game.RunUntil(() => View<ArenaMatch.ArenaRanking>() != null && !Sub<ArenaRankingSubViewMission>().IsBusy);
+
+			Assert.StartsWith("120", Label(Sub<ArenaRankingSubViewMission>(), "LabelPoint"));
+			ArenaRankingListItemMission[] rows = Engine.AllObjects.Select(o => o.GetComponent<ArenaRankingListItemMission>())
+				.Where(r => r != null && r.transform.parent != null && r.transform.parent.name.StartsWith("Content_")).ToArray();
+			// The 100 and 200 point awards, in order; 120 points have reached the first only.
+			Assert.Equal(2, rows.Length);
+			Assert.Equal(Color.gray, ((UILabel)Get(rows[0], "Name")).color);
+			Assert.NotEqual(Color.gray, ((UILabel)Get(rows[1], "Name")).color);
+			Assert.False(((UISprite)Get(rows[1], "IconClear")).gameObject.activeSelf);
+		}
+	}
+
+	[Fact]
+	public void TheGradeTabOfTheRankingListsTheFinalGradeAwards()
+	{
+		using (var game = new Game())
+		{
+			OpenArena(game);
+			View<ArenaTop>().OnClickRanking();
+			game.RunUntil(() => View<ArenaMatch.ArenaRanking>() != null && !Sub<ArenaRankingSubViewRanking>().IsBusy);
+
+			// A touch on the grade tab: its button calls the view's tab handler.
+			ArenaRankingView view = View<ArenaMatch.ArenaRanking>().GetComponentInChildren<ArenaRankingView>();
+			ArenaRankingTabButton tab = view.GetComponentsInChildren<ArenaRankingTabButton>(true).First(t => t.Type == ArenaRankingTabButton.TabType.Grade);
+			EventDelegate.Add(tab.gameObject.AddComponent<UIButton>().onClick, view.OnClickTab);
+			tab.gameObject.SendMessage("OnClick");
+			game.RunUntil(() => Sub<ArenaRankingSubViewGrade>() != null && !Sub<ArenaRankingSubViewGrade>().IsBusy);
+
+			Assert.False(Sub<ArenaRankingSubViewRanking>() != null);
+			Assert.Equal(new[] { 2 }, view.FinalGradeAwards.Select(a => a.arena_grade_id));
+			Assert.Single(Engine.AllObjects, o => o.GetComponent<ArenaRankingListItemGrade>() != null && o.transform.parent != null && o.transform.parent.name.StartsWith("Content_"));
+		}
+	}
+
 	/// <summary>The live sub-view of the ranking screen.</summary>
 	static T Sub<T>() where T : ArenaRankingSubView
 	{
-		return Engine.AllObjects.Select(o => o.GetComponent<T>()).First(v => v != null && v.gameObject.activeInHierarchy && v.GetComponentInParent<ArenaMatch.ArenaRanking>() != null);
+		return Engine.AllObjects.Select(o => o.GetComponent<T>()).FirstOrDefault(v => v != null && v.gameObject.activeInHierarchy && v.GetComponentInParent<ArenaMatch.ArenaRanking>() != null);
 	}
 
 	/// <summary>Boots to the top screen and opens the arena as the menu does, with the wiring of its scene file; waits for its top view.</summary>
@@ -152,6 +235,7 @@ public class ArenaTests
 			((GameObject)Get(top, button)).AddComponent<UIButton>();
 		}
 		Set(top, "InventorySlot", SlotPrefab());
+		Set(top, "GradeDownDialogPrefab", Resources.Load("GradeDownDialog"));
 		foreach (GameObject glint in ((GameObject[])Get(top, "Kirari0")).Concat((GameObject[])Get(top, "Kirari1")))
 		{
 			glint.AddComponent<TweenAlpha>();
@@ -161,7 +245,14 @@ public class ArenaTests
 		GameObject row = (GameObject)Resources.Load("ArenaMatchListItem");
 		row.AddComponent<BoxCollider>();
 		Set(Get(match, "MatchOpponentList"), "m_itemPrefab", row);
-		var views = new ArenaViewBase[] { top, match, RankingPrefab(), Prefab<ArenaMatchResultView>() };
+		Set(match, "OwnerDetailPrefab", SocialTests.ProfilePrefab());
+		((GameObject)Get(match, "UIRootPopupObj")).AddComponent<UIRoot>();
+		ArenaDraft draft = Prefab<ArenaDraft>();
+		Set(draft, "gachaAward", Resources.Load("GachaAward"));
+		ArenaDraftProductionView production = Prefab<ArenaDraftProductionView>();
+		var path = new ArenaDraftProductionView.BallMovement { mStartPos = Vector3.zero, mEndPos = Vector3.one, mHeight = 1f, mSpeed = 1f };
+		Set(production, "mBallMovement", new[] { path, path, path });
+		var views = new ArenaViewBase[] { top, match, RankingPrefab(), Prefab<ArenaMatchResultView>(), draft, production, Prefab<ArenaDraftResultView>() };
 		Engine.Wiring = root =>
 		{
 			ArenaScene scene = root.GetComponent<ArenaScene>();
@@ -192,14 +283,14 @@ public class ArenaTests
 		ArenaRankingView view = ((GameObject)Resources.Load("ArenaRankingView")).GetComponent<ArenaRankingView>();
 		view.transform.parent = ranking.transform;
 		Set(ranking, "ArenaRankingViewPrehab", view.gameObject);
-		var tabs = new[] { ArenaRankingTabButton.TabType.Ranking, ArenaRankingTabButton.TabType.Award }.Select(type =>
+		var tabs = new[] { ArenaRankingTabButton.TabType.Ranking, ArenaRankingTabButton.TabType.Award, ArenaRankingTabButton.TabType.Mission, ArenaRankingTabButton.TabType.Grade }.Select(type =>
 		{
 			ArenaRankingTabButton tab = ((GameObject)UnityEngine.Object.Instantiate(Resources.Load("ArenaRankingTabButton"))).GetComponent<ArenaRankingTabButton>();
 			tab.transform.parent = view.transform;
 			Set(tab, "m_arenaTabType", type);
 			return tab;
 		}).ToArray();
-		var subViews = new[] { typeof(ArenaRankingSubViewRanking), typeof(ArenaRankingSubViewAward) }.Select(type =>
+		var subViews = new[] { typeof(ArenaRankingSubViewRanking), typeof(ArenaRankingSubViewAward), typeof(ArenaRankingSubViewMission), typeof(ArenaRankingSubViewGrade) }.Select(type =>
 		{
 			ArenaRankingSubView sub = (ArenaRankingSubView)((GameObject)Resources.Load(type.Name)).GetComponent(type);
 			sub.transform.parent = view.transform;
@@ -215,6 +306,18 @@ public class ArenaTests
 		Wire(award.GetComponent<ArenaRankingListItemAward>(), 8);
 		Set(award.GetComponent<ArenaRankingListItemAward>(), "InventorySlot", SlotPrefab());
 		Set(Get(subViews[1], "ListAdapter"), "AwardItemPrefab", award);
+		// A point-award row: its two icons, each with an inventory slot.
+		GameObject mission = (GameObject)Resources.Load("ArenaRankingListItemMission");
+		Wire(mission.GetComponent<ArenaRankingListItemMission>(), 2);
+		Set(mission.GetComponent<ArenaRankingListItemMission>(), "InventorySlot", SlotPrefab());
+		Set(Get(subViews[2], "ListAdapter"), "ParentView", view);
+		Set(Get(subViews[2], "ListAdapter"), "MissionItemPrefab", mission);
+		// A final-grade award row, as the award row.
+		GameObject grade = (GameObject)Resources.Load("ArenaRankingListItemGrade");
+		grade.AddComponent<BoxCollider>();
+		Wire(grade.GetComponent<ArenaRankingListItemGrade>(), 8);
+		Set(grade.GetComponent<ArenaRankingListItemGrade>(), "InventorySlot", SlotPrefab());
+		Set(Get(subViews[3], "ListAdapter"), "ArenaRankingGradeItemPrefab", grade);
 		Set(view, "m_tabs", tabs);
 		Set(view, "m_subViews", subViews);
 		return ranking;
