@@ -3,7 +3,9 @@ using System.Linq;
 using DataBase;
 using Network;
 using Training;
+using UnityEngine;
 using Xunit;
+using static InventoryTests;
 
 /// <summary>The rules the inventory and training jobs rest on: what can break through, be sold, and what a training costs and gives.</summary>
 [Collection("game")]
@@ -87,5 +89,27 @@ public class InventoryRuleTests
 		Assert.Equal(new[] { 1, 5 }, auto.Select(i => i.TrainingCount));
 		Assert.Equal(new[] { 1, 5 }, auto.Select(i => i.NeedPoint));
 		Assert.Equal((20, 30), (auto[1].AcquireExpMin, auto[1].AcquireExpMax));
+	}
+
+	[Fact]
+	public void ABreakthroughAskingMoreTeamPointsThanTheUserHasIsRefusedWithoutARequest()
+	{
+		using (var game = new Game())
+		{
+			var scene = OpenBreakthrough(game);
+			var select = scene.GetView<RENLEZA.Breakthrough.PlayerSelectView>();
+			var list = (CListPoolCreator)Get(select, "m_memberList");
+			list.itemClicked(System.Array.FindIndex(scene.Model.GetBasePlayerList(), p => p.user_player_id == 1));
+			list.itemClicked(0);
+			GameStateManager.Instance.User.Value.team_point = 9;
+			select.OnClickDecideButton();
+
+			Assert.Equal("This needs 10 team points.", GameObject.Find("SimpleDialogMessage").GetComponent<UILabel>().text);
+			GameObject.Find("SimpleDialogRightButton").SendMessage("OnClick");
+			Settle(game);
+			Assert.Null(GameObject.Find("SimpleDialogMessage"));
+			Assert.Equal(11, (int)State(game)["user_players"][0]["rarity_id"]);
+			Assert.Equal(8, State(game)["user_players"].AsArray().Count);
+		}
 	}
 }

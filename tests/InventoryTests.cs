@@ -130,6 +130,35 @@ public class InventoryTests
 		game.RunUntil(() => NetworkManager.Instance.ProcessCount == 0);
 	}
 
+	/// <summary>The breakthrough scene with the wiring of its scene file, its player list shown.</summary>
+	internal static RENLEZA.Breakthrough.BreakthroughScene OpenBreakthrough(Game game)
+	{
+		BootToTop(game);
+		GameStateManager.Instance.GotoScene(GameScene.Breakthrough);
+		game.RunUntil(() => Application.loadedLevelName == "BreakthroughScene");
+		// The wiring of the scene file: the views (player select and the execution), the player list's row.
+		var scene = Scene<RENLEZA.Breakthrough.BreakthroughScene>();
+		var select = ((GameObject)Object.Instantiate(Prefab<RENLEZA.Breakthrough.PlayerSelectView>())).GetComponent<RENLEZA.Breakthrough.PlayerSelectView>();
+		var execute = ((GameObject)Object.Instantiate(Prefab<RENLEZA.Breakthrough.ExecuteView>())).GetComponent<RENLEZA.Breakthrough.ExecuteView>();
+		var views = new GameObject[] { select.gameObject, execute.gameObject, new GameObject("Result") };
+		foreach (GameObject view in views)
+		{
+			view.SetActive(false);
+		}
+		Set(scene, "m_goViews", views);
+		Set(scene, "m_views", new RENLEZA.Breakthrough.AbstractView[] { select, execute, null });
+		GameObject row = Prefab<RENLEZA.PlayerListItem>();
+		row.AddComponent<BoxCollider>();
+		foreach (string indicator in new[] { "m_basePlayerIndicator", "m_materialPlayerIndicator", "m_brokenPlayerIndicator" })
+		{
+			((UISprite)Get(((RENLEZA.Breakthrough.PlayerIndicator)Get(select, indicator)).PlayerWindow, "m_expGaugeSprite")).type = UISprite.Type.Filled;
+		}
+		var list = (CListPoolCreator)Get(select, "m_memberList");
+		Set(list, "m_itemPrefab", row);
+		game.RunUntil(() => select.HasInitialized);
+		return scene;
+	}
+
 	[Fact]
 	public void TheInventoryListsShoesAndSpraysAndSellsThemForTeamPoints()
 	{
@@ -243,31 +272,9 @@ public class InventoryTests
 	{
 		using (var game = new Game())
 		{
-			BootToTop(game);
-			GameStateManager.Instance.GotoScene(GameScene.Breakthrough);
-			game.RunUntil(() => Application.loadedLevelName == "BreakthroughScene");
-
-			// The wiring of the scene file: the views (player select and the execution), the player list's row.
-			var scene = Scene<RENLEZA.Breakthrough.BreakthroughScene>();
-			var select = ((GameObject)Object.Instantiate(Prefab<RENLEZA.Breakthrough.PlayerSelectView>())).GetComponent<RENLEZA.Breakthrough.PlayerSelectView>();
-			var execute = ((GameObject)Object.Instantiate(Prefab<RENLEZA.Breakthrough.ExecuteView>())).GetComponent<RENLEZA.Breakthrough.ExecuteView>();
-			var views = new GameObject[] { select.gameObject, execute.gameObject, new GameObject("Result") };
-			foreach (GameObject view in views)
-			{
-				view.SetActive(false);
-			}
-			Set(scene, "m_goViews", views);
-			Set(scene, "m_views", new RENLEZA.Breakthrough.AbstractView[] { select, execute, null });
-			GameObject row = Prefab<RENLEZA.PlayerListItem>();
-			row.AddComponent<BoxCollider>();
-			foreach (string indicator in new[] { "m_basePlayerIndicator", "m_materialPlayerIndicator", "m_brokenPlayerIndicator" })
-			{
-				((UISprite)Get(((RENLEZA.Breakthrough.PlayerIndicator)Get(select, indicator)).PlayerWindow, "m_expGaugeSprite")).type = UISprite.Type.Filled;
-			}
+			var scene = OpenBreakthrough(game);
+			var select = scene.GetView<RENLEZA.Breakthrough.PlayerSelectView>();
 			var list = (CListPoolCreator)Get(select, "m_memberList");
-			Set(list, "m_itemPrefab", row);
-			game.RunUntil(() => select.HasInitialized);
-
 			// The base player (1001, first of the list), then the material player of the same player.
 			var model = scene.Model;
 			int baseIndex = System.Array.FindIndex(model.GetBasePlayerList(), p => p.user_player_id == 1);
