@@ -125,4 +125,35 @@ public class TrainingTests
 			Assert.InRange((int)state["user"]["training_point_recovers_at"] - System.DateTimeOffset.UtcNow.ToUnixTimeSeconds(), 895, 900);
 		}
 	}
+
+	[Fact]
+	public void AMiniGameSaveThatCannotConnectIsOfferedAgainAndSentWithTheSameScore()
+	{
+		using (var game = new Game())
+		{
+			var scene = OpenTraining(game, Method.SpecialTraining);
+			SelectPlayer(scene, 1);
+			((Training.PlayerSelectView)scene.ActiveView).OnClickStart();
+			game.RunUntil(() => scene.ActiveViewType == ViewType.MiniGame);
+
+			// The server goes away while the mini-game is played: the save fails to connect, is sent once more by itself, then offered.
+			int port = game.Server.Port;
+			game.Server.Dispose();
+			scene.Personal.MiniGame.Score = 300;
+			scene.ActiveViewType = ViewType.Result;
+			game.RunUntil(() => GameObject.Find("SimpleDialogMessage") != null);
+			Assert.Equal("The connection failed. Try again?", GameObject.Find("SimpleDialogMessage").GetComponent<UILabel>().text);
+
+			using (var back = GameServer.ServerHost.Start(port, game.Server.DataDir))
+			{
+				GameObject.Find("SimpleDialogRightButton").SendMessage("OnClick");
+				game.RunUntil(() => ((Training.ResultView)scene.ActiveView).IsFinished || scene.IsShowingPlayerLevelUpPopup);
+
+				// Score 300 gives 5 EXP.
+				Assert.Equal(5, GameStateManager.Instance.UserPlayers.Value.Single(p => p.user_player_id == 1).exp_total);
+				Assert.Equal(5, (int)State(game)["user_players"][0]["exp_total"]);
+				Assert.Null(State(game)["personal_training"]);
+			}
+		}
+	}
 }
