@@ -46,6 +46,112 @@ public class TeamTests
 	}
 
 	[Fact]
+	public void TheRecommendedLineUpIsPutOnTheCourt()
+	{
+		using (var game = new Game())
+		{
+			TeamScene scene = OpenTeamScene(game);
+			var window = ((GameObject)Get(scene, "RecommendWindowObject")).AddComponent<RecommendMemberSetting>();
+
+			scene.OnRecommendationWindowDraw();
+			window.OnClickRecommend();
+			game.RunUntil(() => !GameStateManager.Instance.IsStartUpdateOrganization);
+
+			// The strongest player at each position starts (player 7 at his own, the third), the next ones sit on the bench.
+			var team = TeamUtility._UserTeamData;
+			Assert.Equal(new[] { 1, 2, 7, 4, 5 }, new[] { team.user_player_id1, team.user_player_id2, team.user_player_id3, team.user_player_id4, team.user_player_id5 });
+			Assert.Equal(new[] { 3, 6, 0 }, new[] { team.user_player_id_bench1, team.user_player_id_bench2, team.user_player_id_bench3 });
+			var setting = scene.TeamBase.TeamPlayerSetting;
+			Assert.True(setting.GetModel(7, true).activeSelf);
+			Assert.Null(setting.GetModel(3, true));
+		}
+	}
+
+	[Fact]
+	public void APlayersDetailButtonOpensHisDetailAndBackClosesIt()
+	{
+		using (var game = new Game())
+		{
+			TeamScene scene = OpenTeamScene(game);
+
+			Click("button_7");
+			PlayerDetail detail = null;
+			game.RunUntil(() => (detail = Engine.AllObjects.Select(o => o.GetComponent<PlayerDetail>()).FirstOrDefault(d => d != null && d.IsCreateEnd)) != null);
+			Assert.Equal("Cheung Yat Long", ((UILabel)Get(Get(detail, "NameGroup"), "PlayerNameLabel")).text);
+			var status = (UILabel[])Get(Get(detail, "ParamGroup"), "StatusValueLabelArray");
+			Assert.All(status, label => Assert.NotEqual("", label.text));
+			Assert.Equal(3 * 21, ((UISprite)Get(Get(detail, "NameGroup"), "RaritySprite")).width);
+			Assert.False(((GameObject)Get(scene, "TeamMemberGroup")).activeSelf);
+
+			scene.BackStep();
+			Assert.False(detail.gameObject.activeSelf);
+			Assert.True(((GameObject)Get(scene, "TeamMemberGroup")).activeSelf);
+		}
+	}
+
+	[Fact]
+	public void ShoesArePutOnAPlayerFromHisDetailAndTakenOffAgain()
+	{
+		using (var game = new Game())
+		{
+			TeamScene scene = OpenTeamScene(game);
+			Click("button_1");
+			PlayerDetail detail = null;
+			game.RunUntil(() => (detail = Engine.AllObjects.Select(o => o.GetComponent<PlayerDetail>()).FirstOrDefault(d => d != null && d.IsCreateEnd)) != null);
+			var accessories = (PlayerDetailAccessoryGroup)Get(detail, "AccessoryGroup");
+			WireAccessorySet(accessories);
+
+			// The shoes frame's touch opens the list of the user's shoes; the first pair is chosen and put on.
+			accessories.OnShoesIconClicked();
+			PlayerAccessorySet set = null;
+			game.RunUntil(() => (set = Engine.AllObjects.Select(o => o.GetComponent<PlayerAccessorySet>()).FirstOrDefault(a => a != null)) != null
+				&& ((CListPoolCreator)Get(set, "AccessoryListCreator")).ItemPool.Count > 0);
+			var row = ((CListPoolCreator)Get(set, "AccessoryListCreator")).ItemPool[0];
+			row.Find("Table/Item_0").GetComponent<InventorySlot>().OnButtonClick();
+			var equip = Engine.AllObjects.Select(o => o.GetComponent<Inventory.PlayerAccessory>()).First(a => a != null);
+			equip.OnClickEquipButton();
+			game.RunUntil(() => PlayerDataUtility.GetUserPlayerData(1).shoes_data != null && set == null);
+
+			Assert.Equal("1", PlayerDataUtility.GetUserPlayerData(1).shoes_data.user_shoes_id);
+			var user = State(game)["users"]["1"];
+			Assert.Equal(1, (int)user["user_shoes"][0]["equip_player_id"]);
+			Assert.Equal(1, (int)user["user_players"][0]["user_shoes"]["shoes_id"]);
+			Assert.NotNull(Get(accessories, "InventorySlotShoes"));
+
+			// Opened again, the remove button takes them off.
+			accessories.OnShoesIconClicked();
+			game.RunUntil(() => (set = Engine.AllObjects.Select(o => o.GetComponent<PlayerAccessorySet>()).FirstOrDefault(a => a != null)) != null
+				&& NetworkManager.Instance.ProcessCount == 0);
+			set.OnClickAccessoryRemove();
+			game.RunUntil(() => PlayerDataUtility.GetUserPlayerData(1).shoes_data == null && set == null);
+			user = State(game)["users"]["1"];
+			Assert.Equal(0, (int)user["user_shoes"][0]["equip_player_id"]);
+			Assert.Null(user["user_players"][0]["user_shoes"]);
+		}
+	}
+
+	/// <summary>The shoes list screen's prefab as the player detail's accessory group holds it.</summary>
+	static void WireAccessorySet(PlayerDetailAccessoryGroup accessories)
+	{
+		Set(accessories, "InventorySlotPrefab", InventoryTests.Wire(Prefab<InventorySlot>().GetComponent<InventorySlot>()).gameObject);
+		var prefab = Prefab<PlayerAccessorySet>();
+		var set = prefab.GetComponent<PlayerAccessorySet>();
+		new GameObject("UI Root").transform.parent = prefab.transform;
+		((Component)Get(set, "TagWindow")).gameObject.AddComponent<TweenPosition>();
+		Set(set, "InventoryWindows", new[] { Under(new GameObject("AccessoryWindow"), prefab.transform) });
+		var row = RowPrefab<PlayerAccessoryList>();
+		Set(row.GetComponent<PlayerAccessoryList>(), "InventoryIcon", InventoryTests.Wire(Prefab<InventorySlot>().GetComponent<InventorySlot>()).gameObject);
+		Set(Get(set, "AccessoryListCreator"), "m_itemPrefab", row);
+		var detail = Prefab<Inventory.PlayerAccessory>();
+		var equip = detail.GetComponent<Inventory.PlayerAccessory>();
+		InventoryTests.Wire((InventorySlot)Get(equip, "AccessorySlot"));
+		Set(equip, "MedalSlotPrefab", Prefab<Inventory.MedalSlot>());
+		Set(equip, "PositionIconGroup", Children<UISprite>(equip, 5));
+		Set(set, "AccessoryDetailWindow", detail);
+		Set(accessories, "PlayerAccessorySetPrefab", prefab);
+	}
+
+	[Fact]
 	public void ATeamSlotIsSavedLoadedOverAChangedLineUpAndDeleted()
 	{
 		using (var game = new Game())
@@ -85,7 +191,7 @@ public class TeamTests
 	}
 
 	/// <summary>What a drop of one player's model onto another's and a touch on the popup's OK do.</summary>
-	static void Swap(Game game, TeamOrganization organization, int before, int after)
+	internal static void Swap(Game game, TeamOrganization organization, int before, int after)
 	{
 		var setting = organization.TeamPlayerSetting;
 		foreach (int id in new[] { before, after }.Where(id => setting.GetModel(id, true) == null))
@@ -167,6 +273,12 @@ public class TeamTests
 		Set(scene, "TacticsWindowObject", tactics);
 		Set(scene, "SearchWindowObject", Under((GameObject)UnityEngine.Object.Instantiate(Prefab<SearchPopupGroup>()), Child<UIPanel>(scene).transform));
 		Child<TweenButtonCustom>(popup.Cancel_Button);
+		// The member list's rows, each with its detail button bound as in the row prefab; the detail view's prefab.
+		var row = RowPrefab<MemberListItem>();
+		var pushButton = (UIButton)Get(row.GetComponent<MemberListItem>(), "PushButton");
+		pushButton.onClick.Add(new EventDelegate(row.GetComponent<MemberListItem>(), "OnPush"));
+		Set(Get(scene, "m_memberList"), "m_itemPrefab", row);
+		Set(organization, "PlayerDetailsPrefab", DetailPrefab());
 		game.RunUntil(() => (bool)Get(scene, "m_isRunEnd"));
 		return scene;
 	}
@@ -181,6 +293,26 @@ public class TeamTests
 	{
 		go.transform.parent = parent;
 		return go;
+	}
+
+	/// <summary>The player detail view's prefab, with the rows of icons and labels its groups fill.</summary>
+	internal static GameObject DetailPrefab()
+	{
+		var prefab = Prefab<PlayerDetail>();
+		var detail = prefab.GetComponent<PlayerDetail>();
+		var names = Get(detail, "NameGroup");
+		Set(names, "SubPositionIconArray", Children<UISprite>(names, 4));
+		Set(Get(detail, "ParamGroup"), "StatusValueLabelArray", Children<UILabel>(Get(detail, "ParamGroup"), 10));
+		// The combo button sits in a group of its own, which the view hides without the combo system.
+		var comboGroup = new GameObject("ComboGroup");
+		comboGroup.transform.parent = prefab.transform;
+		((Component)Get(detail, "comboButton")).transform.parent = comboGroup.transform;
+		return prefab;
+	}
+
+	static T[] Children<T>(object parent, int count) where T : Component
+	{
+		return Enumerable.Range(0, count).Select(i => Child<T>(parent)).ToArray();
 	}
 
 	/// <summary>A list row's prefab: a T with the collider that gives the row its height.</summary>

@@ -79,6 +79,62 @@ namespace GameServer
                 }
                 return new JsonObject { ["pre_open_campaign_status"] = status };
             };
+
+            // Normal-match progress (the match commands' "normal_match" of the user) for the mission
+            // check, and as the win count the matches completed.
+            handlers["normal_match/get_complete"] = (h, r) =>
+            {
+                JsonObject nm = NormalMatchState(r.Me);
+                return new JsonObject
+                {
+                    ["user_normal_match_groups"] = nm["groups"].DeepClone(),
+                    ["user_normal_matches"] = nm["matches"].DeepClone(),
+                    ["total_win_count"] = nm["matches"].AsArray().Count(m => (int)m["complete_flg"] != 0),
+                };
+            };
+
+            // The missions the client found cleared (the server trusts its check): each new one is
+            // recorded and its reward (item_id x item_cnt of Missions) goes to the delivery box.
+            handlers["mission/achieve"] = (h, r) =>
+            {
+                JsonArray done = r.Me["mission_ids"].AsArray();
+                JsonArray box = List(r.Me, "user_delivery_box_items");
+                JsonArray given = new JsonArray();
+                long now = new DateTimeOffset(h.Now).ToUnixTimeSeconds();
+                foreach (int id in r.Args["mission_ids"].AsArray().Select(i => (int)i).Distinct())
+                {
+                    Dictionary<string, string> mission = Csv(h, "master", "Missions").FirstOrDefault(m => m["mission_id"] == id.ToString())
+                        ?? throw new ApiError(StatusCode.INVALID_ARGUMENT);
+                    if (done.Any(d => (int)d == id))
+                    {
+                        continue;
+                    }
+                    done.Add(id);
+                    JsonObject item = new JsonObject
+                    {
+                        ["user_delivery_box_item_id"] = Next(h, "next_user_delivery_box_item_id"), ["item_id"] = int.Parse(mission["item_id"]),
+                        ["cnt"] = int.Parse(mission["item_cnt"]), ["reason_id"] = 0, ["state"] = 0, ["expires"] = 0, ["expires_at"] = 0,
+                        ["created_at"] = now, ["updated_at"] = now,
+                    };
+                    box.Add(item);
+                    given.Add(item.DeepClone());
+                }
+                return new JsonObject { ["mission_ids"] = done.DeepClone(), ["user_delivery_box_items"] = given };
+            };
+
+            // A share on SNS: the first of a day (UTC) pays SNS_SHARE_BONUS_TEAM_POINT; the time is kept.
+            handlers["user/save_sns_connection"] = (h, r) =>
+            {
+                JsonObject user = r.Me["user"].AsObject();
+                DateTime last = DateTimeOffset.FromUnixTimeSeconds((long)user["sns_share_at"]).UtcDateTime;
+                if (last.Date < h.Now.Date)
+                {
+                    string bonus = Csv(h, "master", "GameConstants").FirstOrDefault(c => c["key"] == "SNS_SHARE_BONUS_TEAM_POINT")?["value"] ?? "0";
+                    user["team_point"] = (int)user["team_point"] + int.Parse(bonus);
+                }
+                user["sns_share_at"] = new DateTimeOffset(h.Now).ToUnixTimeSeconds();
+                return Pick(r.Me, "user");
+            };
         }
 
         /// <summary>The identity that the sign-in service's id_token names, checked against the request's nonce.</summary>
