@@ -91,10 +91,10 @@ public class TrainingTests
 
 			var player = GameStateManager.Instance.UserPlayers.Value.Single(p => p.user_player_id == 1);
 			Assert.Equal(2, player.level);
-			Assert.Equal(12, player.exp_total);
+			Assert.Equal(120, player.exp_total);
 			JsonObject state = State(game);
 			Assert.Equal(2, (int)state["user_players"][0]["level"]);
-			Assert.Equal(2, (int)state["user_players"][0]["exp"]);
+			Assert.Equal(20, (int)state["user_players"][0]["exp"]);
 			Assert.Equal(1, (int)state["user_stats"]["personal_training_cnt"]);
 		}
 	}
@@ -149,9 +149,9 @@ public class TrainingTests
 				GameObject.Find("SimpleDialogRightButton").SendMessage("OnClick");
 				game.RunUntil(() => ((Training.ResultView)scene.ActiveView).IsFinished || scene.IsShowingPlayerLevelUpPopup);
 
-				// Score 300 gives 5 EXP.
-				Assert.Equal(5, GameStateManager.Instance.UserPlayers.Value.Single(p => p.user_player_id == 1).exp_total);
-				Assert.Equal(5, (int)State(game)["user_players"][0]["exp_total"]);
+				// Score 300 gives 50 EXP.
+				Assert.Equal(50, GameStateManager.Instance.UserPlayers.Value.Single(p => p.user_player_id == 1).exp_total);
+				Assert.Equal(50, (int)State(game)["user_players"][0]["exp_total"]);
 				Assert.Null(State(game)["personal_training"]);
 			}
 		}

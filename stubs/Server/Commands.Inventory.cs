@@ -28,7 +28,7 @@ namespace GameServer
             handlers["training/save_personal_training"] = SavePersonalTraining;
             handlers["training/save_personal_training_auto"] = SavePersonalTrainingAuto;
             // Owned by the championship commands; the smallest version, for the breakthrough and transfer lists.
-            handlers["championship/get_entry_teams"] = (h, r) => new JsonObject { ["entry_teams"] = (r.Me["entry_teams"] ?? new JsonArray()).DeepClone() };
+            handlers.TryAdd("championship/get_entry_teams", (h, r) => new JsonObject { ["entry_teams"] = (r.Me["championship_entry_teams"] ?? new JsonArray()).DeepClone() });
         }
 
         /// <summary>The row of a table whose first column is id (ApiError INVALID_ARGUMENT when there is none).</summary>
@@ -300,7 +300,7 @@ namespace GameServer
         /// <summary>Whether the player is in one of the user's teams or championship entry teams.</summary>
         static bool InTeam(JsonObject u, int userPlayerId)
         {
-            return new[] { "user_teams", "entry_teams" }.SelectMany(k => u[k]?.AsArray() ?? new JsonArray())
+            return new[] { "user_teams", "championship_entry_teams" }.SelectMany(k => u[k]?.AsArray() ?? new JsonArray())
                 .Any(t => t.AsObject().Any(p => p.Key.StartsWith("user_player_id") && (int)p.Value == userPlayerId));
         }
 
