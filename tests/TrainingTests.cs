@@ -41,6 +41,8 @@ public class TrainingTests
 			Set(hidden, "m_visible", false);
 		}
 		scene.gameObject.AddComponent<UIPanel>();
+		// The item popup's open and close animation.
+		((UIPlayTween)Get(Get(scene, "m_selectItemPopup"), "m_playTween")).gameObject.AddComponent<TweenScale>().duration = 0.2f;
 		var levelUpWindow = ((GameObject)Object.Instantiate(Prefab<PlayerWindow>())).GetComponent<PlayerWindow>();
 		((UISprite)Get(levelUpWindow, "m_expGaugeSprite")).type = UISprite.Type.Filled;
 		Set(Get(scene, "m_playerLevelUpPopup"), "m_playerWindow", levelUpWindow);
@@ -154,6 +156,40 @@ public class TrainingTests
 				Assert.Equal(50, (int)State(game)["user_players"][0]["exp_total"]);
 				Assert.Null(State(game)["personal_training"]);
 			}
+		}
+	}
+
+	[Fact]
+	public void TooFewTrainingPointsOfferTheDrinksAndAnExpiredOneIsRefusedAndDropped()
+	{
+		using (var game = new Game())
+		{
+			// A mini-game of three times takes six of the ten points; the second finds four.
+			var scene = OpenTraining(game, Method.SpecialTraining);
+			SelectPlayer(scene, 1);
+			((Training.PlayerSelectView)scene.ActiveView).OnClickMultiple();
+			((Training.PlayerSelectView)scene.ActiveView).OnClickStart();
+			game.RunUntil(() => scene.ActiveViewType == ViewType.MiniGame);
+			scene.ActiveViewType = ViewType.PlayerSelect;
+			SelectPlayer(scene, 1);
+			((Training.PlayerSelectView)scene.ActiveView).OnClickMultiple();
+			((Training.PlayerSelectView)scene.ActiveView).OnClickStart();
+
+			// The user's only training drink has expired: chosen, the server refuses it and the client drops it.
+			var popup = (Popups.SelectItemToUse.Popup)Get(scene, "m_selectItemPopup");
+			Assert.True(popup.gameObject.activeSelf);
+			Assert.Equal("Not enough training points. Use an item?", popup.MessageText);
+			game.RunUntil(() => !popup.IsTweenRunning);
+			var drink = GameStateManager.Instance.UserItemStacks.Value.Single(i => i.item_id == 7);
+			popup.SelectItem(new Popups.SelectItemToUse.ListAdapter.ListData { Index = 0, Item = drink });
+			popup.OnClickDecide();
+			game.RunUntil(() => GameObject.Find("SimpleDialogMessage") != null);
+			Assert.Equal("This item has expired.", GameObject.Find("SimpleDialogMessage").GetComponent<UILabel>().text);
+			GameObject.Find("SimpleDialogRightButton").SendMessage("OnClick");
+
+			Assert.DoesNotContain(GameStateManager.Instance.UserItemStacks.Value, i => i.item_id == 7);
+			Assert.Equal(ViewType.PlayerSelect, scene.ActiveViewType);
+			Assert.Equal(1, (int)State(game)["user_item_stacks"].AsArray().Single(i => (int)i["item_id"] == 7)["cnt"]);
 		}
 	}
 }
