@@ -1,9 +1,11 @@
 using System.Collections.Generic;
 using System.Linq;
 using DataBase;
+using Inventory;
 using Network;
 using Training;
 using UnityEngine;
+using System.Text.Json.Nodes;
 using Xunit;
 using static InventoryTests;
 
@@ -110,6 +112,48 @@ public class InventoryRuleTests
 			Assert.Null(GameObject.Find("SimpleDialogMessage"));
 			Assert.Equal(11, (int)State(game)["user_players"][0]["rarity_id"]);
 			Assert.Equal(8, State(game)["user_players"].AsArray().Count);
+		}
+	}
+
+	[Fact]
+	public void AnEnhanceNeedsTheTeamPointsAndAFailedOneStillTakesThemAndTheSprays()
+	{
+		using (var game = new Game())
+		{
+			BootToTop(game);
+			GameStateManager.Instance.GotoScene(GameScene.AccessoryEnhance);
+			game.RunUntil(() => Application.loadedLevelName == "AccessoryEnhanceScene");
+			var scene = WireEnhance();
+			var list = (CListPoolCreator)Get(scene, "AccessoryListCreator");
+			game.RunUntil(() => list.ItemPool.Count > 0 && NetworkManager.Instance.ProcessCount == 0);
+			var slots = (SortedList<int, GameObject>)Get(list.ItemPool[0].GetComponent<EnhanceInventoryList>(), "PoolData");
+			var button = ((UIButton)Get(scene, "EnhanceButton")).GetComponent<BoxCollider>();
+
+			// The second shoes cost 300: with less the button stays off.
+			GameStateManager.Instance.User.Value.team_point = 299;
+			slots[1].GetComponent<InventorySlot>().OnButtonClick();
+			Assert.Equal("300", ((UILabel)Get(scene, "TeamPointPay")).text);
+			Assert.False(button.enabled);
+			GameStateManager.Instance.User.Value.team_point = 1000;
+			slots[0].GetComponent<InventorySlot>().OnButtonClick();
+			slots[1].GetComponent<InventorySlot>().OnButtonClick();
+			Assert.True(button.enabled);
+
+			// Their enhance never takes: the failure is shown, the count stays, the price and the spray are gone.
+			scene.OnClickEnhanceButton();
+			InventoryTests.Scene<EnhanceConfirmationPopup>().OnClickYesButton();
+			game.RunUntil(() => InventoryTests.Scene<AnimationUIRoot>() != null);
+			Assert.False((bool)Get(InventoryTests.Scene<AnimationUIRoot>(), "IsSuccess"));
+			InventoryTests.Scene<AnimationUIRoot>().OnClickSkip();
+			game.RunUntil(() => InventoryTests.Scene<EnhanceResultPopup>() != null);
+			InventoryTests.Scene<EnhanceResultPopup>().OnClickOK();
+			Settle(game);
+
+			Assert.Equal(700, GameStateManager.Instance.User.Value.team_point);
+			JsonObject state = State(game);
+			Assert.Equal(700, (int)state["user"]["team_point"]);
+			Assert.Equal(1, (int)state["user_shoes"][1]["enhance_count"]);
+			Assert.Equal(1, (int)state["user_sprays"][1]["amount"]);
 		}
 	}
 }

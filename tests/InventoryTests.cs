@@ -159,6 +159,44 @@ public class InventoryTests
 		return scene;
 	}
 
+	/// <summary>The accessory enhance scene given the wiring of its scene file: the list row, the icon, the stat rows, the buttons' colliders, the popups.</summary>
+	internal static AccessoryEnhanceScene WireEnhance()
+	{
+		var scene = Scene<AccessoryEnhanceScene>();
+		GameObject slot = Wire(Prefab<InventorySlot>().GetComponent<InventorySlot>()).gameObject;
+		GameObject row = Prefab<EnhanceInventoryList>();
+		row.AddComponent<BoxCollider>();
+		Set(row.GetComponent<EnhanceInventoryList>(), "InventoryItem", slot);
+		Set(Get(scene, "AccessoryListCreator"), "m_itemPrefab", row);
+		Set(scene, "IconPrefab", slot);
+		Set(scene, "MedalInstance", Object.Instantiate(Prefab<MedalSlot>()));
+		foreach (string stat in new[] { "EnhanceCountObject", "RiseInitValueObject", "RiseScaleValueObject" })
+		{
+			var parameter = (GameObject)Object.Instantiate(Prefab<ParameterAccessory>());
+			new GameObject("ParamName").AddComponent<UILabel>().transform.parent = parameter.transform;
+			foreach (string side in new[] { "m_before", "m_after" })
+			{
+				((ParameterIntLabel)Get(parameter.GetComponent<ParameterAccessory>(), side)).Label.gameObject.AddComponent<ParameterCountup>();
+			}
+			Set(scene, stat, parameter);
+		}
+		((UIButton)Get(scene, "EnhanceButton")).gameObject.AddComponent<BoxCollider>();
+		((UIButton)Get(scene, "ImprovedEnhanceButton")).gameObject.AddComponent<BoxCollider>();
+		GameObject confirm = Prefab<EnhanceConfirmationPopup>();
+		confirm.AddComponent<Dialog>();
+		GameObject animation = Prefab<AnimationUIRoot>();
+		animation.AddComponent<Dialog>();
+		var root = animation.GetComponent<AnimationUIRoot>();
+		((GameObject)Get(root, "AnimationPopup")).AddComponent<UIButton>();
+		((GameObject)Get(root, "Skip")).AddComponent<UIButton>();
+		GameObject result = Prefab<EnhanceResultPopup>();
+		result.AddComponent<Dialog>();
+		Set(root, "EnhanceResult", result);
+		Set(confirm.GetComponent<EnhanceConfirmationPopup>(), "EnhanceAnimation", animation);
+		Set(scene, "EnhanceConfirmationPopup", confirm);
+		return scene;
+	}
+
 	[Fact]
 	public void TheInventoryListsShoesAndSpraysAndSellsThemForTeamPoints()
 	{
@@ -213,39 +251,7 @@ public class InventoryTests
 			((GameObject)Get(inventory, "InventoryDetailWindow")).GetComponent<InventoryAccessory>().OnClickEnhanceButton();
 			game.RunUntil(() => Application.loadedLevelName == "AccessoryEnhanceScene");
 
-			// The wiring of the scene file: the list row, the icon, the stat rows, the buttons' colliders, the popups.
-			var scene = Scene<AccessoryEnhanceScene>();
-			GameObject slot = Wire(Prefab<InventorySlot>().GetComponent<InventorySlot>()).gameObject;
-			GameObject row = Prefab<EnhanceInventoryList>();
-			row.AddComponent<BoxCollider>();
-			Set(row.GetComponent<EnhanceInventoryList>(), "InventoryItem", slot);
-			Set(Get(scene, "AccessoryListCreator"), "m_itemPrefab", row);
-			Set(scene, "IconPrefab", slot);
-			Set(scene, "MedalInstance", Object.Instantiate(Prefab<MedalSlot>()));
-			foreach (string stat in new[] { "EnhanceCountObject", "RiseInitValueObject", "RiseScaleValueObject" })
-			{
-				var parameter = (GameObject)Object.Instantiate(Prefab<ParameterAccessory>());
-				new GameObject("ParamName").AddComponent<UILabel>().transform.parent = parameter.transform;
-				foreach (string side in new[] { "m_before", "m_after" })
-				{
-					((ParameterIntLabel)Get(parameter.GetComponent<ParameterAccessory>(), side)).Label.gameObject.AddComponent<ParameterCountup>();
-				}
-				Set(scene, stat, parameter);
-			}
-			((UIButton)Get(scene, "EnhanceButton")).gameObject.AddComponent<BoxCollider>();
-			((UIButton)Get(scene, "ImprovedEnhanceButton")).gameObject.AddComponent<BoxCollider>();
-			GameObject confirm = Prefab<EnhanceConfirmationPopup>();
-			confirm.AddComponent<Dialog>();
-			GameObject animation = Prefab<AnimationUIRoot>();
-			animation.AddComponent<Dialog>();
-			var root = animation.GetComponent<AnimationUIRoot>();
-			((GameObject)Get(root, "AnimationPopup")).AddComponent<UIButton>();
-			((GameObject)Get(root, "Skip")).AddComponent<UIButton>();
-			GameObject result = Prefab<EnhanceResultPopup>();
-			result.AddComponent<Dialog>();
-			Set(root, "EnhanceResult", result);
-			Set(confirm.GetComponent<EnhanceConfirmationPopup>(), "EnhanceAnimation", animation);
-			Set(scene, "EnhanceConfirmationPopup", confirm);
+			var scene = WireEnhance();
 			game.RunUntil(() => ((UILabel)Get(scene, "TeamPointPay")).text == "100");
 
 			// The shoes from the inventory are chosen; both their sprays are held, so the button is on.
