@@ -238,6 +238,12 @@ public class InventoryTests
 			Assert.Single(state["user_shoes"].AsArray());
 			Assert.Equal(2, (int)state["user_sprays"][0]["amount"]);
 			Assert.Equal("3 / 30", count.text);
+
+			// The other shoes' equip button opens the team screen.
+			scene.OnClickAllTag();
+			ListSlot(scene, "AllListCreator", 0).OnButtonClick();
+			((GameObject)Get(scene, "InventoryDetailWindow")).GetComponent<InventoryAccessory>().OnClickEquipButton();
+			game.RunUntil(() => Application.loadedLevelName == "TeamScene");
 		}
 	}
 
