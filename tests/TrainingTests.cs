@@ -41,8 +41,6 @@ public class TrainingTests
 			Set(hidden, "m_visible", false);
 		}
 		scene.gameObject.AddComponent<UIPanel>();
-		// The item popup's open and close animation.
-		((UIPlayTween)Get(Get(scene, "m_selectItemPopup"), "m_playTween")).gameObject.AddComponent<TweenScale>().duration = 0.2f;
 		var levelUpWindow = ((GameObject)Object.Instantiate(Prefab<PlayerWindow>())).GetComponent<PlayerWindow>();
 		((UISprite)Get(levelUpWindow, "m_expGaugeSprite")).type = UISprite.Type.Filled;
 		Set(Get(scene, "m_playerLevelUpPopup"), "m_playerWindow", levelUpWindow);
@@ -160,7 +158,7 @@ public class TrainingTests
 	}
 
 	[Fact]
-	public void TooFewTrainingPointsOfferTheDrinksAndAnExpiredOneIsRefusedAndDropped()
+	public void TooFewTrainingPointsWithNoDrinkToRecoverThemOfferTheShopAndBeginNothing()
 	{
 		using (var game = new Game())
 		{
@@ -170,26 +168,19 @@ public class TrainingTests
 			((Training.PlayerSelectView)scene.ActiveView).OnClickMultiple();
 			((Training.PlayerSelectView)scene.ActiveView).OnClickStart();
 			game.RunUntil(() => scene.ActiveViewType == ViewType.MiniGame);
+			string begun = (string)State(game)["personal_training"]["transaction_id"];
 			scene.ActiveViewType = ViewType.PlayerSelect;
 			SelectPlayer(scene, 1);
 			((Training.PlayerSelectView)scene.ActiveView).OnClickMultiple();
 			((Training.PlayerSelectView)scene.ActiveView).OnClickStart();
 
-			// The user's only training drink has expired: chosen, the server refuses it and the client drops it.
-			var popup = (Popups.SelectItemToUse.Popup)Get(scene, "m_selectItemPopup");
-			Assert.True(popup.gameObject.activeSelf);
-			Assert.Equal("Not enough training points. Use an item?", popup.MessageText);
-			game.RunUntil(() => !popup.IsTweenRunning);
-			var drink = GameStateManager.Instance.UserItemStacks.Value.Single(i => i.item_id == 7);
-			popup.SelectItem(new Popups.SelectItemToUse.ListAdapter.ListData { Index = 0, Item = drink });
-			popup.OnClickDecide();
-			game.RunUntil(() => GameObject.Find("SimpleDialogMessage") != null);
-			Assert.Equal("This item has expired.", GameObject.Find("SimpleDialogMessage").GetComponent<UILabel>().text);
-			GameObject.Find("SimpleDialogRightButton").SendMessage("OnClick");
-
-			Assert.DoesNotContain(GameStateManager.Instance.UserItemStacks.Value, i => i.item_id == 7);
+			// The user holds no training drink: the shop is offered; declined, nothing begins.
+			Assert.False(((Popups.PopupBase)Get(scene, "m_selectItemPopup")).gameObject.activeSelf);
+			Assert.Equal("TRAINING_COST_LACK_MESSAGE_GO_SHOP", GameObject.Find("SimpleDialogMessage").GetComponent<UILabel>().text);
+			GameObject.Find("SimpleDialogLeftButton").SendMessage("OnClick");
+			Settle(game);
 			Assert.Equal(ViewType.PlayerSelect, scene.ActiveViewType);
-			Assert.Equal(1, (int)State(game)["user_item_stacks"].AsArray().Single(i => (int)i["item_id"] == 7)["cnt"]);
+			Assert.Equal(begun, (string)State(game)["personal_training"]["transaction_id"]);
 		}
 	}
 }
