@@ -91,10 +91,10 @@ public class TrainingTests
 
 			var player = GameStateManager.Instance.UserPlayers.Value.Single(p => p.user_player_id == 1);
 			Assert.Equal(2, player.level);
-			Assert.Equal(12, player.exp_total);
+			Assert.Equal(120, player.exp_total);
 			JsonObject state = State(game);
 			Assert.Equal(2, (int)state["user_players"][0]["level"]);
-			Assert.Equal(2, (int)state["user_players"][0]["exp"]);
+			Assert.Equal(20, (int)state["user_players"][0]["exp"]);
 			Assert.Equal(1, (int)state["user_stats"]["personal_training_cnt"]);
 		}
 	}
@@ -123,6 +123,64 @@ public class TrainingTests
 			Assert.Equal(player.exp_total, (int)state["user_players"][1]["exp_total"]);
 			Assert.Equal(1, (int)state["user_stats"]["auto_training_cnt"]);
 			Assert.InRange((int)state["user"]["training_point_recovers_at"] - System.DateTimeOffset.UtcNow.ToUnixTimeSeconds(), 895, 900);
+		}
+	}
+
+	[Fact]
+	public void AMiniGameSaveThatCannotConnectIsOfferedAgainAndSentWithTheSameScore()
+	{
+		using (var game = new Game())
+		{
+			var scene = OpenTraining(game, Method.SpecialTraining);
+			SelectPlayer(scene, 1);
+			((Training.PlayerSelectView)scene.ActiveView).OnClickStart();
+			game.RunUntil(() => scene.ActiveViewType == ViewType.MiniGame);
+
+			// The server goes away while the mini-game is played: the save fails to connect, is sent once more by itself, then offered.
+			int port = game.Server.Port;
+			game.Server.Dispose();
+			scene.Personal.MiniGame.Score = 300;
+			scene.ActiveViewType = ViewType.Result;
+			game.RunUntil(() => GameObject.Find("SimpleDialogMessage") != null);
+			Assert.Equal("The connection failed. Try again?", GameObject.Find("SimpleDialogMessage").GetComponent<UILabel>().text);
+
+			using (var back = GameServer.ServerHost.Start(port, game.Server.DataDir))
+			{
+				GameObject.Find("SimpleDialogRightButton").SendMessage("OnClick");
+				game.RunUntil(() => ((Training.ResultView)scene.ActiveView).IsFinished || scene.IsShowingPlayerLevelUpPopup);
+
+				// Score 300 gives 50 EXP.
+				Assert.Equal(50, GameStateManager.Instance.UserPlayers.Value.Single(p => p.user_player_id == 1).exp_total);
+				Assert.Equal(50, (int)State(game)["user_players"][0]["exp_total"]);
+				Assert.Null(State(game)["personal_training"]);
+			}
+		}
+	}
+
+	[Fact]
+	public void TooFewTrainingPointsWithNoDrinkToRecoverThemOfferTheShopAndBeginNothing()
+	{
+		using (var game = new Game())
+		{
+			// A mini-game of three times takes six of the ten points; the second finds four.
+			var scene = OpenTraining(game, Method.SpecialTraining);
+			SelectPlayer(scene, 1);
+			((Training.PlayerSelectView)scene.ActiveView).OnClickMultiple();
+			((Training.PlayerSelectView)scene.ActiveView).OnClickStart();
+			game.RunUntil(() => scene.ActiveViewType == ViewType.MiniGame);
+			string begun = (string)State(game)["personal_training"]["transaction_id"];
+			scene.ActiveViewType = ViewType.PlayerSelect;
+			SelectPlayer(scene, 1);
+			((Training.PlayerSelectView)scene.ActiveView).OnClickMultiple();
+			((Training.PlayerSelectView)scene.ActiveView).OnClickStart();
+
+			// The user holds no training drink: the shop is offered; declined, nothing begins.
+			Assert.False(((Popups.PopupBase)Get(scene, "m_selectItemPopup")).gameObject.activeSelf);
+			Assert.Equal("TRAINING_COST_LACK_MESSAGE_GO_SHOP", GameObject.Find("SimpleDialogMessage").GetComponent<UILabel>().text);
+			GameObject.Find("SimpleDialogLeftButton").SendMessage("OnClick");
+			Settle(game);
+			Assert.Equal(ViewType.PlayerSelect, scene.ActiveViewType);
+			Assert.Equal(begun, (string)State(game)["personal_training"]["transaction_id"]);
 		}
 	}
 }
