@@ -78,6 +78,7 @@ public class SocialRuleTests
 		using (var game = new Game())
 		{
 			// User 1 offers player 15; user 2 answers with player 17; user 1 accepts.
+			SocialTests.SparePlayer(game);
 			game.BootToTop();
 			SocialTests.BeFriends(game);
 			Send(game, new MessageTradePropose(m => true) { TargetUserId = 2, TeamPoint = 100, UserPlayerIds = new List<int> { 15 }, Items = new List<TradeItemData>() });

@@ -139,6 +139,7 @@ public class SocialTests
 	{
 		using (var game = new Game())
 		{
+			SparePlayer(game);
 			game.BootToTop();
 			BeFriends(game);
 			FriendScene scene = OpenFriendScene(game);
@@ -190,6 +191,7 @@ public class SocialTests
 		using (var game = new Game())
 		{
 			// User 1 offers its player 15 (Ng Siu Ming) to user 2.
+			SparePlayer(game);
 			game.BootToTop();
 			BeFriends(game);
 			Propose(game);
@@ -269,6 +271,7 @@ public class SocialTests
 	{
 		using (var game = new Game())
 		{
+			SparePlayer(game);
 			game.BootToTop();
 			BeFriends(game);
 			Propose(game);
@@ -347,6 +350,13 @@ public class SocialTests
 		var confirm = View<TradeConfirmView>(views);
 		game.RunUntil(() => confirm.gameObject.activeSelf && !confirm.IsBusy && Label(confirm, "m_myOwnerName").text != "");
 		return confirm;
+	}
+
+	/// <summary>User 1's player 15 (Ng Siu Ming, level 2), outside the team and so free to trade; the state is given it before the app starts.</summary>
+	internal static void SparePlayer(Game game)
+	{
+		game.Server.State["users"]["1"]["user_players"].AsArray().Add(JsonNode.Parse(
+			"{\"user_player_id\": 15, \"player_id\": 1006, \"level\": 2, \"exp\": 0, \"exp_total\": 0, \"rarity_id\": 11, \"tiredness\": 0, \"skill_id1\": 0, \"skill_id2\": 0, \"skill_id3\": 0, \"created_date\": \"2025-01-01 00:00:00\", \"updated_date\": \"2025-01-01 00:00:00\"}"));
 	}
 
 	/// <summary>User 1 accepts user 2's friendship, as its profile's accept would.</summary>

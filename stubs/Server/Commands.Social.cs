@@ -6,7 +6,7 @@ using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
 
-// The tests set up what another device would have done meanwhile (a full player list).
+// The tests set up what the state holds before a job starts (a spare player, a full player list).
 [assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Tests")]
 
 namespace GameServer
