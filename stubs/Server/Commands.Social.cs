@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
 
@@ -51,9 +50,8 @@ namespace GameServer
             handlers["trade/receive"] = TradeReceive;
             handlers["trade/get_history"] = TradeHistory;
             handlers["trade/get_history_detail"] = (h, r) => new JsonObject { ["trade"] = TradeDetail(h, MyId(h, r), Trades(h).FirstOrDefault(t => (int)t["user_friendly_trade_id"] == (int)r.Args["user_friendly_trade_id"])) };
-            // The trade's player and item lists ask these; their owners' areas answer them in full.
+            // The trade's player list asks which players are entered in a championship; that area's own answer wins.
             handlers.TryAdd("championship/get_entry_teams", (h, r) => new JsonObject { ["entry_teams"] = (r.Me["championship_entry_teams"] ?? new JsonArray()).DeepClone() });
-            handlers.TryAdd("user_item_stack/get_list", (h, r) => Pick(r.Me, "user_item_stacks"));
         }
 
         /// <summary>The state's user by id, or USER_NOT_FOUND.</summary>
@@ -184,7 +182,7 @@ namespace GameServer
         {
             int target = (int)r.Args["target_user_id"];
             UserById(h, target);
-            JsonArray greetings = (h.State["greetings"] ??= new JsonArray()).AsArray();
+            JsonArray greetings = List(h.State, "greetings");
             greetings.Add(new JsonObject
             {
                 ["user_id"] = MyId(h, r),
@@ -203,7 +201,7 @@ namespace GameServer
 
         static IEnumerable<JsonObject> Trades(ServerHost h)
         {
-            return (h.State["trades"] ??= new JsonArray()).AsArray().OfType<JsonObject>();
+            return List(h.State, "trades").OfType<JsonObject>();
         }
 
         /// <summary>The pair's trade that is under way or that I still have to receive, or null.</summary>
@@ -418,7 +416,7 @@ namespace GameServer
         {
             JsonObject offer = t["offers"][side] as JsonObject ?? new JsonObject { ["players"] = new JsonArray(), ["items"] = new JsonArray() };
             JsonArray players = r.Me["user_players"].AsArray(), got = new JsonArray(), stacks = new JsonArray();
-            int max = (int)MasterRow(h, "TeamLevels", "level", (int)r.Me["user"]["level"])["max_player_cnt"];
+            int max = Int(Csv(h, "master", "TeamLevels").First(row => Int(row, "level") == (int)r.Me["user"]["level"]), "max_player_cnt");
             if (players.Count + offer["players"].AsArray().Count > max)
             {
                 throw new ApiError(USER_PLAYER_COUNT_FULL);
@@ -457,18 +455,6 @@ namespace GameServer
                 ["page_cnt"] = (done.Count + 9) / 10,
                 ["trades"] = new JsonArray(done.Skip((page - 1) * 10).Take(10).Select(t => (JsonNode)TradeDetail(h, me, t)).ToArray()),
             };
-        }
-
-        /// <summary>The master table's row whose column key holds value (plain CSV: no quoted commas), its cells as numbers or text.</summary>
-        static JsonObject MasterRow(ServerHost h, string table, string key, int value)
-        {
-            string own = Path.Combine(h.DataDir, "master");
-            string file = Path.Combine(Directory.Exists(own) ? own : Path.Combine(AppContext.BaseDirectory, "ServerData", "master"), table + ".csv");
-            string[] lines = File.ReadAllLines(file);
-            string[] names = lines[0].Split(',');
-            int column = Array.IndexOf(names, key);
-            string[] row = lines.Skip(1).Select(l => l.Split(',')).First(cells => cells[column] == value.ToString());
-            return new JsonObject(names.Select((n, i) => KeyValuePair.Create(n, (JsonNode)(int.TryParse(row[i], out int number) ? JsonValue.Create(number) : JsonValue.Create(row[i])))));
         }
     }
 }
