@@ -105,6 +105,28 @@ public class SocialRuleTests
 		}
 	}
 
+	[Fact]
+	public void ANewOfferWithoutTheTeamPointsForTheFeeIsNotSent()
+	{
+		using (var game = new Game())
+		{
+			SocialTests.SparePlayer(game);
+			game.Server.State["users"]["1"]["user"]["team_point"] = 99;
+			game.BootToTop();
+			SocialTests.BeFriends(game);
+			FriendScene scene = OpenFriendScene(game);
+			GameObject views = TradeViews((GameObject)Get(Get(scene, "m_friendTradeView"), "m_viewParent"));
+			ChooseOffer(game, scene, views, 0).OnClickButton2();
+
+			game.RunUntil(() => DialogMessage() != null);
+			Assert.Equal(TextRecouceCheckKey.CheckTextResourcesKey("TRADE_DIALOG_CONTACT_LACK", "#TP不足で申込できない"), DialogMessage());
+			GameObject.Find("SimpleDialogRightButton").SendMessage("OnClick");
+			game.RunUntil(() => NetworkManager.Instance.ProcessCount == 0);
+			Assert.Empty(Saved(game)["trades"].AsArray());
+			Assert.Contains(GameStateManager.Instance.UserPlayers.Value, p => p.user_player_id == 15);
+		}
+	}
+
 	static void Send(Game game, Message message)
 	{
 		game.RunUntil(() => NetworkManager.Instance.ProcessCount == 0);

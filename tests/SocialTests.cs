@@ -146,26 +146,7 @@ public class SocialTests
 			FriendTradeView trade = (FriendTradeView)Get(scene, "m_friendTradeView");
 			GameObject views = TradeViews((GameObject)Get(trade, "m_viewParent"));
 
-			// The friend's profile: trade, in the centre.
-			TapRow(game, scene, 0).OnCenterClick();
-			var players = View<TradePlayerSelectView>(views);
-			game.RunUntil(() => players.gameObject.activeSelf && !players.IsBusy && ((CListPoolCreator)Get(players, "m_PlayerListPool")).ListCount > 0);
-			// Only the player outside the team can go.
-			CListPoolCreator playerList = (CListPoolCreator)Get(players, "m_PlayerListPool");
-			Assert.Equal(1, playerList.ListCount);
-			playerList.ItemPool[0].gameObject.SendMessage("OnClick");
-			players.OnClickDecide();
-
-			var items = View<TradeItemSelectView>(views);
-			game.RunUntil(() => items.gameObject.activeSelf && !items.IsBusy);
-			CListPoolCreator itemList = (CListPoolCreator)Get(items, "m_ItemListPool");
-			Assert.Equal(1, itemList.ListCount);
-			itemList.ItemPool[0].gameObject.SendMessage("OnClick");
-			itemList.ItemPool[0].gameObject.SendMessage("OnClick");
-			items.OnClickDecide();
-
-			var confirm = View<TradeConfirmView>(views);
-			game.RunUntil(() => confirm.gameObject.activeSelf && !confirm.IsBusy);
+			TradeConfirmView confirm = ChooseOffer(game, scene, views, 2);
 			Assert.Equal("River Foxes", Label(confirm, "m_friendOwnerName").text);
 			confirm.OnClickButton2();
 			Answer(game, TextDataManagerBase<TextResources>.Change("TRADE_DIALOG_CONTACT_VERIFY"));
@@ -349,6 +330,35 @@ public class SocialTests
 		((CListPoolCreator)Get(top, "m_friendListPool")).ItemPool[0].GetComponent<TradeFriendListItem>().OnClickTradeButton();
 		var confirm = View<TradeConfirmView>(views);
 		game.RunUntil(() => confirm.gameObject.activeSelf && !confirm.IsBusy && Label(confirm, "m_myOwnerName").text != "");
+		return confirm;
+	}
+
+	/// <summary>
+	/// From the friend list's first row: the profile's trade button, the one player outside the team,
+	/// taps on the one item stack, to the new offer's confirm view.
+	/// </summary>
+	internal static TradeConfirmView ChooseOffer(Game game, FriendScene scene, GameObject views, int itemTaps)
+	{
+		TapRow(game, scene, 0).OnCenterClick();
+		var players = View<TradePlayerSelectView>(views);
+		CListPoolCreator playerList = (CListPoolCreator)Get(players, "m_PlayerListPool");
+		game.RunUntil(() => players.gameObject.activeSelf && !players.IsBusy && playerList.ListCount > 0);
+		Assert.Equal(1, playerList.ListCount);
+		playerList.ItemPool[0].gameObject.SendMessage("OnClick");
+		players.OnClickDecide();
+
+		var items = View<TradeItemSelectView>(views);
+		game.RunUntil(() => items.gameObject.activeSelf && !items.IsBusy);
+		CListPoolCreator itemList = (CListPoolCreator)Get(items, "m_ItemListPool");
+		Assert.Equal(1, itemList.ListCount);
+		for (int i = 0; i < itemTaps; i++)
+		{
+			itemList.ItemPool[0].gameObject.SendMessage("OnClick");
+		}
+		items.OnClickDecide();
+
+		var confirm = View<TradeConfirmView>(views);
+		game.RunUntil(() => confirm.gameObject.activeSelf && !confirm.IsBusy);
 		return confirm;
 	}
 
