@@ -4,7 +4,7 @@ using UnityEngine;
 using Network;
 
 /// <summary>
-/// フレンドシーン。フレンド・申請されている・申請中の一覧をタブで切り替えて見せる
+/// フレンドシーン。フレンド・申請されている・申請中の一覧をタブで切り替えて見せ、行を押すとそのユーザーの詳細（フレンドならトレード申込へ）
 /// </summary>
 public class FriendScene : MonoBehaviour
 {
