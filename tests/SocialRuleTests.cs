@@ -73,6 +73,39 @@ public class SocialRuleTests
 	}
 
 	[Fact]
+	public void AnItemIsTradableOnlyWhenATradableRowNamesItAndItsWindowIsOpen()
+	{
+		ManagerBase.SetupAll(new Dictionary<string, string>
+		{
+			["TradableItems"] = "tradable_item_id,item_id,trade_start_at,trade_end_at\n1,1,,\n2,2,2026-07-01 00:00:00,2026-12-31 23:59:59\n",
+		});
+		var now = new DateTime(2026, 6, 1);
+
+		Assert.Equal(1, UserDataUtility.IsTradeItemSelect(new Network.ItemData { item_id = 1 }));
+		Assert.Equal(0, UserDataUtility.IsTradeItemSelect(new Network.ItemData { item_id = 3 }));
+		Assert.True(UserDataUtility.TradeDeadLineCheck_OneItem(new Network.ItemData { item_id = 1 }, now));
+		Assert.False(UserDataUtility.TradeDeadLineCheck_OneItem(new Network.ItemData { item_id = 2 }, now));
+		Assert.True(UserDataUtility.TradeDeadLineCheck_OneItem(new Network.ItemData { item_id = 2 }, new DateTime(2026, 8, 1)));
+	}
+
+	[Fact]
+	public void AfterTheTradeSystemsEndAFriendsProfileOffersNoTrade()
+	{
+		using (var game = new Game())
+		{
+			game.BootToTop();
+			SocialTests.BeFriends(game);
+			GameConstants.Get("TRADE_SYSTEM_END_AT").value = "2020-01-01 00:00:00";
+			Assert.True(GameStateManager.IsTradeClosed);
+
+			FriendScene scene = OpenFriendScene(game);
+			OwnerDetail detail = TapRow(game, scene, 0);
+			Assert.False(((UIButton)Get(detail, "CenterButton")).gameObject.activeSelf);
+			Assert.True(((UIButton)Get(detail, "LeftButton")).gameObject.activeSelf);
+		}
+	}
+
+	[Fact]
 	public void ReceivingPlayersIntoAFullListIsRefusedAndOffersTheTransferScreen()
 	{
 		using (var game = new Game())
