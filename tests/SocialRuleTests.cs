@@ -110,15 +110,7 @@ public class SocialRuleTests
 	{
 		using (var game = new Game())
 		{
-			// User 1 offers player 15; user 2 answers with player 17; user 1 accepts.
-			SocialTests.SparePlayer(game);
-			game.BootToTop();
-			SocialTests.BeFriends(game);
-			Send(game, new MessageTradePropose(m => true) { TargetUserId = 2, TeamPoint = 100, UserPlayerIds = new List<int> { 15 }, Items = new List<TradeItemData>() });
-			BootAs(game, 2);
-			Send(game, new MessageTradeReply(m => true) { UserFriendlyTradeId = 1, TargetUserId = 1, TeamPoint = 100, UserPlayerIds = new List<int> { 17 }, Items = new List<TradeItemData>(), Tenders = new List<TradeDisplayData>() });
-			BootAs(game, 1);
-			Send(game, new MessageTradeAccept(m => true) { UserFriendlyTradeId = 1, TargetUserId = 2, Displays = new List<TradeDisplayData>(), Tenders = new List<TradeDisplayData>() });
+			AcceptedTrade(game, new List<int> { 17 }, new List<TradeItemData>());
 			// Meanwhile user 1's list has filled up to its level's 30.
 			var players = game.Server.State["users"]["1"]["user_players"].AsArray();
 			while (players.Count < 30)
@@ -158,6 +150,39 @@ public class SocialRuleTests
 			Assert.Empty(Saved(game)["trades"].AsArray());
 			Assert.Contains(GameStateManager.Instance.UserPlayers.Value, p => p.user_player_id == 15);
 		}
+	}
+
+	[Fact]
+	public void ReceivingWithoutTheCtPointsTheOfferCostsLeadsToTheShop()
+	{
+		using (var game = new Game())
+		{
+			// User 2 answers with an item, which costs its receiver TRADE_SYSTEM_ITEM_COST (5) CT points; user 1 has none.
+			AcceptedTrade(game, new List<int>(), new List<TradeItemData> { new TradeItemData { item_id = 1, cnt = 1 } });
+			GameObject views = OpenTradeScene(game);
+			TradeConfirmView confirm = OpenTrade(game, views);
+			confirm.OnClickButton1();
+			Answer(game, TextRecouceCheckKey.CheckTextResourcesKey("TRADE_DIALOG_RECEIVE_OK_WITH_IAP_POINT", "#受け取り確認(成立時)\n\nCT Pts：[FF0000]{0}[-]", 5));
+			game.RunUntil(() => DialogMessage() != null);
+			Assert.Equal(TextDataManagerBase<TextResources>.Change("DRAFT_ERROR_MESSAGE_NONE_CT_POINT"), DialogMessage());
+			Assert.Equal(3, (int)Saved(game)["users"]["1"]["user_item_stacks"][0]["cnt"]);
+
+			GameObject.Find("SimpleDialogRightButton").SendMessage("OnClick");
+			Assert.Equal(GameScene.Shop, GameStateManager.Instance.Scene);
+		}
+	}
+
+	/// <summary>User 1 offers player 15 to user 2, who answers with these players and items; user 1 accepts; user 1 is signed in.</summary>
+	static void AcceptedTrade(Game game, List<int> replyPlayers, List<TradeItemData> replyItems)
+	{
+		SocialTests.SparePlayer(game);
+		game.BootToTop();
+		SocialTests.BeFriends(game);
+		Send(game, new MessageTradePropose(m => true) { TargetUserId = 2, TeamPoint = 100, UserPlayerIds = new List<int> { 15 }, Items = new List<TradeItemData>() });
+		BootAs(game, 2);
+		Send(game, new MessageTradeReply(m => true) { UserFriendlyTradeId = 1, TargetUserId = 1, TeamPoint = 100, UserPlayerIds = replyPlayers, Items = replyItems, Tenders = new List<TradeDisplayData>() });
+		BootAs(game, 1);
+		Send(game, new MessageTradeAccept(m => true) { UserFriendlyTradeId = 1, TargetUserId = 2, Displays = new List<TradeDisplayData>(), Tenders = new List<TradeDisplayData>() });
 	}
 
 	static void Send(Game game, Message message)

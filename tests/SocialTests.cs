@@ -203,16 +203,18 @@ public class SocialTests
 			Assert.Equal(1, GameStateManager.Instance.UserItemStacks.Value.Single(i => i.item_id == 1).cnt);
 			Assert.Equal("replied", (string)Saved(game)["trades"][0]["stage"]);
 
-			// User 1 accepts the answer and receives player 17's copy.
+			// User 1 accepts the answer and receives player 17's copy and the item, paying the item's CT points.
+			game.Server.State["users"]["1"]["iap_point"] = 10;
 			BootAs(game, 1);
 			views = OpenTradeScene(game);
 			confirm = OpenTrade(game, views);
 			confirm.OnClickButton2();
-			Answer(game, TextRecouceCheckKey.CheckTextResourcesKey("TRADE_DIALOG_FIX_OK", "#成立"));
+			Answer(game, TextRecouceCheckKey.CheckTextResourcesKey("TRADE_DIALOG_FIX_OK_WITH_IAP_POINT", "#成立\n\nCT Pts：[FF0000]{0}[-]", 5));
 			game.RunUntil(() => confirm.gameObject.activeSelf && !confirm.IsBusy && Label(confirm, "m_footer1_ButtonLabel").text == TextRecouceCheckKey.CheckTextResourcesKey("TRADE_BUTTON_RECEIVE", "#受け取る"));
 			confirm.OnClickButton1();
-			Answer(game, TextRecouceCheckKey.CheckTextResourcesKey("TRADE_DIALOG_RECEIVE_OK", "#受け取り確認(成立時)"));
+			Answer(game, TextRecouceCheckKey.CheckTextResourcesKey("TRADE_DIALOG_RECEIVE_OK_WITH_IAP_POINT", "#受け取り確認(成立時)\n\nCT Pts：[FF0000]{0}[-]", 5));
 			Assert.Contains(GameStateManager.Instance.UserPlayers.Value, p => p.player_id == 1007 && p.user_player_id >= 19);
+			Assert.Equal(5, (int)Saved(game)["users"]["1"]["iap_point"]);
 			Assert.Equal(4, (int)GameStateManager.Instance.UserItemStacks.Value.Single(i => i.item_id == 1).cnt);
 
 			// User 2 receives user 1's player, then finds the trade in its history.

@@ -21,7 +21,7 @@ namespace GameServer
     {
         /// <summary>The client's Network.StatusCode values of these commands.</summary>
         const int FRIENDSHIP_NOT_FOUND = 1103, FRIENDSHIP_ALREADY_PROPOSING = 1111, FRIENDSHIP_ALREADY_PROPOSED = 1112, FRIENDSHIP_ALREADY_ACCEPTED = 1113,
-            INSUFFICIENT_TEAM_POINT = 206, USER_PLAYER_COUNT_FULL = 303, TRADE_STATE_CHANGE = 50007, TRADE_FORBIDDEN_USER_PLAYER = 50016;
+            INSUFFICIENT_TEAM_POINT = 206, USER_PLAYER_COUNT_FULL = 303, IAP_POINT_INSUFFICIENCY = 1407, TRADE_STATE_CHANGE = 50007, TRADE_FORBIDDEN_USER_PLAYER = 50016;
 
         /// <summary>How long an offer stays open (the stand-in's choice).</summary>
         static readonly TimeSpan TradeTime = TimeSpan.FromDays(3);
@@ -403,9 +403,42 @@ namespace GameServer
             int me = MyId(h, r);
             JsonObject t = MyTrade(h, r, "accepted", "declined", "withdrawn");
             int other = (int)t["user_id"] == me ? (int)t["target_user_id"] : (int)t["user_id"];
+            if ((string)t["stage"] == "accepted")
+            {
+                int cost = TradeCost(h, t["offers"][other.ToString()] as JsonObject);
+                if ((int)r.Me["iap_point"] < cost)
+                {
+                    throw new ApiError(IAP_POINT_INSUFFICIENCY);
+                }
+                r.Me["iap_point"] = (int)r.Me["iap_point"] - cost;
+            }
             JsonObject reply = Receive(h, r, t, ((string)t["stage"] == "accepted" ? other : me).ToString());
             reply["iap_point"] = (int)r.Me["iap_point"];
             return reply;
+        }
+
+        /// <summary>
+        /// The CT points an accepted offer costs its receiver, as the client shows it: TRADE_SYSTEM_ONE_TIME_COST
+        /// when above 0, else TRADE_SYSTEM_PLAYER_COST_(rarity) a player and TRADE_SYSTEM_ITEM_COST an item.
+        /// </summary>
+        static int TradeCost(ServerHost h, JsonObject offer)
+        {
+            Dictionary<string, int> constants = new Dictionary<string, int>();
+            foreach (Dictionary<string, string> row in Csv(h, "master", "GameConstants"))
+            {
+                constants[row["key"]] = Int(row, "value");
+            }
+            int Constant(string key) => constants.TryGetValue(key, out int value) ? value : 0;
+            if (offer == null)
+            {
+                return 0;
+            }
+            if (Constant("TRADE_SYSTEM_ONE_TIME_COST") > 0)
+            {
+                return Constant("TRADE_SYSTEM_ONE_TIME_COST");
+            }
+            return offer["players"].AsArray().Sum(p => Constant("TRADE_SYSTEM_PLAYER_COST_" + (int)p["rarity_id"]))
+                + offer["items"].AsArray().Sum(i => Constant("TRADE_SYSTEM_ITEM_COST") * (int)i["cnt"]);
         }
 
         /// <summary>
