@@ -148,7 +148,7 @@ public class SocialRuleTests
 			GameObject.Find("SimpleDialogRightButton").SendMessage("OnClick");
 			game.RunUntil(() => NetworkManager.Instance.ProcessCount == 0);
 			Assert.Empty(Saved(game)["trades"].AsArray());
-			Assert.Contains(GameStateManager.Instance.UserPlayers.Value, p => p.user_player_id == 15);
+			Assert.Contains(GameStateManager.Instance.UserPlayers.Value, p => p.user_player_id == 90);
 		}
 	}
 
@@ -157,7 +157,8 @@ public class SocialRuleTests
 	{
 		using (var game = new Game())
 		{
-			// User 2 answers with an item, which costs its receiver TRADE_SYSTEM_ITEM_COST (5) CT points; user 1 has none.
+			// User 2 answers with an item, which costs its receiver TRADE_SYSTEM_ITEM_COST (5) CT points; user 1 has 4.
+			game.Server.State["users"]["1"]["iap_point"] = 4;
 			AcceptedTrade(game, new List<int>(), new List<TradeItemData> { new TradeItemData { item_id = 1, cnt = 1 } });
 			GameObject views = OpenTradeScene(game);
 			TradeConfirmView confirm = OpenTrade(game, views);
@@ -172,13 +173,13 @@ public class SocialRuleTests
 		}
 	}
 
-	/// <summary>User 1 offers player 15 to user 2, who answers with these players and items; user 1 accepts; user 1 is signed in.</summary>
+	/// <summary>User 1 offers player 90 to user 2, who answers with these players and items; user 1 accepts; user 1 is signed in.</summary>
 	static void AcceptedTrade(Game game, List<int> replyPlayers, List<TradeItemData> replyItems)
 	{
 		SocialTests.SparePlayer(game);
 		game.BootToTop();
 		SocialTests.BeFriends(game);
-		Send(game, new MessageTradePropose(m => true) { TargetUserId = 2, TeamPoint = 100, UserPlayerIds = new List<int> { 15 }, Items = new List<TradeItemData>() });
+		Send(game, new MessageTradePropose(m => true) { TargetUserId = 2, TeamPoint = 100, UserPlayerIds = new List<int> { 90 }, Items = new List<TradeItemData>() });
 		BootAs(game, 2);
 		Send(game, new MessageTradeReply(m => true) { UserFriendlyTradeId = 1, TargetUserId = 1, TeamPoint = 100, UserPlayerIds = replyPlayers, Items = replyItems, Tenders = new List<TradeDisplayData>() });
 		BootAs(game, 1);

@@ -153,16 +153,16 @@ public class SocialTests
 			game.RunUntil(() => !trade.gameObject.activeSelf && NetworkManager.Instance.ProcessCount == 0);
 
 			Assert.Equal(900, GameStateManager.Instance.User.Value.team_point);
-			Assert.DoesNotContain(GameStateManager.Instance.UserPlayers.Value, p => p.user_player_id == 15);
+			Assert.DoesNotContain(GameStateManager.Instance.UserPlayers.Value, p => p.user_player_id == 90);
 			Assert.Equal(1, GameStateManager.Instance.UserItemStacks.Value.Single(i => i.item_id == 1).cnt);
 			JsonNode saved = Saved(game);
 			JsonNode offer = saved["trades"][0];
 			Assert.Equal("proposed", (string)offer["stage"]);
 			Assert.Equal(2, (int)offer["target_user_id"]);
-			Assert.Equal(15, (int)offer["offers"]["1"]["players"][0]["user_player_id"]);
+			Assert.Equal(90, (int)offer["offers"]["1"]["players"][0]["user_player_id"]);
 			Assert.Equal(2, (int)offer["offers"]["1"]["items"][0]["cnt"]);
 			Assert.Equal(900, (int)saved["users"]["1"]["user"]["team_point"]);
-			Assert.DoesNotContain(saved["users"]["1"]["user_players"].AsArray(), p => (int)p["user_player_id"] == 15);
+			Assert.DoesNotContain(saved["users"]["1"]["user_players"].AsArray(), p => (int)p["user_player_id"] == 90);
 		}
 	}
 
@@ -171,7 +171,7 @@ public class SocialTests
 	{
 		using (var game = new Game())
 		{
-			// User 1 offers its player 15 (Ng Siu Ming) to user 2.
+			// User 1 offers its player 90 (Ng Siu Ming) to user 2.
 			SparePlayer(game);
 			game.BootToTop();
 			BeFriends(game);
@@ -294,7 +294,7 @@ public class SocialTests
 	}
 
 	/// <summary>User 1 offers user 2 one of its players, as the new-offer screens would send it.</summary>
-	internal static void Propose(Game game, int userPlayerId = 15)
+	internal static void Propose(Game game, int userPlayerId = 90)
 	{
 		game.RunUntil(() => NetworkManager.Instance.ProcessCount == 0);
 		var offer = new MessageTradePropose(m => true) { TargetUserId = 2, TeamPoint = 100, UserPlayerIds = new List<int> { userPlayerId }, Items = new List<TradeItemData>() };
@@ -364,11 +364,11 @@ public class SocialTests
 		return confirm;
 	}
 
-	/// <summary>User 1's player 15 (Ng Siu Ming, level 2), outside the team and so free to trade; the state is given it before the app starts.</summary>
+	/// <summary>User 1's player 90 (Ng Siu Ming, level 2), outside the team and so free to trade; the state is given it before the app starts.</summary>
 	internal static void SparePlayer(Game game)
 	{
 		game.Server.State["users"]["1"]["user_players"].AsArray().Add(JsonNode.Parse(
-			"{\"user_player_id\": 15, \"player_id\": 1006, \"level\": 2, \"exp\": 0, \"exp_total\": 0, \"rarity_id\": 11, \"tiredness\": 0, \"skill_id1\": 0, \"skill_id2\": 0, \"skill_id3\": 0, \"created_date\": \"2025-01-01 00:00:00\", \"updated_date\": \"2025-01-01 00:00:00\"}"));
+			"{\"user_player_id\": 90, \"player_id\": 1006, \"level\": 2, \"exp\": 0, \"exp_total\": 0, \"rarity_id\": 11, \"tiredness\": 0, \"skill_id1\": 0, \"skill_id2\": 0, \"skill_id3\": 0, \"created_date\": \"2025-01-01 00:00:00\", \"updated_date\": \"2025-01-01 00:00:00\"}"));
 	}
 
 	/// <summary>User 1 accepts user 2's friendship, as its profile's accept would.</summary>

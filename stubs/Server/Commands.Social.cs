@@ -21,7 +21,7 @@ namespace GameServer
     {
         /// <summary>The client's Network.StatusCode values of these commands.</summary>
         const int FRIENDSHIP_NOT_FOUND = 1103, FRIENDSHIP_ALREADY_PROPOSING = 1111, FRIENDSHIP_ALREADY_PROPOSED = 1112, FRIENDSHIP_ALREADY_ACCEPTED = 1113,
-            INSUFFICIENT_TEAM_POINT = 206, USER_PLAYER_COUNT_FULL = 303, IAP_POINT_INSUFFICIENCY = 1407, TRADE_STATE_CHANGE = 50007, TRADE_FORBIDDEN_USER_PLAYER = 50016;
+            INSUFFICIENT_TEAM_POINT = 206, USER_PLAYER_COUNT_FULL = 303, TRADE_STATE_CHANGE = 50007, TRADE_FORBIDDEN_USER_PLAYER = 50016;
 
         /// <summary>How long an offer stays open (the stand-in's choice).</summary>
         static readonly TimeSpan TradeTime = TimeSpan.FromDays(3);
