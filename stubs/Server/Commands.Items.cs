@@ -9,8 +9,8 @@ namespace GameServer
 {
     /// <summary>
     /// State: "drafts" and "gachas" (what each draft or gacha costs and what it can give: the server's
-    /// draw tables), per user "draft_histories", "gacha_histories", "delivery_box" (unreceived and
-    /// received entries), "purchase_histories", "iap_histories", "iap_receipts", "developer_payload", "inventory_limit";
+    /// draw tables), per user "draft_histories", "gacha_histories", "user_delivery_box_items",
+    /// "user_delivery_box_inventory_items", "user_delivery_box_players" (state 0 unreceived, 1 received), "purchase_histories", "iap_histories", "iap_receipts", "developer_payload", "inventory_limit";
     /// "shop_items" and "shop_iap_points" (what the shop sells).
     /// </summary>
     static partial class Commands
@@ -249,15 +249,15 @@ namespace GameServer
         /// <summary>The delivery-box lists of the user by kind: its state key and its id key.</summary>
         static readonly Dictionary<string, (string List, string Id)> Box = new Dictionary<string, (string, string)>
         {
-            ["item"] = ("delivery_box_items", "user_delivery_box_item_id"),
-            ["inventory"] = ("delivery_box_inventory_items", "user_delivery_box_inventory_item_id"),
-            ["player"] = ("delivery_box_players", "user_delivery_box_player_id"),
+            ["item"] = ("user_delivery_box_items", "user_delivery_box_item_id"),
+            ["inventory"] = ("user_delivery_box_inventory_items", "user_delivery_box_inventory_item_id"),
+            ["player"] = ("user_delivery_box_players", "user_delivery_box_player_id"),
         };
 
         /// <summary>Puts an unreceived entry (an item, an inventory item or a player, no expiry) into the user's delivery box.</summary>
         static void Deliver(ServerHost h, JsonObject u, string kind, JsonObject entry, int reason)
         {
-            int id = Next(h, "next_delivery_box_id");
+            int id = Next(h, "next_user_delivery_box_item_id");
             entry[Box[kind].Id] = kind == "inventory" ? (JsonNode)id.ToString() : id;
             entry["reason_id"] = reason;
             entry["state"] = 0;
@@ -315,14 +315,30 @@ namespace GameServer
             return got;
         }
 
-        /// <summary>Puts an inventory item into the user's stock: shoes (category 1) into "shoes", others into "inventory_items".</summary>
+        /// <summary>Puts an inventory item into the user's stock: shoes (category 1) into "user_shoes", sprays (2) into "user_sprays", others into "inventory_items".</summary>
         static void AddInventory(ServerHost h, JsonObject u, int category, int value, int cnt)
         {
             if (category == 1)
             {
                 for (int i = 0; i < cnt; i++)
                 {
-                    List(u, "shoes").Add(new JsonObject { ["user_shoes_id"] = Next(h, "next_user_shoes_id").ToString(), ["shoes_id"] = value, ["grade"] = 0 });
+                    List(u, "user_shoes").Add(new JsonObject
+                    {
+                        ["user_shoes_id"] = Next(h, "next_user_shoes_id"), ["shoes_id"] = value, ["enhance_count"] = 0, ["equip_player_id"] = 0,
+                        ["created_date"] = h.Now.ToString("yyyy-MM-dd HH:mm:ss"),
+                    });
+                }
+            }
+            else if (category == 2)
+            {
+                JsonNode spray = List(u, "user_sprays").FirstOrDefault(x => (int)x["spray_id"] == value);
+                if (spray == null)
+                {
+                    List(u, "user_sprays").Add(new JsonObject { ["spray_id"] = value, ["amount"] = cnt });
+                }
+                else
+                {
+                    spray["amount"] = (int)spray["amount"] + cnt;
                 }
             }
             else
