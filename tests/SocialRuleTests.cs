@@ -73,18 +73,44 @@ public class SocialRuleTests
 	}
 
 	[Fact]
+	public void AnItemIsTradableOnlyWhenATradableRowNamesItAndItsWindowIsOpen()
+	{
+		ManagerBase.SetupAll(new Dictionary<string, string>
+		{
+			["TradableItems"] = "tradable_item_id,item_id,trade_start_at,trade_end_at\n1,1,,\n2,2,2026-07-01 00:00:00,2026-12-31 23:59:59\n",
+		});
+		var now = new DateTime(2026, 6, 1);
+
+		Assert.Equal(1, UserDataUtility.IsTradeItemSelect(new Network.ItemData { item_id = 1 }));
+		Assert.Equal(0, UserDataUtility.IsTradeItemSelect(new Network.ItemData { item_id = 3 }));
+		Assert.True(UserDataUtility.TradeDeadLineCheck_OneItem(new Network.ItemData { item_id = 1 }, now));
+		Assert.False(UserDataUtility.TradeDeadLineCheck_OneItem(new Network.ItemData { item_id = 2 }, now));
+		Assert.True(UserDataUtility.TradeDeadLineCheck_OneItem(new Network.ItemData { item_id = 2 }, new DateTime(2026, 8, 1)));
+	}
+
+	[Fact]
+	public void AfterTheTradeSystemsEndAFriendsProfileOffersNoTrade()
+	{
+		using (var game = new Game())
+		{
+			game.BootToTop();
+			SocialTests.BeFriends(game);
+			GameConstants.Get("TRADE_SYSTEM_END_AT").value = "2020-01-01 00:00:00";
+			Assert.True(GameStateManager.IsTradeClosed);
+
+			FriendScene scene = OpenFriendScene(game);
+			OwnerDetail detail = TapRow(game, scene, 0);
+			Assert.False(((UIButton)Get(detail, "CenterButton")).gameObject.activeSelf);
+			Assert.True(((UIButton)Get(detail, "LeftButton")).gameObject.activeSelf);
+		}
+	}
+
+	[Fact]
 	public void ReceivingPlayersIntoAFullListIsRefusedAndOffersTheTransferScreen()
 	{
 		using (var game = new Game())
 		{
-			// User 1 offers player 15; user 2 answers with player 17; user 1 accepts.
-			game.BootToTop();
-			SocialTests.BeFriends(game);
-			Send(game, new MessageTradePropose(m => true) { TargetUserId = 2, TeamPoint = 100, UserPlayerIds = new List<int> { 15 }, Items = new List<TradeItemData>() });
-			BootAs(game, 2);
-			Send(game, new MessageTradeReply(m => true) { UserFriendlyTradeId = 1, TargetUserId = 1, TeamPoint = 100, UserPlayerIds = new List<int> { 17 }, Items = new List<TradeItemData>(), Tenders = new List<TradeDisplayData>() });
-			BootAs(game, 1);
-			Send(game, new MessageTradeAccept(m => true) { UserFriendlyTradeId = 1, TargetUserId = 2, Displays = new List<TradeDisplayData>(), Tenders = new List<TradeDisplayData>() });
+			AcceptedTrade(game, new List<int> { 17 }, new List<TradeItemData>());
 			// Meanwhile user 1's list has filled up to its level's 30.
 			var players = game.Server.State["users"]["1"]["user_players"].AsArray();
 			while (players.Count < 30)
@@ -102,6 +128,62 @@ public class SocialRuleTests
 			GameObject.Find("SimpleDialogRightButton").SendMessage("OnClick");
 			Assert.Equal(GameScene.Transfer, GameStateManager.Instance.Scene);
 		}
+	}
+
+	[Fact]
+	public void ANewOfferWithoutTheTeamPointsForTheFeeIsNotSent()
+	{
+		using (var game = new Game())
+		{
+			SocialTests.SparePlayer(game);
+			game.Server.State["users"]["1"]["user"]["team_point"] = 99;
+			game.BootToTop();
+			SocialTests.BeFriends(game);
+			FriendScene scene = OpenFriendScene(game);
+			GameObject views = TradeViews((GameObject)Get(Get(scene, "m_friendTradeView"), "m_viewParent"));
+			ChooseOffer(game, scene, views, 0).OnClickButton2();
+
+			game.RunUntil(() => DialogMessage() != null);
+			Assert.Equal(TextRecouceCheckKey.CheckTextResourcesKey("TRADE_DIALOG_CONTACT_LACK", "#TP不足で申込できない"), DialogMessage());
+			GameObject.Find("SimpleDialogRightButton").SendMessage("OnClick");
+			game.RunUntil(() => NetworkManager.Instance.ProcessCount == 0);
+			Assert.Empty(Saved(game)["trades"].AsArray());
+			Assert.Contains(GameStateManager.Instance.UserPlayers.Value, p => p.user_player_id == 90);
+		}
+	}
+
+	[Fact]
+	public void ReceivingWithoutTheCtPointsTheOfferCostsLeadsToTheShop()
+	{
+		using (var game = new Game())
+		{
+			// User 2 answers with an item, which costs its receiver TRADE_SYSTEM_ITEM_COST (5) CT points; user 1 has 4.
+			game.Server.State["users"]["1"]["iap_point"] = 4;
+			AcceptedTrade(game, new List<int>(), new List<TradeItemData> { new TradeItemData { item_id = 1, cnt = 1 } });
+			GameObject views = OpenTradeScene(game);
+			TradeConfirmView confirm = OpenTrade(game, views);
+			confirm.OnClickButton1();
+			Answer(game, TextRecouceCheckKey.CheckTextResourcesKey("TRADE_DIALOG_RECEIVE_OK_WITH_IAP_POINT", "#受け取り確認(成立時)\n\nCT Pts：[FF0000]{0}[-]", 5));
+			game.RunUntil(() => DialogMessage() != null);
+			Assert.Equal(TextDataManagerBase<TextResources>.Change("DRAFT_ERROR_MESSAGE_NONE_CT_POINT"), DialogMessage());
+			Assert.Equal(3, (int)Saved(game)["users"]["1"]["user_item_stacks"][0]["cnt"]);
+
+			GameObject.Find("SimpleDialogRightButton").SendMessage("OnClick");
+			Assert.Equal(GameScene.Shop, GameStateManager.Instance.Scene);
+		}
+	}
+
+	/// <summary>User 1 offers player 90 to user 2, who answers with these players and items; user 1 accepts; user 1 is signed in.</summary>
+	static void AcceptedTrade(Game game, List<int> replyPlayers, List<TradeItemData> replyItems)
+	{
+		SocialTests.SparePlayer(game);
+		game.BootToTop();
+		SocialTests.BeFriends(game);
+		Send(game, new MessageTradePropose(m => true) { TargetUserId = 2, TeamPoint = 100, UserPlayerIds = new List<int> { 90 }, Items = new List<TradeItemData>() });
+		BootAs(game, 2);
+		Send(game, new MessageTradeReply(m => true) { UserFriendlyTradeId = 1, TargetUserId = 1, TeamPoint = 100, UserPlayerIds = replyPlayers, Items = replyItems, Tenders = new List<TradeDisplayData>() });
+		BootAs(game, 1);
+		Send(game, new MessageTradeAccept(m => true) { UserFriendlyTradeId = 1, TargetUserId = 2, Displays = new List<TradeDisplayData>(), Tenders = new List<TradeDisplayData>() });
 	}
 
 	static void Send(Game game, Message message)

@@ -139,48 +139,30 @@ public class SocialTests
 	{
 		using (var game = new Game())
 		{
+			SparePlayer(game);
 			game.BootToTop();
 			BeFriends(game);
 			FriendScene scene = OpenFriendScene(game);
 			FriendTradeView trade = (FriendTradeView)Get(scene, "m_friendTradeView");
 			GameObject views = TradeViews((GameObject)Get(trade, "m_viewParent"));
 
-			// The friend's profile: trade, in the centre.
-			TapRow(game, scene, 0).OnCenterClick();
-			var players = View<TradePlayerSelectView>(views);
-			game.RunUntil(() => players.gameObject.activeSelf && !players.IsBusy && ((CListPoolCreator)Get(players, "m_PlayerListPool")).ListCount > 0);
-			// Only the player outside the team can go.
-			CListPoolCreator playerList = (CListPoolCreator)Get(players, "m_PlayerListPool");
-			Assert.Equal(1, playerList.ListCount);
-			playerList.ItemPool[0].gameObject.SendMessage("OnClick");
-			players.OnClickDecide();
-
-			var items = View<TradeItemSelectView>(views);
-			game.RunUntil(() => items.gameObject.activeSelf && !items.IsBusy);
-			CListPoolCreator itemList = (CListPoolCreator)Get(items, "m_ItemListPool");
-			Assert.Equal(1, itemList.ListCount);
-			itemList.ItemPool[0].gameObject.SendMessage("OnClick");
-			itemList.ItemPool[0].gameObject.SendMessage("OnClick");
-			items.OnClickDecide();
-
-			var confirm = View<TradeConfirmView>(views);
-			game.RunUntil(() => confirm.gameObject.activeSelf && !confirm.IsBusy);
+			TradeConfirmView confirm = ChooseOffer(game, scene, views, 2);
 			Assert.Equal("River Foxes", Label(confirm, "m_friendOwnerName").text);
 			confirm.OnClickButton2();
 			Answer(game, TextDataManagerBase<TextResources>.Change("TRADE_DIALOG_CONTACT_VERIFY"));
 			game.RunUntil(() => !trade.gameObject.activeSelf && NetworkManager.Instance.ProcessCount == 0);
 
 			Assert.Equal(900, GameStateManager.Instance.User.Value.team_point);
-			Assert.DoesNotContain(GameStateManager.Instance.UserPlayers.Value, p => p.user_player_id == 15);
+			Assert.DoesNotContain(GameStateManager.Instance.UserPlayers.Value, p => p.user_player_id == 90);
 			Assert.Equal(1, GameStateManager.Instance.UserItemStacks.Value.Single(i => i.item_id == 1).cnt);
 			JsonNode saved = Saved(game);
 			JsonNode offer = saved["trades"][0];
 			Assert.Equal("proposed", (string)offer["stage"]);
 			Assert.Equal(2, (int)offer["target_user_id"]);
-			Assert.Equal(15, (int)offer["offers"]["1"]["players"][0]["user_player_id"]);
+			Assert.Equal(90, (int)offer["offers"]["1"]["players"][0]["user_player_id"]);
 			Assert.Equal(2, (int)offer["offers"]["1"]["items"][0]["cnt"]);
 			Assert.Equal(900, (int)saved["users"]["1"]["user"]["team_point"]);
-			Assert.DoesNotContain(saved["users"]["1"]["user_players"].AsArray(), p => (int)p["user_player_id"] == 15);
+			Assert.DoesNotContain(saved["users"]["1"]["user_players"].AsArray(), p => (int)p["user_player_id"] == 90);
 		}
 	}
 
@@ -189,7 +171,8 @@ public class SocialTests
 	{
 		using (var game = new Game())
 		{
-			// User 1 offers its player 15 (Ng Siu Ming) to user 2.
+			// User 1 offers its player 90 (Ng Siu Ming) to user 2.
+			SparePlayer(game);
 			game.BootToTop();
 			BeFriends(game);
 			Propose(game);
@@ -220,16 +203,18 @@ public class SocialTests
 			Assert.Equal(1, GameStateManager.Instance.UserItemStacks.Value.Single(i => i.item_id == 1).cnt);
 			Assert.Equal("replied", (string)Saved(game)["trades"][0]["stage"]);
 
-			// User 1 accepts the answer and receives player 17's copy.
+			// User 1 accepts the answer and receives player 17's copy and the item, paying the item's CT points.
+			game.Server.State["users"]["1"]["iap_point"] = 10;
 			BootAs(game, 1);
 			views = OpenTradeScene(game);
 			confirm = OpenTrade(game, views);
 			confirm.OnClickButton2();
-			Answer(game, TextRecouceCheckKey.CheckTextResourcesKey("TRADE_DIALOG_FIX_OK", "#成立"));
+			Answer(game, TextRecouceCheckKey.CheckTextResourcesKey("TRADE_DIALOG_FIX_OK_WITH_IAP_POINT", "#成立\n\nCT Pts：[FF0000]{0}[-]", 5));
 			game.RunUntil(() => confirm.gameObject.activeSelf && !confirm.IsBusy && Label(confirm, "m_footer1_ButtonLabel").text == TextRecouceCheckKey.CheckTextResourcesKey("TRADE_BUTTON_RECEIVE", "#受け取る"));
 			confirm.OnClickButton1();
-			Answer(game, TextRecouceCheckKey.CheckTextResourcesKey("TRADE_DIALOG_RECEIVE_OK", "#受け取り確認(成立時)"));
+			Answer(game, TextRecouceCheckKey.CheckTextResourcesKey("TRADE_DIALOG_RECEIVE_OK_WITH_IAP_POINT", "#受け取り確認(成立時)\n\nCT Pts：[FF0000]{0}[-]", 5));
 			Assert.Contains(GameStateManager.Instance.UserPlayers.Value, p => p.player_id == 1007 && p.user_player_id >= 19);
+			Assert.Equal(5, (int)Saved(game)["users"]["1"]["iap_point"]);
 			Assert.Equal(4, (int)GameStateManager.Instance.UserItemStacks.Value.Single(i => i.item_id == 1).cnt);
 
 			// User 2 receives user 1's player, then finds the trade in its history.
@@ -269,6 +254,7 @@ public class SocialTests
 	{
 		using (var game = new Game())
 		{
+			SparePlayer(game);
 			game.BootToTop();
 			BeFriends(game);
 			Propose(game);
@@ -308,7 +294,7 @@ public class SocialTests
 	}
 
 	/// <summary>User 1 offers user 2 one of its players, as the new-offer screens would send it.</summary>
-	internal static void Propose(Game game, int userPlayerId = 15)
+	internal static void Propose(Game game, int userPlayerId = 90)
 	{
 		game.RunUntil(() => NetworkManager.Instance.ProcessCount == 0);
 		var offer = new MessageTradePropose(m => true) { TargetUserId = 2, TeamPoint = 100, UserPlayerIds = new List<int> { userPlayerId }, Items = new List<TradeItemData>() };
@@ -347,6 +333,42 @@ public class SocialTests
 		var confirm = View<TradeConfirmView>(views);
 		game.RunUntil(() => confirm.gameObject.activeSelf && !confirm.IsBusy && Label(confirm, "m_myOwnerName").text != "");
 		return confirm;
+	}
+
+	/// <summary>
+	/// From the friend list's first row: the profile's trade button, the one player outside the team,
+	/// taps on the one item stack, to the new offer's confirm view.
+	/// </summary>
+	internal static TradeConfirmView ChooseOffer(Game game, FriendScene scene, GameObject views, int itemTaps)
+	{
+		TapRow(game, scene, 0).OnCenterClick();
+		var players = View<TradePlayerSelectView>(views);
+		CListPoolCreator playerList = (CListPoolCreator)Get(players, "m_PlayerListPool");
+		game.RunUntil(() => players.gameObject.activeSelf && !players.IsBusy && playerList.ListCount > 0);
+		Assert.Equal(1, playerList.ListCount);
+		playerList.ItemPool[0].gameObject.SendMessage("OnClick");
+		players.OnClickDecide();
+
+		var items = View<TradeItemSelectView>(views);
+		game.RunUntil(() => items.gameObject.activeSelf && !items.IsBusy);
+		CListPoolCreator itemList = (CListPoolCreator)Get(items, "m_ItemListPool");
+		Assert.Equal(1, itemList.ListCount);
+		for (int i = 0; i < itemTaps; i++)
+		{
+			itemList.ItemPool[0].gameObject.SendMessage("OnClick");
+		}
+		items.OnClickDecide();
+
+		var confirm = View<TradeConfirmView>(views);
+		game.RunUntil(() => confirm.gameObject.activeSelf && !confirm.IsBusy);
+		return confirm;
+	}
+
+	/// <summary>User 1's player 90 (Ng Siu Ming, level 2), outside the team and so free to trade; the state is given it before the app starts.</summary>
+	internal static void SparePlayer(Game game)
+	{
+		game.Server.State["users"]["1"]["user_players"].AsArray().Add(JsonNode.Parse(
+			"{\"user_player_id\": 90, \"player_id\": 1006, \"level\": 2, \"exp\": 0, \"exp_total\": 0, \"rarity_id\": 11, \"tiredness\": 0, \"skill_id1\": 0, \"skill_id2\": 0, \"skill_id3\": 0, \"created_date\": \"2025-01-01 00:00:00\", \"updated_date\": \"2025-01-01 00:00:00\"}"));
 	}
 
 	/// <summary>User 1 accepts user 2's friendship, as its profile's accept would.</summary>

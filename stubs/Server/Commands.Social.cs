@@ -2,11 +2,10 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
 
-// The tests set up what another device would have done meanwhile (a full player list).
+// The tests set up what the state holds before a job starts (a spare player, a full player list).
 [assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Tests")]
 
 namespace GameServer
@@ -50,10 +49,14 @@ namespace GameServer
             handlers["trade/withdraw"] = (h, r) => TradeEnd(h, r, "withdrawn");
             handlers["trade/receive"] = TradeReceive;
             handlers["trade/get_history"] = TradeHistory;
-            handlers["trade/get_history_detail"] = (h, r) => new JsonObject { ["trade"] = TradeDetail(h, MyId(h, r), Trades(h).FirstOrDefault(t => (int)t["user_friendly_trade_id"] == (int)r.Args["user_friendly_trade_id"])) };
-            // The trade's player and item lists ask these; their owners' areas answer them in full.
-            handlers.TryAdd("championship/get_entry_teams", (h, r) => new JsonObject { ["entry_teams"] = (r.Me["championship_entry_teams"] ?? new JsonArray()).DeepClone() });
-            handlers.TryAdd("user_item_stack/get_list", (h, r) => Pick(r.Me, "user_item_stacks"));
+            handlers["trade/get_history_detail"] = (h, r) => new JsonObject { ["trade"] = TradeDetail(h, MyId(h, r), Trades(h).FirstOrDefault(t => (int)t["user_friendly_trade_id"] == (int)r.Args["user_friendly_trade_id"]
+                && ((int)t["user_id"] == MyId(h, r) || (int)t["target_user_id"] == MyId(h, r)))) };
+            // The trade's player list asks which players are entered in a championship (the teams of the
+            // user's "championship_entries"); the match modes' own answer wins.
+            handlers.TryAdd("championship/get_entry_teams", (h, r) => new JsonObject
+            {
+                ["entry_teams"] = new JsonArray(((r.Me["championship_entries"] as JsonObject) ?? new JsonObject()).Select(e => e.Value["team"].DeepClone()).ToArray()),
+            });
         }
 
         /// <summary>The state's user by id, or USER_NOT_FOUND.</summary>
@@ -184,7 +187,7 @@ namespace GameServer
         {
             int target = (int)r.Args["target_user_id"];
             UserById(h, target);
-            JsonArray greetings = (h.State["greetings"] ??= new JsonArray()).AsArray();
+            JsonArray greetings = List(h.State, "greetings");
             greetings.Add(new JsonObject
             {
                 ["user_id"] = MyId(h, r),
@@ -203,7 +206,7 @@ namespace GameServer
 
         static IEnumerable<JsonObject> Trades(ServerHost h)
         {
-            return (h.State["trades"] ??= new JsonArray()).AsArray().OfType<JsonObject>();
+            return List(h.State, "trades").OfType<JsonObject>();
         }
 
         /// <summary>The pair's trade that is under way or that I still have to receive, or null.</summary>
@@ -405,9 +408,42 @@ namespace GameServer
             int me = MyId(h, r);
             JsonObject t = MyTrade(h, r, "accepted", "declined", "withdrawn");
             int other = (int)t["user_id"] == me ? (int)t["target_user_id"] : (int)t["user_id"];
+            if ((string)t["stage"] == "accepted")
+            {
+                int cost = TradeCost(h, t["offers"][other.ToString()] as JsonObject);
+                if ((int)r.Me["iap_point"] < cost)
+                {
+                    throw new ApiError(IAP_POINT_INSUFFICIENCY);
+                }
+                r.Me["iap_point"] = (int)r.Me["iap_point"] - cost;
+            }
             JsonObject reply = Receive(h, r, t, ((string)t["stage"] == "accepted" ? other : me).ToString());
             reply["iap_point"] = (int)r.Me["iap_point"];
             return reply;
+        }
+
+        /// <summary>
+        /// The CT points an accepted offer costs its receiver, as the client shows it: TRADE_SYSTEM_ONE_TIME_COST
+        /// when above 0, else TRADE_SYSTEM_PLAYER_COST_(rarity) a player and TRADE_SYSTEM_ITEM_COST an item.
+        /// </summary>
+        static int TradeCost(ServerHost h, JsonObject offer)
+        {
+            Dictionary<string, int> constants = new Dictionary<string, int>();
+            foreach (Dictionary<string, string> row in Csv(h, "master", "GameConstants"))
+            {
+                constants[row["key"]] = Int(row, "value");
+            }
+            int Constant(string key) => constants.TryGetValue(key, out int value) ? value : 0;
+            if (offer == null)
+            {
+                return 0;
+            }
+            if (Constant("TRADE_SYSTEM_ONE_TIME_COST") > 0)
+            {
+                return Constant("TRADE_SYSTEM_ONE_TIME_COST");
+            }
+            return offer["players"].AsArray().Sum(p => Constant("TRADE_SYSTEM_PLAYER_COST_" + (int)p["rarity_id"]))
+                + offer["items"].AsArray().Sum(i => Constant("TRADE_SYSTEM_ITEM_COST") * (int)i["cnt"]);
         }
 
         /// <summary>
@@ -418,7 +454,7 @@ namespace GameServer
         {
             JsonObject offer = t["offers"][side] as JsonObject ?? new JsonObject { ["players"] = new JsonArray(), ["items"] = new JsonArray() };
             JsonArray players = r.Me["user_players"].AsArray(), got = new JsonArray(), stacks = new JsonArray();
-            int max = (int)MasterRow(h, "TeamLevels", "level", (int)r.Me["user"]["level"])["max_player_cnt"];
+            int max = Int(Csv(h, "master", "TeamLevels").First(row => Int(row, "level") == (int)r.Me["user"]["level"]), "max_player_cnt");
             if (players.Count + offer["players"].AsArray().Count > max)
             {
                 throw new ApiError(USER_PLAYER_COUNT_FULL);
@@ -457,18 +493,6 @@ namespace GameServer
                 ["page_cnt"] = (done.Count + 9) / 10,
                 ["trades"] = new JsonArray(done.Skip((page - 1) * 10).Take(10).Select(t => (JsonNode)TradeDetail(h, me, t)).ToArray()),
             };
-        }
-
-        /// <summary>The master table's row whose column key holds value (plain CSV: no quoted commas), its cells as numbers or text.</summary>
-        static JsonObject MasterRow(ServerHost h, string table, string key, int value)
-        {
-            string own = Path.Combine(h.DataDir, "master");
-            string file = Path.Combine(Directory.Exists(own) ? own : Path.Combine(AppContext.BaseDirectory, "ServerData", "master"), table + ".csv");
-            string[] lines = File.ReadAllLines(file);
-            string[] names = lines[0].Split(',');
-            int column = Array.IndexOf(names, key);
-            string[] row = lines.Skip(1).Select(l => l.Split(',')).First(cells => cells[column] == value.ToString());
-            return new JsonObject(names.Select((n, i) => KeyValuePair.Create(n, (JsonNode)(int.TryParse(row[i], out int number) ? JsonValue.Create(number) : JsonValue.Create(row[i])))));
         }
     }
 }
