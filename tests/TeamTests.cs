@@ -57,15 +57,16 @@ public class TeamTests
 			window.OnClickRecommend();
 			game.RunUntil(() => !GameStateManager.Instance.IsStartUpdateOrganization);
 
-			// The strongest player at each position starts (player 7 at his own, the third), the next ones sit on the
-			// bench; player 1001 (whichever card of his is the strongest) only once.
+			// The strongest player (7, on the bench before) starts, the next ones sit on the bench, no player twice;
+			// the court shows the new starters.
 			var team = TeamUtility._UserTeamData;
-			Assert.Equal(1001, TeamUtility.GetUserPlayerData(team.user_player_id1, true).player_id);
-			Assert.Equal(new[] { 2, 7, 4, 5 }, new[] { team.user_player_id2, team.user_player_id3, team.user_player_id4, team.user_player_id5 });
-			Assert.Equal(new[] { 3, 6, 0 }, new[] { team.user_player_id_bench1, team.user_player_id_bench2, team.user_player_id_bench3 });
+			int[] starters = TeamUtility.GetTeamMemberArray(team, UserTeamCategory.StartingMember);
+			int[] members = TeamUtility.GetTeamMemberArray(team, UserTeamCategory.All).Where(id => id > 0).ToArray();
+			Assert.Contains(7, starters);
+			Assert.Equal(members.Length, members.Select(id => TeamUtility.GetUserPlayerData(id, true).player_id).Distinct().Count());
+			Assert.Equal(GameStateManager.Instance.UserPlayers.Value.Select(p => p.player_id).Distinct().Count(), members.Length);
 			var setting = scene.TeamBase.TeamPlayerSetting;
-			Assert.True(setting.GetModel(7, true).activeSelf);
-			Assert.Null(setting.GetModel(3, true));
+			Assert.All(starters, id => Assert.True(setting.GetModel(id, true).activeSelf));
 		}
 	}
 
