@@ -12,6 +12,21 @@ using Xunit;
 [Collection("game")]
 public class DraftItemTests
 {
+	/// <summary>Boots to the top screen and lets its own start-up requests finish.</summary>
+	internal static void BootToTop(Game game)
+	{
+		game.BootToTop();
+		game.RunUntil(() => GameStateManager.Instance.IsInGame && NetworkManager.Instance.ProcessCount == 0);
+	}
+
+	/// <summary>The same as another user of the state (user 2: two draft tickets, a delivery box with two items and a pair of shoes).</summary>
+	static void BootToTop(Game game, int user)
+	{
+		NetworkManager.GetInstance().SaveUserId(user);
+		Engine.LoadScene("TitleScene");
+		game.RunUntil(() => Application.loadedLevelName == "TopScene" && GameStateManager.Instance.IsInGame && NetworkManager.Instance.ProcessCount == 0);
+	}
+
 	internal static object Get(object o, string field)
 	{
 		return o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(o);
@@ -27,23 +42,29 @@ public class DraftItemTests
 		return Engine.AllObjects.Select(o => o.GetComponent<T>()).First(s => s != null);
 	}
 
-	internal static JsonNode SavedUser(Game game)
+	internal static JsonNode SavedUser(Game game, int id = 1)
 	{
-		return JsonNode.Parse(File.ReadAllText(Path.Combine(game.Server.DataDir, "state.json")))["users"]["1"];
+		return JsonNode.Parse(File.ReadAllText(Path.Combine(game.Server.DataDir, "state.json")))["users"][id.ToString()];
 	}
 
 	/// <summary>Clicks a button bound to a handler, as a touch would.</summary>
 	internal static void Click(string name, EventDelegate.Callback handler)
 	{
-		var button = new GameObject(name).AddComponent<UIButton>();
+		Click(new GameObject(name), handler);
+	}
+
+	/// <summary>Clicks a button on that object bound to a handler.</summary>
+	internal static void Click(GameObject o, EventDelegate.Callback handler)
+	{
+		var button = o.AddComponent<UIButton>();
 		button.onClick.Add(new EventDelegate(handler));
 		button.gameObject.SendMessage("OnClick");
 	}
 
 	/// <summary>The draft scene with its banner page wired: two banners with their play-count badges.</summary>
-	static DraftScene OpenDraft(Game game)
+	internal static DraftScene OpenDraft(Game game)
 	{
-		game.BootToTop();
+		BootToTop(game);
 		GameStateManager.Instance.GotoSceneFromMenu(GameScene.Draft);
 		game.RunUntil(() => Application.loadedLevelName == "DraftScene");
 		var scene = Scene<DraftScene>();
@@ -77,6 +98,7 @@ public class DraftItemTests
 		using (var game = new Game())
 		{
 			var scene = OpenDraft(game);
+			int before = GameStateManager.Instance.UserPlayers.Value.Count;
 			var banners = (DraftBanners)Get(scene, "bannersTemplate");
 			banners.Buttons.First().gameObject.SendMessage("OnClick");
 			Assert.Equal(0, (int)Get(scene, "m_playDraftIndex"));
@@ -87,11 +109,11 @@ public class DraftItemTests
 			var drawn = ((System.Collections.Generic.List<LeveledPlayerData>)Get(scene, "m_getPlayerIndexList")).Select(p => p.player_id).ToList();
 			Assert.Equal(10, drawn.Count);
 			Assert.All(drawn, id => Assert.Contains(id, new[] { 1001, 1002 }));
-			Assert.Equal(17, GameStateManager.Instance.UserPlayers.Value.Count);
+			Assert.Equal(before + 10, GameStateManager.Instance.UserPlayers.Value.Count);
 			Assert.Equal(0, GameStateManager.Instance.User.Value.team_point);
 			var saved = SavedUser(game);
 			Assert.Equal(0, (int)saved["user"]["team_point"]);
-			Assert.Equal(drawn, saved["user_players"].AsArray().Skip(7).Select(p => (int)p["player_id"]));
+			Assert.Equal(drawn, saved["user_players"].AsArray().Skip(before).Select(p => (int)p["player_id"]));
 			Assert.Equal(10, saved["draft_histories"].AsArray().Count);
 
 			// The history tab lists the ten draws, newest first, on one page.
@@ -106,10 +128,30 @@ public class DraftItemTests
 		}
 	}
 
-	/// <summary>The item box with its list rows, request window, player and shoes lists wired, once the list is in.</summary>
-	static ItemScene OpenItemBox(Game game)
+	[Fact]
+	public void ASingleDrawShowsTheDrawnPlayersDetail()
 	{
-		game.BootToTop();
+		using (var game = new Game())
+		{
+			var scene = OpenDraft(game);
+			Set(scene, "PlayerDetailsPrefab", Resources.Load("PlayerDetail"));
+			((DraftBanners)Get(scene, "bannersTemplate")).Buttons.First().gameObject.SendMessage("OnClick");
+			Click("Play_0", scene.OnClickDraftPlay);
+			game.RunUntil(() => Get(scene, "m_eDraftState").ToString() == "DRAFT_Result" && Get(scene, "PlayerDetailsObj") != null);
+
+			var drawn = ((System.Collections.Generic.List<LeveledPlayerData>)Get(scene, "m_getPlayerIndexList")).Single();
+			Assert.True(((GameObject)Get(scene, "PlayerDetailsObj")).activeSelf);
+			Assert.Equal(900, GameStateManager.Instance.User.Value.team_point);
+			var saved = SavedUser(game);
+			Assert.Equal(900, (int)saved["user"]["team_point"]);
+			Assert.Equal(drawn.player_id, (int)saved["user_players"].AsArray().Last()["player_id"]);
+		}
+	}
+
+	/// <summary>The item box with its list rows, request window, player and shoes lists wired, once the list is in.</summary>
+	internal static ItemScene OpenItemBox(Game game, int user = 1)
+	{
+		BootToTop(game, user);
 		GameStateManager.Instance.GotoSceneFromMenu(GameScene.Item);
 		game.RunUntil(() => Application.loadedLevelName == "ItemScene");
 		var scene = Scene<ItemScene>();
@@ -128,12 +170,12 @@ public class DraftItemTests
 		var shoesWindow = Get(scene, "m_ShoesGachaWindow");
 		Set((CListPoolCreator)Get(shoesWindow, "ShoesListPool"), "m_itemPrefab", shoesRow);
 		Set(Get(shoesWindow, "ShoesDetail"), "PositionIconGroup", Enumerable.Range(0, 5).Select(i => new GameObject("Position").AddComponent<UISprite>()).ToArray());
-		game.RunUntil(() => scene.m_listCreator.ListCount == 6);
+		game.RunUntil(() => scene.m_listCreator.ListCount == GameStateManager.Instance.UserItemStacks.Value.Count);
 		return scene;
 	}
 
 	/// <summary>Touches the list row of an item.</summary>
-	static void TouchItem(ItemScene scene, int itemId)
+	internal static void TouchItem(ItemScene scene, int itemId)
 	{
 		var items = (System.Collections.Generic.List<Network.ItemData>)Get(scene, "m_ItemList");
 		int index = items.FindIndex(i => i.item_id == itemId);
@@ -165,6 +207,21 @@ public class DraftItemTests
 	}
 
 	[Fact]
+	public void ADraftTicketFromTheItemBoxLeadsToTheDraft()
+	{
+		using (var game = new Game())
+		{
+			var scene = OpenItemBox(game, 2);
+			TouchItem(scene, 3);
+			scene.m_RequestWindow.GetComponent<ItemRequestWindow>().OnClickOk();
+			Assert.StartsWith("ITEM_RECOMMEND_MESSAGE", ShopTests.Dialog());
+			GameObject.Find("SimpleDialogRightButton").SendMessage("OnClick");
+			game.RunUntil(() => Application.loadedLevelName == "DraftScene");
+			Assert.Equal(2, (int)SavedUser(game, 2)["user_item_stacks"].AsArray().First(i => (int)i["item_id"] == 3)["cnt"]);
+		}
+	}
+
+	[Fact]
 	public void ALevelUpTicketUsedOnAChosenPlayerRaisesHisLevel()
 	{
 		using (var game = new Game())
@@ -172,7 +229,7 @@ public class DraftItemTests
 			var scene = OpenItemBox(game);
 			var window = (ItemPlayerWindow)Get(scene, "m_ItemPlayerWindow");
 			var pool = (CListPoolCreator)Get(window, "m_PlayerListPool");
-			game.RunUntil(() => pool.ListCount == 7);
+			game.RunUntil(() => pool.ListCount == GameStateManager.Instance.UserPlayers.Value.Count);
 			TouchItem(scene, 5);
 			pool.ItemPool.Select(t => t.GetComponent<UseItemPlayerListItem>()).First(r => r.UserPlayerData.user_player_id == 1).gameObject.SendMessage("OnClick");
 			Assert.Same(GameStateManager.Instance.UserPlayers.Value.First(p => p.user_player_id == 1), window.GetSelectUserPlayerData());
@@ -203,9 +260,9 @@ public class DraftItemTests
 			var dialog = (ShoesGachaDialog)Get(window, "ShoesGachaDialogScript");
 			game.RunUntil(() => ((UILabel)Get(dialog, "MessageLabel")).text != "");
 
-			var shoes = SavedUser(game)["shoes"].AsArray();
-			Assert.Single(shoes);
-			int drawn = (int)shoes[0]["shoes_id"];
+			var shoes = SavedUser(game)["user_shoes"].AsArray();
+			Assert.Equal(3, shoes.Count);
+			int drawn = (int)shoes[2]["shoes_id"];
 			Assert.Contains(drawn, new[] { 2009, 2011 });
 			Assert.Contains(ShoesNames.Change(drawn), ((UILabel)Get(dialog, "MessageLabel")).text);
 			Assert.Equal(20, (int)SavedUser(game)["user_item_stacks"].AsArray().First(i => (int)i["item_id"] == 6)["cnt"]);
@@ -213,6 +270,69 @@ public class DraftItemTests
 			// Twenty tickets left: fewer than a draw needs, shown in red.
 			Assert.EndsWith("[ff0000]20[-]", ((UILabel)Get(window, "TicketAmount")).text);
 			Assert.True(window.CheckAbleUseItem());
+		}
+	}
+
+	/// <summary>The shown delivery-box rows.</summary>
+	static System.Collections.Generic.List<RENLEZA.DeliveryBox.DeliveryListItem> BoxRows()
+	{
+		return Engine.AllObjects.Where(o => o.activeInHierarchy).Select(o => o.GetComponent<RENLEZA.DeliveryBox.DeliveryListItem>()).Where(r => r != null).ToList();
+	}
+
+	[Fact]
+	public void TheDeliveryBoxHandsOverOneItemThenAllThenTheShoesAndKeepsTheirHistory()
+	{
+		using (var game = new Game())
+		{
+			BootToTop(game, 2);
+			GameStateManager.Instance.GotoSceneFromMenu(GameScene.DeliveryBox);
+			game.RunUntil(() => Application.loadedLevelName == "DeliveryBoxScene");
+			var scene = Scene<RENLEZA.DeliveryBox.DeliveryBoxScene>();
+			var adapter = (RENLEZA.DeliveryBox.DeliveryListAdapter)Get(scene.View, "m_listAdapter");
+			var row = (GameObject)Resources.Load("DeliveryListItem");
+			var icon = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("InventoryIcon"));
+			icon.transform.parent = row.transform;
+			Set(row.AddComponent<ItemWindow>(), "Icon", icon.GetComponent<InventoryIcon>());
+			new GameObject("Label").AddComponent<UILabel>().transform.parent = ((Component)Get(row.GetComponent<RENLEZA.DeliveryBox.DeliveryListItem>(), "m_acquireButton")).transform;
+			foreach (string prefab in new[] { "m_listItemPrefab", "ListAccessoryPrefab", "ListMedalPrefab" })
+			{
+				Set(adapter, prefab, row);
+			}
+			((Component)Get(scene.View, "m_searchPopup")).gameObject.AddComponent<UIPanel>();
+			game.RunUntil(() => scene.HasInitialized && BoxRows().Count == 2);
+			var items = scene.Model.ItemViewList;
+			Assert.Equal(2, items.TotalItemCount);
+			Assert.Equal(1, scene.Model.AccessoryViewList.TotalItemCount);
+
+			// One: the draft ticket.
+			BoxRows().First(r => r.DeliveryId == 2).OnClickAcquire();
+			game.RunUntil(() => GameStateManager.Instance.UserItemStacks.Value.Any(i => i.item_id == 3 && i.cnt == 3) && !scene.Model.IsCommunicating && BoxRows().Count == 1);
+			Assert.Equal(1, items.TotalItemCount);
+
+			// All: the five energy drinks.
+			int held = GameStateManager.Instance.UserItemStacks.Value.Where(i => i.item_id == 1).Sum(i => i.cnt);
+			scene.View.OnClickAllAcquire();
+			game.RunUntil(() => GameStateManager.Instance.UserItemStacks.Value.Any(i => i.item_id == 1 && i.cnt == held + 5) && items.TotalItemCount == 0);
+			var saved = SavedUser(game, 2);
+			Assert.All(saved["user_delivery_box_items"].AsArray(), e => Assert.Equal(1, (int)e["state"]));
+			Assert.Equal(held + 5, (int)saved["user_item_stacks"].AsArray().First(i => (int)i["item_id"] == 1)["cnt"]);
+
+			// The history lists both.
+			scene.View.OnClickViewChange();
+			game.RunUntil(() => items.ViewType == RENLEZA.DeliveryBox.ViewType.ReceivedHistory && items.ItemCount == 2 && BoxRows().Count == 2);
+
+			// The accessory tab: the shoes go into the stock.
+			scene.View.OnClickViewChange();
+			game.RunUntil(() => items.ViewType == RENLEZA.DeliveryBox.ViewType.NotReceived && !scene.Model.IsCommunicating && !scene.View.IsListLoading);
+			var tab = new GameObject("AccessoryTab").AddComponent<RENLEZA.DeliveryBox.TabButton>();
+			Set(tab, "m_tabType", RENLEZA.DeliveryBox.TabType.Accessories);
+			Click(tab.gameObject, scene.View.OnClickTab);
+			game.RunUntil(() => !scene.View.IsListLoading && BoxRows().Count == 1 && (RENLEZA.DeliveryBox.TabType)Get(BoxRows()[0], "Tab") == RENLEZA.DeliveryBox.TabType.Accessories);
+			BoxRows()[0].OnClickAcquire();
+			game.RunUntil(() => scene.Model.AccessoryViewList.TotalItemCount == 0);
+			saved = SavedUser(game, 2);
+			Assert.Equal(1001, (int)saved["user_shoes"][0]["shoes_id"]);
+			Assert.Equal(1, (int)saved["user_delivery_box_inventory_items"][0]["state"]);
 		}
 	}
 }

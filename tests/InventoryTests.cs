@@ -45,7 +45,7 @@ public class InventoryTests
 	/// <summary>A prefab holding the component T, its serialized references filled as its prefab file would.</summary>
 	internal static GameObject Prefab<T>() where T : Component
 	{
-		return (GameObject)Resources.Load(typeof(T).Name);
+		return (GameObject)Resources.Load(typeof(T).FullName);
 	}
 
 	internal static JsonObject State(Game game)
@@ -130,6 +130,73 @@ public class InventoryTests
 		game.RunUntil(() => NetworkManager.Instance.ProcessCount == 0);
 	}
 
+	/// <summary>The breakthrough scene with the wiring of its scene file, its player list shown.</summary>
+	internal static RENLEZA.Breakthrough.BreakthroughScene OpenBreakthrough(Game game)
+	{
+		BootToTop(game);
+		GameStateManager.Instance.GotoScene(GameScene.Breakthrough);
+		game.RunUntil(() => Application.loadedLevelName == "BreakthroughScene");
+		// The wiring of the scene file: the views (player select and the execution), the player list's row.
+		var scene = Scene<RENLEZA.Breakthrough.BreakthroughScene>();
+		var select = ((GameObject)Object.Instantiate(Prefab<RENLEZA.Breakthrough.PlayerSelectView>())).GetComponent<RENLEZA.Breakthrough.PlayerSelectView>();
+		var execute = ((GameObject)Object.Instantiate(Prefab<RENLEZA.Breakthrough.ExecuteView>())).GetComponent<RENLEZA.Breakthrough.ExecuteView>();
+		var views = new GameObject[] { select.gameObject, execute.gameObject, new GameObject("Result") };
+		foreach (GameObject view in views)
+		{
+			view.SetActive(false);
+		}
+		Set(scene, "m_goViews", views);
+		Set(scene, "m_views", new RENLEZA.Breakthrough.AbstractView[] { select, execute, null });
+		GameObject row = Prefab<RENLEZA.PlayerListItem>();
+		row.AddComponent<BoxCollider>();
+		foreach (string indicator in new[] { "m_basePlayerIndicator", "m_materialPlayerIndicator", "m_brokenPlayerIndicator" })
+		{
+			((UISprite)Get(((RENLEZA.Breakthrough.PlayerIndicator)Get(select, indicator)).PlayerWindow, "m_expGaugeSprite")).type = UISprite.Type.Filled;
+		}
+		var list = (CListPoolCreator)Get(select, "m_memberList");
+		Set(list, "m_itemPrefab", row);
+		game.RunUntil(() => select.HasInitialized);
+		return scene;
+	}
+
+	/// <summary>The accessory enhance scene given the wiring of its scene file: the list row, the icon, the stat rows, the buttons' colliders, the popups.</summary>
+	internal static AccessoryEnhanceScene WireEnhance()
+	{
+		var scene = Scene<AccessoryEnhanceScene>();
+		GameObject slot = Wire(Prefab<InventorySlot>().GetComponent<InventorySlot>()).gameObject;
+		GameObject row = Prefab<EnhanceInventoryList>();
+		row.AddComponent<BoxCollider>();
+		Set(row.GetComponent<EnhanceInventoryList>(), "InventoryItem", slot);
+		Set(Get(scene, "AccessoryListCreator"), "m_itemPrefab", row);
+		Set(scene, "IconPrefab", slot);
+		Set(scene, "MedalInstance", Object.Instantiate(Prefab<MedalSlot>()));
+		foreach (string stat in new[] { "EnhanceCountObject", "RiseInitValueObject", "RiseScaleValueObject" })
+		{
+			var parameter = (GameObject)Object.Instantiate(Prefab<ParameterAccessory>());
+			new GameObject("ParamName").AddComponent<UILabel>().transform.parent = parameter.transform;
+			foreach (string side in new[] { "m_before", "m_after" })
+			{
+				((ParameterIntLabel)Get(parameter.GetComponent<ParameterAccessory>(), side)).Label.gameObject.AddComponent<ParameterCountup>();
+			}
+			Set(scene, stat, parameter);
+		}
+		((UIButton)Get(scene, "EnhanceButton")).gameObject.AddComponent<BoxCollider>();
+		((UIButton)Get(scene, "ImprovedEnhanceButton")).gameObject.AddComponent<BoxCollider>();
+		GameObject confirm = Prefab<EnhanceConfirmationPopup>();
+		confirm.AddComponent<Dialog>();
+		GameObject animation = Prefab<AnimationUIRoot>();
+		animation.AddComponent<Dialog>();
+		var root = animation.GetComponent<AnimationUIRoot>();
+		((GameObject)Get(root, "AnimationPopup")).AddComponent<UIButton>();
+		((GameObject)Get(root, "Skip")).AddComponent<UIButton>();
+		GameObject result = Prefab<EnhanceResultPopup>();
+		result.AddComponent<Dialog>();
+		Set(root, "EnhanceResult", result);
+		Set(confirm.GetComponent<EnhanceConfirmationPopup>(), "EnhanceAnimation", animation);
+		Set(scene, "EnhanceConfirmationPopup", confirm);
+		return scene;
+	}
+
 	[Fact]
 	public void TheInventoryListsShoesAndSpraysAndSellsThemForTeamPoints()
 	{
@@ -171,6 +238,12 @@ public class InventoryTests
 			Assert.Single(state["user_shoes"].AsArray());
 			Assert.Equal(2, (int)state["user_sprays"][0]["amount"]);
 			Assert.Equal("3 / 30", count.text);
+
+			// The other shoes' equip button opens the team screen.
+			scene.OnClickAllTag();
+			ListSlot(scene, "AllListCreator", 0).OnButtonClick();
+			((GameObject)Get(scene, "InventoryDetailWindow")).GetComponent<InventoryAccessory>().OnClickEquipButton();
+			game.RunUntil(() => Application.loadedLevelName == "TeamScene");
 		}
 	}
 
@@ -184,39 +257,7 @@ public class InventoryTests
 			((GameObject)Get(inventory, "InventoryDetailWindow")).GetComponent<InventoryAccessory>().OnClickEnhanceButton();
 			game.RunUntil(() => Application.loadedLevelName == "AccessoryEnhanceScene");
 
-			// The wiring of the scene file: the list row, the icon, the stat rows, the buttons' colliders, the popups.
-			var scene = Scene<AccessoryEnhanceScene>();
-			GameObject slot = Wire(Prefab<InventorySlot>().GetComponent<InventorySlot>()).gameObject;
-			GameObject row = Prefab<EnhanceInventoryList>();
-			row.AddComponent<BoxCollider>();
-			Set(row.GetComponent<EnhanceInventoryList>(), "InventoryItem", slot);
-			Set(Get(scene, "AccessoryListCreator"), "m_itemPrefab", row);
-			Set(scene, "IconPrefab", slot);
-			Set(scene, "MedalInstance", Object.Instantiate(Prefab<MedalSlot>()));
-			foreach (string stat in new[] { "EnhanceCountObject", "RiseInitValueObject", "RiseScaleValueObject" })
-			{
-				var parameter = (GameObject)Object.Instantiate(Prefab<ParameterAccessory>());
-				new GameObject("ParamName").AddComponent<UILabel>().transform.parent = parameter.transform;
-				foreach (string side in new[] { "m_before", "m_after" })
-				{
-					((ParameterIntLabel)Get(parameter.GetComponent<ParameterAccessory>(), side)).Label.gameObject.AddComponent<ParameterCountup>();
-				}
-				Set(scene, stat, parameter);
-			}
-			((UIButton)Get(scene, "EnhanceButton")).gameObject.AddComponent<BoxCollider>();
-			((UIButton)Get(scene, "ImprovedEnhanceButton")).gameObject.AddComponent<BoxCollider>();
-			GameObject confirm = Prefab<EnhanceConfirmationPopup>();
-			confirm.AddComponent<Dialog>();
-			GameObject animation = Prefab<AnimationUIRoot>();
-			animation.AddComponent<Dialog>();
-			var root = animation.GetComponent<AnimationUIRoot>();
-			((GameObject)Get(root, "AnimationPopup")).AddComponent<UIButton>();
-			((GameObject)Get(root, "Skip")).AddComponent<UIButton>();
-			GameObject result = Prefab<EnhanceResultPopup>();
-			result.AddComponent<Dialog>();
-			Set(root, "EnhanceResult", result);
-			Set(confirm.GetComponent<EnhanceConfirmationPopup>(), "EnhanceAnimation", animation);
-			Set(scene, "EnhanceConfirmationPopup", confirm);
+			var scene = WireEnhance();
 			game.RunUntil(() => ((UILabel)Get(scene, "TeamPointPay")).text == "100");
 
 			// The shoes from the inventory are chosen; both their sprays are held, so the button is on.
@@ -235,6 +276,89 @@ public class InventoryTests
 			Assert.Equal(1, (int)state["user_shoes"][0]["enhance_count"]);
 			Assert.Equal(4, (int)state["user_sprays"][0]["amount"]);
 			Assert.Equal(1, (int)state["user_sprays"][1]["amount"]);
+		}
+	}
+
+	[Fact]
+	public void ABreakthroughWithAMaterialPlayerRaisesTheBasePlayersRarityAndRemovesTheMaterial()
+	{
+		using (var game = new Game())
+		{
+			var scene = OpenBreakthrough(game);
+			var select = scene.GetView<RENLEZA.Breakthrough.PlayerSelectView>();
+			var list = (CListPoolCreator)Get(select, "m_memberList");
+			// The base player (1001, first of the list), then the material player of the same player.
+			var model = scene.Model;
+			int baseIndex = System.Array.FindIndex(model.GetBasePlayerList(), p => p.user_player_id == 1);
+			list.itemClicked(baseIndex);
+			Assert.Equal(1, model.BaseUserPlayer.user_player_id);
+			Assert.Equal(new[] { 15 }, model.GetMaterialPlayerList().Select(p => p.user_player_id));
+			list.itemClicked(0);
+			Assert.Equal(15, model.MaterialUserPlayer.user_player_id);
+			select.OnClickDecideButton();
+			game.RunUntil(() => GameObject.Find("SimpleDialogRightButton") != null);
+			GameObject.Find("SimpleDialogRightButton").SendMessage("OnClick");
+			Settle(game);
+
+			var player = GameStateManager.Instance.UserPlayers.Value.Single(p => p.user_player_id == 1);
+			Assert.Equal(12, player.rarity_id);
+			Assert.Equal(2, player.level);
+			Assert.DoesNotContain(GameStateManager.Instance.UserPlayers.Value, p => p.user_player_id == 15);
+			Assert.True(model.IsSucceeded);
+			Assert.Equal(990, GameStateManager.Instance.User.Value.team_point);
+			Assert.Equal(RENLEZA.Breakthrough.ViewType.Execute, scene.CurrentViewType);
+			JsonObject state = State(game);
+			Assert.Equal(990, (int)state["user"]["team_point"]);
+			Assert.DoesNotContain(state["user_players"].AsArray(), p => (int)p["user_player_id"] == 15);
+			Assert.Equal(12, (int)state["user_players"][0]["rarity_id"]);
+			Assert.Equal(25, (int)state["user_players"][0]["exp_total"]);
+		}
+	}
+
+	[Fact]
+	public void TheTransferSellsTheSelectedPlayersForTeamPoints()
+	{
+		using (var game = new Game())
+		{
+			BootToTop(game);
+			GameStateManager.Instance.GotoScene(GameScene.Transfer);
+			game.RunUntil(() => Application.loadedLevelName == "TransferScene");
+			var scene = Scene<RENLEZA.Transfer.TransferScene>();
+			var view = (RENLEZA.Transfer.MainView)Get(scene, "m_view");
+			GameObject row = Prefab<RENLEZA.PlayerListItem>();
+			row.AddComponent<BoxCollider>();
+			var list = (CListPoolCreator)Get(view, "m_memberList");
+			Set(list, "m_itemPrefab", row);
+			// The confirmation starts hidden, under a panel.
+			scene.ConfirmPopup.gameObject.SetActive(false);
+			Set(scene.ConfirmPopup, "m_visible", false);
+			scene.ConfirmPopup.transform.parent.gameObject.AddComponent<UIPanel>();
+			game.RunUntil(() => view.HasInitialized);
+
+			// Only the player in no team can go: a touch selects it and a second one lets it go; "all" takes it again.
+			var model = scene.Model;
+			int index = System.Array.FindIndex(model.CurrentUserPlayers, p => p.user_player_id == 15);
+			list.itemClicked(index);
+			Assert.Equal(10, model.AcquireTeamPoint);
+			list.itemClicked(index);
+			Assert.Equal(0, model.SelectedPlayerCount);
+			list.itemClicked(System.Array.FindIndex(model.CurrentUserPlayers, p => p.user_player_id == 1));
+			Assert.Equal(0, model.SelectedPlayerCount);
+			view.OnClickSelectAll();
+			Assert.Equal(new[] { 15 }, model.GetSelectedPlayers().Select(p => p.user_player_id));
+			view.OnClickDone();
+			Assert.True(scene.ConfirmPopup.IsOpened);
+			Assert.Equal("Transfer these players for 10 team points?", ((UILabel)Get(scene.ConfirmPopup, "m_messageLabel")).text);
+			scene.ConfirmPopup.OnPositive();
+			game.RunUntil(() => GameObject.Find("SimpleDialogRightButton") != null);
+
+			Assert.Equal("The players have been transferred.", GameObject.Find("SimpleDialogMessage").GetComponent<UILabel>().text);
+			Assert.Equal(1010, GameStateManager.Instance.User.Value.team_point);
+			Assert.DoesNotContain(GameStateManager.Instance.UserPlayers.Value, p => p.user_player_id == 15);
+			Assert.Equal(7, model.SourceUserPlayers.Length);
+			JsonObject state = State(game);
+			Assert.Equal(1010, (int)state["user"]["team_point"]);
+			Assert.Equal(7, state["user_players"].AsArray().Count);
 		}
 	}
 }

@@ -35,7 +35,38 @@ public class MatchModesTests
 			Assert.Equal(GameDecisions.StateTypes.MatchType.SpecialMatch, TeamUtility._MatchType);
 			Assert.Equal(new[] { 1006, 1002, 1003, 1004, 1005 }, state.OpponentPlayers.Select(p => p.player_id));
 			Assert.Equal(2, state.OpponentUser.original_team_id);
+
+			// The match from the team screen (special_match/begin_match) to its end back in this scene (save_match) and the result.
+			MatchTests.PressStart(MatchTests.OpenTeamScreen(game));
+			MatchTests.PlayToTheEnd(game);
+			Assert.Equal("SpecialMatchScene", Application.loadedLevelName);
+			var result = WireResultView(Get<ResultView>(Object.FindObjectOfType(typeof(SpecialMatchScene)), "resultview"));
+			game.RunUntil(() => result.gameObject.activeSelf && state.SaveMatchResponse != null);
+			Assert.IsType<Network.MessageSpecialMatchSaveMatch>(state.SaveMatchResponse);
+			bool win = state.UserScore > state.OpponentScore;
+			var saved = SavedUser(game);
+			Assert.Null(saved["match_transaction"]);
+			// The begin took the match's 3 match points: they come back one each 300 seconds.
+			Assert.InRange((int)saved["user"]["match_point_recovers_at"] - DateTimeOffset.UtcNow.ToUnixTimeSeconds(), 500, 900);
+			Assert.Equal(win ? 1 : 0, (int)saved["user_special_matches"][0]["complete_flg"]);
+			// A win completes the group's only match and counts its SPECIAL_MATCH_WIN_TICKET tickets.
+			Assert.Equal(win ? 10 : 0, (int)saved["user_special_match_groups"][0]["total_ticket"]);
+			Assert.Equal(win ? 1 : 0, (int)saved["user_special_match_groups"][0]["complete_flg"]);
 		}
+	}
+
+	/// <summary>A mode's result view with the parts its prefab gives (both teams' quarter points, a player row, the effect's end).</summary>
+	internal static ResultView WireResultView(ResultView result)
+	{
+		foreach (bool owner in new[] { true, false })
+		{
+			var side = MatchTests.Part<ResultItem.TeamItem>(result.gameObject);
+			Set(side, "isOwner", owner);
+			MatchTests.Parts<UILabel>(Get<ResultItem.QuaterPoints>(side, "m_quaterPointsItem"), "m_scoreLabels", 5);
+		}
+		result.m_PlayerItemPrefab = MatchTests.Spawn<ResultItem.PlayerResultInfo>().gameObject;
+		EventDelegate.Add(result.m_effect.onFinished, result.OnEffectCompleted);
+		return result;
 	}
 
 	[Fact]
@@ -64,6 +95,21 @@ public class MatchModesTests
 			var match = SavedUser(game)["match_transaction"];
 			Assert.Equal("raid", (string)match["kind"]);
 			Assert.Equal(state.RaidBaseTotalPower, (int)match["team_power"]);
+
+			// The match to its end back in this scene: raid/save_match, the group list read again, the raid result view.
+			MatchTests.PlayToTheEnd(game);
+			Assert.Equal("SpecialMatchScene", Application.loadedLevelName);
+			var back = (SpecialMatchScene)Object.FindObjectOfType(typeof(SpecialMatchScene));
+			var views = WireViews(back);
+			var raidResult = (RaidResultView)views[3];
+			game.RunUntil(() => back.UserRaidBossResult != null && raidResult.gameObject.activeSelf && Settled(back) && NetworkManager.Instance.ProcessCount == 0);
+			var boss = SavedUser(game)["user_raid_bosses"][0];
+			int damage = 5000 - (int)boss["begin_match_hp"];
+			Assert.True(damage > 0);
+			Assert.Equal(damage.ToString(), Get<UILabel>(raidResult, "m_damage").text);
+			Assert.Equal(damage.ToString(), Get<UILabel>(raidResult, "m_raidPoint").text);
+			Assert.Equal(damage, (int)SavedUser(game)["user_raid_group_results"][0]["total_raid_point"]);
+			Assert.Null(SavedUser(game)["match_transaction"]);
 		}
 	}
 
@@ -93,7 +139,90 @@ public class MatchModesTests
 			Assert.Equal("2", Get<UILabel>(top, "m_pageNum").text);
 			Assert.Equal("Harbour Owls", Get<UILabel>(adapter.GetListContent(0).GetComponentInChildren<RaidRankingListItemRank>(), "m_OwnerName").text);
 			Assert.False(Get<GameObject>(top, "m_groupNextButton").activeSelf);
+
+			// Back to page 1: the other user's row opens the profile (user/get_other, OwnerDetail).
+			top.OnPagePrev();
+			game.RunUntil(() => !top.IsBusy);
+			var parent = Get<GameObject>(ranking, "m_ownerDetailParent");
+			parent.AddComponent<UIRoot>();
+			Set(ranking, "m_ownerDetailPrefab", ProfilePrefab());
+			adapter.GetListContent(0).GetComponentInChildren<RaidRankingListItemRank>().OnClickTeamInfo();
+			OwnerDetail profile = null;
+			game.RunUntil(() => (profile = parent.GetComponentInChildren<OwnerDetail>()) != null && Get<object>(profile, "m_playerModel") != null);
+			Assert.Equal("River Foxes", Get<UILabel>(profile, "OwnerName").text);
+			Assert.False(Get<GameObject>(ranking, "m_groupTop").activeSelf);
 		}
+	}
+
+	[Fact]
+	public void AFriendlyMatchAgainstAnotherUsersTeamIsPlayedSavedAndEndsWithAFriendRequest()
+	{
+		using (var game = new Game())
+		{
+			game.BootToTop();
+			var scene = OpenFriendlyMatch(game, RENLEZA.UserMatch.UserMatchType.FriendlyMatch);
+			var opponents = Get<Network.FriendlyMatchOpponentData[]>(scene, "m_opponentUsers");
+			Assert.Equal(new[] { "River Foxes", "Canal Herons" }, opponents.Select(o => o.user.nickname));
+			Assert.Equal(2, Get<CListPoolCreator>(scene, "m_FriendList").ListCount);
+
+			// The training points (10) cover the match (3): the second opponent's team is fetched for the match info.
+			scene.OnMatchPreparation(1);
+			var info = Get<RENLEZA.UserMatch.FriendlyMatchInfo>(scene, "FriendMatchInfoObj");
+			var state = GameStateManager.Instance;
+			game.RunUntil(() => state.OpponentUser != null && state.OpponentUser.user_id == 20 && !Singleton<FadeManager>.Instance.IsRunning);
+			Assert.Equal(new[] { 200, 201, 202, 203, 204 }, TeamUtility.GetTeamMemberArray(TeamUtility._PartnerTeamData, UserTeamCategory.StartingMember));
+
+			game.RunUntil(() => info.CheckMoveEnd());
+			info.OnClickStart();
+			game.RunUntil(() => Application.loadedLevelName == "TeamScene");
+			Assert.Equal(GameDecisions.StateTypes.MatchType.FriendlyMatch, TeamUtility._MatchType);
+
+			// The match (training/friendly_match/begin_match) to its end back in the friendly match scene: save_match and the result.
+			MatchTests.PressStart(MatchTests.OpenTeamScreen(game));
+			MatchTests.PlayToTheEnd(game);
+			Assert.Equal("FriendlyMatchScene", Application.loadedLevelName);
+			var back = (RENLEZA.UserMatch.FriendlyMatchScene)Object.FindObjectOfType(typeof(RENLEZA.UserMatch.FriendlyMatchScene));
+			WireFriendlyMatch(back);
+			var result = WireResultView(Get<ResultView>(back, "ResultViewObj"));
+			var root = Get<UIRoot>(back, "ResultViewRootObj");
+			game.RunUntil(() => root.gameObject.activeSelf && Get<bool>(back, "m_setupCompleted") && NetworkManager.Instance.ProcessCount == 0);
+			var saved = SavedUser(game);
+			var stored = saved["friendly_match_results"][0];
+			Assert.Equal(20, (int)stored["user"]["user_id"]);
+			Assert.Equal(state.UserScore, (int)stored["user_score"]);
+			Assert.Equal(state.OpponentScore, (int)stored["opponent_score"]);
+			Assert.Equal(1, (int)saved["user_stats"][state.UserScore > state.OpponentScore ? "friendly_match_win" : "friendly_match_lose"]);
+			Assert.Equal(1, (int)saved["user"]["friendly_match_cnt"]);
+			Assert.Null(saved["match_transaction"]);
+
+			// Next: the opponent's profile (user/get_other) offers a friend request, which is sent (friend/propose).
+			back.OnNextMatch();
+			var propose = Get<RENLEZA.UserMatch.FriendlyProposePopup>(back, "ProposePopup");
+			game.RunUntil(() => propose.Active);
+			propose.OnOk();
+			game.RunUntil(() => MatchModesRuleTests.DialogMessage() != null);
+			Assert.Contains(State(game)["friendships"].AsArray(), f => (int)f["user_id"] == 1 && (int)f["target_user_id"] == 20);
+		}
+	}
+
+	/// <summary>The friendly match scene's opponent and result lists with their row prefab.</summary>
+	internal static void WireFriendlyMatch(RENLEZA.UserMatch.FriendlyMatchScene scene)
+	{
+		Set(Get<CListPoolCreator>(scene, "m_FriendList"), "m_itemPrefab", Resources.Load("FriendlyMatchListItem"));
+		Set(Get<CListPoolCreator>(scene, "m_FriendResultList"), "m_itemPrefab", Resources.Load("FriendlyMatchListItem"));
+	}
+
+	/// <summary>Opens the friendly (or unfriendly) match scene as the menu does, with its opponent list wired, once the opponents and results are in.</summary>
+	internal static RENLEZA.UserMatch.FriendlyMatchScene OpenFriendlyMatch(Game game, RENLEZA.UserMatch.UserMatchType type)
+	{
+		RENLEZA.UserMatch.FriendlyMatchScene.InitialUserMatchType = type;
+		GotoScene(game, GameScene.FriendlyMatch);
+		game.RunUntil(() => Application.loadedLevelName == "FriendlyMatchScene");
+		var scene = (RENLEZA.UserMatch.FriendlyMatchScene)Object.FindObjectOfType(typeof(RENLEZA.UserMatch.FriendlyMatchScene));
+		WireFriendlyMatch(scene);
+		game.RunUntil(() => Get<bool>(scene, "m_isMsgGetResultStart") && Get<Network.FriendlyMatchResultData[]>(scene, "m_matchResultUsers") != null
+			&& NetworkManager.Instance.ProcessCount == 0 && !Singleton<FadeManager>.Instance.IsRunning);
+		return scene;
 	}
 
 	/// <summary>Opens the special match scene from the top as the menu does, with the group list, match detail and raid ranking views wired.</summary>
@@ -102,18 +231,49 @@ public class MatchModesTests
 		GotoScene(game, GameScene.SpecialMatch);
 		game.RunUntil(() => Application.loadedLevelName == "SpecialMatchScene");
 		var scene = (SpecialMatchScene)Object.FindObjectOfType(typeof(SpecialMatchScene));
-		groups = Part<MatchGroupView>();
-		detail = Part<MatchDetailView>();
-		Set(groups, "groupPrefab", Resources.Load("MatchGroup"));
-		Set(detail, "matchItemPrefab", Resources.Load("MatchItem"));
-		var ranking = Part<RaidRankingView>();
-		Set(Get<RaidRankingListAdapter>(Get<RaidRankingSubViewRanking>(ranking, "m_subViewTopRank"), "m_listAdapter"), "m_rankItemPrefab", Resources.Load("RaidRankingListItemRank"));
-		Set(scene, "views", new MatchViewBase[] { groups, detail, ranking });
-		Set(scene, "currentView", groups);
+		var views = WireViews(scene);
+		groups = (MatchGroupView)views[0];
+		detail = (MatchDetailView)views[1];
 		var list = groups;
 		// The scene is ready once its first view is set up and its fade in is over.
 		game.RunUntil(() => list.gameObject.activeSelf && GrandMenuManager.Instance.BackCallback != null && Settled(scene));
 		return scene;
+	}
+
+	/// <summary>The special match scene's views (group list, match detail, raid ranking, raid result, raid appear) with the parts their prefabs give; the group list first.</summary>
+	internal static MatchViewBase[] WireViews(SpecialMatchScene scene)
+	{
+		var groups = Part<MatchGroupView>();
+		var detail = Part<MatchDetailView>();
+		Set(groups, "groupPrefab", Resources.Load("MatchGroup"));
+		Set(detail, "matchItemPrefab", Resources.Load("MatchItem"));
+		var ranking = Part<RaidRankingView>();
+		Set(Get<RaidRankingListAdapter>(Get<RaidRankingSubViewRanking>(ranking, "m_subViewTopRank"), "m_listAdapter"), "m_rankItemPrefab", Resources.Load("RaidRankingListItemRank"));
+		var views = new MatchViewBase[] { groups, detail, ranking, Part<RaidResultView>(), Part<RaidAppearView>() };
+		Set(scene, "views", views);
+		Set(scene, "currentView", groups);
+		return views;
+	}
+
+	/// <summary>The profile prefab: its buttons' icons and labels, no rarity lamps or sub-positions, the greeting picker.</summary>
+	internal static GameObject ProfilePrefab()
+	{
+		var prefab = (GameObject)Resources.Load("Prefabs/OwnerDetail");
+		OwnerDetail detail = prefab.GetComponent<OwnerDetail>();
+		if (Get<UIButton>(detail, "LeftButton").transform.FindChild("Icon") != null)
+		{
+			return prefab;
+		}
+		foreach (string side in new[] { "Left", "Center", "Right" })
+		{
+			UIButton button = Get<UIButton>(detail, side + "Button");
+			new GameObject("Icon").AddComponent<UISprite>().transform.parent = button.transform;
+			new GameObject("Label").AddComponent<UILabel>().transform.parent = button.transform;
+		}
+		Set(detail, "SubPositionArray", new UISprite[0]);
+		Set(detail, "Breakthroughs", new UISprite[0]);
+		Set(detail, "GreetingPatternPrefab", Resources.Load("Prefabs/GreetingController"));
+		return prefab;
 	}
 
 	/// <summary>No view slides and no fade runs: the screen takes touches.</summary>
@@ -137,7 +297,12 @@ public class MatchModesTests
 
 	internal static JsonObject SavedUser(Game game, int id = 1)
 	{
-		return JsonNode.Parse(File.ReadAllText(Path.Combine(game.Server.DataDir, "state.json")))["users"][id.ToString()].AsObject();
+		return State(game)["users"][id.ToString()].AsObject();
+	}
+
+	internal static JsonNode State(Game game)
+	{
+		return JsonNode.Parse(File.ReadAllText(Path.Combine(game.Server.DataDir, "state.json")));
 	}
 
 	internal static T Get<T>(object o, string field)
