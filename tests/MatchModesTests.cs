@@ -192,7 +192,8 @@ public class MatchModesTests
 			Assert.Equal(state.UserScore, (int)stored["user_score"]);
 			Assert.Equal(state.OpponentScore, (int)stored["opponent_score"]);
 			Assert.Equal(1, (int)saved["user_stats"][state.UserScore > state.OpponentScore ? "friendly_match_win" : "friendly_match_lose"]);
-			Assert.Equal(1, (int)saved["user"]["friendly_match_cnt"]);
+			// The begin took the match's 3 training points: they come back one each 180 seconds.
+			Assert.InRange((int)saved["user"]["training_point_recovers_at"] - DateTimeOffset.UtcNow.ToUnixTimeSeconds(), 300, 540);
 			Assert.Null(saved["match_transaction"]);
 
 			// Next: the opponent's profile (user/get_other) offers a friend request, which is sent (friend/propose).
@@ -202,6 +203,35 @@ public class MatchModesTests
 			propose.OnOk();
 			game.RunUntil(() => MatchModesRuleTests.DialogMessage() != null);
 			Assert.Contains(State(game)["friendships"].AsArray(), f => (int)f["user_id"] == 1 && (int)f["target_user_id"] == 20);
+		}
+	}
+
+	[Fact]
+	public void AnUnfriendlyMatchTakesOneOfTheMatchesLeftAndIsSavedAsAnUnfriendlyResult()
+	{
+		using (var game = new Game())
+		{
+			game.Server.State["users"]["1"]["user"]["friendly_match_cnt"] = 2;
+			game.BootToTop();
+			var scene = OpenFriendlyMatch(game, RENLEZA.UserMatch.UserMatchType.UnFriendlyMatch);
+			Assert.Equal("FRIENDLYMATCH_GAME_COUNT", Get<UILabel>(scene, "MatchCountLabel").text);
+			scene.OnMatchPreparation(1);
+			var info = Get<RENLEZA.UserMatch.FriendlyMatchInfo>(scene, "FriendMatchInfoObj");
+			var state = GameStateManager.Instance;
+			game.RunUntil(() => state.OpponentUser != null && state.OpponentUser.user_id == 20 && info.CheckMoveEnd());
+			info.OnClickStart();
+			MatchTests.PressStart(MatchTests.OpenTeamScreen(game));
+			MatchTests.PlayToTheEnd(game);
+			Assert.Equal("FriendlyMatchScene", Application.loadedLevelName);
+			var back = (RENLEZA.UserMatch.FriendlyMatchScene)Object.FindObjectOfType(typeof(RENLEZA.UserMatch.FriendlyMatchScene));
+			WireFriendlyMatch(back);
+			WireResultView(Get<ResultView>(back, "ResultViewObj"));
+			game.RunUntil(() => Get<UIRoot>(back, "ResultViewRootObj").gameObject.activeSelf && Get<bool>(back, "m_setupCompleted") && NetworkManager.Instance.ProcessCount == 0);
+			var saved = SavedUser(game);
+			Assert.Equal(1, (int)saved["user"]["friendly_match_cnt"]);
+			Assert.Equal(20, (int)saved["unfriendly_match_results"][0]["user"]["user_id"]);
+			Assert.Null(saved["friendly_match_results"]);
+			Assert.Equal(0, (int)saved["user"]["training_point_recovers_at"]);
 		}
 	}
 

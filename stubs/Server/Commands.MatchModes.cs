@@ -329,7 +329,10 @@ namespace GameServer
             };
         }
 
-        /// <summary>A friendly match takes FRIENDLY_MATCH_TRAINING_POINT training points and one of the day's friendly_match_cnt.</summary>
+        /// <summary>
+        /// A friendly match takes FRIENDLY_MATCH_TRAINING_POINT training points; an unfriendly one takes
+        /// one of the user's friendly_match_cnt (the matches left, which the client shows).
+        /// </summary>
         static object UserMatchBegin(ServerHost h, Request r, string kind)
         {
             int opponent = (int)r.Args["opponent_user_id"];
@@ -337,12 +340,15 @@ namespace GameServer
             JsonObject user = r.Me["user"].AsObject();
             if (kind == "friendly")
             {
-                if ((int)user["friendly_match_cnt"] >= (int)user["max_friendly_match_cnt"])
+                SpendPoint(h, user, "training", Constant(h, "FRIENDLY_MATCH_TRAINING_POINT"));
+            }
+            else
+            {
+                if ((int)user["friendly_match_cnt"] <= 0)
                 {
                     throw new ApiError(FRIENDLY_MATCH_COUNT_EXHAUSTED);
                 }
-                SpendPoint(h, user, "training", Constant(h, "FRIENDLY_MATCH_TRAINING_POINT"));
-                user["friendly_match_cnt"] = (int)user["friendly_match_cnt"] + 1;
+                user["friendly_match_cnt"] = (int)user["friendly_match_cnt"] - 1;
             }
             return BeginTransaction(h, r, new JsonObject { ["kind"] = kind, ["opponent_user_id"] = opponent });
         }
