@@ -55,6 +55,31 @@ public class MatchModesTests
 		}
 	}
 
+	[Fact]
+	public void TheSpecialMatchGroupsDrawTakesItsTicketAndStartsTheDrawProductionWithThePrize()
+	{
+		using (var game = new Game())
+		{
+			game.BootToTop();
+			var scene = OpenSpecialMatch(game, out var groups, out var detail);
+			Get<System.Collections.Generic.List<MatchGroup>>(groups, "groupItems")[1].OnSelectGroup();
+			game.RunUntil(() => Settled(scene) && detail.gameObject.activeSelf);
+			// The group's draw is paid with one Energy Drink (item 1), of which the user has three.
+			Assert.Equal("3COMMON_TICKETS", Get<UILabel>(detail, "haveTicket").text);
+
+			detail.OnGachaButton();
+			var draw = (GachaView)Get<MatchViewBase[]>(scene, "views")[5];
+			game.RunUntil(() => Settled(scene) && draw.gameObject.activeSelf);
+			draw.OnClickPlay();
+			var production = Get<MatchViewBase[]>(scene, "views")[6];
+			game.RunUntil(() => scene.UserGetTargets != null && production.gameObject.activeSelf);
+			Assert.Equal(2, scene.UserGetTargets.Single().item_id);
+			var stacks = SavedUser(game)["user_item_stacks"].AsArray();
+			Assert.Equal(2, (int)stacks.First(s => (int)s["item_id"] == 1)["cnt"]);
+			Assert.Equal(GameStateManager.Instance.UserItemStacks.Value.First(i => i.item_id == 2).cnt, (int)stacks.First(s => (int)s["item_id"] == 2)["cnt"]);
+		}
+	}
+
 	/// <summary>A mode's result view with the parts its prefab gives (both teams' quarter points, a player row, the effect's end).</summary>
 	internal static ResultView WireResultView(ResultView result)
 	{
@@ -270,7 +295,7 @@ public class MatchModesTests
 		return scene;
 	}
 
-	/// <summary>The special match scene's views (group list, match detail, raid ranking, raid result, raid appear) with the parts their prefabs give; the group list first.</summary>
+	/// <summary>The special match scene's views (group list, match detail, raid ranking, raid result, raid appear, draw, its production and result) with the parts their prefabs give; the group list first.</summary>
 	internal static MatchViewBase[] WireViews(SpecialMatchScene scene)
 	{
 		var groups = Part<MatchGroupView>();
@@ -279,7 +304,7 @@ public class MatchModesTests
 		Set(detail, "matchItemPrefab", Resources.Load("MatchItem"));
 		var ranking = Part<RaidRankingView>();
 		Set(Get<RaidRankingListAdapter>(Get<RaidRankingSubViewRanking>(ranking, "m_subViewTopRank"), "m_listAdapter"), "m_rankItemPrefab", Resources.Load("RaidRankingListItemRank"));
-		var views = new MatchViewBase[] { groups, detail, ranking, Part<RaidResultView>(), Part<RaidAppearView>() };
+		var views = new MatchViewBase[] { groups, detail, ranking, Part<RaidResultView>(), Part<RaidAppearView>(), Part<GachaView>(), Part<GachaProductionView>(), Part<GachaResultView>() };
 		Set(scene, "views", views);
 		Set(scene, "currentView", groups);
 		return views;
