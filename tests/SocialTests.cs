@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -133,6 +134,286 @@ public class SocialTests
 		}
 	}
 
+	[Fact]
+	public void ANewTradeOfferToAFriendPutsInThePlayerAndItemChosenAndTakesTheFee()
+	{
+		using (var game = new Game())
+		{
+			SparePlayer(game);
+			game.BootToTop();
+			BeFriends(game);
+			FriendScene scene = OpenFriendScene(game);
+			FriendTradeView trade = (FriendTradeView)Get(scene, "m_friendTradeView");
+			GameObject views = TradeViews((GameObject)Get(trade, "m_viewParent"));
+
+			TradeConfirmView confirm = ChooseOffer(game, scene, views, 2);
+			Assert.Equal("River Foxes", Label(confirm, "m_friendOwnerName").text);
+			confirm.OnClickButton2();
+			Answer(game, TextDataManagerBase<TextResources>.Change("TRADE_DIALOG_CONTACT_VERIFY"));
+			game.RunUntil(() => !trade.gameObject.activeSelf && NetworkManager.Instance.ProcessCount == 0);
+
+			Assert.Equal(900, GameStateManager.Instance.User.Value.team_point);
+			Assert.DoesNotContain(GameStateManager.Instance.UserPlayers.Value, p => p.user_player_id == 90);
+			Assert.Equal(1, GameStateManager.Instance.UserItemStacks.Value.Single(i => i.item_id == 1).cnt);
+			JsonNode saved = Saved(game);
+			JsonNode offer = saved["trades"][0];
+			Assert.Equal("proposed", (string)offer["stage"]);
+			Assert.Equal(2, (int)offer["target_user_id"]);
+			Assert.Equal(90, (int)offer["offers"]["1"]["players"][0]["user_player_id"]);
+			Assert.Equal(2, (int)offer["offers"]["1"]["items"][0]["cnt"]);
+			Assert.Equal(900, (int)saved["users"]["1"]["user"]["team_point"]);
+			Assert.DoesNotContain(saved["users"]["1"]["user_players"].AsArray(), p => (int)p["user_player_id"] == 90);
+		}
+	}
+
+	[Fact]
+	public void TheFriendAnswersAnOfferWithACounterOfferWhichIsAcceptedAndBothSidesReceiveAndSeeItInTheHistory()
+	{
+		using (var game = new Game())
+		{
+			// User 1 offers its player 90 (Ng Siu Ming) to user 2.
+			SparePlayer(game);
+			game.BootToTop();
+			BeFriends(game);
+			Propose(game);
+
+			// User 2 sees it first on the trade screen, opens it and replies with player 17 (Cheung Yat Long) and one item.
+			BootAs(game, 2);
+			GameObject views = OpenTradeScene(game);
+			TradeConfirmView confirm = OpenTrade(game, views);
+			Assert.Equal("River Foxes", Label(confirm, "m_myOwnerName").text);
+			Assert.Equal("Harbour Owls", Label(confirm, "m_friendOwnerName").text);
+			confirm.OnClickButton2();
+			var players = View<TradePlayerSelectView>(views);
+			CListPoolCreator playerList = (CListPoolCreator)Get(players, "m_PlayerListPool");
+			game.RunUntil(() => players.gameObject.activeSelf && !players.IsBusy && playerList.ListCount > 0);
+			// Of the two outside the team, only the tradable one (1007; 1003 is in no tradable row).
+			Assert.Equal(1, playerList.ListCount);
+			playerList.ItemPool[0].gameObject.SendMessage("OnClick");
+			players.OnClickDecide();
+			var items = View<TradeItemSelectView>(views);
+			game.RunUntil(() => items.gameObject.activeSelf && !items.IsBusy);
+			((CListPoolCreator)Get(items, "m_ItemListPool")).ItemPool[0].gameObject.SendMessage("OnClick");
+			items.OnClickDecide();
+			game.RunUntil(() => confirm.gameObject.activeSelf && !confirm.IsBusy);
+			confirm.OnClickButton2();
+			Answer(game, TextRecouceCheckKey.CheckTextResourcesKey("TRADE_DIALOG_REPLY_OK", "#返答"));
+			var top = View<TradeTopView>(views);
+			game.RunUntil(() => top.gameObject.activeSelf && !top.IsBusy);
+			Assert.Equal(1, GameStateManager.Instance.UserItemStacks.Value.Single(i => i.item_id == 1).cnt);
+			Assert.Equal("replied", (string)Saved(game)["trades"][0]["stage"]);
+
+			// User 1 accepts the answer and receives player 17's copy and the item, paying the item's CT points.
+			game.Server.State["users"]["1"]["iap_point"] = 10;
+			BootAs(game, 1);
+			views = OpenTradeScene(game);
+			confirm = OpenTrade(game, views);
+			confirm.OnClickButton2();
+			Answer(game, TextRecouceCheckKey.CheckTextResourcesKey("TRADE_DIALOG_FIX_OK_WITH_IAP_POINT", "#成立\n\nCT Pts：[FF0000]{0}[-]", 5));
+			game.RunUntil(() => confirm.gameObject.activeSelf && !confirm.IsBusy && Label(confirm, "m_footer1_ButtonLabel").text == TextRecouceCheckKey.CheckTextResourcesKey("TRADE_BUTTON_RECEIVE", "#受け取る"));
+			confirm.OnClickButton1();
+			Answer(game, TextRecouceCheckKey.CheckTextResourcesKey("TRADE_DIALOG_RECEIVE_OK_WITH_IAP_POINT", "#受け取り確認(成立時)\n\nCT Pts：[FF0000]{0}[-]", 5));
+			Assert.Contains(GameStateManager.Instance.UserPlayers.Value, p => p.player_id == 1007 && p.user_player_id >= 19);
+			Assert.Equal(5, (int)Saved(game)["users"]["1"]["iap_point"]);
+			Assert.Equal(4, (int)GameStateManager.Instance.UserItemStacks.Value.Single(i => i.item_id == 1).cnt);
+
+			// User 2 receives user 1's player, then finds the trade in its history.
+			BootAs(game, 2);
+			views = OpenTradeScene(game);
+			confirm = OpenTrade(game, views);
+			confirm.OnClickButton1();
+			Answer(game, TextRecouceCheckKey.CheckTextResourcesKey("TRADE_DIALOG_RECEIVE_OK", "#受け取り確認(成立時)"));
+			Assert.Contains(GameStateManager.Instance.UserPlayers.Value, p => p.player_id == 1006 && p.level == 2);
+			JsonNode saved = Saved(game);
+			Assert.Empty(saved["trades"][0]["open"].AsArray());
+			Assert.Contains(saved["users"]["1"]["user_players"].AsArray(), p => (int)p["player_id"] == 1007 && (int)p["level"] == 4);
+			Assert.DoesNotContain(saved["users"]["2"]["user_players"].AsArray(), p => (int)p["user_player_id"] == 17);
+
+			top = View<TradeTopView>(views);
+			game.RunUntil(() => top.gameObject.activeSelf && !top.IsBusy);
+			top.OnClickHistoryButton();
+			var history = View<TradeHistoryView>(views);
+			CListPoolCreator historyList = (CListPoolCreator)Get(history, "m_historyListPool");
+			game.RunUntil(() => history.gameObject.activeSelf && !history.IsBusy && historyList.ListCount == 1);
+			historyList.ItemPool[0].GetComponent<TradeHistoryListItem>().OnClickConfirmButton();
+			game.RunUntil(() => confirm.gameObject.activeSelf && !confirm.IsBusy && Label(confirm, "m_friendOwnerName").text != "");
+			Assert.Equal("Harbour Owls", Label(confirm, "m_friendOwnerName").text);
+			Assert.Equal(2, ((CListPoolCreator)Get(confirm, "m_myExhibitListPool")).ListCount);
+			Assert.Equal(1, ((CListPoolCreator)Get(confirm, "m_friendExhibitListPool")).ListCount);
+		}
+	}
+
+	/// <summary>The trade view of that type under the views' parent, shown or not.</summary>
+	internal static T View<T>(GameObject views)
+	{
+		return views.GetComponentsInChildren<T>(true)[0];
+	}
+
+	[Fact]
+	public void ADeclinedOfferAndAWithdrawnOneGiveTheOfferedPlayerBack()
+	{
+		using (var game = new Game())
+		{
+			SparePlayer(game);
+			game.BootToTop();
+			BeFriends(game);
+			Propose(game);
+
+			// User 2 declines the offer.
+			BootAs(game, 2);
+			GameObject views = OpenTradeScene(game);
+			OpenTrade(game, views).OnClickButton1();
+			Answer(game, TextRecouceCheckKey.CheckTextResourcesKey("TRADE_DIALOG_REPLY_NG", "#拒否"));
+			Assert.Equal("declined", (string)Saved(game)["trades"][0]["stage"]);
+
+			// User 1 receives its player back; the trade top is then empty.
+			BootAs(game, 1);
+			views = OpenTradeScene(game);
+			TradeConfirmView confirm = OpenTrade(game, views);
+			Assert.Equal(TextRecouceCheckKey.CheckTextResourcesKey("TRADE_TEXT_CANCELEDTRADE", "#トレードが中止になりました"), Label(confirm, "m_footer1_DescLabel").text);
+			confirm.OnClickButton1();
+			Answer(game, TextRecouceCheckKey.CheckTextResourcesKey("TRADE_DIALOG_RECEIVE_NG", "#受け取り確認(中止時)"));
+			var top = View<TradeTopView>(views);
+			game.RunUntil(() => top.gameObject.activeSelf && !top.IsBusy && NetworkManager.Instance.ProcessCount == 0);
+			Assert.True(((GameObject)Get(top, "m_NoTradesGroup")).activeSelf);
+			UserPlayerData back = GameStateManager.Instance.UserPlayers.Value.Single(p => p.player_id == 1006 && p.level == 2);
+
+			// A new offer of it, withdrawn by user 1 before user 2 answers: it comes back at once.
+			Propose(game, back.user_player_id);
+			top.Back();
+			game.RunUntil(() => Application.loadedLevelName == "TopScene" && NetworkManager.Instance.ProcessCount == 0);
+			views = OpenTradeScene(game);
+			OpenTrade(game, views).OnClickButton1();
+			Answer(game, TextRecouceCheckKey.CheckTextResourcesKey("TRADE_DIALOG_CHECK_NG", "#取り下げ"));
+			Assert.Contains(GameStateManager.Instance.UserPlayers.Value, p => p.player_id == 1006 && p.level == 2);
+			JsonNode saved = Saved(game);
+			Assert.Equal("withdrawn", (string)saved["trades"][1]["stage"]);
+			Assert.Empty(saved["trades"][1]["open"].AsArray());
+			Assert.Contains(saved["users"]["1"]["user_players"].AsArray(), p => (int)p["player_id"] == 1006 && (int)p["level"] == 2);
+		}
+	}
+
+	/// <summary>User 1 offers user 2 one of its players, as the new-offer screens would send it.</summary>
+	internal static void Propose(Game game, int userPlayerId = 90)
+	{
+		game.RunUntil(() => NetworkManager.Instance.ProcessCount == 0);
+		var offer = new MessageTradePropose(m => true) { TargetUserId = 2, TeamPoint = 100, UserPlayerIds = new List<int> { userPlayerId }, Items = new List<TradeItemData>() };
+		offer.Send();
+		game.RunUntil(() => offer.IsDone);
+		Assert.True(offer.IsSuccess);
+	}
+
+	/// <summary>A fresh start of the app signed up as user id, to the top screen.</summary>
+	internal static void BootAs(Game game, int id)
+	{
+		Engine.Boot();
+		NetworkManager.GetInstance().SaveUserId(id);
+		Engine.LoadScene("TitleScene");
+		game.RunUntil(() => Application.loadedLevelName == "TopScene" && GameStateManager.Instance.IsFinishSceneLoad && GameStateManager.Instance.User.Value != null);
+		game.RunUntil(() => NetworkManager.Instance.ProcessCount == 0);
+	}
+
+	/// <summary>The trade screen as the menu opens it, with its views; returns their parent once the top view is up.</summary>
+	internal static GameObject OpenTradeScene(Game game)
+	{
+		GameStateManager.Instance.GotoScene(GameScene.Trade);
+		game.RunUntil(() => Application.loadedLevelName == "TradeScene");
+		var scene = (TradeScene)Object.FindObjectOfType(typeof(TradeScene));
+		GameObject views = TradeViews((GameObject)Get(scene, "m_viewParent"), "TradeTopView", "TradeHistoryView");
+		var top = View<TradeTopView>(views);
+		game.RunUntil(() => Get(top, "m_callbackOnDecide") != null && !top.IsBusy);
+		return views;
+	}
+
+	/// <summary>A touch on the first row's button on the trade top: the trade's confirm view once it is set up.</summary>
+	internal static TradeConfirmView OpenTrade(Game game, GameObject views)
+	{
+		var top = View<TradeTopView>(views);
+		((CListPoolCreator)Get(top, "m_friendListPool")).ItemPool[0].GetComponent<TradeFriendListItem>().OnClickTradeButton();
+		var confirm = View<TradeConfirmView>(views);
+		game.RunUntil(() => confirm.gameObject.activeSelf && !confirm.IsBusy && Label(confirm, "m_myOwnerName").text != "");
+		return confirm;
+	}
+
+	/// <summary>
+	/// From the friend list's first row: the profile's trade button, the one player outside the team,
+	/// taps on the one item stack, to the new offer's confirm view.
+	/// </summary>
+	internal static TradeConfirmView ChooseOffer(Game game, FriendScene scene, GameObject views, int itemTaps)
+	{
+		TapRow(game, scene, 0).OnCenterClick();
+		var players = View<TradePlayerSelectView>(views);
+		CListPoolCreator playerList = (CListPoolCreator)Get(players, "m_PlayerListPool");
+		game.RunUntil(() => players.gameObject.activeSelf && !players.IsBusy && playerList.ListCount > 0);
+		Assert.Equal(1, playerList.ListCount);
+		playerList.ItemPool[0].gameObject.SendMessage("OnClick");
+		players.OnClickDecide();
+
+		var items = View<TradeItemSelectView>(views);
+		game.RunUntil(() => items.gameObject.activeSelf && !items.IsBusy);
+		CListPoolCreator itemList = (CListPoolCreator)Get(items, "m_ItemListPool");
+		Assert.Equal(1, itemList.ListCount);
+		for (int i = 0; i < itemTaps; i++)
+		{
+			itemList.ItemPool[0].gameObject.SendMessage("OnClick");
+		}
+		items.OnClickDecide();
+
+		var confirm = View<TradeConfirmView>(views);
+		game.RunUntil(() => confirm.gameObject.activeSelf && !confirm.IsBusy);
+		return confirm;
+	}
+
+	/// <summary>User 1's player 90 (Ng Siu Ming, level 2), outside the team and so free to trade; the state is given it before the app starts.</summary>
+	internal static void SparePlayer(Game game)
+	{
+		game.Server.State["users"]["1"]["user_players"].AsArray().Add(JsonNode.Parse(
+			"{\"user_player_id\": 90, \"player_id\": 1006, \"level\": 2, \"exp\": 0, \"exp_total\": 0, \"rarity_id\": 11, \"tiredness\": 0, \"skill_id1\": 0, \"skill_id2\": 0, \"skill_id3\": 0, \"created_date\": \"2025-01-01 00:00:00\", \"updated_date\": \"2025-01-01 00:00:00\"}"));
+	}
+
+	/// <summary>User 1 accepts user 2's friendship, as its profile's accept would.</summary>
+	internal static void BeFriends(Game game)
+	{
+		game.RunUntil(() => NetworkManager.Instance.ProcessCount == 0);
+		var accept = new MessageFriendAccept(m => true) { TargetUserId = 2 };
+		accept.Send();
+		game.RunUntil(() => accept.IsDone);
+	}
+
+	/// <summary>The trade screens under parent, as the scene file holds them, with the rows their lists make.</summary>
+	internal static GameObject TradeViews(GameObject parent, params string[] more)
+	{
+		foreach (string view in new[] { "TradePlayerSelectView", "TradeItemSelectView", "TradeConfirmView", "TradePlayerDetailView" }.Concat(more))
+		{
+			var go = (GameObject)Object.Instantiate(Resources.Load("Prefabs/" + view));
+			go.transform.parent = parent.transform;
+		}
+		var itemView = parent.GetComponentInChildren<TradeItemSelectView>();
+		foreach (var (view, list, row) in new[] { ((TradeView)parent.GetComponentInChildren<TradePlayerSelectView>(), "m_PlayerListPool", "TradePlayerListItem"), (itemView, "m_ItemListPool", "TradeItemListItem"),
+			(parent.GetComponentInChildren<TradeTopView>(), "m_friendListPool", "TradeFriendListItem"), (parent.GetComponentInChildren<TradeHistoryView>(), "m_historyListPool", "TradeHistoryListItem") })
+		{
+			if (view == null)
+			{
+				continue;
+			}
+			var prefab = (GameObject)Resources.Load("Prefabs/" + row);
+			prefab.AddComponent<BoxCollider>();
+			Set(Get(view, list), "m_itemPrefab", prefab);
+		}
+		var historyView = parent.GetComponentInChildren<TradeHistoryView>();
+		foreach (string button in historyView == null ? new string[0] : new[] { "m_toNextButton", "m_toPreviousButton", "m_toLastButton", "m_toFirstButton" })
+		{
+			new GameObject("Label").AddComponent<UILabel>().transform.parent = ((UIButton)Get(historyView, button)).transform;
+		}
+		new GameObject("Label").AddComponent<UILabel>().transform.parent = ((UIButton)Get(itemView, "doneButton")).transform;
+		object categories = Get(itemView, "dropDownlist");
+		Set(categories, "ListItem", Resources.Load("Prefabs/DropDownListItem"));
+		((UISprite)Get(categories, "touchDicision")).gameObject.AddComponent<BoxCollider>();
+		// The search popup's tap area fits the panel it sits in.
+		parent.GetComponentInChildren<TradePlayerSelectView>().gameObject.AddComponent<UIPanel>();
+		return parent;
+	}
+
 	/// <summary>The friend screen as the menu opens it, with the wiring of its tabs and of the profile it opens.</summary>
 	internal static FriendScene OpenFriendScene(Game game)
 	{
@@ -205,7 +486,7 @@ public class SocialTests
 	}
 
 	/// <summary>The profile prefab: its buttons' icons and labels, no rarity lamps or sub-positions, the greeting picker.</summary>
-	static GameObject ProfilePrefab()
+	internal static GameObject ProfilePrefab()
 	{
 		var prefab = (GameObject)Resources.Load("Prefabs/OwnerDetail");
 		OwnerDetail detail = prefab.GetComponent<OwnerDetail>();

@@ -1,7 +1,6 @@
 // Stand-in for the game server: the inventory commands (shoes and sprays), the breakthrough, the transfer sale and the personal training
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
 
@@ -21,6 +20,19 @@ namespace GameServer
             handlers["accessory/shoes_sell"] = ShoesSell;
             handlers["material/spray_sell"] = SpraySell;
             handlers["accessory/shoes_enhance"] = ShoesEnhance;
+            handlers["breakthrough/use_player"] = BreakthroughUsePlayer;
+            handlers["breakthrough/use_item"] = BreakthroughUseItem;
+            handlers["player/sell"] = PlayerSell;
+            handlers["training/get_personal_training"] = (h, r) => new JsonObject { ["personal_training_campaign"] = null };
+            handlers["training/begin_personal_training"] = BeginPersonalTraining;
+            handlers["training/save_personal_training"] = SavePersonalTraining;
+            handlers["training/save_personal_training_auto"] = SavePersonalTrainingAuto;
+            // The match area's point recovery, with training points (effect 21) added ahead of it.
+            Handler recoverPoints = handlers.GetValueOrDefault("user_item_stack/recover_point_by_item");
+            handlers["user_item_stack/recover_point_by_item"] = (h, r) => Csv(h, "master", "Items").Any(i => i["item_id"] == r.Args["item_id"].ToString() && Int(i, "effect_id") == 21)
+                ? RecoverTrainingPoints(h, r) : recoverPoints(h, r);
+            // Owned by the championship commands; the smallest version, for the breakthrough and transfer lists.
+            handlers.TryAdd("championship/get_entry_teams", (h, r) => new JsonObject { ["entry_teams"] = (r.Me["championship_entry_teams"] ?? new JsonArray()).DeepClone() });
         }
 
         /// <summary>The row of a table whose first column is id (ApiError INVALID_ARGUMENT when there is none).</summary>
@@ -189,6 +201,247 @@ namespace GameServer
                 owned["enhance_count"] = (int)owned["enhance_count"] + 1;
             }
             return new JsonObject { ["is_successful"] = success };
+        }
+
+        static JsonObject OwnedPlayer(JsonObject u, JsonNode id)
+        {
+            return Owned(u, "user_players").Select(p => p.AsObject()).FirstOrDefault(p => (int)p["user_player_id"] == (int)id) ?? throw new ApiError(StatusCode.INVALID_ARGUMENT);
+        }
+
+        /// <summary>
+        /// Adds exp to a player: exp (within the level) and exp_total grow, and levels are taken while
+        /// the PlayerLevels row (level, rarity_id) asks no more than exp holds, up to the rarity's max_level.
+        /// </summary>
+        internal static void AddPlayerExp(ServerHost h, JsonObject player, int exp)
+        {
+            player["exp"] = (int)player["exp"] + exp;
+            player["exp_total"] = (int)player["exp_total"] + exp;
+            int maxLevel = Int(Row(h, "Rarities", (int)player["rarity_id"]), "max_level");
+            List<Dictionary<string, string>> levels = Csv(h, "master", "PlayerLevels");
+            while ((int)player["level"] < maxLevel)
+            {
+                Dictionary<string, string> next = levels.FirstOrDefault(l => Int(l, "level") == (int)player["level"] && Int(l, "rarity_id") == (int)player["rarity_id"]);
+                if (next == null || (int)player["exp"] < Int(next, "exp"))
+                {
+                    break;
+                }
+                player["exp"] = (int)player["exp"] - Int(next, "exp");
+                player["level"] = (int)player["level"] + 1;
+            }
+            player["updated_date"] = h.Now.ToString("yyyy-MM-dd HH:mm:ss");
+        }
+
+        /// <summary>
+        /// The breakthrough of the base player: to the rarity's next_rarity_id for the rarity's team
+        /// points; at the last rarity, each skill to its next_skill_id for the skills' team points.
+        /// </summary>
+        static void Breakthrough(ServerHost h, JsonObject u, JsonObject player)
+        {
+            Dictionary<string, string> rarity = Row(h, "Rarities", (int)player["rarity_id"]);
+            if (Int(rarity, "next_rarity_id") != 0)
+            {
+                AddTeamPoint(u, -Int(rarity, "team_point"));
+                player["rarity_id"] = Int(rarity, "next_rarity_id");
+                return;
+            }
+            bool raised = false;
+            foreach (string slot in new[] { "skill_id1", "skill_id2", "skill_id3" })
+            {
+                Dictionary<string, string> skill = (int)player[slot] == 0 ? null : Row(h, "Skills", (int)player[slot]);
+                if (skill != null && Int(skill, "next_skill_id") != 0)
+                {
+                    AddTeamPoint(u, -Int(skill, "team_point"));
+                    player[slot] = Int(skill, "next_skill_id");
+                    raised = true;
+                }
+            }
+            if (!raised)
+            {
+                throw new ApiError(StatusCode.INVALID_ARGUMENT);
+            }
+        }
+
+        static JsonObject BreakthroughReply(JsonObject u, JsonObject player)
+        {
+            return new JsonObject { ["user"] = u["user"].DeepClone(), ["user_player"] = player.DeepClone() };
+        }
+
+        /// <summary>
+        /// Breakthrough with a material player (the same player_id, of no higher rarity, in no team or entry):
+        /// the material is removed, its exp goes to the base, who starts again from level 1.
+        /// </summary>
+        static object BreakthroughUsePlayer(ServerHost h, Request r)
+        {
+            JsonObject u = r.Me;
+            JsonObject player = OwnedPlayer(u, r.Args["base_user_player_id"]);
+            JsonObject material = OwnedPlayer(u, r.Args["material_user_player_id"]);
+            if (material == player || (int)material["player_id"] != (int)player["player_id"] || (int)material["rarity_id"] > (int)player["rarity_id"] || InTeam(u, (int)material["user_player_id"]))
+            {
+                throw new ApiError(StatusCode.INVALID_ARGUMENT);
+            }
+            Breakthrough(h, u, player);
+            Owned(u, "user_players").Remove(material);
+            int exp = (int)player["exp_total"] + (int)material["exp_total"];
+            player["level"] = 1;
+            player["exp"] = 0;
+            player["exp_total"] = 0;
+            AddPlayerExp(h, player, exp);
+            return BreakthroughReply(u, player);
+        }
+
+        /// <summary>Breakthrough with an item of the user's stock, which loses one.</summary>
+        static object BreakthroughUseItem(ServerHost h, Request r)
+        {
+            JsonObject u = r.Me;
+            JsonObject player = OwnedPlayer(u, r.Args["base_user_player_id"]);
+            JsonObject item = Owned(u, "user_item_stacks").Select(i => i.AsObject()).FirstOrDefault(i => (int)i["item_id"] == (int)r.Args["item_id"] && (int)i["cnt"] > 0)
+                ?? throw new ApiError(StatusCode.INVALID_ARGUMENT);
+            Breakthrough(h, u, player);
+            item["cnt"] = (int)item["cnt"] - 1;
+            return BreakthroughReply(u, player);
+        }
+
+        /// <summary>Whether the player is in one of the user's teams or championship entry teams.</summary>
+        static bool InTeam(JsonObject u, int userPlayerId)
+        {
+            return new[] { "user_teams", "championship_entry_teams" }.SelectMany(k => u[k]?.AsArray() ?? new JsonArray())
+                .Any(t => t.AsObject().Any(p => p.Key.StartsWith("user_player_id") && (int)p.Value == userPlayerId));
+        }
+
+        /// <summary>
+        /// The transfer: removes the players (each sellable, in no team or championship entry) and
+        /// pays their Players sell_price, raised by level (PlayerDataUtility.CalculateTransferPrice's bands).
+        /// </summary>
+        static object PlayerSell(ServerHost h, Request r)
+        {
+            JsonObject u = r.Me;
+            int[] bands = { 10, 20, 30, 40, 50, 60 }, rates = { 100, 110, 120, 130, 150, 170 };
+            int paid = 0;
+            foreach (JsonNode id in r.Args["user_player_ids"].AsArray())
+            {
+                JsonObject player = OwnedPlayer(u, id);
+                Dictionary<string, string> master = Row(h, "Players", (int)player["player_id"]);
+                if (Int(master, "sell_flg") != 1 || InTeam(u, (int)id))
+                {
+                    throw new ApiError(StatusCode.INVALID_ARGUMENT);
+                }
+                int band = System.Array.FindIndex(bands, b => (int)player["level"] <= b);
+                paid += Int(master, "sell_price") * (band < 0 ? 200 : rates[band]) / 100;
+                Owned(u, "user_players").Remove(player);
+            }
+            AddTeamPoint(u, paid);
+            JsonObject reply = Pick(u, "user", "user_players");
+            reply["team_point"] = paid;
+            return reply;
+        }
+
+        /// <summary>
+        /// Takes training points as the client counts them: full (the team level's max_training_point)
+        /// once training_point_recovers_at has passed, one less for each RECOVERY_TIME_TRAINING_POINT
+        /// seconds still to go; the recovery time moves on by what was taken.
+        /// </summary>
+        static void TakeTrainingPoints(ServerHost h, JsonObject user, int cost)
+        {
+            int points = TrainingPoints(h, user, out int max, out long now, out int step);
+            if (points < cost || points == 0)
+            {
+                throw new ApiError(StatusCode.INVALID_ARGUMENT);
+            }
+            user["training_point_recovers_at"] = (int)(now + (long)(max - points + cost) * step);
+        }
+
+        static int TrainingPoints(ServerHost h, JsonObject user, out int max, out long now, out int step)
+        {
+            max = Int(Csv(h, "master", "TeamLevels").First(l => Int(l, "level") == (int)user["level"]), "max_training_point");
+            step = Int(Csv(h, "master", "GameConstants").First(c => c["key"] == "RECOVERY_TIME_TRAINING_POINT"), "value");
+            now = new DateTimeOffset(h.Now).ToUnixTimeSeconds();
+            long left = (int)user["training_point_recovers_at"] - now;
+            return left <= 0 ? max : Math.Max(max - (int)((left + step - 1) / step), 0);
+        }
+
+        /// <summary>A training point item (not expired): one of the stack is used and its effect_value in points comes back, up to the maximum.</summary>
+        static object RecoverTrainingPoints(ServerHost h, Request r)
+        {
+            JsonObject user = r.Me["user"].AsObject();
+            JsonObject stack = Owned(r.Me, "user_item_stacks").Select(s => s.AsObject())
+                .FirstOrDefault(s => (int)s["item_id"] == (int)r.Args["item_id"] && (int)s["expires_at"] == (int)r.Args["expires_at"] && (int)s["cnt"] > 0)
+                ?? throw new ApiError(StatusCode.INVALID_ARGUMENT);
+            int points = TrainingPoints(h, user, out int max, out long now, out int step);
+            if ((int)stack["expires_at"] != 0 && (int)stack["expires_at"] < now)
+            {
+                throw new ApiError(ITEM_EXPIRED);
+            }
+            int value = Int(Row(h, "Items", (int)r.Args["item_id"]), "effect_value");
+            int after = Math.Min(points + value, max);
+            user["training_point_recovers_at"] = after >= max ? 0 : (int)(now + (long)(max - after) * step);
+            stack["cnt"] = (int)stack["cnt"] - 1;
+            return new JsonObject { ["user"] = user.DeepClone(), ["user_item_stack"] = stack.DeepClone() };
+        }
+
+        static JsonObject TrainingReply(JsonObject u, JsonObject player)
+        {
+            return new JsonObject { ["user"] = u["user"].DeepClone(), ["user_player"] = player.DeepClone() };
+        }
+
+        /// <summary>Takes the mini-game's training point cost times the scale and opens a transaction for its save.</summary>
+        static object BeginPersonalTraining(ServerHost h, Request r)
+        {
+            JsonObject u = r.Me;
+            OwnedPlayer(u, r.Args["user_player_id"]);
+            Dictionary<string, string> training = Row(h, "PersonalTrainings", (int)r.Args["personal_training_id"]);
+            Dictionary<string, string> scale = Csv(h, "master", "PersonalTrainingScales").FirstOrDefault(s => Int(s, "personal_training_scale_id") == (int)r.Args["personal_training_scale_id"]
+                && Int(s, "personal_training_id") == Int(training, "personal_training_id")) ?? throw new ApiError(StatusCode.INVALID_ARGUMENT);
+            TakeTrainingPoints(h, u["user"].AsObject(), Int(training, "training_point_cost") * Int(scale, "scale"));
+            string transaction = Guid.NewGuid().ToString("N");
+            u["personal_training"] = new JsonObject
+            {
+                ["transaction_id"] = transaction,
+                ["user_player_id"] = (int)r.Args["user_player_id"],
+                ["personal_training_id"] = Int(training, "personal_training_id"),
+                ["scale"] = Int(scale, "scale"),
+            };
+            return new JsonObject { ["user"] = u["user"].DeepClone(), ["transaction_id"] = transaction };
+        }
+
+        /// <summary>
+        /// Closes the begun mini-game: the player gets the player_exp of the highest PersonalTrainingScoreExps
+        /// score the sent score reaches, times the scale.
+        /// </summary>
+        static object SavePersonalTraining(ServerHost h, Request r)
+        {
+            JsonObject u = r.Me;
+            JsonObject begun = u["personal_training"] as JsonObject;
+            if (begun == null || (string)begun["transaction_id"] != (string)r.Args["transaction_id"])
+            {
+                throw new ApiError(StatusCode.INVALID_ARGUMENT);
+            }
+            int score = (int)r.Args["score"];
+            int exp = Csv(h, "master", "PersonalTrainingScoreExps")
+                .Where(e => Int(e, "personal_training_id") == (int)begun["personal_training_id"] && Int(e, "score") <= score)
+                .OrderBy(e => Int(e, "score")).Select(e => Int(e, "player_exp")).LastOrDefault();
+            JsonObject player = OwnedPlayer(u, begun["user_player_id"]);
+            AddPlayerExp(h, player, exp * (int)begun["scale"]);
+            u.Remove("personal_training");
+            UserStat(u, "personal_training_cnt");
+            return TrainingReply(u, player);
+        }
+
+        /// <summary>Auto training: the cost of PersonalTrainingAutos 1 times the scale, and EXP between its min and max times the scale.</summary>
+        static object SavePersonalTrainingAuto(ServerHost h, Request r)
+        {
+            JsonObject u = r.Me;
+            JsonObject player = OwnedPlayer(u, r.Args["user_player_id"]);
+            Dictionary<string, string> auto = Row(h, "PersonalTrainingAutos", 1);
+            int scale = Int(Row(h, "PersonalTrainingScaleAutos", (int)r.Args["personal_training_scale_auto_id"]), "scale");
+            TakeTrainingPoints(h, u["user"].AsObject(), Int(auto, "training_point_cost") * scale);
+            AddPlayerExp(h, player, Random.Shared.Next(Int(auto, "min_player_exp"), Int(auto, "max_player_exp") + 1) * scale);
+            UserStat(u, "auto_training_cnt");
+            return TrainingReply(u, player);
+        }
+
+        static void UserStat(JsonObject u, string key)
+        {
+            u["user_stats"][key] = (int)u["user_stats"][key] + 1;
         }
     }
 }
