@@ -151,6 +151,25 @@ public class DebugTests
 	}
 
 	[Fact]
+	public void TheMatchButtonOpensThePvSceneWhichSetsTheMatchUpForFilming()
+	{
+		DebugBuild(game =>
+		{
+			DebugEvent ev = OpenMenu(game);
+			ev.OnMatchButton();
+			game.RunUntil(() => Application.loadedLevelName == "PvScene");
+			Engine.RunUntil(() => false, 2);
+
+			Assert.True(PvScene.IsPvScene);
+			Assert.Equal(1, PvScene.OwnTeamId);
+			Assert.Equal(2, PvScene.OpponentTeamId);
+			Application.LoadLevel("TopScene");
+			game.RunUntil(() => Application.loadedLevelName == "TopScene");
+			Assert.False(PvScene.IsPvScene);
+		});
+	}
+
+	[Fact]
 	public void TheResetButtonForgetsTheDeviceAndStartsTheSignUp()
 	{
 		DebugBuild(game =>
