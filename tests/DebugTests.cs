@@ -78,7 +78,7 @@ public class DebugTests
 	}
 
 	[Fact]
-	public void TheMenuGivesAnItemTeamPointsAndAPlayer()
+	public void TheMenuGivesAnItemTeamPointsAPlayerAndClearsEveryMission()
 	{
 		DebugBuild(game =>
 		{
@@ -112,6 +112,14 @@ public class DebugTests
 			ev.OnSendButton();
 			game.RunUntil(() => NetworkManager.Instance.ProcessCount == 0);
 			Assert.Equal(2, State(game)["users"]["1"]["user_players"].AsArray().Count(p => (int)p["player_id"] == 1003));
+
+			// Every mission cleared.
+			ev.OnClickMissonAllClearButton();
+			game.RunUntil(() => NetworkManager.Instance.ProcessCount == 0);
+			int[] missions = DataBase.Missions.AllDataToArray.Select(m => m.mission_id).ToArray();
+			Assert.NotEmpty(missions);
+			Assert.Equal(missions.OrderBy(id => id), GameStateManager.Instance.CompleteMissionIds.OrderBy(id => id));
+			Assert.Equal(missions.OrderBy(id => id), State(game)["users"]["1"]["mission_ids"].AsArray().Select(id => (int)id).OrderBy(id => id));
 		}
 		);
 	}
