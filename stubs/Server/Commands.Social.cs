@@ -51,12 +51,6 @@ namespace GameServer
             handlers["trade/get_history"] = TradeHistory;
             handlers["trade/get_history_detail"] = (h, r) => new JsonObject { ["trade"] = TradeDetail(h, MyId(h, r), Trades(h).FirstOrDefault(t => (int)t["user_friendly_trade_id"] == (int)r.Args["user_friendly_trade_id"]
                 && ((int)t["user_id"] == MyId(h, r) || (int)t["target_user_id"] == MyId(h, r)))) };
-            // The trade's player list asks which players are entered in a championship (the teams of the
-            // user's "championship_entries"); the match modes' own answer wins.
-            handlers.TryAdd("championship/get_entry_teams", (h, r) => new JsonObject
-            {
-                ["entry_teams"] = new JsonArray(((r.Me["championship_entries"] as JsonObject) ?? new JsonObject()).Select(e => e.Value["team"].DeepClone()).ToArray()),
-            });
         }
 
         /// <summary>The state's user by id, or USER_NOT_FOUND.</summary>
