@@ -56,7 +56,7 @@ public class ArenaRuleTests
 		using (var game = new Game())
 		{
 			// The match points are full again only in an hour: none now; and no match-point drink (item 2).
-			game.Server.State["users"]["1"]["user"]["match_point_recovers_at"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 3600;
+			game.Server.State["users"]["1"]["user"]["match_point_recovers_at"] = (int)(DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 3600);
 			JsonArray stacks = game.Server.State["users"]["1"]["user_item_stacks"].AsArray();
 			stacks.Remove(stacks.First(s => (int)s["item_id"] == 2));
 			OpenArena(game);
@@ -72,6 +72,48 @@ public class ArenaRuleTests
 			Assert.Null(GameStateManager.Instance.OpponentUser);
 			GameObject.Find("SimpleDialogRightButton").SendMessage("OnClick");
 			game.RunUntil(() => GameStateManager.Instance.Scene == GameScene.Shop);
+		}
+	}
+
+	[Fact]
+	public void TooFewMatchPointsOfferTheDrinkWhichRefillsThemAndTheMatchGoesOn()
+	{
+		using (var game = new Game())
+		{
+			game.Server.State["users"]["1"]["user"]["match_point_recovers_at"] = (int)(DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 3600);
+			game.BootToTop();
+			game.RunUntil(() => NetworkManager.Instance.ProcessCount == 0);
+			WireArenaScenes();
+			GameStateManager.Instance.GotoSceneFromMenu(GameScene.Arena);
+			game.RunUntil(() => View<ArenaTop>() != null);
+			// The item popup prefab: its list and row prefab, its tween and touch area.
+			var holder = new GameObject("SelectItemToUsePopup");
+			holder.AddComponent<UIPlayTween>();
+			holder.AddComponent<BoxCollider>();
+			MatchTests.Part<TweenScale>(holder);
+			var list = MatchTests.Part<Popups.SelectItemToUse.ListAdapter>(holder);
+			Set(list, "m_listItemPrefab", MatchTests.Spawn<Popups.SelectItemToUse.ListAdapterItem>().gameObject);
+			holder.SetActive(false);
+			Set(holder.AddComponent<Popups.SelectItemToUse.Popup>(), "m_listAdapter", list);
+			Set(Resources.Load<GameObject>("ArenaMatch").GetComponent<ArenaMatch.ArenaMatch>(), "SelectItemPopupPrefab", holder);
+			View<ArenaTop>().OnClickMatch();
+			game.RunUntil(() => View<ArenaMatch.ArenaMatch>() != null && ((CListPoolCreator)Get(View<ArenaMatch.ArenaMatch>(), "MatchOpponentList")).ListCount > 0);
+			ArenaMatch.ArenaMatch match = View<ArenaMatch.ArenaMatch>();
+
+			match.OnMatchMoment(0);
+			match.OnMatchPreparation(0);
+			var popup = (Popups.SelectItemToUse.Popup)Get(match, "SelectItemPopup");
+			var items = (Popups.SelectItemToUse.ListAdapter)Get(popup, "m_listAdapter");
+			game.RunUntil(() => popup.IsOpened && !popup.IsTweenRunning && items.ItemCount == 1);
+			items.GetListContent(0).GetComponentInChildren<Popups.SelectItemToUse.ListAdapterItem>().gameObject.SendMessage("OnClick");
+			popup.OnClickDecide();
+			game.RunUntil(() => DialogMessage() != null && GameObject.Find("SimpleDialogMessage").activeInHierarchy);
+
+			Assert.EndsWith("0 >> 10", DialogMessage());
+			Assert.Equal(1, (int)State(game)["users"]["1"]["user_item_stacks"].AsArray().First(i => (int)i["item_id"] == 2)["cnt"]);
+			GameObject.Find("SimpleDialogRightButton").SendMessage("OnClick");
+			game.RunUntil(() => Application.loadedLevelName == "TeamScene");
+			Assert.Equal(20, GameStateManager.Instance.OpponentUser.user_id);
 		}
 	}
 

@@ -247,6 +247,7 @@ public class ArenaTests
 		Set(Get(match, "MatchOpponentList"), "m_itemPrefab", row);
 		Set(match, "OwnerDetailPrefab", SocialTests.ProfilePrefab());
 		((GameObject)Get(match, "UIRootPopupObj")).AddComponent<UIRoot>();
+		((GameObject)Get(match, "UIRootPopupObj")).AddComponent<UIPanel>();
 		ArenaDraft draft = Prefab<ArenaDraft>();
 		Set(draft, "gachaAward", Resources.Load("GachaAward"));
 		ArenaDraftProductionView production = Prefab<ArenaDraftProductionView>();
