@@ -55,6 +55,31 @@ public class MatchModesTests
 		}
 	}
 
+	[Fact]
+	public void TheSpecialMatchGroupsDrawTakesItsTicketAndStartsTheDrawProductionWithThePrize()
+	{
+		using (var game = new Game())
+		{
+			game.BootToTop();
+			var scene = OpenSpecialMatch(game, out var groups, out var detail);
+			Get<System.Collections.Generic.List<MatchGroup>>(groups, "groupItems")[1].OnSelectGroup();
+			game.RunUntil(() => Settled(scene) && detail.gameObject.activeSelf);
+			// The group's draw is paid with one Energy Drink (item 1), of which the user has three.
+			Assert.Equal("3COMMON_TICKETS", Get<UILabel>(detail, "haveTicket").text);
+
+			detail.OnGachaButton();
+			var draw = (GachaView)Get<MatchViewBase[]>(scene, "views")[5];
+			game.RunUntil(() => Settled(scene) && draw.gameObject.activeSelf);
+			draw.OnClickPlay();
+			var production = Get<MatchViewBase[]>(scene, "views")[6];
+			game.RunUntil(() => scene.UserGetTargets != null && production.gameObject.activeSelf);
+			Assert.Equal(2, scene.UserGetTargets.Single().item_id);
+			var stacks = SavedUser(game)["user_item_stacks"].AsArray();
+			Assert.Equal(2, (int)stacks.First(s => (int)s["item_id"] == 1)["cnt"]);
+			Assert.Equal(GameStateManager.Instance.UserItemStacks.Value.First(i => i.item_id == 2).cnt, (int)stacks.First(s => (int)s["item_id"] == 2)["cnt"]);
+		}
+	}
+
 	/// <summary>A mode's result view with the parts its prefab gives (both teams' quarter points, a player row, the effect's end).</summary>
 	internal static ResultView WireResultView(ResultView result)
 	{
@@ -192,7 +217,8 @@ public class MatchModesTests
 			Assert.Equal(state.UserScore, (int)stored["user_score"]);
 			Assert.Equal(state.OpponentScore, (int)stored["opponent_score"]);
 			Assert.Equal(1, (int)saved["user_stats"][state.UserScore > state.OpponentScore ? "friendly_match_win" : "friendly_match_lose"]);
-			Assert.Equal(1, (int)saved["user"]["friendly_match_cnt"]);
+			// The begin took the match's 3 training points: they come back one each 180 seconds.
+			Assert.InRange((int)saved["user"]["training_point_recovers_at"] - DateTimeOffset.UtcNow.ToUnixTimeSeconds(), 300, 540);
 			Assert.Null(saved["match_transaction"]);
 
 			// Next: the opponent's profile (user/get_other) offers a friend request, which is sent (friend/propose).
@@ -202,6 +228,35 @@ public class MatchModesTests
 			propose.OnOk();
 			game.RunUntil(() => MatchModesRuleTests.DialogMessage() != null);
 			Assert.Contains(State(game)["friendships"].AsArray(), f => (int)f["user_id"] == 1 && (int)f["target_user_id"] == 20);
+		}
+	}
+
+	[Fact]
+	public void AnUnfriendlyMatchTakesOneOfTheMatchesLeftAndIsSavedAsAnUnfriendlyResult()
+	{
+		using (var game = new Game())
+		{
+			game.Server.State["users"]["1"]["user"]["friendly_match_cnt"] = 2;
+			game.BootToTop();
+			var scene = OpenFriendlyMatch(game, RENLEZA.UserMatch.UserMatchType.UnFriendlyMatch);
+			Assert.Equal("FRIENDLYMATCH_GAME_COUNT", Get<UILabel>(scene, "MatchCountLabel").text);
+			scene.OnMatchPreparation(1);
+			var info = Get<RENLEZA.UserMatch.FriendlyMatchInfo>(scene, "FriendMatchInfoObj");
+			var state = GameStateManager.Instance;
+			game.RunUntil(() => state.OpponentUser != null && state.OpponentUser.user_id == 20 && info.CheckMoveEnd());
+			info.OnClickStart();
+			MatchTests.PressStart(MatchTests.OpenTeamScreen(game));
+			MatchTests.PlayToTheEnd(game);
+			Assert.Equal("FriendlyMatchScene", Application.loadedLevelName);
+			var back = (RENLEZA.UserMatch.FriendlyMatchScene)Object.FindObjectOfType(typeof(RENLEZA.UserMatch.FriendlyMatchScene));
+			WireFriendlyMatch(back);
+			WireResultView(Get<ResultView>(back, "ResultViewObj"));
+			game.RunUntil(() => Get<UIRoot>(back, "ResultViewRootObj").gameObject.activeSelf && Get<bool>(back, "m_setupCompleted") && NetworkManager.Instance.ProcessCount == 0);
+			var saved = SavedUser(game);
+			Assert.Equal(1, (int)saved["user"]["friendly_match_cnt"]);
+			Assert.Equal(20, (int)saved["unfriendly_match_results"][0]["user"]["user_id"]);
+			Assert.Null(saved["friendly_match_results"]);
+			Assert.Equal(0, (int)saved["user"]["training_point_recovers_at"]);
 		}
 	}
 
@@ -240,7 +295,7 @@ public class MatchModesTests
 		return scene;
 	}
 
-	/// <summary>The special match scene's views (group list, match detail, raid ranking, raid result, raid appear) with the parts their prefabs give; the group list first.</summary>
+	/// <summary>The special match scene's views (group list, match detail, raid ranking, raid result, raid appear, draw, its production and result) with the parts their prefabs give; the group list first.</summary>
 	internal static MatchViewBase[] WireViews(SpecialMatchScene scene)
 	{
 		var groups = Part<MatchGroupView>();
@@ -249,7 +304,7 @@ public class MatchModesTests
 		Set(detail, "matchItemPrefab", Resources.Load("MatchItem"));
 		var ranking = Part<RaidRankingView>();
 		Set(Get<RaidRankingListAdapter>(Get<RaidRankingSubViewRanking>(ranking, "m_subViewTopRank"), "m_listAdapter"), "m_rankItemPrefab", Resources.Load("RaidRankingListItemRank"));
-		var views = new MatchViewBase[] { groups, detail, ranking, Part<RaidResultView>(), Part<RaidAppearView>() };
+		var views = new MatchViewBase[] { groups, detail, ranking, Part<RaidResultView>(), Part<RaidAppearView>(), Part<GachaView>(), Part<GachaProductionView>(), Part<GachaResultView>() };
 		Set(scene, "views", views);
 		Set(scene, "currentView", groups);
 		return views;
