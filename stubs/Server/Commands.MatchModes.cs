@@ -11,7 +11,9 @@ namespace GameServer
     /// "phase_schedules"); per user "user_special_match_groups", "user_special_matches",
     /// "user_raid_bosses", "user_raid_group_results", "friendly_match_results",
     /// "unfriendly_match_results", "championship_entries" (by schedule id, with the entered team and
-    /// the results) and "match_transaction" (the match begun and not yet saved).
+    /// the results), "championship_previous_results" (by open number: a finished competition's result,
+    /// answered once) and "match_transaction" (the match begun and not yet saved). The state's
+    /// "gachas" are the groups' draws (gacha/play of the Items area draws them).
     /// </summary>
     static partial class Commands
     {
