@@ -31,8 +31,6 @@ namespace GameServer
             Handler recoverPoints = handlers.GetValueOrDefault("user_item_stack/recover_point_by_item");
             handlers["user_item_stack/recover_point_by_item"] = (h, r) => Csv(h, "master", "Items").Any(i => i["item_id"] == r.Args["item_id"].ToString() && Int(i, "effect_id") == 21)
                 ? RecoverTrainingPoints(h, r) : recoverPoints(h, r);
-            // Owned by the championship commands; the smallest version, for the breakthrough and transfer lists.
-            handlers.TryAdd("championship/get_entry_teams", (h, r) => new JsonObject { ["entry_teams"] = (r.Me["championship_entry_teams"] ?? new JsonArray()).DeepClone() });
         }
 
         /// <summary>The row of a table whose first column is id (ApiError INVALID_ARGUMENT when there is none).</summary>
@@ -304,7 +302,7 @@ namespace GameServer
         /// <summary>Whether the player is in one of the user's teams or championship entry teams.</summary>
         static bool InTeam(JsonObject u, int userPlayerId)
         {
-            return new[] { "user_teams", "championship_entry_teams" }.SelectMany(k => u[k]?.AsArray() ?? new JsonArray())
+            return (u["user_teams"]?.AsArray() ?? new JsonArray()).Concat(ChampionshipEntryTeams(u))
                 .Any(t => t.AsObject().Any(p => p.Key.StartsWith("user_player_id") && (int)p.Value == userPlayerId));
         }
 

@@ -1,4 +1,4 @@
-// Stand-in for the game server: the normal (stage) match commands, the special-match list and point recovery by item
+// Stand-in for the game server: the normal (stage) match commands and point recovery by item
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -24,7 +24,6 @@ namespace GameServer
 
         static partial void AddMatch(Dictionary<string, Handler> handlers)
         {
-            handlers["special_match/get"] = SpecialMatchGet;
             handlers["normal_match/get"] = NormalMatchGet;
             handlers["normal_match/begin_match"] = NormalMatchBegin;
             handlers["normal_match/save_match"] = NormalMatchSave;
@@ -34,19 +33,6 @@ namespace GameServer
         static JsonObject NormalMatchState(JsonObject me)
         {
             return (me["normal_match"] ??= new JsonObject { ["groups"] = new JsonArray(), ["matches"] = new JsonArray(), ["player_award_count"] = 0 }).AsObject();
-        }
-
-        /// <summary>There are no special matches, raids or gachas: empty lists, and the user's items.</summary>
-        static object SpecialMatchGet(ServerHost h, Request r)
-        {
-            JsonObject reply = new JsonObject();
-            foreach (string list in new[] { "raid_groups", "special_match_groups", "user_special_match_groups", "user_special_matches", "gachas", "user_raid_group_results", "user_raid_bosses" })
-            {
-                reply[list] = new JsonArray();
-            }
-            reply["user_item_stacks"] = r.Me["user_item_stacks"].DeepClone();
-            reply["previous_user_raid_group_result"] = null;
-            return reply;
         }
 
         /// <summary>The user's group and stage records; the award counts of the player awards taken and offered.</summary>

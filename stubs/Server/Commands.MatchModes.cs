@@ -22,7 +22,6 @@ namespace GameServer
 
         static partial void AddMatchModes(Dictionary<string, Handler> handlers)
         {
-            // The Match area's special_match/get answers empty lists; this one answers the state's groups and raid progress.
             handlers["special_match/get"] = SpecialMatchGetGroups;
             handlers["special_match/begin_match"] = SpecialMatchBegin;
             handlers["special_match/save_match"] = SpecialMatchSave;
@@ -46,6 +45,13 @@ namespace GameServer
             handlers["championship/get_match_opponent"] = ChampionshipOpponent;
             handlers["championship/begin_match"] = ChampionshipBegin;
             handlers["championship/save_match"] = ChampionshipSave;
+            handlers["championship/get_entry_teams"] = (h, r) => new JsonObject { ["entry_teams"] = new JsonArray(ChampionshipEntryTeams(r.Me).Select(t => t.DeepClone()).ToArray()) };
+        }
+
+        /// <summary>The teams of the user's championship entries (their players can't be sold or used up).</summary>
+        internal static IEnumerable<JsonNode> ChampionshipEntryTeams(JsonObject me)
+        {
+            return (me["championship_entries"] as JsonObject)?.Select(e => e.Value["team"]) ?? Enumerable.Empty<JsonNode>();
         }
 
         static int UnixNow(ServerHost h)
