@@ -316,6 +316,41 @@ public class InventoryTests
 	}
 
 	[Fact]
+	public void ABreakthroughWithAnItemRaisesTheBasePlayersRarityAndUsesTheItem()
+	{
+		using (var game = new Game())
+		{
+			// A breakthrough ticket (item 10, effect 40) in the user's own stacks.
+			game.Server.State["users"]["1"]["user_item_stacks"].AsArray().Add(new JsonObject { ["item_id"] = 10, ["cnt"] = 1, ["expires_at"] = 0 });
+			var scene = OpenBreakthrough(game);
+			var select = scene.GetView<RENLEZA.Breakthrough.PlayerSelectView>();
+			var model = scene.Model;
+			((CListPoolCreator)Get(select, "m_memberList")).itemClicked(System.Array.FindIndex(model.GetBasePlayerList(), p => p.user_player_id == 1));
+			select.OnClickUsingItemButton();
+			var popup = scene.ItemPopup;
+			game.RunUntil(() => popup.IsOpened && !popup.IsTweenRunning);
+			popup.SelectItem(new Popups.SelectItemToUse.ListAdapter.ListData { Index = 0, Item = GameStateManager.Instance.UserItemStacks.Value.Single(i => i.item_id == 10) });
+			popup.OnClickDecide();
+			game.RunUntil(() => model.IsMaterialItemSelected);
+			select.OnClickDecideButton();
+			game.RunUntil(() => GameObject.Find("SimpleDialogRightButton") != null);
+			GameObject.Find("SimpleDialogRightButton").SendMessage("OnClick");
+			Settle(game);
+
+			Assert.True(model.IsSucceeded);
+			Assert.Equal(RENLEZA.Breakthrough.ViewType.Execute, scene.CurrentViewType);
+			Assert.Equal(12, GameStateManager.Instance.UserPlayers.Value.Single(p => p.user_player_id == 1).rarity_id);
+			Assert.Equal(0, GameStateManager.Instance.UserItemStacks.Value.Single(i => i.item_id == 10).cnt);
+			Assert.Equal(990, GameStateManager.Instance.User.Value.team_point);
+			JsonObject state = State(game);
+			Assert.Equal(12, (int)state["user_players"][0]["rarity_id"]);
+			Assert.Equal(0, (int)state["user_item_stacks"].AsArray().Single(i => (int)i["item_id"] == 10)["cnt"]);
+			Assert.Contains(state["user_players"].AsArray(), p => (int)p["user_player_id"] == 15);
+			Assert.Equal(990, (int)state["user"]["team_point"]);
+		}
+	}
+
+	[Fact]
 	public void TheTransferSellsTheSelectedPlayersForTeamPoints()
 	{
 		using (var game = new Game())
