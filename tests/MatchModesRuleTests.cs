@@ -22,8 +22,8 @@ public class MatchModesRuleTests
 	{
 		using (var game = new Game())
 		{
-			// A raid boost (item 9, effect 80): the boost button takes it into the begin, which uses one.
-			game.Server.State["users"]["1"]["user_item_stacks"].AsArray().Add(new JsonObject { ["item_id"] = 9, ["cnt"] = 2, ["expires_at"] = 0 });
+			// A raid boost (item 11, effect 80): the boost button takes it into the begin, which uses one.
+			game.Server.State["users"]["1"]["user_item_stacks"].AsArray().Add(new JsonObject { ["item_id"] = 11, ["cnt"] = 2, ["expires_at"] = 0 });
 			game.BootToTop();
 			var scene = OpenSpecialMatch(game, out var groups, out var detail);
 			Get<System.Collections.Generic.List<MatchGroup>>(groups, "groupItems")[0].OnSelectGroup();
@@ -35,8 +35,8 @@ public class MatchModesRuleTests
 			game.RunUntil(() => state.TransactionId != null && NetworkManager.Instance.ProcessCount == 0);
 			int power = state.RaidBaseTotalPower;
 			Assert.True(power > 0);
-			Assert.Equal(1, (int)SavedUser(game)["user_item_stacks"].AsArray().First(n => (int)n["item_id"] == 9)["cnt"]);
-			Assert.Equal(1, state.UserItemStacks.Value.First(i => i.item_id == 9).cnt);
+			Assert.Equal(1, (int)SavedUser(game)["user_item_stacks"].AsArray().First(n => (int)n["item_id"] == 11)["cnt"]);
+			Assert.Equal(1, state.UserItemStacks.Value.First(i => i.item_id == 11).cnt);
 
 			// A win with two clutch times: RAID_DAMAGE_MATCH_WIN_RATE (10%) of the team power of the begin,
 			// plus RAID_DAMAGE_CLUTCHTIME_RATE (50%) of the clutch times, each rounded up.
