@@ -71,10 +71,9 @@ public class MatchModesRuleTests
 	{
 		using (var game = new Game())
 		{
-			// Nine of the ten training points still to come back: one left, the match takes three; no Training Drink (item 7).
+			// Nine of the ten training points still to come back: one left, the match takes three; no training point item (effect 21) in the stacks.
 			var user = game.Server.State["users"]["1"];
 			user["user"]["training_point_recovers_at"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 9 * 180 - 30;
-			user["user_item_stacks"].AsArray().Remove(user["user_item_stacks"].AsArray().First(n => (int)n["item_id"] == 7));
 			game.BootToTop();
 			var scene = OpenFriendlyMatch(game, RENLEZA.UserMatch.UserMatchType.FriendlyMatch);
 			Assert.Equal(1, GameStateManager.Instance.User.Value.training_point);
@@ -84,6 +83,39 @@ public class MatchModesRuleTests
 			Engine.RunUntil(() => false, 30);
 			Assert.Equal(0, GameStateManager.Instance.OpponentUser?.user_id ?? 0);
 			Assert.Null(SavedUser(game)["match_transaction"]);
+		}
+	}
+
+	[Fact]
+	public void AFriendlyMatchWithTooFewTrainingPointsRecoversThemByADrinkAndGoesOnToTheOpponent()
+	{
+		using (var game = new Game())
+		{
+			// One training point of ten, the match takes three; a Training Point Drink (item 9, effect 21, ten points) in the stacks.
+			var user = game.Server.State["users"]["1"];
+			user["user"]["training_point_recovers_at"] = (int)(DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 9 * 180 - 30);
+			user["user_item_stacks"].AsArray().Add(new JsonObject { ["item_id"] = 9, ["cnt"] = 1, ["expires_at"] = 0 });
+			game.BootToTop();
+			var scene = OpenFriendlyMatch(game, RENLEZA.UserMatch.UserMatchType.FriendlyMatch);
+			var popup = Get<Popups.SelectItemToUse.Popup>(scene, "SelectItemPopup");
+			Get<UIPlayTween>(popup, "m_playTween").gameObject.AddComponent<TweenScale>().duration = 0.2f;
+
+			scene.OnMatchPreparation(1);
+			Assert.True(popup.gameObject.activeSelf);
+			game.RunUntil(() => !popup.IsTweenRunning);
+			var drink = GameStateManager.Instance.UserItemStacks.Value.Single(i => i.item_id == 9);
+			popup.SelectItem(new Popups.SelectItemToUse.ListAdapter.ListData { Index = 0, Item = drink });
+			popup.OnClickDecide();
+			game.RunUntil(() => DialogMessage() != null);
+			Assert.Matches("1 >> 10$", DialogMessage());
+			Assert.Equal(0, (int)SavedUser(game)["user_item_stacks"].AsArray().Single(n => (int)n["item_id"] == 9)["cnt"]);
+			Assert.Equal(0, (int)SavedUser(game)["user"]["training_point_recovers_at"]);
+
+			// The preparation goes on with the opponent chosen before: the second one's team is fetched.
+			GameObject.Find("SimpleDialogRightButton").SendMessage("OnClick");
+			var state = GameStateManager.Instance;
+			game.RunUntil(() => state.OpponentUser != null && state.OpponentUser.user_id == 20);
+			Assert.Equal(10, state.User.Value.training_point);
 		}
 	}
 
