@@ -139,6 +139,43 @@ public class MatchModesTests
 	}
 
 	[Fact]
+	public void TheRaidTeamIsLoadedFromASavedSlotAndSavedAsTeamOne()
+	{
+		using (var game = new Game())
+		{
+			// A saved team in slot 2 with the first two starters swapped.
+			var two = game.Server.State["users"]["1"]["user_teams"][0].DeepClone().AsObject();
+			two["user_team_id"] = 2;
+			two["team_no"] = 2;
+			two["user_player_id1"] = 2;
+			two["user_player_id2"] = 1;
+			game.Server.State["users"]["1"]["user_teams"].AsArray().Add(two);
+			game.BootToTop();
+			var scene = OpenSpecialMatch(game, out var groups, out var detail);
+			// The slot list as the scene file has it: one slot under a grid, copied up to MAX_TEAM_NUM - 1.
+			var slots = Part<TeamSlotListView>();
+			var slot = Part<TeamDataAccess>();
+			slot.transform.parent = new GameObject("Grid").AddComponent<UIGrid>().transform;
+			Set(slots, "mTeamDataAccesses", new[] { slot });
+			Set(scene, "views", Get<MatchViewBase[]>(scene, "views").Append(slots).ToArray());
+			slots.scene = scene; // as the scene's Start does for each of its views
+			Get<System.Collections.Generic.List<MatchGroup>>(groups, "groupItems")[0].OnSelectGroup();
+			game.RunUntil(() => Settled(scene) && detail.gameObject.activeSelf);
+
+			detail.OnClickTeamSlotButton();
+			game.RunUntil(() => Settled(scene) && slots.gameObject.activeSelf);
+			Assert.True(Get<UIButton>(slot, "LoadButton").isEnabled);
+			slot.OnLoad();
+			GameObject.Find("SimpleDialogRightButton").SendMessage("OnClick");
+			game.RunUntil(() => Settled(scene) && Get<MatchViewBase>(scene, "currentView") == detail);
+			Assert.Equal(2, GameStateManager.Instance.UserTeams.Value.Single(t => t.team_no == 1).user_player_id1);
+			var saved = SavedUser(game)["user_teams"].AsArray().Single(t => (int)t["team_no"] == 1);
+			Assert.Equal(2, (int)saved["user_player_id1"]);
+			Assert.Equal(1, (int)saved["user_player_id2"]);
+		}
+	}
+
+	[Fact]
 	public void TheRaidRankingListsTheUsersByTheirRaidPointsAPageAtATime()
 	{
 		using (var game = new Game())
