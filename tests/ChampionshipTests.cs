@@ -126,6 +126,26 @@ public class ChampionshipTests
 		}
 	}
 
+	[Fact]
+	public void ACompetitionWhoseRankingIsBeingDecidedShowsTheRankingDecisionPopupWhichGoesBackToTheTop()
+	{
+		using (var game = new Game())
+		{
+			game.Server.State["championships"][0]["ranking_decided_at"] = (int)System.DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 3600;
+			game.BootToTop();
+			var scene = OpenChampionship(game, out var playOff, listed: true);
+			var select = (CompetitionSelectView)Get<AbstractView[]>(scene, "m_views")[0];
+			select.SelectCompetition(1);
+			var popup = Get<RankingDecisionPopup>(scene, "m_rankingDecisionPopup");
+			game.RunUntil(() => popup.IsOpened);
+			Assert.True(scene.IsInRankingDecision);
+			Assert.True(popup.Navigator.IsVisible);
+
+			popup.Back();
+			game.RunUntil(() => Application.loadedLevelName == "TopScene");
+		}
+	}
+
 	/// <summary>
 	/// Opens the championship from the grand menu (InitialViewType CompetitionSelect) and waits until the
 	/// competition's top is shown. The scene file of the label has ChampionshipScene at its root with the

@@ -8,7 +8,7 @@ namespace GameServer
 {
     /// <summary>
     /// State: the top-level "special_match_groups", "raid_groups" and "championships" (each with its
-    /// "phase_schedules"); per user "user_special_match_groups", "user_special_matches",
+    /// "phase_schedules" and, while a ranking is being decided, "ranking_decided_at"); per user "user_special_match_groups", "user_special_matches",
     /// "user_raid_bosses", "user_raid_group_results", "friendly_match_results",
     /// "unfriendly_match_results", "championship_entries" (by schedule id, with the entered team and
     /// the results), "championship_previous_results" (by open number: a finished competition's result,
@@ -18,7 +18,7 @@ namespace GameServer
     static partial class Commands
     {
         const int INVALID_SCHEDULE = 501, NO_CHAMPIONSHIP_ENTRY = 502,
-            INVALID_ENTRY_TEAM_REGULATION = 508, MATCH_SCHEDULE_NOT_FOUND = 505, FRIENDLY_MATCH_COUNT_EXHAUSTED = 1201, USER_TRANSACTION_NOT_FOUND = 1001;
+            CHAMPIONSHIP_DECISION_RANKING = 507, INVALID_ENTRY_TEAM_REGULATION = 508, MATCH_SCHEDULE_NOT_FOUND = 505, FRIENDLY_MATCH_COUNT_EXHAUSTED = 1201, USER_TRANSACTION_NOT_FOUND = 1001;
 
         static partial void AddMatchModes(Dictionary<string, Handler> handlers)
         {
@@ -447,6 +447,10 @@ namespace GameServer
         {
             int number = (int)r.Args["open_number"];
             JsonObject championship = Championship(h, c => (int)c["open_number"] == number);
+            if (UnixNow(h) < ((int?)championship["ranking_decided_at"] ?? 0))
+            {
+                throw new ApiError(CHAMPIONSHIP_DECISION_RANKING);
+            }
             JsonObject previous = r.Me["championship_previous_results"] as JsonObject;
             JsonNode result = previous?[number.ToString()];
             previous?.Remove(number.ToString());
