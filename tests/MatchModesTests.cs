@@ -56,7 +56,7 @@ public class MatchModesTests
 	}
 
 	[Fact]
-	public void TheSpecialMatchGroupsDrawTakesItsTicketAndStartsTheDrawProductionWithThePrize()
+	public void TheSpecialMatchGroupsDrawTakesItsTicketAndItsProductionShowsThePrizeAndEndsBackAtTheDraw()
 	{
 		using (var game = new Game())
 		{
@@ -70,13 +70,18 @@ public class MatchModesTests
 			detail.OnGachaButton();
 			var draw = (GachaView)Get<MatchViewBase[]>(scene, "views")[5];
 			game.RunUntil(() => Settled(scene) && draw.gameObject.activeSelf);
-			draw.OnClickPlay();
 			var production = Get<MatchViewBase[]>(scene, "views")[6];
+			// The production's ball and its one bounce, as the scene file gives them.
+			Set(production, "mBallObjects", new[] { new GameObject("Ball") });
+			Set(production, "mBallMovement", new[] { new GachaProductionView.BallMovement { mEndPos = Vector3.one, mHeight = 1, mSpeed = 2 } });
+			draw.OnClickPlay();
 			game.RunUntil(() => scene.UserGetTargets != null && production.gameObject.activeSelf);
 			Assert.Equal(2, scene.UserGetTargets.Single().item_id);
 			var stacks = SavedUser(game)["user_item_stacks"].AsArray();
 			Assert.Equal(2, (int)stacks.First(s => (int)s["item_id"] == 1)["cnt"]);
 			Assert.Equal(GameStateManager.Instance.UserItemStacks.Value.First(i => i.item_id == 2).cnt, (int)stacks.First(s => (int)s["item_id"] == 2)["cnt"]);
+			// One prize (the draw view plays once): the production ends back at the draw, not at the result list of several prizes.
+			game.RunUntil(() => Settled(scene) && draw.gameObject.activeSelf && !production.gameObject.activeSelf);
 		}
 	}
 
