@@ -142,13 +142,13 @@ namespace GameServer
             int opponent = (int)r.Args["opponent_user_id"];
             OtherUser(h, opponent);
             JsonObject user = r.Me["user"].AsObject();
-            int points = MatchPoints(h, user, out int max, out long now, out int step);
+            int points = Points(h, user, "match", out int max, out long now, out int step);
             int cost = Int(Csv(h, "master", "ArenaGrades").FirstOrDefault(g => Int(g, "arena_grade_id") == (int)arena["arena_grade_id"]) ?? new Dictionary<string, string>(), "match_point_cost");
             if (points < cost)
             {
                 throw new ApiError(INSUFFICIENT_POINT);
             }
-            SetMatchPoints(user, points - cost, max, now, step);
+            SetPoints(user, "match", points - cost, max, now, step);
             arena["transaction_id"] = Guid.NewGuid().ToString("N");
             arena["opponent_user_id"] = opponent;
             return new JsonObject { ["transaction_id"] = (string)arena["transaction_id"] };

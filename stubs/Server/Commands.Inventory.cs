@@ -27,10 +27,6 @@ namespace GameServer
             handlers["training/begin_personal_training"] = BeginPersonalTraining;
             handlers["training/save_personal_training"] = SavePersonalTraining;
             handlers["training/save_personal_training_auto"] = SavePersonalTrainingAuto;
-            // The match area's point recovery, with training points (effect 21) added ahead of it.
-            Handler recoverPoints = handlers.GetValueOrDefault("user_item_stack/recover_point_by_item");
-            handlers["user_item_stack/recover_point_by_item"] = (h, r) => Csv(h, "master", "Items").Any(i => i["item_id"] == r.Args["item_id"].ToString() && Int(i, "effect_id") == 21)
-                ? RecoverTrainingPoints(h, r) : recoverPoints(h, r);
             // Owned by the championship commands; the smallest version, for the breakthrough and transfer lists.
             handlers.TryAdd("championship/get_entry_teams", (h, r) => new JsonObject { ["entry_teams"] = (r.Me["championship_entry_teams"] ?? new JsonArray()).DeepClone() });
         }
@@ -335,47 +331,15 @@ namespace GameServer
             return reply;
         }
 
-        /// <summary>
-        /// Takes training points as the client counts them: full (the team level's max_training_point)
-        /// once training_point_recovers_at has passed, one less for each RECOVERY_TIME_TRAINING_POINT
-        /// seconds still to go; the recovery time moves on by what was taken.
-        /// </summary>
+        /// <summary>Takes training points as the client counts them (Points); the recovery time moves on by what was taken.</summary>
         static void TakeTrainingPoints(ServerHost h, JsonObject user, int cost)
         {
-            int points = TrainingPoints(h, user, out int max, out long now, out int step);
+            int points = Points(h, user, "training", out int max, out long now, out int step);
             if (points < cost || points == 0)
             {
                 throw new ApiError(StatusCode.INVALID_ARGUMENT);
             }
-            user["training_point_recovers_at"] = (int)(now + (long)(max - points + cost) * step);
-        }
-
-        static int TrainingPoints(ServerHost h, JsonObject user, out int max, out long now, out int step)
-        {
-            max = Int(Csv(h, "master", "TeamLevels").First(l => Int(l, "level") == (int)user["level"]), "max_training_point");
-            step = Int(Csv(h, "master", "GameConstants").First(c => c["key"] == "RECOVERY_TIME_TRAINING_POINT"), "value");
-            now = new DateTimeOffset(h.Now).ToUnixTimeSeconds();
-            long left = (int)user["training_point_recovers_at"] - now;
-            return left <= 0 ? max : Math.Max(max - (int)((left + step - 1) / step), 0);
-        }
-
-        /// <summary>A training point item (not expired): one of the stack is used and its effect_value in points comes back, up to the maximum.</summary>
-        static object RecoverTrainingPoints(ServerHost h, Request r)
-        {
-            JsonObject user = r.Me["user"].AsObject();
-            JsonObject stack = Owned(r.Me, "user_item_stacks").Select(s => s.AsObject())
-                .FirstOrDefault(s => (int)s["item_id"] == (int)r.Args["item_id"] && (int)s["expires_at"] == (int)r.Args["expires_at"] && (int)s["cnt"] > 0)
-                ?? throw new ApiError(StatusCode.INVALID_ARGUMENT);
-            int points = TrainingPoints(h, user, out int max, out long now, out int step);
-            if ((int)stack["expires_at"] != 0 && (int)stack["expires_at"] < now)
-            {
-                throw new ApiError(ITEM_EXPIRED);
-            }
-            int value = Int(Row(h, "Items", (int)r.Args["item_id"]), "effect_value");
-            int after = Math.Min(points + value, max);
-            user["training_point_recovers_at"] = after >= max ? 0 : (int)(now + (long)(max - after) * step);
-            stack["cnt"] = (int)stack["cnt"] - 1;
-            return new JsonObject { ["user"] = user.DeepClone(), ["user_item_stack"] = stack.DeepClone() };
+            SetPoints(user, "training", points - cost, max, now, step);
         }
 
         static JsonObject TrainingReply(JsonObject u, JsonObject player)

@@ -1,4 +1,4 @@
-// Stand-in for the game server: the normal (stage) match commands, the special-match list and point recovery by item
+// Stand-in for the game server: the normal (stage) match commands, the special-match list and point recovery by item (match and training points)
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -10,17 +10,17 @@ namespace GameServer
     /// <summary>
     /// A user's stage progress is "normal_match": {"groups": [{normal_match_group_id, complete_flg}],
     /// "matches": [{normal_match_group_id, normal_match_id, complete_flg}], "player_award_count",
-    /// "transaction_id", "normal_match_id"} (the match begun and not yet saved). Match points are not
-    /// stored: the client counts them from match_point_recovers_at (one point a RECOVERY_TIME_MATCH_POINT
-    /// up to the team level's max_match_point), so spending and recovering move that time.
+    /// "transaction_id", "normal_match_id"} (the match begun and not yet saved). Match and training points
+    /// are not stored: the client counts them from X_point_recovers_at (one point a RECOVERY_TIME_X_POINT
+    /// up to the team level's max_X_point, X "match" or "training"), so spending and recovering move that time.
     /// </summary>
     static partial class Commands
     {
         const int INSUFFICIENT_POINT = 204, POINT_ALREADY_FULL = 205, INVALID_MATCH_SCORE = 504,
             INSUFFICIENT_ITEM_CNT = 803, ITEM_EXPIRED = 808;
 
-        /// <summary>The effect_id of the item that gives back the day's friendly matches.</summary>
-        const int FriendlyMatchLetter = 23;
+        /// <summary>The effect_id of the items that give back training points and the day's friendly matches (any other gives match points).</summary>
+        const int TrainingPointDrink = 21, FriendlyMatchLetter = 23;
 
         static partial void AddMatch(Dictionary<string, Handler> handlers)
         {
@@ -63,20 +63,20 @@ namespace GameServer
             };
         }
 
-        /// <summary>Match points the user has now (as the client counts them).</summary>
-        static int MatchPoints(ServerHost h, JsonObject user, out int max, out long now, out int step)
+        /// <summary>The points of a kind ("match" or "training") the user has now (as the client counts them).</summary>
+        static int Points(ServerHost h, JsonObject user, string kind, out int max, out long now, out int step)
         {
-            max = Int(Csv(h, "master", "TeamLevels").First(l => Int(l, "level") == (int)user["level"]), "max_match_point");
-            step = Int(Csv(h, "master", "GameConstants").First(c => c["key"] == "RECOVERY_TIME_MATCH_POINT"), "value");
+            max = Int(Csv(h, "master", "TeamLevels").First(l => Int(l, "level") == (int)user["level"]), "max_" + kind + "_point");
+            step = Int(Csv(h, "master", "GameConstants").First(c => c["key"] == "RECOVERY_TIME_" + kind.ToUpperInvariant() + "_POINT"), "value");
             now = new DateTimeOffset(h.Now).ToUnixTimeSeconds();
-            long left = (int)user["match_point_recovers_at"] - now;
+            long left = (int)user[kind + "_point_recovers_at"] - now;
             return left <= 0 ? max : Math.Max(max - (int)((left + step - 1) / step), 0);
         }
 
-        /// <summary>Sets the recovery time so that the user has points (of max).</summary>
-        static void SetMatchPoints(JsonObject user, int points, int max, long now, int step)
+        /// <summary>Sets the recovery time of the kind so that the user has points (of max).</summary>
+        static void SetPoints(JsonObject user, string kind, int points, int max, long now, int step)
         {
-            user["match_point_recovers_at"] = points >= max ? 0 : (int)(now + (long)(max - points) * step);
+            user[kind + "_point_recovers_at"] = points >= max ? 0 : (int)(now + (long)(max - points) * step);
         }
 
         /// <summary>Takes the stage's match-point cost and opens a transaction for its save.</summary>
@@ -85,13 +85,13 @@ namespace GameServer
             int matchId = (int)r.Args["normal_match_id"];
             var match = Csv(h, "master", "NormalMatches").FirstOrDefault(m => Int(m, "normal_match_id") == matchId) ?? throw new ApiError(StatusCode.INVALID_ARGUMENT);
             JsonObject user = r.Me["user"].AsObject();
-            int points = MatchPoints(h, user, out int max, out long now, out int step);
+            int points = Points(h, user, "match", out int max, out long now, out int step);
             int cost = Int(match, "match_point_cost");
             if (points < cost)
             {
                 throw new ApiError(INSUFFICIENT_POINT);
             }
-            SetMatchPoints(user, points - cost, max, now, step);
+            SetPoints(user, "match", points - cost, max, now, step);
             JsonObject nm = NormalMatchState(r.Me);
             nm["transaction_id"] = Guid.NewGuid().ToString("N");
             nm["normal_match_id"] = matchId;
@@ -219,7 +219,11 @@ namespace GameServer
             }
         }
 
-        /// <summary>Uses one item of the stack (item_id, expires_at): its effect_value match points, up to the maximum.</summary>
+        /// <summary>
+        /// Uses one item of the stack (item_id, expires_at): a friendly match letter gives back the day's
+        /// friendly matches; a training point item its effect_value training points, any other its
+        /// effect_value match points, up to the maximum.
+        /// </summary>
         static object RecoverPointByItem(ServerHost h, Request r)
         {
             JsonObject me = r.Me, user = me["user"].AsObject();
@@ -229,12 +233,13 @@ namespace GameServer
             {
                 throw new ApiError(INSUFFICIENT_ITEM_CNT);
             }
-            int points = MatchPoints(h, user, out int max, out long now, out int step);
+            var item = Csv(h, "master", "Items").First(i => Int(i, "item_id") == itemId);
+            string kind = Int(item, "effect_id") == TrainingPointDrink ? "training" : "match";
+            int points = Points(h, user, kind, out int max, out long now, out int step);
             if (expiresAt != 0 && expiresAt < now)
             {
                 throw new ApiError(ITEM_EXPIRED);
             }
-            var item = Csv(h, "master", "Items").First(i => Int(i, "item_id") == itemId);
             if (Int(item, "effect_id") == FriendlyMatchLetter)
             {
                 user["friendly_match_cnt"] = (int)user["max_friendly_match_cnt"];
@@ -245,7 +250,7 @@ namespace GameServer
             }
             else
             {
-                SetMatchPoints(user, Math.Min(points + Int(item, "effect_value"), max), max, now, step);
+                SetPoints(user, kind, Math.Min(points + Int(item, "effect_value"), max), max, now, step);
             }
             stack["cnt"] = (int)stack["cnt"] - 1;
             return new JsonObject { ["user"] = user.DeepClone(), ["user_item_stack"] = stack.DeepClone() };
