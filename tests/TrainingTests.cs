@@ -162,8 +162,8 @@ public class TrainingTests
 	{
 		using (var game = new Game())
 		{
-			// A training point drink (item 9, ten points) in the user's own stacks.
-			game.Server.State["users"]["1"]["user_item_stacks"].AsArray().Add(new JsonObject { ["item_id"] = 9, ["cnt"] = 1, ["expires_at"] = 0 });
+			// A training point drink (item 11, ten points) in the user's own stacks.
+			game.Server.State["users"]["1"]["user_item_stacks"].AsArray().Add(new JsonObject { ["item_id"] = 11, ["cnt"] = 1, ["expires_at"] = 0 });
 			var scene = OpenTraining(game, Method.SpecialTraining);
 			((UIPlayTween)Get(Get(scene, "m_selectItemPopup"), "m_playTween")).gameObject.AddComponent<TweenScale>().duration = 0.2f;
 			SelectPlayer(scene, 1);
@@ -180,18 +180,18 @@ public class TrainingTests
 			var popup = (Popups.SelectItemToUse.Popup)Get(scene, "m_selectItemPopup");
 			Assert.True(popup.gameObject.activeSelf);
 			game.RunUntil(() => !popup.IsTweenRunning);
-			var drink = GameStateManager.Instance.UserItemStacks.Value.Single(i => i.item_id == 9);
+			var drink = GameStateManager.Instance.UserItemStacks.Value.Single(i => i.item_id == 11);
 			popup.SelectItem(new Popups.SelectItemToUse.ListAdapter.ListData { Index = 0, Item = drink });
 			popup.OnClickDecide();
 			game.RunUntil(() => GameObject.Find("SimpleDialogMessage") != null && GameObject.Find("SimpleDialogMessage").activeInHierarchy);
 			Assert.Matches("[34] >> 10$", GameObject.Find("SimpleDialogMessage").GetComponent<UILabel>().text);
-			Assert.DoesNotContain(GameStateManager.Instance.UserItemStacks.Value, i => i.item_id == 9 && i.cnt > 0);
+			Assert.DoesNotContain(GameStateManager.Instance.UserItemStacks.Value, i => i.item_id == 11 && i.cnt > 0);
 			GameObject.Find("SimpleDialogRightButton").SendMessage("OnClick");
 			game.RunUntil(() => scene.ActiveViewType == ViewType.MiniGame);
 
 			JsonObject state = State(game);
 			Assert.NotEqual(begun, (string)state["personal_training"]["transaction_id"]);
-			Assert.Equal(0, (int)state["user_item_stacks"].AsArray().Single(i => (int)i["item_id"] == 9)["cnt"]);
+			Assert.Equal(0, (int)state["user_item_stacks"].AsArray().Single(i => (int)i["item_id"] == 11)["cnt"]);
 			Assert.InRange(GameStateManager.Instance.User.Value.training_point, 3, 4);
 			Assert.InRange((int)state["user"]["training_point_recovers_at"] - System.DateTimeOffset.UtcNow.ToUnixTimeSeconds(), 1075, 1080);
 		}
