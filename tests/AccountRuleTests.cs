@@ -3,6 +3,7 @@ using Network;
 using UnityEngine;
 using Xunit;
 using static AccountTests;
+using static Game;
 
 /// <summary>The rules the account jobs rest on: what the code checks before it sends and the server's error codes it handles.</summary>
 [Collection("game")]

@@ -7,6 +7,7 @@ using System.Text.Json.Nodes;
 using Network;
 using UnityEngine;
 using Xunit;
+using static Game;
 
 /// <summary>The account, menu and top-screen jobs: sign-up skip, profile change, transfer, menus, missions, options, SNS, web pages, login bonus, reminders.</summary>
 [Collection("game")]
@@ -463,20 +464,5 @@ public class AccountTests
 	{
 		GameObject label = GameObject.Find(prefix + "Message");
 		return label == null ? null : label.GetComponent<UILabel>().text;
-	}
-
-	internal static object Get(object o, string field)
-	{
-		return o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(o);
-	}
-
-	internal static T Get<T>(Type type, string staticField)
-	{
-		return (T)type.GetField(staticField, BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).GetValue(null);
-	}
-
-	internal static void Set(object o, string field, object value)
-	{
-		o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(o, value);
 	}
 }

@@ -5,6 +5,7 @@ using ArenaMatch;
 using UnityEngine;
 using Xunit;
 using static ArenaTests;
+using static Game;
 
 /// <summary>The rules the arena jobs rest on: the event's open time, the match points a match costs.</summary>
 [Collection("game")]

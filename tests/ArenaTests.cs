@@ -6,6 +6,7 @@ using System.Text.Json.Nodes;
 using ArenaMatch;
 using UnityEngine;
 using Xunit;
+using static Game;
 
 [Collection("game")]
 public class ArenaTests
@@ -374,27 +375,5 @@ public class ArenaTests
 	internal static JsonNode State(Game game)
 	{
 		return JsonNode.Parse(File.ReadAllText(Path.Combine(game.Server.DataDir, "state.json")));
-	}
-
-	static FieldInfo Field(object o, string field)
-	{
-		for (Type t = o.GetType(); ; t = t.BaseType)
-		{
-			FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
-			if (f != null)
-			{
-				return f;
-			}
-		}
-	}
-
-	internal static object Get(object o, string field)
-	{
-		return Field(o, field).GetValue(o);
-	}
-
-	internal static void Set(object o, string field, object value)
-	{
-		Field(o, field).SetValue(o, value);
 	}
 }

@@ -5,6 +5,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 using static ArenaTests;
+using static Game;
 
 /// <summary>The debug menu and the debug and test scenes, in a debug build (UNITY_DEBUG_BUILD=1).</summary>
 [Collection("game")]

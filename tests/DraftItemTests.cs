@@ -7,6 +7,7 @@ using DataBase;
 using Network;
 using UnityEngine;
 using Xunit;
+using static Game;
 
 /// <summary>The draft, the item box, the shoes gacha and the delivery box.</summary>
 [Collection("game")]
@@ -25,16 +26,6 @@ public class DraftItemTests
 		NetworkManager.GetInstance().SaveUserId(user);
 		Engine.LoadScene("TitleScene");
 		game.RunUntil(() => Application.loadedLevelName == "TopScene" && GameStateManager.Instance.IsInGame && NetworkManager.Instance.ProcessCount == 0);
-	}
-
-	internal static object Get(object o, string field)
-	{
-		return o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(o);
-	}
-
-	internal static void Set(object o, string field, object value)
-	{
-		o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(o, value);
 	}
 
 	internal static T Scene<T>() where T : Component

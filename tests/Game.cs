@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -35,6 +36,41 @@ public sealed class Game : IDisposable
 	public void RunUntil(Func<bool> done)
 	{
 		Assert.True(Engine.RunUntil(done, 1800), "timed out in scene " + Application.loadedLevelName);
+	}
+
+	/// <summary>The field of that name on o's class or a base class, whatever its access: what a scene file sets.</summary>
+	static FieldInfo Field(object o, string field)
+	{
+		for (Type t = o.GetType(); t != null; t = t.BaseType)
+		{
+			FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
+			if (f != null)
+			{
+				return f;
+			}
+		}
+		throw new MissingFieldException(o.GetType().Name, field);
+	}
+
+	public static object Get(object o, string field)
+	{
+		return Field(o, field).GetValue(o);
+	}
+
+	public static T Get<T>(object o, string field)
+	{
+		return (T)Get(o, field);
+	}
+
+	/// <summary>A static field of type, whatever its access.</summary>
+	public static T Get<T>(Type type, string staticField)
+	{
+		return (T)type.GetField(staticField, BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).GetValue(null);
+	}
+
+	public static void Set(object o, string field, object value)
+	{
+		Field(o, field).SetValue(o, value);
 	}
 
 	public void Dispose()

@@ -8,6 +8,7 @@ using UnityEngine;
 using System.Text.Json.Nodes;
 using Xunit;
 using static InventoryTests;
+using static Game;
 
 /// <summary>The rules the inventory and training jobs rest on: what can break through, be sold, and what a training costs and gives.</summary>
 [Collection("game")]

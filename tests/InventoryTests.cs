@@ -5,6 +5,7 @@ using System.Text.Json.Nodes;
 using Inventory;
 using UnityEngine;
 using Xunit;
+using static Game;
 
 /// <summary>The inventory jobs: the list and its sales, the accessory enhance, the breakthrough and the transfer.</summary>
 [Collection("game")]
@@ -13,33 +14,6 @@ public class InventoryTests
 	internal static T Scene<T>() where T : Component
 	{
 		return Engine.AllObjects.Select(o => o.GetComponent<T>()).FirstOrDefault(s => s != null);
-	}
-
-	internal static object Get(object o, string field)
-	{
-		for (System.Type t = o.GetType(); t != null; t = t.BaseType)
-		{
-			FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
-			if (f != null)
-			{
-				return f.GetValue(o);
-			}
-		}
-		throw new System.MissingFieldException(field);
-	}
-
-	internal static void Set(object o, string field, object value)
-	{
-		for (System.Type t = o.GetType(); t != null; t = t.BaseType)
-		{
-			FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
-			if (f != null)
-			{
-				f.SetValue(o, value);
-				return;
-			}
-		}
-		throw new System.MissingFieldException(field);
 	}
 
 	/// <summary>A prefab holding the component T, its serialized references filled as its prefab file would.</summary>

@@ -6,6 +6,7 @@ using UnityEngine;
 using Xunit;
 using static DraftItemTests;
 using static ShopTests;
+using static Game;
 
 /// <summary>The checks the draft, item box and shop make on the way, and the server codes they handle.</summary>
 [Collection("game")]

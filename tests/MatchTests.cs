@@ -7,6 +7,7 @@ using GameDecisions;
 using MatchType = GameDecisions.StateTypes.MatchType;
 using UnityEngine;
 using Xunit;
+using static Game;
 
 /// <summary>The normal (stage) match: the world map, the team screen in match mode, the quarters, the save and the result.</summary>
 [Collection("game")]
@@ -314,16 +315,6 @@ public class MatchTests
 	internal static JsonNode State(Game game)
 	{
 		return JsonNode.Parse(File.ReadAllText(Path.Combine(game.Server.DataDir, "state.json")));
-	}
-
-	internal static object Get(object o, string field)
-	{
-		return Field(o.GetType(), field).GetValue(o);
-	}
-
-	internal static void Set(object o, string field, object value)
-	{
-		Field(o.GetType(), field).SetValue(o, value);
 	}
 
 	static FieldInfo Field(System.Type t, string name)

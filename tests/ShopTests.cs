@@ -3,6 +3,7 @@ using Shop;
 using UnityEngine;
 using Xunit;
 using static DraftItemTests;
+using static Game;
 
 /// <summary>The shop: items and slots for CT points, histories, balance; CT points bought through the billing stand-in.</summary>
 [Collection("game")]

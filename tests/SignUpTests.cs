@@ -4,6 +4,7 @@ using System.Reflection;
 using System.Text.Json.Nodes;
 using UnityEngine;
 using Xunit;
+using static Game;
 
 [Collection("game")]
 public class SignUpTests
@@ -61,15 +62,5 @@ public class SignUpTests
 			Assert.Equal("Test Ravens", (string)saved["nickname"]);
 			Assert.Equal(3, (int)saved["original_team_id"]);
 		}
-	}
-
-	static object Get(object o, string field)
-	{
-		return o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(o);
-	}
-
-	static void Set(object o, string field, object value)
-	{
-		o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(o, value);
 	}
 }

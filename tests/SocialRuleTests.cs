@@ -6,6 +6,7 @@ using UnityEngine;
 using System.Linq;
 using Xunit;
 using static SocialTests;
+using static Game;
 
 /// <summary>The rules the social jobs rest on: the server's refusals the screens show, the trade checks.</summary>
 [Collection("game")]

@@ -7,6 +7,7 @@ using DataBase;
 using Network;
 using UnityEngine;
 using Xunit;
+using static Game;
 
 /// <summary>The social jobs: another user's profile, friends and greetings, trade.</summary>
 [Collection("game")]
@@ -519,15 +520,5 @@ public class SocialTests
 	internal static JsonNode Saved(Game game)
 	{
 		return JsonNode.Parse(File.ReadAllText(Path.Combine(game.Server.DataDir, "state.json")));
-	}
-
-	internal static object Get(object o, string field)
-	{
-		return o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(o);
-	}
-
-	internal static void Set(object o, string field, object value)
-	{
-		o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(o, value);
 	}
 }

@@ -5,6 +5,7 @@ using Network;
 using UnityEngine;
 using Xunit;
 using static TeamTests;
+using static Game;
 
 /// <summary>The rules the team screen rests on: the same player twice, the rarity limit, the team's total power, a save the server refuses.</summary>
 [Collection("game")]

@@ -5,6 +5,7 @@ using System.Reflection;
 using System.Text.Json.Nodes;
 using UnityEngine;
 using Xunit;
+using static Game;
 
 [Collection("game")]
 public class TeamTests
@@ -376,32 +377,5 @@ public class TeamTests
 		var go = new GameObject(typeof(T).Name);
 		go.transform.parent = ((Component)parent).transform;
 		return go.AddComponent<T>();
-	}
-
-	internal static object Get(object o, string field)
-	{
-		for (var t = o.GetType(); t != null; t = t.BaseType)
-		{
-			var f = t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
-			if (f != null)
-			{
-				return f.GetValue(o);
-			}
-		}
-		throw new MissingFieldException(o.GetType().Name, field);
-	}
-
-	internal static void Set(object o, string field, object value)
-	{
-		for (var t = o.GetType(); t != null; t = t.BaseType)
-		{
-			var f = t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
-			if (f != null)
-			{
-				f.SetValue(o, value);
-				return;
-			}
-		}
-		throw new MissingFieldException(o.GetType().Name, field);
 	}
 }

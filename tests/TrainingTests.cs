@@ -4,6 +4,7 @@ using Training;
 using UnityEngine;
 using Xunit;
 using static InventoryTests;
+using static Game;
 
 /// <summary>Personal training: the mini-game training and the auto training, from the menu's choice of method.</summary>
 [Collection("game")]
