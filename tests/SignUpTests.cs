@@ -20,24 +20,8 @@ public class SignUpTests
 
 			// The wiring the scene file would give: the name, team and confirm views, and the team picker's parts.
 			var scene = Engine.AllObjects.Select(o => o.GetComponent<SignUpScene>()).First(s => s != null);
-			var views = new[] { new GameObject("NameView"), new GameObject("TeamView"), new GameObject("ConfirmView") };
-			foreach (var view in views)
-			{
-				view.SetActive(false);
-			}
-			Set(scene, "views", views);
+			var views = AccountTests.SignUpViews(scene);
 			var picker = (SelectTeam)Get(scene, "selectTeam");
-			foreach (string side in new[] { "Eastern", "WesTern" })
-			{
-				new GameObject(side).AddComponent<UIButton>().transform.parent = picker.transform;
-			}
-			var scroll = (GameObject)Get(picker, "ScrollView");
-			scroll.AddComponent<UIScrollView>();
-			scroll.AddComponent<UIPanel>();
-			var logoButton = (GameObject)Get(picker, "TeamLogoButtonPrefab");
-			logoButton.AddComponent<UIButton>();
-			logoButton.AddComponent<BoxCollider>();
-			new GameObject("Logo").AddComponent<UISprite>().transform.parent = logoButton.transform;
 
 			game.RunUntil(() => views[0].activeSelf);
 
