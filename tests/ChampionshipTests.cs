@@ -4,6 +4,7 @@ using RENLEZA.Championship;
 using RENLEZA.Championship.Views;
 using UnityEngine;
 using Xunit;
+using static Game;
 using static MatchModesTests;
 
 /// <summary>The championship (the "PlayOffScene" label) and its win production.</summary>

@@ -4,6 +4,7 @@ using System.Text.Json.Nodes;
 using RENLEZA.Championship;
 using UnityEngine;
 using Xunit;
+using static Game;
 using static MatchModesTests;
 
 /// <summary>The rules the match modes rest on: a raid boss's damage, training points, the competitions' rules.</summary>

@@ -6,6 +6,7 @@ using System.Text.Json.Nodes;
 using UnityEngine;
 using Object = UnityEngine.Object;
 using Xunit;
+using static Game;
 
 /// <summary>The special match, the raid and its ranking, friendly and unfriendly matches.</summary>
 [Collection("game")]
@@ -400,32 +401,5 @@ public class MatchModesTests
 	internal static JsonNode State(Game game)
 	{
 		return JsonNode.Parse(File.ReadAllText(Path.Combine(game.Server.DataDir, "state.json")));
-	}
-
-	internal static T Get<T>(object o, string field)
-	{
-		for (var t = o.GetType(); t != null; t = t.BaseType)
-		{
-			var f = t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
-			if (f != null)
-			{
-				return (T)f.GetValue(o);
-			}
-		}
-		throw new MissingFieldException(field);
-	}
-
-	internal static void Set(object o, string field, object value)
-	{
-		for (var t = o.GetType(); t != null; t = t.BaseType)
-		{
-			var f = t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
-			if (f != null)
-			{
-				f.SetValue(o, value);
-				return;
-			}
-		}
-		throw new MissingFieldException(field);
 	}
 }
