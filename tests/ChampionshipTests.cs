@@ -31,6 +31,11 @@ public class ChampionshipTests
 			Assert.Equal(Network.EntryStatus.Entried, state.CurrentChampionship.entry_status);
 			var team = SavedUser(game)["championship_entries"]["11"]["team"];
 			Assert.Equal(new[] { 1, 2, 3, 4, 5, 6, 7 }, new[] { "1", "2", "3", "4", "5", "_bench1", "_bench2" }.Select(n => (int)team["user_player_id" + n]));
+			// The entered team is what the player lists (breakthrough, transfer) are told is entered.
+			var entered = new Network.MessageChampionshipGetEntryTeams(m => true);
+			entered.Send();
+			game.RunUntil(() => entered.IsDone);
+			Assert.Equal(7, entered.EntryTeams.Single().user_player_id_bench2);
 			popup.Back();
 			game.RunUntil(() => !popup.IsOpened && !Get<bool>(playOff, "m_isOnButton") && !state.IsStartGaming && NetworkManager.Instance.ProcessCount == 0);
 
