@@ -125,6 +125,8 @@ public class MatchModesTests
 			var match = SavedUser(game)["match_transaction"];
 			Assert.Equal("raid", (string)match["kind"]);
 			Assert.Equal(state.RaidBaseTotalPower, (int)match["team_power"]);
+			// One HP left: the match beats the boss, and the boss of the next level appears.
+			game.Server.State["users"]["1"]["user_raid_bosses"][0]["begin_match_hp"] = 1;
 
 			// The match to its end back in this scene: raid/save_match, the group list read again, the raid result view.
 			MatchTests.PlayToTheEnd(game);
@@ -133,13 +135,18 @@ public class MatchModesTests
 			var views = WireViews(back);
 			var raidResult = (RaidResultView)views[3];
 			game.RunUntil(() => back.UserRaidBossResult != null && raidResult.gameObject.activeSelf && Settled(back) && NetworkManager.Instance.ProcessCount == 0);
-			var boss = SavedUser(game)["user_raid_bosses"][0];
-			int damage = 5000 - (int)boss["begin_match_hp"];
-			Assert.True(damage > 0);
-			Assert.Equal(damage.ToString(), Get<UILabel>(raidResult, "m_damage").text);
-			Assert.Equal(damage.ToString(), Get<UILabel>(raidResult, "m_raidPoint").text);
-			Assert.Equal(damage, (int)SavedUser(game)["user_raid_group_results"][0]["total_raid_point"]);
+			Assert.Equal("1", Get<UILabel>(raidResult, "m_damage").text);
+			Assert.Equal("1", Get<UILabel>(raidResult, "m_raidPoint").text);
+			Assert.Equal(1, (int)SavedUser(game)["user_raid_group_results"][0]["total_raid_point"]);
 			Assert.Null(SavedUser(game)["match_transaction"]);
+			var boss = SavedUser(game)["user_raid_bosses"].AsArray().Single();
+			Assert.Equal(new[] { 2, 4, 6000, 6000 }, new[] { "user_raid_boss_id", "level", "max_hp", "begin_match_hp" }.Select(k => (int)boss[k]));
+
+			raidResult.OnClickNext();
+			var appear = (RaidAppearView)views[4];
+			game.RunUntil(() => appear.gameObject.activeSelf && Settled(back));
+			Assert.EndsWith("4", Get<UILabel>(appear, "m_level").text);
+			Assert.Equal("6000/6000", Get<UILabel>(appear, "m_hp").text);
 		}
 	}
 

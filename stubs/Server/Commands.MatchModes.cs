@@ -7,7 +7,7 @@ using System.Text.Json.Nodes;
 namespace GameServer
 {
     /// <summary>
-    /// State: the top-level "special_match_groups", "raid_groups" and "championships" (each with its
+    /// State: the top-level "special_match_groups", "raid_groups", "raid_bosses" (each group's boss of a level after the first) and "championships" (each with its
     /// "phase_schedules" and, while a ranking is being decided, "ranking_decided_at"); per user "user_special_match_groups", "user_special_matches",
     /// "user_raid_bosses", "user_raid_group_results", "friendly_match_results",
     /// "unfriendly_match_results", "championship_entries" (by schedule id, with the entered team and
@@ -240,6 +240,7 @@ namespace GameServer
             }
             group["total_raid_point"] = (long)group["total_raid_point"] + begin - hp;
             group["rank"] = RaidRanks(h, groupId).FindIndex(n => n.Key == r.Me) + 1;
+            JsonObject next = hp == 0 ? RaidNextBoss(h, r, boss) : null;
             JsonObject result = boss.DeepClone().AsObject();
             result["begin_match_hp"] = begin;
             result["save_match_hp"] = hp;
@@ -254,11 +255,36 @@ namespace GameServer
                 ["user_players"] = SavePlayers(r),
                 ["user_raid_group_result"] = group.DeepClone(),
                 ["user_raid_boss_result"] = result,
-                ["next_user_raid_boss"] = null,
+                ["next_user_raid_boss"] = next?.DeepClone(),
                 ["raid_awards"] = new JsonArray(),
                 ["raid_point_awards"] = new JsonArray(),
                 ["user_item_stacks"] = r.Me["user_item_stacks"].DeepClone(),
             };
+        }
+
+        /// <summary>
+        /// A beaten boss gives way to the group's boss of the next level (the state's "raid_bosses" row),
+        /// at full HP until the group's end; none after the last level.
+        /// </summary>
+        static JsonObject RaidNextBoss(ServerHost h, Request r, JsonObject beaten)
+        {
+            int groupId = (int)beaten["raid_group_id"];
+            JsonObject row = List(h.State, "raid_bosses").OfType<JsonObject>()
+                .FirstOrDefault(n => (int)n["raid_group_id"] == groupId && (int)n["level"] == (int)beaten["level"] + 1);
+            if (row == null)
+            {
+                return null;
+            }
+            JsonArray bosses = List(r.Me, "user_raid_bosses");
+            JsonObject next = Pick(row, "raid_group_id", "raid_boss_id", "raid_team_id", "level", "max_hp");
+            next["user_raid_boss_id"] = bosses.OfType<JsonObject>().Max(n => (int)n["user_raid_boss_id"]) + 1;
+            next["begin_match_hp"] = (int)row["max_hp"];
+            next["raid_point"] = 0;
+            next["expires"] = (int)List(h.State, "raid_groups").First(n => (int)n["raid_group_id"] == groupId)["end_at"];
+            next["raid_status"] = 1;
+            bosses.Remove(beaten);
+            bosses.Add(next);
+            return next;
         }
 
         /// <summary>The users with a result in the raid group, highest total first.</summary>
