@@ -70,22 +70,15 @@ namespace GameServer
             return row == null ? 0 : (int)double.Parse(row["value"], System.Globalization.CultureInfo.InvariantCulture);
         }
 
-        /// <summary>
-        /// Takes cost match or training points ("match"/"training"): the client counts a point as
-        /// max minus the points still to come back by X_point_recovers_at, one each RECOVERY_TIME_X_POINT seconds.
-        /// </summary>
+        /// <summary>Takes cost match or training points ("match"/"training"), as the client counts them (Points/SetPoints).</summary>
         static void SpendPoint(ServerHost h, JsonObject user, string point, int cost)
         {
-            int recovery = Constant(h, "RECOVERY_TIME_" + point.ToUpperInvariant() + "_POINT");
-            int max = int.Parse(Row(h, "master", "TeamLevels", "level", (int)user["level"])["max_" + point + "_point"]);
-            int now = UnixNow(h);
-            int at = Math.Max((int)user[point + "_point_recovers_at"], now);
-            int pending = recovery <= 0 ? 0 : (at - now + recovery - 1) / recovery;
-            if (max - pending < cost)
+            int points = Points(h, user, point, out int max, out long now, out int step);
+            if (points < cost)
             {
                 throw new ApiError(INSUFFICIENT_POINT);
             }
-            user[point + "_point_recovers_at"] = at + cost * recovery;
+            SetPoints(user, point, points - cost, max, now, step);
         }
 
         /// <summary>Remembers the match begun; its save must send the same transaction id.</summary>
