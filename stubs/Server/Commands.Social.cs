@@ -5,9 +5,6 @@ using System.Globalization;
 using System.Linq;
 using System.Text.Json.Nodes;
 
-// The tests set up what the state holds before a job starts (a spare player, a full player list).
-[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Tests")]
-
 namespace GameServer
 {
     /// <summary>
