@@ -25,8 +25,19 @@ public class SignUpTests
 
 			game.RunUntil(() => views[0].activeSelf);
 
-			// Type a nickname and confirm it, take the team in the middle of the picker, then confirm the sign-up.
+			// A nickname with an NG word: the sign-up is refused with its dialog, whose button starts again at the name view.
 			var input = new GameObject("NameInput").AddComponent<UIInput>();
+			input.value = "Darn Ravens";
+			scene.OnUserNameInputtedButton(input.gameObject);
+			picker.OnNameButton();
+			scene.OnSignUpExit();
+			game.RunUntil(() => AccountTests.DialogMessage() != null);
+			Assert.Equal("This name contains a word that cannot be used.", AccountTests.DialogMessage());
+			GameObject.Find("SimpleDialogRightButton").SendMessage("OnClick");
+			Assert.True(views[0].activeSelf);
+			Assert.Equal(-1, NetworkManager.Instance.UserId);
+
+			// Type a nickname and confirm it, take the team in the middle of the picker, then confirm the sign-up.
 			input.value = "Test Ravens";
 			scene.SubmitInputBox(input.gameObject);
 			scene.OnUserNameInputtedButton(input.gameObject);

@@ -1,4 +1,4 @@
-// Stand-in for the game server: the account commands (NG words of user/set, account transfer, the pre-registration campaign, missions, SNS) and the sign-in service's authorization endpoint
+// Stand-in for the game server: the account commands (NG words of user/sign_up and user/set, account transfer, the pre-registration campaign, missions, SNS) and the sign-in service's authorization endpoint
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -15,17 +15,20 @@ namespace GameServer
 
         static partial void AddAccount(Dictionary<string, Handler> handlers)
         {
-            // A nickname holding one of the state's "ng_words" (any case) is refused before it is set.
-            Handler set = handlers["user/set"];
-            handlers["user/set"] = (h, r) =>
+            // A nickname holding one of the state's "ng_words" (any case) is refused before it is set, at sign-up as on a change.
+            foreach (string command in new[] { "user/sign_up", "user/set" })
             {
-                string nickname = (string)r.Args["nickname"] ?? "";
-                if (h.State["ng_words"]?.AsArray().Any(w => nickname.Contains((string)w, StringComparison.OrdinalIgnoreCase)) == true)
+                Handler set = handlers[command];
+                handlers[command] = (h, r) =>
                 {
-                    throw new ApiError(INCLUDE_NG_WORD);
-                }
-                return set(h, r);
-            };
+                    string nickname = (string)r.Args["nickname"] ?? "";
+                    if (h.State["ng_words"]?.AsArray().Any(w => nickname.Contains((string)w, StringComparison.OrdinalIgnoreCase)) == true)
+                    {
+                        throw new ApiError(INCLUDE_NG_WORD);
+                    }
+                    return set(h, r);
+                };
+            }
 
             // Account transfer: the account is linked to the sign-in identity ("misp_sub"); a new device
             // (no user id, no session yet) looks it up and takes it over with its own uuid.
