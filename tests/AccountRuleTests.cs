@@ -175,7 +175,8 @@ public class AccountRuleTests
 
 			Assert.Equal("2 / 4 missions cleared", ((UILabel)Get(scene, "countLabel")).text);
 			Assert.False(((MissionItemLayout)Get(scene, "missionItemLayout")).isShowed);
-			Assert.Equal(2, State(game)["users"]["1"]["user_delivery_box_items"].AsArray().Count);
+			// The login bonus's and the two missions' rewards.
+			Assert.Equal(3, State(game)["users"]["1"]["user_delivery_box_items"].AsArray().Count);
 		}
 	}
 

@@ -217,7 +217,8 @@ public class AccountTests
 			Assert.Equal(new[] { 1, 3 }, GameStateManager.Instance.CompleteMissionIds);
 			var user = State(game)["users"]["1"];
 			Assert.Equal("[1,3]", user["mission_ids"].ToJsonString());
-			Assert.Equal(new[] { 2, 1 }, user["user_delivery_box_items"].AsArray().Select(i => (int)i["cnt"]));
+			// After the login bonus's drink, the two missions' rewards.
+			Assert.Equal(new[] { 1, 2, 1 }, user["user_delivery_box_items"].AsArray().Select(i => (int)i["cnt"]));
 		}
 	}
 
@@ -337,6 +338,9 @@ public class AccountTests
 			Assert.True(((GameObject)Get(today, "getSprite")).activeSelf);
 			Assert.True(today.IsFinishAnimation);
 			Assert.Equal(1, (int)State(game)["users"]["1"]["user"]["daily_login_bonus_day"]);
+			// The day's reward (one energy drink) waits in the delivery box.
+			JsonNode reward = State(game)["users"]["1"]["user_delivery_box_items"].AsArray().Single();
+			Assert.Equal((1, 1, 0), ((int)reward["item_id"], (int)reward["cnt"], (int)reward["state"]));
 
 			Scene<TopScene>().OnClickDailyLoginBonusClose();
 			Assert.False(popup.gameObject.activeSelf);

@@ -105,6 +105,8 @@ public class ArenaTests
 	{
 		using (var game = new Game())
 		{
+			// 90 points: a win or a loss passes the 100-point award.
+			game.Server.State["users"]["1"]["arena"]["total_point"] = 90;
 			OpenArena(game);
 			View<ArenaTop>().OnClickMatch();
 			game.RunUntil(() => View<ArenaMatch.ArenaMatch>() != null && ((CListPoolCreator)Get(View<ArenaMatch.ArenaMatch>(), "MatchOpponentList")).ListCount > 0);
@@ -119,19 +121,24 @@ public class ArenaTests
 			var state = GameStateManager.Instance;
 			var saved = (Network.MessageArenaSaveMatch)state.SaveMatchResponse;
 			bool win = state.UserScore > state.OpponentScore;
-			Assert.Equal(120, saved.BeforeTotalPoint);
-			Assert.Equal(win ? 150 : 130, saved.AfterTotalPoint);
+			Assert.Equal(90, saved.BeforeTotalPoint);
+			Assert.Equal(win ? 120 : 100, saved.AfterTotalPoint);
 			Assert.False(saved.IsGradeUp);
 			ArenaMatchResultView result = View<ArenaMatchResultView>();
 			Assert.Contains((win ? 30 : 10).ToString(), Label(result, "AwardAreaPointLabel"));
 			// The ticket award is added to the stacks (item 50), as in the stand-in's state.
 			Assert.Equal(win ? 2 : 1, state.UserItemStacks.Value.First(i => i.item_id == 50).cnt);
 			JsonNode arena = State(game)["users"]["1"]["arena"];
-			Assert.Equal(win ? 150 : 130, (int)arena["total_point"]);
+			Assert.Equal(win ? 120 : 100, (int)arena["total_point"]);
 			Assert.Equal(win ? 4 : 3, (int)arena["wins"]);
 			Assert.Equal(state.UserScore, (int)arena["match_histories"][0]["user_score"]);
 			Assert.Equal(20, (int)arena["match_histories"][0]["opponent_user_id"]);
 			Assert.Equal(win ? 2 : 1, (int)State(game)["users"]["1"]["user_item_stacks"].AsArray().First(i => (int)i["item_id"] == 50)["cnt"]);
+			// The point award (one energy drink) waits in the delivery box; the stacks hold what the client holds.
+			JsonNode award = State(game)["users"]["1"]["user_delivery_box_items"].AsArray().Last();
+			Assert.Equal((1, 1, 0), ((int)award["item_id"], (int)award["cnt"], (int)award["state"]));
+			Assert.Equal(3, (int)State(game)["users"]["1"]["user_item_stacks"].AsArray().First(i => (int)i["item_id"] == 1)["cnt"]);
+			Assert.Equal(3, state.UserItemStacks.Value.First(i => i.item_id == 1).cnt);
 		}
 	}
 

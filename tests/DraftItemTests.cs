@@ -275,6 +275,8 @@ public class DraftItemTests
 	{
 		using (var game = new Game())
 		{
+			// Logged in already today: no login bonus joins the box.
+			game.Server.State["users"]["2"]["last_login"] = game.Server.Now.ToString("yyyy-MM-dd");
 			BootToTop(game, 2);
 			GameStateManager.Instance.GotoSceneFromMenu(GameScene.DeliveryBox);
 			game.RunUntil(() => Application.loadedLevelName == "DeliveryBoxScene");

@@ -157,7 +157,7 @@ namespace GameServer
         /// <summary>
         /// Saves the begun match: the event's points and tickets for a win or a loss, the record and the
         /// history; the grade moves up when the total crosses a multiple of grade_up_point; the point awards
-        /// of the group passed on the way are given (items to the stacks).
+        /// of the group passed on the way go to the delivery box (award_item_type 1 a player, 2 an item, 3 an inventory item).
         /// </summary>
         static object ArenaSave(ServerHost h, Request r)
         {
@@ -190,10 +190,8 @@ namespace GameServer
             JsonArray awards = new JsonArray();
             foreach (var a in Csv(h, "master", "ArenaTotalPointAwards").Where(a => Int(a, "arena_group_id") == group && before < Int(a, "require_point") && Int(a, "require_point") <= after))
             {
-                if (Int(a, "award_item_type") == 2)
-                {
-                    AddItem(me, Int(a, "award_item_id"), Int(a, "award_item_count"));
-                }
+                int type = Int(a, "award_item_type"), id = Int(a, "award_item_id");
+                DeliverReward(h, me, type == 1 ? id : 0, type == 3 ? Int(a, "award_item_category") : 0, id, type == 2 ? id : 0, Int(a, "award_item_count"));
                 awards.Add(new JsonObject
                 {
                     ["arena_group_id"] = group, ["require_point"] = Int(a, "require_point"),

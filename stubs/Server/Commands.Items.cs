@@ -263,8 +263,10 @@ namespace GameServer
             entry["state"] = 0;
             entry["expires"] = 0;
             entry["expires_at"] = 0;
-            entry["created_at"] = entry["updated_at"] = Unix(h);
-            entry["created_date"] = entry["updated_date"] = h.Now.ToString("yyyy-MM-dd HH:mm:ss");
+            entry["created_at"] = Unix(h);
+            entry["updated_at"] = entry["created_at"].DeepClone();
+            entry["created_date"] = h.Now.ToString("yyyy-MM-dd HH:mm:ss");
+            entry["updated_date"] = entry["created_date"].DeepClone();
             List(u, Box[kind].List).Add(entry);
         }
 

@@ -152,7 +152,7 @@ namespace GameServer
         /// <summary>
         /// Binds the device's uuid on the first login (another uuid later: WRONG_UUID), opens a new
         /// session and, on the first login of a day (UTC), counts the day and gives the next daily
-        /// login bonus (ids 1..rows of DailyLoginBonuses, in turn).
+        /// login bonus (ids 1..rows of DailyLoginBonuses, in turn), whose rewards go to the delivery box.
         /// </summary>
         static object Login(ServerHost h, Request r)
         {
@@ -171,11 +171,16 @@ namespace GameServer
             {
                 u["last_login"] = today;
                 user["login_days"] = (int)user["login_days"] + 1;
-                int days = h.CsvRows("operation", "DailyLoginBonuses");
-                if (days > 0)
+                List<Dictionary<string, string>> days = Csv(h, "operation", "DailyLoginBonuses");
+                if (days.Count > 0)
                 {
-                    bonus = (int)user["daily_login_bonus_day"] % days + 1;
+                    bonus = (int)user["daily_login_bonus_day"] % days.Count + 1;
                     user["daily_login_bonus_day"] = bonus;
+                    Dictionary<string, string> day = days.First(d => Int(d, "daily_login_bonus_id") == bonus);
+                    for (int i = 1; i <= 4; i++)
+                    {
+                        DeliverReward(h, u, Int(day, "player_id" + i), Int(day, "inventory_category_id" + i), Int(day, "inventory_value_id" + i), Int(day, "item_id" + i), Int(day, "cnt" + i));
+                    }
                 }
             }
             JsonObject reply = Pick(u, "session_id", "user", "user_stats", "user_teams", "user_players", "user_item_stacks",
@@ -185,6 +190,26 @@ namespace GameServer
             reply["beginner_login_bonus_id"] = 0;
             reply["valid_nickname"] = true;
             return reply;
+        }
+
+        /// <summary>A reward into the delivery box: cnt of a player (one entry each), else of an inventory item (category and value), else of an item.</summary>
+        static void DeliverReward(ServerHost h, JsonObject u, int playerId, int inventoryCategory, int inventoryValue, int itemId, int cnt)
+        {
+            if (playerId > 0)
+            {
+                for (int n = 0; n < cnt; n++)
+                {
+                    Deliver(h, u, "player", new JsonObject { ["player_id"] = playerId, ["level"] = 1 }, 0);
+                }
+            }
+            else if (inventoryCategory > 0)
+            {
+                Deliver(h, u, "inventory", new JsonObject { ["delivery_category_id"] = inventoryCategory, ["delivery_value_id"] = inventoryValue, ["count"] = cnt }, 0);
+            }
+            else if (itemId > 0)
+            {
+                Deliver(h, u, "item", new JsonObject { ["item_id"] = itemId, ["cnt"] = cnt }, 0);
+            }
         }
 
         /// <summary>Nickname and/or favourite team, whichever the request carries.</summary>

@@ -96,13 +96,6 @@ namespace GameServer
             return ms.ToArray();
         }
 
-        /// <summary>Rows (lines after the header) of a shipped CSV file.</summary>
-        internal int CsvRows(string folder, string table)
-        {
-            string file = Path.Combine(Source(folder), table + ".csv");
-            return File.Exists(file) ? File.ReadAllLines(file).Skip(1).Count(l => l.Trim().Length > 0) : 0;
-        }
-
         async Task Loop()
         {
             while (listener.IsListening)
