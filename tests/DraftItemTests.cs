@@ -213,6 +213,21 @@ public class DraftItemTests
 	}
 
 	[Fact]
+	public void AnArenaTicketFromTheItemBoxLeadsStraightToTheArena()
+	{
+		using (var game = new Game())
+		{
+			game.Server.State["users"]["1"]["user_item_stacks"].AsArray().Add(new JsonObject { ["item_id"] = 50, ["cnt"] = 1, ["expires_at"] = 0L });
+			var scene = OpenItemBox(game);
+			TouchItem(scene, 50);
+			scene.m_RequestWindow.GetComponent<ItemRequestWindow>().OnClickOk();
+			Assert.Null(ShopTests.Dialog());
+			game.RunUntil(() => Application.loadedLevelName == "ArenaScene");
+			Assert.Equal(1, (int)SavedUser(game)["user_item_stacks"].AsArray().First(i => (int)i["item_id"] == 50)["cnt"]);
+		}
+	}
+
+	[Fact]
 	public void ALevelUpTicketUsedOnAChosenPlayerRaisesHisLevel()
 	{
 		using (var game = new Game())

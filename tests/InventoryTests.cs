@@ -258,6 +258,8 @@ public class InventoryTests
 	{
 		using (var game = new Game())
 		{
+			// The material's 70 EXP take the broken player past level 3 (10, 20 and 30 a level).
+			game.Server.State["users"]["1"]["user_players"].AsArray().First(p => (int)p["user_player_id"] == 15)["exp_total"] = 70;
 			var scene = OpenBreakthrough(game);
 			var select = scene.GetView<RENLEZA.Breakthrough.PlayerSelectView>();
 			var list = (CListPoolCreator)Get(select, "m_memberList");
@@ -276,7 +278,7 @@ public class InventoryTests
 
 			var player = GameStateManager.Instance.UserPlayers.Value.Single(p => p.user_player_id == 1);
 			Assert.Equal(12, player.rarity_id);
-			Assert.Equal(2, player.level);
+			Assert.Equal(4, player.level);
 			Assert.DoesNotContain(GameStateManager.Instance.UserPlayers.Value, p => p.user_player_id == 15);
 			Assert.True(model.IsSucceeded);
 			Assert.Equal(990, GameStateManager.Instance.User.Value.team_point);
@@ -285,7 +287,8 @@ public class InventoryTests
 			Assert.Equal(990, (int)state["user"]["team_point"]);
 			Assert.DoesNotContain(state["user_players"].AsArray(), p => (int)p["user_player_id"] == 15);
 			Assert.Equal(12, (int)state["user_players"][0]["rarity_id"]);
-			Assert.Equal(25, (int)state["user_players"][0]["exp_total"]);
+			Assert.Equal(70, (int)state["user_players"][0]["exp_total"]);
+			Assert.Equal(4, (int)state["user_players"][0]["level"]);
 		}
 	}
 

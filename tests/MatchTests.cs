@@ -102,6 +102,27 @@ public class MatchTests
 	}
 
 	[Fact]
+	public void OnceTheLastStageOfARankIsWonTheWorldMapOpensTheNextRankWithItsFirstStageOpen()
+	{
+		using (var game = new Game())
+		{
+			// Stage 102 won, and with it rank 1.
+			JsonNode progress = game.Server.State["users"]["1"]["normal_match"];
+			progress["matches"].AsArray().First(m => (int)m["normal_match_id"] == 102)["complete_flg"] = 1;
+			progress["groups"][0]["complete_flg"] = 1;
+			game.BootToTop();
+			NormalMatchWorldView world = OpenWorldMap(game);
+			world.OnClickChangeRank(2, "2");
+			game.RunUntil(() => !(bool)Get(world, "m_IsBusy"));
+			Assert.Equal(2, (int)Get(world, "m_SelectableMaxRank"));
+			Assert.True(((Dictionary<int, NormalMatchStage>)Get(world, "m_StagesByNormalMatchId"))[201].UnlockedFlag);
+			// Back to rank 1: the world map keeps the rank last shown (a static) for the next visit.
+			world.OnClickChangeRank(1, "1");
+			game.RunUntil(() => !(bool)Get(world, "m_IsBusy"));
+		}
+	}
+
+	[Fact]
 	public void WithTooFewMatchPointsAnItemRecoversThemAndTheStageStarts()
 	{
 		using (var game = new Game())
