@@ -5,7 +5,7 @@ using GameDecisions;
 
 /// <summary>
 /// 試合シーン。判定済みのクォーターの得点経過を見せ、終わったら（またはスキップで）
-/// クォーターの合間ならチーム編成へ、試合終了ならモードのシーンへ進む。
+/// クォーターの合間ならチーム編成へ、試合終了ならプレイバイプレイ（閉じるとモードのシーン）へ進む。
 /// デバッグメニューから切り替える試合のデバッグスイッチも持つ
 /// </summary>
 public class MatchScene : MonoBehaviour
@@ -117,6 +117,6 @@ public class MatchScene : MonoBehaviour
 		}
 		m_isFinished = true;
 		GameStateManager gameState = Singleton<GameStateManager>.Instance;
-		gameState.GotoScene(GameDecision.EndGameCheck() ? MatchGame.Instance.GetModeScene(TeamUtility._MatchType) : GameScene.Team, true);
+		gameState.GotoScene(GameDecision.EndGameCheck() ? GameScene.PlayByPlay : GameScene.Team, true);
 	}
 }

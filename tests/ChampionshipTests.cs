@@ -53,10 +53,12 @@ public class ChampionshipTests
 			Assert.Equal(GameDecisions.StateTypes.MatchType.Championship, TeamUtility._MatchType);
 			Assert.Equal(ViewType.CompetitionTop, ChampionshipScene.InitialViewType);
 
-			// The match (championship/begin_match) to its end back in the championship: save_match, then the competition's top again.
+			// The match (championship/begin_match), watched to its end, back in the championship: save_match, then the result.
 			MatchTests.PressStart(MatchTests.OpenTeamScreen(game));
 			MatchTests.PlayToTheEnd(game);
 			Assert.Equal("PlayOffScene", Application.loadedLevelName);
+			var back = ((ChampionshipScene)Object.FindObjectOfType(typeof(ChampionshipScene))).GetComponentsInChildren<PlayOffScene>(true).Single();
+			var result = WireResultView(Get<ResultView>(back, "m_ResultView"));
 			game.RunUntil(() => state.UserResult != null && NetworkManager.Instance.ProcessCount == 0 && !state.IsStartGaming);
 			bool win = state.UserScore > state.OpponentScore;
 			var entry = SavedUser(game)["championship_entries"]["11"];
@@ -67,6 +69,14 @@ public class ChampionshipTests
 			Assert.Equal((int)entry["rank"], state.UserResult.rank);
 			Assert.Equal(1, (int)SavedUser(game)["user_stats"][win ? "championship_win" : "championship_lose"]);
 			Assert.Null(SavedUser(game)["match_transaction"]);
+
+			// The result view shows the saved score, quarter by quarter; closed, the competition's top shows the record with the match.
+			game.RunUntil(() => result.gameObject.activeSelf && !Get<bool>(back, "m_isOnButton") && !back.RightSet.enabled);
+			var sides = result.GetComponentsInChildren<ResultItem.TeamItem>();
+			Assert.Equal(new[] { state.UserScore, state.OpponentScore }, sides.Select(side => Get<ResultItem.QuaterPoints>(side, "m_quaterPointsItem").m_scoreLabels.Sum(l => int.Parse(l.text))));
+			back.OnBack();
+			game.RunUntil(() => !result.gameObject.activeSelf && Get<bool>(back, "m_showResultView"));
+			Assert.Equal(PlayerDataUtility.GetRecordText(win ? 1 : 0, win ? 0 : 1), MatchTests.Label(Get<PlayOffTopInfo>(back, "m_TopInfo"), "m_userRecord"));
 		}
 	}
 

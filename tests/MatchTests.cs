@@ -102,6 +102,36 @@ public class MatchTests
 	}
 
 	[Fact]
+	public void BetweenQuartersTheCentreButtonShowsTheQuarterJustPlayedAndComesBackForTheNext()
+	{
+		using (var game = new Game())
+		{
+			game.BootToTop();
+			OpenWorldMap(game).OnClickNormalMatchStart();
+			PressStart(OpenTeamScreen(game));
+			game.RunUntil(() => Application.loadedLevelName == "MatchScene");
+			TeamScene team = OpenTeamScreen(game);
+			var state = GameStateManager.Instance;
+			Assert.Equal(1, state.CurrentQuaterNumber);
+
+			// The play-by-play of the first quarter: its points, and a row a play with its points and the score after it.
+			EventDelegate.Execute(((TweenButtonCustom)Get(team, "CenterButton")).onFinish);
+			PlayByPlayScene plays = OpenPlayByPlay(game);
+			Assert.Equal(state.UserQuarterPoint[0] + " - " + state.OpponentQuarterPoint[0], Label(plays, "m_scoreLabel"));
+			var rows = Get<UIGrid>(plays, "m_grid").GetComponentsInChildren<UILabel>();
+			Assert.Equal(state.MatchDatas[0].Count, rows.Length);
+			Assert.All(state.MatchDatas[0].Zip(rows), p => Assert.EndsWith("+" + (int)p.First.Point + "  " + p.First.UserPoint + " - " + p.First.RaivalPoint, p.Second.text));
+
+			// Closed: the team screen again, before the second quarter, which its next button plays.
+			plays.OnClickClose();
+			PressStart(OpenTeamScreen(game));
+			Assert.Equal(1, state.CurrentQuaterNumber);
+			game.RunUntil(() => Application.loadedLevelName == "MatchScene");
+			Assert.Equal(2, state.MatchDatas.Count);
+		}
+	}
+
+	[Fact]
 	public void WithTooFewMatchPointsAnItemRecoversThemAndTheStageStarts()
 	{
 		using (var game = new Game())
@@ -174,7 +204,7 @@ public class MatchTests
 		popup.OnClickDecide();
 	}
 
-	/// <summary>From the first quarter's match scene: each quarter's scene, back to the team screen and its next button, until the match ends in the mode's scene. The quarters played.</summary>
+	/// <summary>From the first quarter's match scene: each quarter's scene, back to the team screen and its next button, until the match ends: the last quarter's play-by-play, closed, and the mode's scene. The quarters played.</summary>
 	internal static int PlayToTheEnd(Game game)
 	{
 		int quarters = 0;
@@ -183,12 +213,26 @@ public class MatchTests
 			game.RunUntil(() => Application.loadedLevelName == "MatchScene");
 			quarters++;
 			game.RunUntil(() => Application.loadedLevelName != "MatchScene");
+			if (Application.loadedLevelName == "PlayByPlayScene")
+			{
+				OpenPlayByPlay(game).OnClickClose();
+				game.RunUntil(() => Application.loadedLevelName != "PlayByPlayScene");
+			}
 			if (Application.loadedLevelName != "TeamScene")
 			{
 				return quarters;
 			}
 			PressStart(OpenTeamScreen(game));
 		}
+	}
+
+	/// <summary>The play-by-play scene once it shows the quarter's plays, a row each in its grid.</summary>
+	internal static PlayByPlayScene OpenPlayByPlay(Game game)
+	{
+		game.RunUntil(() => Object.FindObjectOfType(typeof(PlayByPlayScene)) != null);
+		var plays = (PlayByPlayScene)Object.FindObjectOfType(typeof(PlayByPlayScene));
+		game.RunUntil(() => Get<UIGrid>(plays, "m_grid").transform.childCount > 0);
+		return plays;
 	}
 
 	/// <summary>The team screen in match mode with the wiring its scene file gives, once it has set itself up.</summary>
