@@ -45,7 +45,7 @@ public class ArenaRuleTests
 			game.RunUntil(() => DialogMessage() != null);
 
 			Assert.Equal("ArenaScene", Application.loadedLevelName);
-			Assert.Equal("ARENAMATCH_ERROR_INVALID_SCHEDULE", DialogMessage());
+			Assert.Equal("The arena is not open now.", DialogMessage());
 			GameObject.Find("SimpleDialogRightButton").SendMessage("OnClick");
 			game.RunUntil(() => Application.loadedLevelName == "TopScene");
 		}
@@ -69,7 +69,7 @@ public class ArenaRuleTests
 			match.OnMatchPreparation(0);
 			game.RunUntil(() => DialogMessage() != null);
 
-			Assert.Equal("CHAMPIONSHIP_MATCHCOST_LACK_MESSAGE_GO_SHOP", DialogMessage());
+			Assert.Equal("Not enough match points. Go to the shop?", DialogMessage());
 			Assert.Null(GameStateManager.Instance.OpponentUser);
 			GameObject.Find("SimpleDialogRightButton").SendMessage("OnClick");
 			game.RunUntil(() => GameStateManager.Instance.Scene == GameScene.Shop);

@@ -36,7 +36,7 @@ public class ItemRuleTests
 			((DraftBanners)Get(scene, "bannersTemplate")).Buttons.ElementAt(1).gameObject.SendMessage("OnClick");
 			Click("Play_0", scene.OnClickDraftPlay);
 
-			Assert.Equal("DRAFT_ERROR_MESSAGE_NONE_CT_POINT", Dialog());
+			Assert.Equal("Not enough CT points. Buy more?", Dialog());
 			Assert.Equal(0, NetworkManager.Instance.ProcessCount);
 			GameObject.Find("SimpleDialogRightButton").SendMessage("OnClick");
 			game.RunUntil(() => Application.loadedLevelName == "ShopScene");
@@ -56,7 +56,7 @@ public class ItemRuleTests
 			Click("Play_0", scene.OnClickDraftPlay);
 			game.RunUntil(() => GameObject.Find("DialogMessage") != null && GameObject.Find("DialogMessage").activeInHierarchy);
 
-			Assert.Equal("DRAFT_ERROR_PRICECHANGE_MESSAGE", GameObject.Find("DialogMessage").GetComponent<UILabel>().text);
+			Assert.Equal("The price has changed. Please check it again.", GameObject.Find("DialogMessage").GetComponent<UILabel>().text);
 			Assert.Equal(GameStateManager.Instance.UserPlayers.Value.Count, SavedUser(game)["user_players"].AsArray().Count);
 			Assert.Equal(1000, (int)SavedUser(game)["user"]["team_point"]);
 		}
@@ -100,7 +100,7 @@ public class ItemRuleTests
 			game.RunUntil(() => items.ListCount == 2);
 			items.ItemPool.Select(t => t.GetComponent<ShopListInfo>()).First(r => r.ItemDataIndex == 1).OnListButton();
 
-			Assert.Equal("DRAFT_ERROR_MESSAGE_NONE_CT_POINT", Dialog());
+			Assert.Equal("Not enough CT points. Buy more?", Dialog());
 			Assert.Equal(0, NetworkManager.Instance.ProcessCount);
 			GameObject.Find("SimpleDialogRightButton").SendMessage("OnClick");
 			Assert.Equal(ShopType.PurchasePointList, (ShopType)Get(scene, "m_ShopType"));
@@ -122,7 +122,7 @@ public class ItemRuleTests
 
 				GoogleIAB.SetUpFailure("Item already owned", -1002);
 				BuyPoints(scene);
-				Assert.Equal("ANDROID_PURCHASE_RETRY_MESSAGE", Dialog());
+				Assert.Equal("The purchase could not be completed. Please try again.", Dialog());
 				GameObject.Find("SimpleDialogRightButton").SendMessage("OnClick");
 				game.RunUntil(() => Application.loadedLevelName == "ShopScene" && Scene<ShopScene>() != scene);
 				Assert.Equal(100, (int)SavedUser(game)["iap_point"]);

@@ -180,7 +180,7 @@ public class MatchModesRuleTests
 			game.RunUntil(() => DialogMessage() != null);
 
 			Assert.Empty(scene.Competitions);
-			Assert.Equal("CHAMPIONSHIP_NOT_START_POP", DialogMessage());
+			Assert.Equal("The championship has not started yet.", DialogMessage());
 		}
 	}
 }

@@ -65,7 +65,7 @@ public class MatchModesTests
 			Get<System.Collections.Generic.List<MatchGroup>>(groups, "groupItems")[1].OnSelectGroup();
 			game.RunUntil(() => Settled(scene) && detail.gameObject.activeSelf);
 			// The group's draw is paid with one Energy Drink (item 1), of which the user has three.
-			Assert.Equal("3COMMON_TICKETS", Get<UILabel>(detail, "haveTicket").text);
+			Assert.Equal("3 tickets", Get<UILabel>(detail, "haveTicket").text);
 
 			detail.OnGachaButton();
 			var draw = (GachaView)Get<MatchViewBase[]>(scene, "views")[5];

@@ -150,7 +150,7 @@ public class ShopTests
 				// Nothing set up: the store turns the purchase down and the player is told.
 				BuyPoints(scene);
 				game.RunUntil(() => Dialog() != null);
-				Assert.Equal("ANDROID_PURCHASE_RETRY_MESSAGE", Dialog());
+				Assert.Equal("The purchase could not be completed. Please try again.", Dialog());
 				GameObject.Find("SimpleDialogRightButton").SendMessage("OnClick");
 				Assert.Equal(100, (int)SavedUser(game)["iap_point"]);
 

@@ -23,7 +23,7 @@ public class SocialRuleTests
 			view.DispUserTeamInfo(99);
 			game.RunUntil(() => DialogMessage() != null);
 
-			Assert.Equal(TextDataManagerBase<TextResources>.Change("COMMON_ERROR_MESSAGE"), DialogMessage());
+			Assert.Equal("An error occurred.", DialogMessage());
 			GameObject.Find("SimpleDialogRightButton").SendMessage("OnClick");
 			Assert.True(((GameObject)Get(view, "m_groupTop")).activeSelf);
 			Assert.False((bool)Get(view, "m_dispOwnerDetail"));
@@ -124,7 +124,7 @@ public class SocialRuleTests
 			confirm.OnClickButton1();
 			Answer(game, TextRecouceCheckKey.CheckTextResourcesKey("TRADE_DIALOG_RECEIVE_OK", "#受け取り確認(成立時)"));
 			game.RunUntil(() => DialogMessage() != null);
-			Assert.Equal(TextDataManagerBase<TextResources>.Change("DELIVERYBOX_POP_FULL_PLAYER"), DialogMessage());
+			Assert.Equal("You have no room for more players.", DialogMessage());
 			Assert.Contains(1, Saved(game)["trades"][0]["open"].AsArray().Select(u => (int)u));
 			GameObject.Find("SimpleDialogRightButton").SendMessage("OnClick");
 			Assert.Equal(GameScene.Transfer, GameStateManager.Instance.Scene);
@@ -166,7 +166,7 @@ public class SocialRuleTests
 			confirm.OnClickButton1();
 			Answer(game, TextRecouceCheckKey.CheckTextResourcesKey("TRADE_DIALOG_RECEIVE_OK_WITH_IAP_POINT", "#受け取り確認(成立時)\n\nCT Pts：[FF0000]{0}[-]", 5));
 			game.RunUntil(() => DialogMessage() != null);
-			Assert.Equal(TextDataManagerBase<TextResources>.Change("DRAFT_ERROR_MESSAGE_NONE_CT_POINT"), DialogMessage());
+			Assert.Equal("Not enough CT points. Buy more?", DialogMessage());
 			Assert.Equal(3, (int)Saved(game)["users"]["1"]["user_item_stacks"][0]["cnt"]);
 
 			GameObject.Find("SimpleDialogRightButton").SendMessage("OnClick");
