@@ -132,7 +132,7 @@ public class ArenaRuleTests
 			View<ArenaDraft>().PlaySingleGacha();
 			game.RunUntil(() => GameObject.Find("DialogMessage") != null);
 
-			Assert.Equal("SPECIAL_MATCH_ERROR_PRICECHANGE_MESSAGE", GameObject.Find("DialogMessage").GetComponent<UILabel>().text);
+			Assert.Equal("The price has changed. Please check it again.", GameObject.Find("DialogMessage").GetComponent<UILabel>().text);
 			Assert.Equal(3, (int)State(game)["users"]["1"]["user_item_stacks"].AsArray().First(i => (int)i["item_id"] == 50)["cnt"]);
 			GameObject.Find("DialogRightButton").SendMessage("OnClick");
 			game.RunUntil(() => Application.loadedLevelName == "TopScene");

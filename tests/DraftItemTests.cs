@@ -185,7 +185,7 @@ public class DraftItemTests
 			request.OnClickOk();
 			game.RunUntil(() => GameStateManager.Instance.User.Value.friendly_match_cnt == 5);
 
-			Assert.StartsWith("UNFRIENDLYMATCH_RECOVERY", GameObject.Find("SimpleDialogMessage").GetComponent<UILabel>().text);
+			Assert.StartsWith("Your random matches have been restored.", GameObject.Find("SimpleDialogMessage").GetComponent<UILabel>().text);
 			Assert.Equal(1, GameStateManager.Instance.UserItemStacks.Value.First(i => i.item_id == 8).cnt);
 			var saved = SavedUser(game);
 			Assert.Equal(5, (int)saved["user"]["friendly_match_cnt"]);
@@ -205,7 +205,7 @@ public class DraftItemTests
 			var scene = OpenItemBox(game, 2);
 			TouchItem(scene, 3);
 			scene.m_RequestWindow.GetComponent<ItemRequestWindow>().OnClickOk();
-			Assert.StartsWith("ITEM_RECOMMEND_MESSAGE", ShopTests.Dialog());
+			Assert.StartsWith("Go to ", ShopTests.Dialog());
 			GameObject.Find("SimpleDialogRightButton").SendMessage("OnClick");
 			game.RunUntil(() => Application.loadedLevelName == "DraftScene");
 			Assert.Equal(2, (int)SavedUser(game, 2)["user_item_stacks"].AsArray().First(i => (int)i["item_id"] == 3)["cnt"]);
@@ -255,7 +255,7 @@ public class DraftItemTests
 			Assert.Equal(3, shoes.Count);
 			int drawn = (int)shoes[2]["shoes_id"];
 			Assert.Contains(drawn, new[] { 2009, 2011 });
-			Assert.Contains(ShoesNames.Change(drawn), ((UILabel)Get(dialog, "MessageLabel")).text);
+			Assert.Contains(drawn == 2009 ? "Pro Elite" : "Legend Elite", ((UILabel)Get(dialog, "MessageLabel")).text);
 			Assert.Equal(20, (int)SavedUser(game)["user_item_stacks"].AsArray().First(i => (int)i["item_id"] == 6)["cnt"]);
 			Assert.Equal(20, GameStateManager.Instance.UserItemStacks.Value.First(i => i.item_id == 6).cnt);
 			// Twenty tickets left: fewer than a draw needs, shown in red.

@@ -73,14 +73,14 @@ public class ItemRuleTests
 			// Full match points: only the dialog, no request.
 			TouchItem(scene, 2);
 			request.OnClickOk();
-			Assert.Equal("ITEM_ERROR_MESSAGE_MATCH_PT_MAX", Dialog());
+			Assert.Equal("Your match points are already full.", Dialog());
 			Assert.Equal(0, NetworkManager.Instance.ProcessCount);
 			GameObject.Find("SimpleDialogRightButton").SendMessage("OnClick");
 
 			// An event letter past its expiry: the server refuses it and the box drops it.
 			TouchItem(scene, 7);
 			request.OnClickOk();
-			game.RunUntil(() => Dialog() == "ITEM_EXPIRED_MESSAGE");
+			game.RunUntil(() => Dialog() == "This item has expired.");
 			GameObject.Find("SimpleDialogRightButton").SendMessage("OnClick");
 			game.RunUntil(() => scene.m_listCreator.ListCount == GameStateManager.Instance.UserItemStacks.Value.Count && !GameStateManager.Instance.UserItemStacks.Value.Any(i => i.item_id == 7));
 			Assert.DoesNotContain(GameStateManager.Instance.UserItemStacks.Value, i => i.item_id == 7);
@@ -144,13 +144,13 @@ public class ItemRuleTests
 				var scene = OpenPointShop(game);
 				GoogleIAB.SetUpPurchase(Purchase("GPA.0002"));
 				BuyPoints(scene);
-				game.RunUntil(() => Dialog() == "SHOP_BUY_RESULT_MESSAGE");
+				game.RunUntil(() => Dialog() == "You bought 100 CT points.");
 				GameObject.Find("SimpleDialogRightButton").SendMessage("OnClick");
 
 				// The same order again: the server knows it and adds nothing; the purchase stays unconsumed and saved.
 				GoogleIAB.SetUpPurchase(Purchase("GPA.0002"));
 				BuyPoints(scene);
-				game.RunUntil(() => Dialog() == "SHOP_ALREADY_ADD_IAP_POINT");
+				game.RunUntil(() => Dialog() == "This purchase has already been added.");
 				GameObject.Find("SimpleDialogRightButton").SendMessage("OnClick");
 				Assert.Equal(200, (int)SavedUser(game)["iap_point"]);
 				Assert.Equal("GPA.0002", SaveDataManager.Data.shopOrderId);
@@ -160,9 +160,9 @@ public class ItemRuleTests
 				GameStateManager.Instance.QueryInventryAfter = true;
 				bool started = false;
 				GameStateManager.Instance.StartGame(() => started = true, false, true);
-				game.RunUntil(() => Dialog() == "SHOP_PURCHASE_ERROR_LOGIN_MESSAGE");
+				game.RunUntil(() => Dialog() == "A purchase is not finished yet. Send it again?");
 				GameObject.Find("SimpleDialogRightButton").SendMessage("OnClick");
-				game.RunUntil(() => Dialog() == "SHOP_BUY_RESULT_MESSAGE");
+				game.RunUntil(() => Dialog() == "You bought 100 CT points.");
 				GameObject.Find("SimpleDialogRightButton").SendMessage("OnClick");
 				game.RunUntil(() => started);
 				Assert.Null(SaveDataManager.Data.shopOrderId);

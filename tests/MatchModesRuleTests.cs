@@ -80,7 +80,7 @@ public class MatchModesRuleTests
 			Assert.Equal(1, GameStateManager.Instance.User.Value.training_point);
 
 			scene.OnMatchPreparation(0);
-			Assert.Equal("TRAINING_COST_LACK_MESSAGE_GO_SHOP", DialogMessage());
+			Assert.Equal("Not enough training points. Go to the shop?", DialogMessage());
 			Engine.RunUntil(() => false, 30);
 			Assert.Equal(0, GameStateManager.Instance.OpponentUser?.user_id ?? 0);
 			Assert.Null(SavedUser(game)["match_transaction"]);
@@ -140,7 +140,7 @@ public class MatchModesRuleTests
 			var select = (RENLEZA.Championship.Views.CompetitionSelectView)Get<RENLEZA.Championship.Views.AbstractView[]>(scene, "m_views")[0];
 			select.SelectCompetition(2);
 			game.RunUntil(() => DialogMessage() != null);
-			Assert.Equal("TEAM_SET_RARITY_MAX_MESSAGE", DialogMessage());
+			Assert.Equal("A player's rarity is over the team's limit.", DialogMessage());
 			Assert.False(Get<RENLEZA.Championship.Views.AbstractView[]>(scene, "m_views")[1].gameObject.activeSelf);
 		}
 	}

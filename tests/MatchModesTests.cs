@@ -288,7 +288,7 @@ public class MatchModesTests
 			game.Server.State["users"]["1"]["user"]["friendly_match_cnt"] = 2;
 			game.BootToTop();
 			var scene = OpenFriendlyMatch(game, RENLEZA.UserMatch.UserMatchType.UnFriendlyMatch);
-			Assert.Equal("FRIENDLYMATCH_GAME_COUNT", Get<UILabel>(scene, "MatchCountLabel").text);
+			Assert.Equal("Matches left: 2", Get<UILabel>(scene, "MatchCountLabel").text);
 			scene.OnMatchPreparation(1);
 			var info = Get<RENLEZA.UserMatch.FriendlyMatchInfo>(scene, "FriendMatchInfoObj");
 			var state = GameStateManager.Instance;

@@ -133,7 +133,7 @@ public class MatchRuleTests
 
 			// ITEM_EXPIRED: the expired-item dialog; its button drops the expired stack.
 			game.RunUntil(() => GameObject.Find("SimpleDialogMessage") != null && GameObject.Find("SimpleDialogMessage").activeInHierarchy);
-			Assert.Equal(DataBase.TextResources.Change("ITEM_EXPIRED_MESSAGE"), GameObject.Find("SimpleDialogMessage").GetComponent<UILabel>().text);
+			Assert.Equal("This item has expired.", GameObject.Find("SimpleDialogMessage").GetComponent<UILabel>().text);
 			GameObject.Find("SimpleDialogRightButton").SendMessage("OnClick");
 			game.RunUntil(() => !GameStateManager.Instance.UserItemStacks.Value.Any(i => i.item_id == 2));
 			Assert.Equal(1, GameStateManager.Instance.User.Value.match_point);

@@ -157,7 +157,7 @@ public class ShopTests
 				// The test's own purchase: the receipt goes to the server, the points come back, the purchase is consumed.
 				GoogleIAB.SetUpPurchase(Purchase("GPA.0001"));
 				BuyPoints(scene);
-				game.RunUntil(() => Dialog() == "SHOP_BUY_RESULT_MESSAGE");
+				game.RunUntil(() => Dialog() == "You bought 100 CT points.");
 				Assert.Equal(200, (int)Get(scene, "m_UserIapPoint"));
 				Assert.Null(SaveDataManager.Data.shopOrderId);
 				var saved = SavedUser(game);

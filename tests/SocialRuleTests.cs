@@ -38,13 +38,13 @@ public class SocialRuleTests
 			game.BootToTop();
 			OwnerDetail stale = OpenProfile(game, 2);
 			OpenProfile(game, 2).OnCenterClick();
-			Answer(game, TextDataManagerBase<TextResources>.Change("FRIEND_CONNECTION_ASSENT_MESSAGE"));
-			Answer(game, TextRecouceCheckKey.CheckTextResourcesKey("FRIEND_CONNECTION_ASSENT_RESULT_MESSAGE", "承認しました No TextResoource"));
+			Answer(game, "Accept this friend request?");
+			Answer(game, "Friend request accepted.");
 
 			stale.OnLeftClick();
-			Answer(game, TextDataManagerBase<TextResources>.Change("FRIEND_CONNECTION_NEGATIVE_MESSAGE"));
+			Answer(game, "Decline this friend request?");
 			game.RunUntil(() => DialogMessage() != null);
-			Assert.Equal(TextRecouceCheckKey.CheckTextResourcesKey("FRIEND_CONNECTION_EXECUTED_MESSAGE_FRIEND", "既にフレンドです No TextResoource"), DialogMessage());
+			Assert.Equal("You are already friends.", DialogMessage());
 			Assert.True((bool)Saved(game)["friendships"][0]["accepted"]);
 		}
 	}
@@ -122,7 +122,7 @@ public class SocialRuleTests
 			GameObject views = OpenTradeScene(game);
 			TradeConfirmView confirm = OpenTrade(game, views);
 			confirm.OnClickButton1();
-			Answer(game, TextRecouceCheckKey.CheckTextResourcesKey("TRADE_DIALOG_RECEIVE_OK", "#受け取り確認(成立時)"));
+			Answer(game, "Receive the traded items?");
 			game.RunUntil(() => DialogMessage() != null);
 			Assert.Equal(TextDataManagerBase<TextResources>.Change("DELIVERYBOX_POP_FULL_PLAYER"), DialogMessage());
 			Assert.Contains(1, Saved(game)["trades"][0]["open"].AsArray().Select(u => (int)u));
@@ -145,7 +145,7 @@ public class SocialRuleTests
 			ChooseOffer(game, scene, views, 0).OnClickButton2();
 
 			game.RunUntil(() => DialogMessage() != null);
-			Assert.Equal(TextRecouceCheckKey.CheckTextResourcesKey("TRADE_DIALOG_CONTACT_LACK", "#TP不足で申込できない"), DialogMessage());
+			Assert.Equal("You need more team points to offer a trade.", DialogMessage());
 			GameObject.Find("SimpleDialogRightButton").SendMessage("OnClick");
 			game.RunUntil(() => NetworkManager.Instance.ProcessCount == 0);
 			Assert.Empty(Saved(game)["trades"].AsArray());
@@ -164,7 +164,7 @@ public class SocialRuleTests
 			GameObject views = OpenTradeScene(game);
 			TradeConfirmView confirm = OpenTrade(game, views);
 			confirm.OnClickButton1();
-			Answer(game, TextRecouceCheckKey.CheckTextResourcesKey("TRADE_DIALOG_RECEIVE_OK_WITH_IAP_POINT", "#受け取り確認(成立時)\n\nCT Pts：[FF0000]{0}[-]", 5));
+			Answer(game, "Receive the traded items? It costs 5 CT points.");
 			game.RunUntil(() => DialogMessage() != null);
 			Assert.Equal(TextDataManagerBase<TextResources>.Change("DRAFT_ERROR_MESSAGE_NONE_CT_POINT"), DialogMessage());
 			Assert.Equal(3, (int)Saved(game)["users"]["1"]["user_item_stacks"][0]["cnt"]);

@@ -53,8 +53,8 @@ public class SocialTests
 			Assert.Equal(1, list.ListCount);
 			OwnerDetail detail = TapRow(game, scene, 0);
 			detail.OnCenterClick();
-			Answer(game, TextDataManagerBase<TextResources>.Change("FRIEND_CONNECTION_ASSENT_MESSAGE"));
-			Answer(game, TextRecouceCheckKey.CheckTextResourcesKey("FRIEND_CONNECTION_ASSENT_RESULT_MESSAGE", "承認しました No TextResoource"));
+			Answer(game, "Accept this friend request?");
+			Answer(game, "Friend request accepted.");
 			game.RunUntil(() => NetworkManager.Instance.ProcessCount == 0 && list.ListCount == 0);
 			JsonNode saved = Saved(game);
 			Assert.True((bool)saved["friendships"][0]["accepted"]);
@@ -65,11 +65,11 @@ public class SocialTests
 			ChooseTab(tabs, FriendListGroup.EFriendList.Friends);
 			Assert.Equal(1, list.ListCount);
 			detail = TapRow(game, scene, 0);
-			Assert.Equal(TextDataManagerBase<TextResources>.Change("FRIEND_BUTTON_DELETION"), ((UIButton)Get(detail, "LeftButton")).GetComponentInChildren<UILabel>().text);
+			Assert.Equal("Remove friend", ((UIButton)Get(detail, "LeftButton")).GetComponentInChildren<UILabel>().text);
 			Assert.Equal("icon_trade", ((UISprite)Get(detail, "CenterSprite")).spriteName);
 			detail.OnLeftClick();
-			Answer(game, TextRecouceCheckKey.CheckTextResourcesKey("FRIEND_CONNECTION_DELETION_MESSAGE", "フレンド削除してもよろしいですか？ No TextResoource"));
-			Answer(game, TextRecouceCheckKey.CheckTextResourcesKey("FRIEND_CONNECTION_DELETION_RESULT_MESSAGE", "削除しました No TextResoource"));
+			Answer(game, "Remove this friend?");
+			Answer(game, "Friend removed.");
 			game.RunUntil(() => NetworkManager.Instance.ProcessCount == 0 && list.ListCount == 0);
 			saved = Saved(game);
 			Assert.Empty(saved["friendships"].AsArray());
@@ -84,24 +84,24 @@ public class SocialTests
 		{
 			game.BootToTop();
 			OpenProfile(game, 2).OnLeftClick();
-			Answer(game, TextDataManagerBase<TextResources>.Change("FRIEND_CONNECTION_NEGATIVE_MESSAGE"));
-			Answer(game, TextRecouceCheckKey.CheckTextResourcesKey("FRIEND_CONNECTION_NEGATIVE_RESULT_MESSAGE", "拒否しました No TextResoource"));
+			Answer(game, "Decline this friend request?");
+			Answer(game, "Friend request declined.");
 			Assert.Empty(Saved(game)["friendships"].AsArray());
 
 			// No friendship now: the left button asks.
 			OwnerDetail detail = OpenProfile(game, 2);
 			Assert.False(((UIButton)Get(detail, "CenterButton")).gameObject.activeSelf);
 			detail.OnLeftClick();
-			Answer(game, TextRecouceCheckKey.CheckTextResourcesKey("FRIEND_COMMUNICATION_INVITE_MESSAGE", "申請しますか？NoTextResource"));
-			Answer(game, TextRecouceCheckKey.CheckTextResourcesKey("FRIEND_COMMUNICATION_INVITE_RESULT_MESSAGE", "フレンド申請しました。 No TextResoource"));
+			Answer(game, "Send a friend request?");
+			Answer(game, "Friend request sent.");
 			JsonNode asked = Saved(game)["friendships"][0];
 			Assert.Equal(1, (int)asked["user_id"]);
 			Assert.Equal(2, (int)asked["target_user_id"]);
 			Assert.False((bool)asked["accepted"]);
 
 			OpenProfile(game, 2).OnLeftClick();
-			Answer(game, TextRecouceCheckKey.CheckTextResourcesKey("FRIEND_CONNECTION_CANCEL_MESSAGE", "申請を取り消しますか？ No TextResoource"));
-			Answer(game, TextRecouceCheckKey.CheckTextResourcesKey("FRIEND_CONNECTION_CANCEL_RESULT_MESSAGE", "申請を取り消しました No TextResoource"));
+			Answer(game, "Withdraw your friend request?");
+			Answer(game, "Friend request withdrawn.");
 			Assert.Empty(Saved(game)["friendships"].AsArray());
 		}
 	}
@@ -123,7 +123,7 @@ public class SocialTests
 			((CListPoolCreator)Get(greeting, "GreetingList")).itemClicked(1);
 			Assert.Equal("Good game!", Label(greeting, "PopupListLabel").text);
 			EventDelegate.Execute(((TweenButtonCustom)Get(greeting, "SendTween")).onFinish);
-			Answer(game, TextRecouceCheckKey.CheckTextResourcesKey("FRIEND_CONNECTION_GREETING_MESSAGE_SEND_RESULT_MESSAGE", "挨拶を送信しました No TextResoource"));
+			Answer(game, "Greeting sent.");
 
 			JsonNode sent = Saved(game)["greetings"][0];
 			Assert.Equal(1, (int)sent["user_id"]);
@@ -150,7 +150,7 @@ public class SocialTests
 			TradeConfirmView confirm = ChooseOffer(game, scene, views, 2);
 			Assert.Equal("River Foxes", Label(confirm, "m_friendOwnerName").text);
 			confirm.OnClickButton2();
-			Answer(game, TextDataManagerBase<TextResources>.Change("TRADE_DIALOG_CONTACT_VERIFY"));
+			Answer(game, "Offer this trade?");
 			game.RunUntil(() => !trade.gameObject.activeSelf && NetworkManager.Instance.ProcessCount == 0);
 
 			Assert.Equal(900, GameStateManager.Instance.User.Value.team_point);
@@ -198,7 +198,7 @@ public class SocialTests
 			items.OnClickDecide();
 			game.RunUntil(() => confirm.gameObject.activeSelf && !confirm.IsBusy);
 			confirm.OnClickButton2();
-			Answer(game, TextRecouceCheckKey.CheckTextResourcesKey("TRADE_DIALOG_REPLY_OK", "#返答"));
+			Answer(game, "Send this reply?");
 			var top = View<TradeTopView>(views);
 			game.RunUntil(() => top.gameObject.activeSelf && !top.IsBusy);
 			Assert.Equal(1, GameStateManager.Instance.UserItemStacks.Value.Single(i => i.item_id == 1).cnt);
@@ -210,10 +210,10 @@ public class SocialTests
 			views = OpenTradeScene(game);
 			confirm = OpenTrade(game, views);
 			confirm.OnClickButton2();
-			Answer(game, TextRecouceCheckKey.CheckTextResourcesKey("TRADE_DIALOG_FIX_OK_WITH_IAP_POINT", "#成立\n\nCT Pts：[FF0000]{0}[-]", 5));
-			game.RunUntil(() => confirm.gameObject.activeSelf && !confirm.IsBusy && Label(confirm, "m_footer1_ButtonLabel").text == TextRecouceCheckKey.CheckTextResourcesKey("TRADE_BUTTON_RECEIVE", "#受け取る"));
+			Answer(game, "Accept this trade? It costs 5 CT points.");
+			game.RunUntil(() => confirm.gameObject.activeSelf && !confirm.IsBusy && Label(confirm, "m_footer1_ButtonLabel").text == "Receive");
 			confirm.OnClickButton1();
-			Answer(game, TextRecouceCheckKey.CheckTextResourcesKey("TRADE_DIALOG_RECEIVE_OK_WITH_IAP_POINT", "#受け取り確認(成立時)\n\nCT Pts：[FF0000]{0}[-]", 5));
+			Answer(game, "Receive the traded items? It costs 5 CT points.");
 			Assert.Contains(GameStateManager.Instance.UserPlayers.Value, p => p.player_id == 1007 && p.user_player_id >= 19);
 			Assert.Equal(5, (int)Saved(game)["users"]["1"]["iap_point"]);
 			Assert.Equal(4, (int)GameStateManager.Instance.UserItemStacks.Value.Single(i => i.item_id == 1).cnt);
@@ -223,7 +223,7 @@ public class SocialTests
 			views = OpenTradeScene(game);
 			confirm = OpenTrade(game, views);
 			confirm.OnClickButton1();
-			Answer(game, TextRecouceCheckKey.CheckTextResourcesKey("TRADE_DIALOG_RECEIVE_OK", "#受け取り確認(成立時)"));
+			Answer(game, "Receive the traded items?");
 			Assert.Contains(GameStateManager.Instance.UserPlayers.Value, p => p.player_id == 1006 && p.level == 2);
 			JsonNode saved = Saved(game);
 			Assert.Empty(saved["trades"][0]["open"].AsArray());
@@ -264,16 +264,16 @@ public class SocialTests
 			BootAs(game, 2);
 			GameObject views = OpenTradeScene(game);
 			OpenTrade(game, views).OnClickButton1();
-			Answer(game, TextRecouceCheckKey.CheckTextResourcesKey("TRADE_DIALOG_REPLY_NG", "#拒否"));
+			Answer(game, "Decline this trade offer?");
 			Assert.Equal("declined", (string)Saved(game)["trades"][0]["stage"]);
 
 			// User 1 receives its player back; the trade top is then empty.
 			BootAs(game, 1);
 			views = OpenTradeScene(game);
 			TradeConfirmView confirm = OpenTrade(game, views);
-			Assert.Equal(TextRecouceCheckKey.CheckTextResourcesKey("TRADE_TEXT_CANCELEDTRADE", "#トレードが中止になりました"), Label(confirm, "m_footer1_DescLabel").text);
+			Assert.Equal("The trade was cancelled.", Label(confirm, "m_footer1_DescLabel").text);
 			confirm.OnClickButton1();
-			Answer(game, TextRecouceCheckKey.CheckTextResourcesKey("TRADE_DIALOG_RECEIVE_NG", "#受け取り確認(中止時)"));
+			Answer(game, "Take back your offered items?");
 			var top = View<TradeTopView>(views);
 			game.RunUntil(() => top.gameObject.activeSelf && !top.IsBusy && NetworkManager.Instance.ProcessCount == 0);
 			Assert.True(((GameObject)Get(top, "m_NoTradesGroup")).activeSelf);
@@ -285,7 +285,7 @@ public class SocialTests
 			game.RunUntil(() => Application.loadedLevelName == "TopScene" && NetworkManager.Instance.ProcessCount == 0);
 			views = OpenTradeScene(game);
 			OpenTrade(game, views).OnClickButton1();
-			Answer(game, TextRecouceCheckKey.CheckTextResourcesKey("TRADE_DIALOG_CHECK_NG", "#取り下げ"));
+			Answer(game, "Withdraw this trade offer?");
 			Assert.Contains(GameStateManager.Instance.UserPlayers.Value, p => p.player_id == 1006 && p.level == 2);
 			JsonNode saved = Saved(game);
 			Assert.Equal("withdrawn", (string)saved["trades"][1]["stage"]);

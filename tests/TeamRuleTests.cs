@@ -37,7 +37,7 @@ public class TeamRuleTests
 			Assert.False(TeamUtility.CheckRarity());
 
 			scene.SaveChack();
-			Assert.Equal(DataBase.TextResources.Change("TEAM_SET_RARITY_MAX_MESSAGE"), Dialog());
+			Assert.Equal("A player's rarity is over the team's limit.", Dialog());
 			Click("SimpleDialogRightButton");
 			game.RunUntil(() => NetworkManager.Instance.ProcessCount == 0);
 			Assert.Equal("TeamScene", Application.loadedLevelName);
@@ -71,7 +71,7 @@ public class TeamRuleTests
 
 			// Another card of player 1001, who starts as player 1, in for starter 2.
 			Swap(game, (TeamOrganization)scene.TeamBase, 2, second);
-			Assert.Equal(DataBase.TextResources.Change("TEAM_SET_SAME_PLAYER_MESSAGE"), Dialog());
+			Assert.Equal("The same player is in the team twice.", Dialog());
 			Click("SimpleDialogRightButton");
 
 			Assert.Null(Dialog());

@@ -30,10 +30,10 @@ public class TeamTests
 			Assert.Equal(2, TeamUtility._UserTeamData.tactics_id);
 			tactics.OnClickBack();
 			game.RunUntil(() => !tactics.gameObject.activeSelf);
-			Assert.Equal(TacticsName(2), ((UILabel)Get(organization._TeamButtonAccess, "m_tacticsLabel")).text);
+			Assert.Equal("Run and gun", ((UILabel)Get(organization._TeamButtonAccess, "m_tacticsLabel")).text);
 
 			scene.SaveChack();
-			Assert.Equal(TextResources("TEAM_DATA_SAVE_MOVE_MESSAGE"), Dialog());
+			Assert.Equal("Save the team before leaving?", Dialog());
 			Click("SimpleDialogRightButton");
 			game.RunUntil(() => Application.loadedLevelName == "TopScene" && GameStateManager.Instance.IsFinishSceneLoad);
 
@@ -255,16 +255,6 @@ public class TeamTests
 	static GameObject Row(object owner, string list, int index)
 	{
 		return ((CListPoolCreator)Get(owner, list)).ItemPool.Single(t => t.name == "Item_" + index).gameObject;
-	}
-
-	static string TacticsName(int id)
-	{
-		return DataBase.TacticsNames.Change(id);
-	}
-
-	static string TextResources(string key)
-	{
-		return DataBase.TextDataManagerBase<DataBase.TextResources>.Change(key);
 	}
 
 	/// <summary>The open dialog's message, or null.</summary>

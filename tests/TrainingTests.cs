@@ -217,7 +217,7 @@ public class TrainingTests
 
 			// The user holds no training drink: the shop is offered; declined, nothing begins.
 			Assert.False(((Popups.PopupBase)Get(scene, "m_selectItemPopup")).gameObject.activeSelf);
-			Assert.Equal("TRAINING_COST_LACK_MESSAGE_GO_SHOP", GameObject.Find("SimpleDialogMessage").GetComponent<UILabel>().text);
+			Assert.Equal("Not enough training points. Go to the shop?", GameObject.Find("SimpleDialogMessage").GetComponent<UILabel>().text);
 			GameObject.Find("SimpleDialogLeftButton").SendMessage("OnClick");
 			Settle(game);
 			Assert.Equal(ViewType.PlayerSelect, scene.ActiveViewType);
