@@ -40,7 +40,9 @@ public class MatchModesTests
 			MatchTests.PressStart(MatchTests.OpenTeamScreen(game));
 			MatchTests.PlayToTheEnd(game);
 			Assert.Equal("SpecialMatchScene", Application.loadedLevelName);
-			var result = WireResultView(Get<ResultView>(Object.FindObjectOfType(typeof(SpecialMatchScene)), "resultview"));
+			var special = (SpecialMatchScene)Object.FindObjectOfType(typeof(SpecialMatchScene));
+			var views = WireViews(special);
+			var result = WireResultView(Get<ResultView>(special, "resultview"));
 			game.RunUntil(() => result.gameObject.activeSelf && state.SaveMatchResponse != null);
 			Assert.IsType<Network.MessageSpecialMatchSaveMatch>(state.SaveMatchResponse);
 			bool win = state.UserScore > state.OpponentScore;
@@ -52,6 +54,15 @@ public class MatchModesTests
 			// A win completes the group's only match and counts its SPECIAL_MATCH_WIN_TICKET tickets.
 			Assert.Equal(win ? 10 : 0, (int)saved["user_special_match_groups"][0]["total_ticket"]);
 			Assert.Equal(win ? 1 : 0, (int)saved["user_special_match_groups"][0]["complete_flg"]);
+
+			// No boss appeared: closing the result goes back to the group's match list, not to the raid boss's appear view.
+			for (int touch = 0; touch < 10 && result.gameObject.activeSelf; touch++)
+			{
+				special.CloseResultView();
+				Engine.RunUntil(() => !result.gameObject.activeSelf, 30);
+			}
+			game.RunUntil(() => views[1].gameObject.activeSelf && Settled(special) && NetworkManager.Instance.ProcessCount == 0);
+			Assert.False(views[4].gameObject.activeSelf);
 		}
 	}
 

@@ -170,7 +170,7 @@ namespace GameServer
                 ["user"] = r.Me["user"].DeepClone(),
                 ["user_players"] = SavePlayers(r),
                 ["special_match_awards"] = new JsonArray(),
-                ["user_raid_boss"] = List(r.Me, "user_raid_bosses").FirstOrDefault()?.DeepClone() ?? new JsonObject(),
+                ["user_raid_boss"] = null,
             };
         }
 
