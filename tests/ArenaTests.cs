@@ -140,7 +140,7 @@ public class ArenaTests
 	{
 		using (var game = new Game())
 		{
-			game.Server.State["users"]["1"]["user_item_stacks"].AsArray().Add(new JsonObject { ["item_id"] = 50, ["cnt"] = 3, ["expires_at"] = 0L });
+			game.Server.State["users"]["1"]["user_item_stacks"].AsArray().Add(new JsonObject { ["item_id"] = 50, ["cnt"] = 3, ["expires_at"] = 0 });
 			OpenArena(game);
 			View<ArenaTop>().OnClickDraft();
 			game.RunUntil(() => View<ArenaDraft>() != null);

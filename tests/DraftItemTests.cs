@@ -270,26 +270,52 @@ public class DraftItemTests
 		return Engine.AllObjects.Where(o => o.activeInHierarchy).Select(o => o.GetComponent<RENLEZA.DeliveryBox.DeliveryListItem>()).Where(r => r != null).ToList();
 	}
 
+	/// <summary>The delivery box opened from the menu, its list rows (items, players, accessories, medals) and search popup wired.</summary>
+	static RENLEZA.DeliveryBox.DeliveryBoxScene OpenDeliveryBox(Game game)
+	{
+		GameStateManager.Instance.GotoSceneFromMenu(GameScene.DeliveryBox);
+		game.RunUntil(() => Application.loadedLevelName == "DeliveryBoxScene");
+		var scene = Scene<RENLEZA.DeliveryBox.DeliveryBoxScene>();
+		var adapter = (RENLEZA.DeliveryBox.DeliveryListAdapter)Get(scene.View, "m_listAdapter");
+		var row = (GameObject)Resources.Load("DeliveryListItem");
+		var icon = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("InventoryIcon"));
+		icon.transform.parent = row.transform;
+		Set(row.AddComponent<ItemWindow>(), "Icon", icon.GetComponent<InventoryIcon>());
+		// The player rows' window: the parts of the player window prefab, its EXP gauge a filled sprite.
+		var window = row.AddComponent<PlayerWindow>();
+		var parts = ((GameObject)Resources.Load("PlayerWindow")).GetComponent<PlayerWindow>();
+		((UISprite)Get(parts, "m_expGaugeSprite")).type = UISprite.Type.Filled;
+		foreach (FieldInfo f in typeof(PlayerWindow).GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+		{
+			f.SetValue(window, f.GetValue(parts));
+		}
+		new GameObject("Label").AddComponent<UILabel>().transform.parent = ((Component)Get(row.GetComponent<RENLEZA.DeliveryBox.DeliveryListItem>(), "m_acquireButton")).transform;
+		foreach (string prefab in new[] { "m_listItemPrefab", "m_listPlayerPrefab", "ListAccessoryPrefab", "ListMedalPrefab" })
+		{
+			Set(adapter, prefab, row);
+		}
+		((Component)Get(scene.View, "m_searchPopup")).gameObject.AddComponent<UIPanel>();
+		return scene;
+	}
+
+	/// <summary>Touches the delivery box's tab of that type.</summary>
+	static void OpenTab(RENLEZA.DeliveryBox.DeliveryBoxScene scene, RENLEZA.DeliveryBox.TabType type)
+	{
+		var tab = new GameObject(type + "Tab").AddComponent<RENLEZA.DeliveryBox.TabButton>();
+		Set(tab, "m_tabType", type);
+		Click(tab.gameObject, scene.View.OnClickTab);
+	}
+
 	[Fact]
 	public void TheDeliveryBoxHandsOverOneItemThenAllThenTheShoesAndKeepsTheirHistory()
 	{
 		using (var game = new Game())
 		{
+			// The five delivered items are match point drinks, of which the user has no stack yet.
+			game.Server.State["users"]["2"]["user_delivery_box_items"][0]["item_id"] = 2;
+			game.Server.State["users"]["2"]["user"]["match_point_recovers_at"] = (int)(DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 10 * 300 - 30);
 			BootToTop(game, 2);
-			GameStateManager.Instance.GotoSceneFromMenu(GameScene.DeliveryBox);
-			game.RunUntil(() => Application.loadedLevelName == "DeliveryBoxScene");
-			var scene = Scene<RENLEZA.DeliveryBox.DeliveryBoxScene>();
-			var adapter = (RENLEZA.DeliveryBox.DeliveryListAdapter)Get(scene.View, "m_listAdapter");
-			var row = (GameObject)Resources.Load("DeliveryListItem");
-			var icon = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("InventoryIcon"));
-			icon.transform.parent = row.transform;
-			Set(row.AddComponent<ItemWindow>(), "Icon", icon.GetComponent<InventoryIcon>());
-			new GameObject("Label").AddComponent<UILabel>().transform.parent = ((Component)Get(row.GetComponent<RENLEZA.DeliveryBox.DeliveryListItem>(), "m_acquireButton")).transform;
-			foreach (string prefab in new[] { "m_listItemPrefab", "ListAccessoryPrefab", "ListMedalPrefab" })
-			{
-				Set(adapter, prefab, row);
-			}
-			((Component)Get(scene.View, "m_searchPopup")).gameObject.AddComponent<UIPanel>();
+			var scene = OpenDeliveryBox(game);
 			game.RunUntil(() => scene.HasInitialized && BoxRows().Count == 2);
 			var items = scene.Model.ItemViewList;
 			Assert.Equal(2, items.TotalItemCount);
@@ -300,13 +326,12 @@ public class DraftItemTests
 			game.RunUntil(() => GameStateManager.Instance.UserItemStacks.Value.Any(i => i.item_id == 3 && i.cnt == 3) && !scene.Model.IsCommunicating && BoxRows().Count == 1);
 			Assert.Equal(1, items.TotalItemCount);
 
-			// All: the five energy drinks.
-			int held = GameStateManager.Instance.UserItemStacks.Value.Where(i => i.item_id == 1).Sum(i => i.cnt);
+			// All: the five match point drinks.
 			scene.View.OnClickAllAcquire();
-			game.RunUntil(() => GameStateManager.Instance.UserItemStacks.Value.Any(i => i.item_id == 1 && i.cnt == held + 5) && items.TotalItemCount == 0);
+			game.RunUntil(() => GameStateManager.Instance.UserItemStacks.Value.Any(i => i.item_id == 2 && i.cnt == 5) && items.TotalItemCount == 0);
 			var saved = SavedUser(game, 2);
 			Assert.All(saved["user_delivery_box_items"].AsArray(), e => Assert.Equal(1, (int)e["state"]));
-			Assert.Equal(held + 5, (int)saved["user_item_stacks"].AsArray().First(i => (int)i["item_id"] == 1)["cnt"]);
+			Assert.Equal(5, (int)saved["user_item_stacks"].AsArray().First(i => (int)i["item_id"] == 2)["cnt"]);
 
 			// The history lists both.
 			scene.View.OnClickViewChange();
@@ -315,15 +340,68 @@ public class DraftItemTests
 			// The accessory tab: the shoes go into the stock.
 			scene.View.OnClickViewChange();
 			game.RunUntil(() => items.ViewType == RENLEZA.DeliveryBox.ViewType.NotReceived && !scene.Model.IsCommunicating && !scene.View.IsListLoading);
-			var tab = new GameObject("AccessoryTab").AddComponent<RENLEZA.DeliveryBox.TabButton>();
-			Set(tab, "m_tabType", RENLEZA.DeliveryBox.TabType.Accessories);
-			Click(tab.gameObject, scene.View.OnClickTab);
+			OpenTab(scene, RENLEZA.DeliveryBox.TabType.Accessories);
 			game.RunUntil(() => !scene.View.IsListLoading && BoxRows().Count == 1 && (RENLEZA.DeliveryBox.TabType)Get(BoxRows()[0], "Tab") == RENLEZA.DeliveryBox.TabType.Accessories);
 			BoxRows()[0].OnClickAcquire();
 			game.RunUntil(() => scene.Model.AccessoryViewList.TotalItemCount == 0);
 			saved = SavedUser(game, 2);
 			Assert.Equal(1001, (int)saved["user_shoes"][0]["shoes_id"]);
 			Assert.Equal(1, (int)saved["user_delivery_box_inventory_items"][0]["state"]);
+
+			// A received drink is used from the item box: one match point of eleven becomes eleven.
+			var box = OpenItemBox(game, 2);
+			TouchItem(box, 2);
+			box.m_RequestWindow.GetComponent<ItemRequestWindow>().OnClickOk();
+			game.RunUntil(() => ShopTests.Dialog() != null);
+			Assert.Contains("1 >> 11", ShopTests.Dialog());
+			Assert.Equal(4, (int)SavedUser(game, 2)["user_item_stacks"].AsArray().First(i => (int)i["item_id"] == 2)["cnt"]);
+		}
+	}
+
+	[Fact]
+	public void ADraftIntoAFullTeamSendsThePlayersToTheDeliveryBoxWhosePlayersTabReceivesAndSellsThem()
+	{
+		using (var game = new Game())
+		{
+			// Thirty players: the team of level 1 is full.
+			var team = game.Server.State["users"]["1"]["user_players"].AsArray();
+			while (team.Count < 30)
+			{
+				var copy = team[0].DeepClone();
+				copy["user_player_id"] = 100 + team.Count;
+				team.Add(copy);
+			}
+			var draft = OpenDraft(game);
+			((DraftBanners)Get(draft, "bannersTemplate")).Buttons.First().gameObject.SendMessage("OnClick");
+			var dialog = (DraftDialog)Get(Get(draft, "m_draftResultGroup"), "ResultDraftDialog");
+			dialog.gameObject.SetActive(false);
+			Click("Play_1", draft.OnClickDraftPlay);
+			game.RunUntil(() => Get(draft, "m_eDraftState").ToString() == "DRAFT_Multy_Result" && dialog.Active);
+			Assert.Equal(30, GameStateManager.Instance.UserPlayers.Value.Count);
+			var drawn = SavedUser(game)["user_delivery_box_players"].AsArray();
+			Assert.Equal(10, drawn.Count);
+			Assert.All(drawn, p => Assert.Equal(0, (int)p["state"]));
+
+			// The players tab lists the ten; one is received into the team, one sold for its price.
+			var scene = OpenDeliveryBox(game);
+			game.RunUntil(() => scene.HasInitialized && !scene.Model.IsCommunicating);
+			OpenTab(scene, RENLEZA.DeliveryBox.TabType.Players);
+			var players = scene.Model.PlayerViewList;
+			game.RunUntil(() => !scene.View.IsListLoading && scene.Model.CurrentTabType == RENLEZA.DeliveryBox.TabType.Players && BoxRows().Count == 10);
+			Assert.Equal(10, players.TotalItemCount);
+			BoxRows()[0].OnClickAcquire();
+			game.RunUntil(() => GameStateManager.Instance.UserPlayers.Value.Count == 31 && players.TotalItemCount == 9 && !scene.View.IsListLoading && BoxRows().Count == 9);
+			BoxRows()[0].OnClickTransfer();
+			GameObject.Find("SimpleDialogRightButton").SendMessage("OnClick");
+			game.RunUntil(() => players.TotalItemCount == 8 && GameStateManager.Instance.User.Value.team_point == 10);
+			var saved = SavedUser(game);
+			Assert.Equal(31, saved["user_players"].AsArray().Count);
+			Assert.Equal(10, (int)saved["user"]["team_point"]);
+			Assert.Equal(2, saved["user_delivery_box_players"].AsArray().Count(p => (int)p["state"] == 1));
+
+			// The history lists both.
+			scene.View.OnClickViewChange();
+			game.RunUntil(() => players.ViewType == RENLEZA.DeliveryBox.ViewType.ReceivedHistory && players.ItemCount == 2 && BoxRows().Count == 2);
 		}
 	}
 }

@@ -303,24 +303,34 @@ namespace GameServer
         }
 
         /// <summary>
-        /// The transfer: removes the players (each sellable, in no team or championship entry) and
-        /// pays their Players sell_price, raised by level (PlayerDataUtility.CalculateTransferPrice's bands).
+        /// The price of a sellable player (another: INVALID_ARGUMENT): his Players sell_price, raised by
+        /// level (PlayerDataUtility.CalculateTransferPrice's bands).
         /// </summary>
+        static int TransferPrice(ServerHost h, int playerId, int level)
+        {
+            int[] bands = { 10, 20, 30, 40, 50, 60 }, rates = { 100, 110, 120, 130, 150, 170 };
+            Dictionary<string, string> master = Row(h, "Players", playerId);
+            if (Int(master, "sell_flg") != 1)
+            {
+                throw new ApiError(StatusCode.INVALID_ARGUMENT);
+            }
+            int band = System.Array.FindIndex(bands, b => level <= b);
+            return Int(master, "sell_price") * (band < 0 ? 200 : rates[band]) / 100;
+        }
+
+        /// <summary>The transfer: removes the players (each sellable, in no team or championship entry) and pays their TransferPrice.</summary>
         static object PlayerSell(ServerHost h, Request r)
         {
             JsonObject u = r.Me;
-            int[] bands = { 10, 20, 30, 40, 50, 60 }, rates = { 100, 110, 120, 130, 150, 170 };
             int paid = 0;
             foreach (JsonNode id in r.Args["user_player_ids"].AsArray())
             {
                 JsonObject player = OwnedPlayer(u, id);
-                Dictionary<string, string> master = Row(h, "Players", (int)player["player_id"]);
-                if (Int(master, "sell_flg") != 1 || InTeam(u, (int)id))
+                if (InTeam(u, (int)id))
                 {
                     throw new ApiError(StatusCode.INVALID_ARGUMENT);
                 }
-                int band = System.Array.FindIndex(bands, b => (int)player["level"] <= b);
-                paid += Int(master, "sell_price") * (band < 0 ? 200 : rates[band]) / 100;
+                paid += TransferPrice(h, (int)player["player_id"], (int)player["level"]);
                 Owned(u, "user_players").Remove(player);
             }
             AddTeamPoint(u, paid);

@@ -68,6 +68,34 @@ namespace GameServer
                 }
                 return new JsonObject { ["user_delivery_box_inventory_items"] = new JsonArray(got.Select(e => e.DeepClone()).ToArray()) };
             };
+            handlers["delivery_box/get_player_list"] = (h, r) =>
+            {
+                JsonObject page = BoxPage(h, r.Me, "player", 0, r.Args, "user_delivery_box_players");
+                page["user_delivery_box_item_cnt"] = BoxCount(r.Me, "item");
+                page["user_delivery_box_inventory_accessory_cnt"] = BoxCount(r.Me, "inventory", e => (int)e["delivery_category_id"] != 4);
+                page["user_delivery_box_inventory_medal_cnt"] = BoxCount(r.Me, "inventory", e => (int)e["delivery_category_id"] == 4);
+                return page;
+            };
+            handlers["delivery_box/get_player_history"] = (h, r) => BoxPage(h, r.Me, "player", 1, r.Args, "user_delivery_box_players");
+            handlers["delivery_box/receive_player"] = (h, r) =>
+            {
+                List<JsonObject> got = Receive(h, r.Me, "player", r.Args["user_delivery_box_player_ids"].AsArray());
+                JsonArray players = new JsonArray();
+                foreach (JsonObject e in got)
+                {
+                    JsonObject p = NewPlayer(h, (int)e["player_id"], (int)e["level"]);
+                    List(r.Me, "user_players").Add(p);
+                    players.Add(p.DeepClone());
+                }
+                return new JsonObject { ["user_delivery_box_players"] = new JsonArray(got.Select(e => e.DeepClone()).ToArray()), ["user_players"] = players };
+            };
+            handlers["delivery_box/sell_player"] = (h, r) =>
+            {
+                List<JsonObject> got = Receive(h, r.Me, "player", r.Args["user_delivery_box_player_ids"].AsArray());
+                int paid = got.Sum(e => TransferPrice(h, (int)e["player_id"], (int)e["level"]));
+                AddTeamPoint(r.Me, paid);
+                return new JsonObject { ["user_delivery_box_players"] = new JsonArray(got.Select(e => e.DeepClone()).ToArray()), ["team_point"] = paid, ["user"] = r.Me["user"].DeepClone() };
+            };
             handlers["shop/get_info_list"] = (h, r) =>
             {
                 List<int> categories = r.Args["category_ids"].AsArray().Select(c => (int)c).ToList();
@@ -153,7 +181,7 @@ namespace GameServer
         }
 
         /// <summary>Adds cnt of an item to the user's stacks.</summary>
-        static void AddItem(JsonObject u, int itemId, int cnt, long expiresAt = 0)
+        static void AddItem(JsonObject u, int itemId, int cnt, int expiresAt = 0)
         {
             JsonObject s = Stack(u, itemId);
             if (s == null)
@@ -174,7 +202,7 @@ namespace GameServer
             {
                 throw new ApiError(s == null ? USER_ITEM_NOT_FOUND : INSUFFICIENT_ITEM_CNT);
             }
-            long expires = (long)s["expires_at"];
+            int expires = (int)s["expires_at"];
             if (expires != 0 && expires < Unix(h))
             {
                 throw new ApiError(ITEM_EXPIRED);
@@ -263,17 +291,18 @@ namespace GameServer
             entry["state"] = 0;
             entry["expires"] = 0;
             entry["expires_at"] = 0;
-            entry["created_at"] = entry["updated_at"] = Unix(h);
-            entry["created_date"] = entry["updated_date"] = h.Now.ToString("yyyy-MM-dd HH:mm:ss");
+            entry["updated_at"] = (entry["created_at"] = Unix(h)).DeepClone();
+            entry["updated_date"] = (entry["created_date"] = h.Now.ToString("yyyy-MM-dd HH:mm:ss")).DeepClone();
             List(u, Box[kind].List).Add(entry);
         }
 
-        /// <summary>Unreceived (state 0) or received (state 1) entries of a kind, newest first, of the asked categories (0: all).</summary>
+        /// <summary>Unreceived (state 0) or received (state 1) entries of a kind, newest first, of the asked categories or player rarity (0: all).</summary>
         static List<JsonNode> BoxEntries(ServerHost h, JsonObject u, string kind, int state, JsonObject a)
         {
-            List<int> categories = a["category_ids"]?.AsArray().Select(c => (int)c).ToList() ?? new List<int>();
+            List<int> categories = a["category_ids"]?.AsArray().Select(c => (int)c).ToList() ?? new List<int> { (int?)a["rarity"] ?? 0 };
             Func<JsonNode, int> category = kind == "item"
                 ? e => int.Parse(ItemRow(h, (int)e["item_id"])["category_id"])
+                : kind == "player" ? e => Int(Row(h, "Rarities", Int(Row(h, "Players", (int)e["player_id"]), "rarity_id")), "rarity")
                 : e => (int)e["delivery_category_id"];
             return List(u, Box[kind].List).Where(e => (int)e["state"] == state && (categories.Count == 0 || categories.Contains(0) || categories.Contains(category(e))))
                 .Reverse().ToList();
@@ -299,7 +328,7 @@ namespace GameServer
             return List(u, Box[kind].List).Count(e => (int)e["state"] == 0 && (filter == null || filter(e)));
         }
 
-        /// <summary>Marks the named unreceived entries received (another id: ALREADY_RECEIVED_OR_SOLD); they are returned.</summary>
+        /// <summary>Marks the named unreceived entries received or sold (another id: ALREADY_RECEIVED_OR_SOLD); they are returned.</summary>
         static List<JsonObject> Receive(ServerHost h, JsonObject u, string kind, JsonArray ids)
         {
             List<JsonObject> got = new List<JsonObject>();
