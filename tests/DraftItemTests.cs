@@ -373,6 +373,7 @@ public class DraftItemTests
 			}
 			var draft = OpenDraft(game);
 			((DraftBanners)Get(draft, "bannersTemplate")).Buttons.First().gameObject.SendMessage("OnClick");
+			// The "sent to the delivery box" dialog, hidden as its scene file holds it; ten plays with no room: all ten go to the box.
 			var dialog = (DraftDialog)Get(Get(draft, "m_draftResultGroup"), "ResultDraftDialog");
 			dialog.gameObject.SetActive(false);
 			Click("Play_1", draft.OnClickDraftPlay);
