@@ -205,7 +205,7 @@ public class DraftItemTests
 			var scene = OpenItemBox(game, 2);
 			TouchItem(scene, 3);
 			scene.m_RequestWindow.GetComponent<ItemRequestWindow>().OnClickOk();
-			Assert.StartsWith("Go to ", ShopTests.Dialog());
+			Assert.Equal("Go to Draft?", ShopTests.Dialog());
 			GameObject.Find("SimpleDialogRightButton").SendMessage("OnClick");
 			game.RunUntil(() => Application.loadedLevelName == "DraftScene");
 			Assert.Equal(2, (int)SavedUser(game, 2)["user_item_stacks"].AsArray().First(i => (int)i["item_id"] == 3)["cnt"]);

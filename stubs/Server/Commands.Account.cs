@@ -77,7 +77,7 @@ namespace GameServer
                 else if (entry != null)
                 {
                     entries.Remove(entry);
-                    AddItemStack(r.Me, (int)campaign["item_id"], (int)campaign["cnt"]);
+                    AddItem(r.Me, (int)campaign["item_id"], (int)campaign["cnt"]);
                     status = 1;
                 }
                 return new JsonObject { ["pre_open_campaign_status"] = status };
@@ -157,20 +157,6 @@ namespace GameServer
             string sub = MispSubject(args);
             KeyValuePair<string, JsonNode> linked = h.State["users"].AsObject().FirstOrDefault(u => (string)u.Value["misp_sub"] == sub);
             return linked.Value != null ? linked : throw new ApiError(StatusCode.USER_NOT_FOUND);
-        }
-
-        static void AddItemStack(JsonObject u, int itemId, int cnt)
-        {
-            JsonArray stacks = u["user_item_stacks"].AsArray();
-            JsonNode stack = stacks.FirstOrDefault(s => (int)s["item_id"] == itemId && (long)s["expires_at"] == 0);
-            if (stack == null)
-            {
-                stacks.Add(new JsonObject { ["item_id"] = itemId, ["cnt"] = cnt, ["expires_at"] = 0 });
-            }
-            else
-            {
-                stack["cnt"] = (int)stack["cnt"] + cnt;
-            }
         }
 
         /// <summary>
