@@ -46,6 +46,35 @@ public class TeamRuleTests
 		}
 	}
 
+	[Fact]
+	public void TheRecommendationKeepsWithinTheRarityLimitAndTheScreenSavesIt()
+	{
+		using (var game = new Game())
+		{
+			// A level-20 card of the two-star player 1008: with the three-star 7 and the two-star 5 the strongest five
+			// are 9 stars, over level 1's limit of 8.
+			int strong = AddCard(game, 1008, 20);
+			TeamScene scene = OpenTeamScene(game);
+			var window = ((GameObject)Get(scene, "RecommendWindowObject")).AddComponent<RecommendMemberSetting>();
+			scene.OnRecommendationWindowDraw();
+			window.OnClickRecommend();
+			game.RunUntil(() => !GameStateManager.Instance.IsStartUpdateOrganization);
+			int[] starters = TeamUtility.GetTeamMemberArray(UserTeamCategory.StartingMember);
+			// The level-20 card and 7 start; the two-star 5 gives way to a one-star player: 8 stars.
+			Assert.Contains(strong, starters);
+			Assert.Contains(7, starters);
+			Assert.DoesNotContain(5, starters);
+			Assert.Equal(8, TeamUtility.GetTotalRarity());
+
+			scene.SaveChack();
+			Assert.Equal(DataBase.TextResources.Change("TEAM_DATA_SAVE_MOVE_MESSAGE"), Dialog());
+			Click("SimpleDialogRightButton");
+			game.RunUntil(() => Application.loadedLevelName == "TopScene" && GameStateManager.Instance.IsFinishSceneLoad);
+			var team = State(game)["users"]["1"]["user_teams"][0];
+			Assert.Equal(starters, Enumerable.Range(1, 5).Select(i => (int)team["user_player_id" + i]));
+		}
+	}
+
 	/// <summary>Gives user 1 a card of the player (a new user player, numbered as the server numbers them); returns its id.</summary>
 	static int AddCard(Game game, int playerId, int level)
 	{
