@@ -102,6 +102,24 @@ public class MatchTests
 	}
 
 	[Fact]
+	public void WithStage101WonTheWorldMapOpensOnStage102()
+	{
+		using (var game = new Game())
+		{
+			game.BootToTop();
+			NormalMatchWorldView world = OpenWorldMap(game);
+
+			// The logo in the picker's centre is 102's, whose stage alone is selected; the start button is on.
+			var stages = (Dictionary<int, NormalMatchStage>)Get(world, "m_StagesByNormalMatchId");
+			Assert.True(stages[101].ClearedFlag);
+			Assert.Equal(1, ((SelectTeam)Get(world, "m_SelectTeam")).GetSelectedIndex());
+			Assert.Equal(Vector3.one, stages[102].transform.localScale);
+			Assert.NotEqual(Vector3.one, stages[101].transform.localScale);
+			Assert.True(((UIButton)Get(world, "m_MatchStartButton")).isEnabled);
+		}
+	}
+
+	[Fact]
 	public void WithTooFewMatchPointsAnItemRecoversThemAndTheStageStarts()
 	{
 		using (var game = new Game())
@@ -126,14 +144,14 @@ public class MatchTests
 			Assert.Equal(0, GameStateManager.Instance.UserItemStacks.Value.Where(i => i.item_id == 2).Sum(i => i.cnt));
 			GameObject.Find("SimpleDialogRightButton").SendMessage("OnClick");
 			game.RunUntil(() => Application.loadedLevelName == "TeamScene");
-			Assert.Equal(101, GameStateManager.Instance.NormalMatchId);
+			Assert.Equal(102, GameStateManager.Instance.NormalMatchId);
 			JsonNode saved = State(game)["users"]["1"];
 			Assert.Equal(0, (int)saved["user"]["match_point_recovers_at"]);
 			Assert.Equal(0, saved["user_item_stacks"].AsArray().Where(i => (int)i["item_id"] == 2).Sum(i => (int)i["cnt"]));
 		}
 	}
 
-	/// <summary>Stage 101's cost is 3: one match point left (nine recovering), and a drink that gives ten (item 2) expiring at expiresAt (0: never).</summary>
+	/// <summary>The stage the world map opens on (102, as 101 is won) costs 3: one match point left (nine recovering), and a drink that gives ten (item 2) expiring at expiresAt (0: never).</summary>
 	internal static void ShortOfPoints(Game game, int expiresAt)
 	{
 		JsonNode me = game.Server.State["users"]["1"];
@@ -262,9 +280,12 @@ public class MatchTests
 		{
 			new GameObject(side).AddComponent<UIButton>().transform.parent = picker.transform;
 		}
+		// The logos' row sits in the scroll view, which scrolls vertically: SetSelectedIndex moves it up by
+		// index * itemSize, onto logo index.
 		var scroll = (GameObject)Get(picker, "ScrollView");
-		scroll.AddComponent<UIScrollView>();
+		scroll.AddComponent<UIScrollView>().movement = UIScrollView.Movement.Vertical;
 		scroll.AddComponent<UIPanel>();
+		((UIWrapContent)Get(picker, "WrapContent")).transform.parent = scroll.transform;
 		var logoButton = Spawn<NormalMatchTeamLogoButton>().gameObject;
 		logoButton.AddComponent<UIButton>();
 		logoButton.AddComponent<BoxCollider>();
