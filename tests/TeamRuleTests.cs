@@ -67,7 +67,7 @@ public class TeamRuleTests
 			Assert.Equal(8, TeamUtility.GetTotalRarity());
 
 			scene.SaveChack();
-			Assert.Equal(DataBase.TextResources.Change("TEAM_DATA_SAVE_MOVE_MESSAGE"), Dialog());
+			Assert.Equal("Save the team before leaving?", Dialog());
 			Click("SimpleDialogRightButton");
 			game.RunUntil(() => Application.loadedLevelName == "TopScene" && GameStateManager.Instance.IsFinishSceneLoad);
 			var team = State(game)["users"]["1"]["user_teams"][0];
