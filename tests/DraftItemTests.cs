@@ -217,7 +217,7 @@ public class DraftItemTests
 	{
 		using (var game = new Game())
 		{
-			game.Server.State["users"]["1"]["user_item_stacks"].AsArray().Add(new JsonObject { ["item_id"] = 50, ["cnt"] = 1, ["expires_at"] = 0L });
+			game.Server.State["users"]["1"]["user_item_stacks"].AsArray().Add(new JsonObject { ["item_id"] = 50, ["cnt"] = 1, ["expires_at"] = 0 });
 			var scene = OpenItemBox(game);
 			TouchItem(scene, 50);
 			scene.m_RequestWindow.GetComponent<ItemRequestWindow>().OnClickOk();
