@@ -341,6 +341,7 @@ public class AccountTests
 			// The day's reward (one energy drink) waits in the delivery box.
 			JsonNode reward = State(game)["users"]["1"]["user_delivery_box_items"].AsArray().Single();
 			Assert.Equal((1, 1, 0), ((int)reward["item_id"], (int)reward["cnt"], (int)reward["state"]));
+			Assert.Equal("Login bonus", DataBase.DeliveryBoxReasons.Change((int)reward["reason_id"]));
 
 			Scene<TopScene>().OnClickDailyLoginBonusClose();
 			Assert.False(popup.gameObject.activeSelf);

@@ -137,6 +137,7 @@ public class ArenaTests
 			// The point award (one energy drink) waits in the delivery box; the stacks hold what the client holds.
 			JsonNode award = State(game)["users"]["1"]["user_delivery_box_items"].AsArray().Last();
 			Assert.Equal((1, 1, 0), ((int)award["item_id"], (int)award["cnt"], (int)award["state"]));
+			Assert.Equal("Arena reward", DataBase.DeliveryBoxReasons.Change((int)award["reason_id"]));
 			Assert.Equal(3, (int)State(game)["users"]["1"]["user_item_stacks"].AsArray().First(i => (int)i["item_id"] == 1)["cnt"]);
 			Assert.Equal(3, state.UserItemStacks.Value.First(i => i.item_id == 1).cnt);
 		}

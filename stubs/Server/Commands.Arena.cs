@@ -191,7 +191,7 @@ namespace GameServer
             foreach (var a in Csv(h, "master", "ArenaTotalPointAwards").Where(a => Int(a, "arena_group_id") == group && before < Int(a, "require_point") && Int(a, "require_point") <= after))
             {
                 int type = Int(a, "award_item_type"), id = Int(a, "award_item_id");
-                DeliverReward(h, me, type == 1 ? id : 0, type == 3 ? Int(a, "award_item_category") : 0, id, type == 2 ? id : 0, Int(a, "award_item_count"));
+                DeliverReward(h, me, type == 1 ? id : 0, type == 3 ? Int(a, "award_item_category") : 0, id, type == 2 ? id : 0, Int(a, "award_item_count"), ReasonArena);
                 awards.Add(new JsonObject
                 {
                     ["arena_group_id"] = group, ["require_point"] = Int(a, "require_point"),

@@ -179,7 +179,7 @@ namespace GameServer
                     Dictionary<string, string> day = days.First(d => Int(d, "daily_login_bonus_id") == bonus);
                     for (int i = 1; i <= 4; i++)
                     {
-                        DeliverReward(h, u, Int(day, "player_id" + i), Int(day, "inventory_category_id" + i), Int(day, "inventory_value_id" + i), Int(day, "item_id" + i), Int(day, "cnt" + i));
+                        DeliverReward(h, u, Int(day, "player_id" + i), Int(day, "inventory_category_id" + i), Int(day, "inventory_value_id" + i), Int(day, "item_id" + i), Int(day, "cnt" + i), ReasonLoginBonus);
                     }
                 }
             }
@@ -192,23 +192,23 @@ namespace GameServer
             return reply;
         }
 
-        /// <summary>A reward into the delivery box: cnt of a player (one entry each), else of an inventory item (category and value), else of an item.</summary>
-        static void DeliverReward(ServerHost h, JsonObject u, int playerId, int inventoryCategory, int inventoryValue, int itemId, int cnt)
+        /// <summary>A reward into the delivery box for a reason: cnt of a player (one entry each), else of an inventory item (category and value), else of an item.</summary>
+        static void DeliverReward(ServerHost h, JsonObject u, int playerId, int inventoryCategory, int inventoryValue, int itemId, int cnt, int reason)
         {
             if (playerId > 0)
             {
                 for (int n = 0; n < cnt; n++)
                 {
-                    Deliver(h, u, "player", new JsonObject { ["player_id"] = playerId, ["level"] = 1 }, 0);
+                    Deliver(h, u, "player", new JsonObject { ["player_id"] = playerId, ["level"] = 1 }, reason);
                 }
             }
             else if (inventoryCategory > 0)
             {
-                Deliver(h, u, "inventory", new JsonObject { ["delivery_category_id"] = inventoryCategory, ["delivery_value_id"] = inventoryValue, ["count"] = cnt }, 0);
+                Deliver(h, u, "inventory", new JsonObject { ["delivery_category_id"] = inventoryCategory, ["delivery_value_id"] = inventoryValue, ["count"] = cnt }, reason);
             }
             else if (itemId > 0)
             {
-                Deliver(h, u, "item", new JsonObject { ["item_id"] = itemId, ["cnt"] = cnt }, 0);
+                Deliver(h, u, "item", new JsonObject { ["item_id"] = itemId, ["cnt"] = cnt }, reason);
             }
         }
 
