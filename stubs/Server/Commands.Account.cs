@@ -101,10 +101,7 @@ namespace GameServer
             handlers["mission/achieve"] = (h, r) =>
             {
                 JsonArray done = r.Me["mission_ids"].AsArray();
-                JsonArray box = List(r.Me, "user_delivery_box_items");
                 JsonArray given = new JsonArray();
-                long now = new DateTimeOffset(h.Now).ToUnixTimeSeconds();
-                string date = h.Now.ToString("yyyy-MM-dd HH:mm:ss");
                 foreach (int id in r.Args["mission_ids"].AsArray().Select(i => (int)i).Distinct())
                 {
                     Dictionary<string, string> mission = Csv(h, "master", "Missions").FirstOrDefault(m => m["mission_id"] == id.ToString())
@@ -114,13 +111,8 @@ namespace GameServer
                         continue;
                     }
                     done.Add(id);
-                    JsonObject item = new JsonObject
-                    {
-                        ["user_delivery_box_item_id"] = Next(h, "next_user_delivery_box_item_id"), ["item_id"] = int.Parse(mission["item_id"]),
-                        ["cnt"] = int.Parse(mission["item_cnt"]), ["reason_id"] = 0, ["state"] = 0, ["expires"] = 0, ["expires_at"] = 0,
-                        ["created_at"] = now, ["updated_at"] = now, ["created_date"] = date, ["updated_date"] = date,
-                    };
-                    box.Add(item);
+                    JsonObject item = new JsonObject { ["item_id"] = int.Parse(mission["item_id"]), ["cnt"] = int.Parse(mission["item_cnt"]) };
+                    Deliver(h, r.Me, "item", item, ReasonMission);
                     given.Add(item.DeepClone());
                 }
                 return new JsonObject { ["mission_ids"] = done.DeepClone(), ["user_delivery_box_items"] = given };

@@ -27,8 +27,8 @@ namespace GameServer
         /// <summary>The client's ShopPaymentType: CT points, team points.</summary>
         const int ShopPayIapPoint = 1, ShopPayInGamePoint = 2;
 
-        /// <summary>reason_id of a delivery (DeliveryBoxReasons): from a draft, from a gacha, a login bonus, an arena point award.</summary>
-        const int ReasonDraft = 1, ReasonGacha = 2, ReasonLoginBonus = 3, ReasonArena = 4;
+        /// <summary>reason_id of a delivery (DeliveryBoxReasons): a mission reward, from a draft, from a gacha, a login bonus, an arena point award.</summary>
+        const int ReasonMission = 0, ReasonDraft = 1, ReasonGacha = 2, ReasonLoginBonus = 3, ReasonArena = 4;
 
         static readonly Random Dice = new Random();
 
