@@ -290,13 +290,13 @@ namespace ArenaMatch
 
 			if (this.mCurrentBallObject != null)
 			{
+				mCurrentBallObject.transform.parent = this.mBallParent.transform;
 				mCurrentBallObject.transform.localScale = Vector3.one;
 				// Ball objects are shared across rewards, so each ball goes back to the first
 				// path's start point, normal scale and the ball parent; AttackTheBall may have
 				// moved it into a player's hand.
 				mCurrentBallObject.transform.localPosition = mBallMovement[0].mStartPos;
 				mCurrentBallObject.transform.localRotation = Quaternion.identity;
-				mCurrentBallObject.transform.parent = this.mBallParent.transform;
 				this.mBallShadowObject.transform.localPosition = mCurrentBallObject.transform.localPosition;
 			}
 
@@ -327,6 +327,11 @@ namespace ArenaMatch
 		}
 		private void ProcStateStart(float time)
 		{	
+			if (IsFinishGacha())
+			{
+				this.ProductionFinish();
+				return;
+			}
 			// Every reward starts with ball 0; the gold and black ball constants are never chosen
 			// here.
 			GetRairtyBall();
