@@ -169,6 +169,7 @@ namespace ArenaMatch
             MatchResultObject.SetActive(false);
             SetRecordText(in_opponentData.opponent_match_wins, in_opponentData.opponent_match_loses);
             SetMatchGroup(in_opponentData.opponent_user_grade_id);
+            MatchGroupObject.SetActive(true);
 
             MatchButtonUI.gameObject.SetActive(true);
             // Each call adds another handler to onFinish without removing earlier ones, so a
