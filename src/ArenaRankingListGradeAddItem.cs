@@ -70,6 +70,8 @@ using System.Collections;public class ArenaRankingListGradeAddItem : MonoBehavio
 	/// </summary>
 	public void SetInventoryIcons ()
 	{
+		Slots = new InventorySlot[ITEM_COUNT];
+		
 		// 汎用品8こアイコン作成
 		for( int i = 0; i < ITEM_COUNT; ++i )
 		{
