@@ -58,7 +58,7 @@ public class ArenaRankingListItemAward : MonoBehaviour
 
 		RankRangeTextChange (_data);
 
-		if (Sortedlist != null) 
+		if (Sortedlist.Count > 0) 
 		{
 		CreateList (Sortedlist);
 		}
