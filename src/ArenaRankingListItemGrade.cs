@@ -84,9 +84,8 @@ public class ArenaRankingListItemGrade : MonoBehaviour
 		ListSort( _data );
 		RankRangeTextChange( _data );
 		
-		// Sortedlist is never null here; an empty list still reaches CreateList, where _list[0]
-		// throws.
-		if(Sortedlist != null){
+		// Sortedlist is never null here; an empty list builds no rows, as CreateList reads _list[0].
+		if(Sortedlist != null && Sortedlist.Count > 0){
 			CreateList(Sortedlist);
 		}
 	}
