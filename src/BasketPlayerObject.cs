@@ -375,7 +375,7 @@ public class BasketPlayerObject : MonoBehaviour
 				// A target position id of 0 means no target, so the last direction is kept.
 				if (data.GestureTargetPlayerPositionId > 0)
 				{
-					if (GetBasketPlayerObject(data).GetHeadObject() == null)
+					if (GetBasketPlayerObject(data) == null || GetBasketPlayerObject(data).GetHeadObject() == null)
 					{
 						return;
 					}
@@ -415,6 +415,10 @@ public class BasketPlayerObject : MonoBehaviour
 			if (mPreviousHeadRotation.eulerAngles.magnitude != 0.0f)
 			{
 				mHeadObj.transform.rotation = mPreviousHeadRotation;
+			}
+			else
+			{
+				mPreviousHeadRotation = mHeadObj.transform.rotation;
 			}
 			mGestureRatio += time;
 			mHeadObj.transform.rotation = mPreviousHeadRotation;
