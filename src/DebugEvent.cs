@@ -33,6 +33,7 @@ public class DebugEvent : MonoBehaviour
     private int mItemId = 1;
 
     private PRESENT_TYPE mPresentType;
+    private bool mPlayerIndexMode;
 
 
     public UILabel mControllSceneOnOffLabel;
@@ -364,6 +365,7 @@ public class DebugEvent : MonoBehaviour
 
         label.text = _label;
         mItemCnt = 0;
+        mPlayerIndexMode = false;
 
         if(mPresentType == PRESENT_TYPE.PLAYER)
         {
@@ -417,12 +419,12 @@ public class DebugEvent : MonoBehaviour
                 }
                 break;
             case PRESENT_TYPE.PLAYER:
-                if (mItemCnt > 0 )
+                if (mPlayerIndexMode || mItemCnt > 0 )
                 {
 					new Network.MessageDebugAddPlayer(AddPlayerCallBack)
 					{
 						Destination = 2,
-						PlayerId = mItemCnt,
+						PlayerId = mPlayerIndexMode ? (int)DataBase.Players.AllDataToArray[mItemCnt].player_id : mItemCnt,
 						Level = 1,
 						ReasonId = 1,
 						Expires = 2
@@ -439,6 +441,7 @@ public class DebugEvent : MonoBehaviour
     {
         UIInput input = mSendSet.transform.FindChild("CountInput").GetComponent<UIInput>();
         mItemCnt = StringToInt( input );
+        mPlayerIndexMode = false;
 
         if( mPresentType == PRESENT_TYPE.PLAYER )
         {
@@ -533,6 +536,7 @@ public class DebugEvent : MonoBehaviour
             if(mPresentType == PRESENT_TYPE.PLAYER)
             {
                 UILabel playerName = mSendSet.transform.FindChild("Label").GetComponent<UILabel>();
+                mPlayerIndexMode = true;
                 // In player mode mItemCnt is an index into AllDataToArray, and the label shows
                 // that entry's player_id.
                 numLabel.text = DataBase.Players.AllDataToArray[mItemCnt].player_id.ToString();
@@ -599,6 +603,7 @@ public class DebugEvent : MonoBehaviour
             UILabel numLabel = mSendSet.transform.FindChild("NumLabel").GetComponent<UILabel>();
 
             mItemCnt += num;
+            mPlayerIndexMode = true;
 			Debug.Log(mItemCnt);
             numLabel.text = DataBase.Players.AllDataToArray[mItemCnt].player_id.ToString();
             playerName.text = DataBase.Players.AllDataToArray[mItemCnt].name;
