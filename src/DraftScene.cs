@@ -498,6 +498,8 @@ public class DraftScene : MonoBehaviour
         if( m_playerModel == null && m_nextPlayerModel == null )
         {
             m_isMoveFinish  = true;
+            m_isArrowButtonPush = false;
+            m_isAimationEnd = 0;
             yield break;
         }
 

@@ -127,6 +127,9 @@ public class DraftItemTests
 			var scene = OpenDraft(game);
 			Set(scene, "PlayerDetailsPrefab", Resources.Load("PlayerDetail"));
 			((DraftBanners)Get(scene, "bannersTemplate")).Buttons.First().gameObject.SendMessage("OnClick");
+			// An arrow pressed while the first preview model still loads leaves the play button free.
+			scene.OnClickRightArrowButton();
+			game.RunUntil(() => Get(scene, "m_playerModel") != null);
 			Click("Play_0", scene.OnClickDraftPlay);
 			game.RunUntil(() => Get(scene, "m_eDraftState").ToString() == "DRAFT_Result" && Get(scene, "PlayerDetailsObj") != null);
 
