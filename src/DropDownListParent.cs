@@ -51,9 +51,20 @@ public class DropDownListParent : MonoBehaviour
 			touchDicision.gameObject.SetActive(false);
 		}
 
+		m_texts = texts;
+		m_callback = callback;
+		BuildList();
+	}
+
+	private string[] m_texts;
+	private DropDownItems.ButtonCallBack m_callback;
+	private bool m_listKilled;
+
+	private void BuildList(){
 		// Items come from the pool, so the callback has to be wired after creation; the list is
-		// built once per Setup.
-		m_listPool.initTableView(new System.Collections.ArrayList(texts), null, 0);
+		// built on Setup and rebuilt when reopened after a close.
+		m_listPool.initTableView(new System.Collections.ArrayList(m_texts), null, 0);
+		m_listKilled = false;
 
 		foreach(Transform _list in m_listPool.ItemPool)
 		{
@@ -63,7 +74,7 @@ public class DropDownListParent : MonoBehaviour
 					// Assigning first replaces any earlier callback on a reused pooled item, so
 					// repeated Setup calls do not stack handlers; OnClickItem is then appended to
 					// close the list.
-					tmpItem.callBack = callback;
+					tmpItem.callBack = m_callback;
 					tmpItem.callBack += OnClickItem;
 				}
 			}
@@ -78,7 +89,8 @@ public class DropDownListParent : MonoBehaviour
 
 		// Closing releases the pooled items, so they must be recreated before the list is shown
 		// again.
-		if( !ListObjects.activeSelf ) m_listPool.kill(true);
+		if( !ListObjects.activeSelf ){ m_listPool.kill(true); m_listKilled = true; }
+		else if( m_listKilled && m_texts != null ) BuildList();
 
 		if( touchDicision != null)
 			touchDicision.gameObject.SetActive(active);
