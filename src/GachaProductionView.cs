@@ -210,7 +210,14 @@ public class GachaProductionView : MatchViewBase
 		yield return new WaitForSeconds(0.3f);
         Singleton<FadeManager>.Instance.FadeIn(0.5f, () => 
         {
-            ChangeState(STATE_START);
+            if (this.IsFinishGacha())
+            {
+                this.ProductionFinish();
+            }
+            else
+            {
+                ChangeState(STATE_START);
+            }
         });
         // Back is only wired to screen taps after the fade-in begins; before this, Back does
         // nothing.
