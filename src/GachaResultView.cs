@@ -34,7 +34,7 @@ public class GachaResultView : MatchViewBase
     public override IEnumerator Setup()
     {
         Singleton<GrandMenuManager>.Instance.SetAllActive(false);
-        detail.gameObject.SetActive(false);
+        if (detail != null) detail.gameObject.SetActive(false);
         // Each row reports its index in UserGetTargets, which ShowPlayerDatail uses to look up the
         // entry.
         result.SetupData(UserGetTargets, ShowPlayerDatail, Back);
