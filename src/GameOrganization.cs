@@ -596,12 +596,12 @@ public class GameOrganization  : TeamOrganizationBase
                 if (in_isUser == true)
                 {
                     // コンボボーナステキスト表示設定.                    
-                    m_TeamScene.SetKillerPlayerEffect(index, in_isUser, userPlayerIdArray[i], m_modelLocalPositionArray[index]);
+                    m_TeamScene.SetKillerPlayerEffect(index, in_isUser, userPlayerIdArray[i], m_modelLocalPositionArray[i]);
                 }
                 else
                 {
                     // コンボボーナステキスト表示設定.
-                    m_TeamScene.SetKillerPlayerEffect(index, in_isUser, userPlayerIdArray[i], m_modelPartnerLocalPositionArray[index]);
+                    m_TeamScene.SetKillerPlayerEffect(index, in_isUser, userPlayerIdArray[i], m_modelPartnerLocalPositionArray[i]);
                 }
 
 
