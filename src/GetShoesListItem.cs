@@ -131,7 +131,7 @@ public class GetShoesListItem : CListBaseObj
 		//アイテムの情報を表示する
 		{
 			//スパイクのレアリティ
-			m_baseLabel.text = "[ffd515]" + TextResources.Change("COMMON_STAR_NUMBER", shoesData.rarity) + "[-]";
+			m_baseLabel.text = (shoesData != null) ? "[ffd515]" + TextResources.Change("COMMON_STAR_NUMBER", shoesData.rarity) + "[-]" : "";
 
 			//スパイクの名前
 			m_baseLabel.text += ShoesNames.Change(shoesId);
