@@ -173,11 +173,12 @@ namespace Inventory
 					ConditionAlpha.PlayForward();
 
 					// Maps visible row i to its entry in the fixed three-slot lists by taking the
-					// first existing slot at or after i. With slots absent, present, present, row
-					// 0 maps to slot 1 and row 1 to slot 1 as well.
-					for (j = i; j < ConditionExist.Count; j++)
+					// (i+1)-th existing slot. With slots absent, present, present, row
+					// 0 maps to slot 1 and row 1 to slot 2.
+					int k = -1;
+					for (j = 0; j < ConditionExist.Count; j++)
 					{
-						if (ConditionExist[j]) //j番目に条件が存在する。条件を解放したかどうかはMeetConditionを見て
+						if (ConditionExist[j] && ++k == i) //j番目に条件が存在する。条件を解放したかどうかはMeetConditionを見て
 						{
 							break;
 						}
