@@ -162,7 +162,7 @@ namespace Inventory
 				{
 					WaringMessage.SetActive(true);
 				}
-				else if (sprayData.spray_type == SPRAY_TYPE_UNBREAKABLE)
+				else if (sprayData != null && sprayData.spray_type == SPRAY_TYPE_UNBREAKABLE)
 				{
 					WaringMessage.SetActive(false);
 				}
