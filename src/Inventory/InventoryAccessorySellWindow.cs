@@ -115,6 +115,9 @@ namespace Inventory
 
         public void OnClickYes()
         {
+            if (IsClickButton)
+                return;
+            IsClickButton = true;
             ShoesSell(ItemData.UserShoesId);
         }
 
