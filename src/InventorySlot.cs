@@ -110,7 +110,7 @@ public InventoryIconManager.IconType GetIconType() {
 // アイコンIDの取得
 //--------------------------
 public int GetIconID() {
-	return Icon.GetIconID();
+	return GetIcon().GetIconID();
 }
 //--------------------------
 // アイコン読み込み中か取得
@@ -278,6 +278,7 @@ public bool IsGrayout() {
 //--------------------------
 public void SetDisable(bool disable) {
 	DisableFlag = disable;
+	UpdateSlot();
 }
 //--------------------------
 // 押下不可フラグの取得
