@@ -83,8 +83,8 @@ public class ItemBonusDialog : MonoBehaviour
 						}
 						else if (bonusDatas[i].playeId != 0)
 						{
-							// itemId is 0 in this branch, so 0 is what is passed.
-							mBonusItemObjects[i].PlayerItem(bonusDatas[i].itemId, bonusDatas[i].count);
+							// itemId is 0 in this branch, so the player id is passed.
+							mBonusItemObjects[i].PlayerItem(bonusDatas[i].playeId, bonusDatas[i].count);
 						}
 						else if (bonusDatas[i].InventoryCategoryId != 0)
 						{
