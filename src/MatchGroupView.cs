@@ -78,7 +78,8 @@ public class MatchGroupView : MatchViewBase
 
 		// Runs over the longer of the data and the reused rows: extra rows are hidden, missing
 		// rows are created. For example, with 3 groups and 5 rows, rows 3 and 4 are hidden.
-		for (int i = 0; i < items.Length || i < groupItems.Count; ++i)
+		int rowCount = groupItems.Count - (m_IsNormal ? 1 : 0);
+		for (int i = 0; i < items.Length || i < rowCount; ++i)
 		{
 			if (items.Length <= i)
 			{
@@ -86,12 +87,13 @@ public class MatchGroupView : MatchViewBase
 				continue;
 			}
 
-			if (groupItems.Count <= i)
+			if (rowCount <= i)
 			{
 				var item = GameObject.Instantiate(groupPrefab) as GameObject;
 				Utility.SetParent(item, grid);
 				var temp = item.GetComponent<MatchGroup>();
-				groupItems.Add(temp);
+				groupItems.Insert(i, temp);
+				++rowCount;
 			}
 
 			var n  = items[i];
@@ -116,9 +118,7 @@ public class MatchGroupView : MatchViewBase
 			}
 
 			var group = new Network.NormalMatchGroupListData();
-			// Relies on the normal row being last, so on a later Setup with more groups the loop
-			// above may claim and restyle this row, after which Last() becomes a newly created
-			// one.
+			// Relies on the normal row being last; the loop above inserts new group rows before it.
 			var normal = groupItems.Last();
 			normal.gameObject.name = groupItems.IndexOf(normal) + "(NormalMatch)";
 			normal.gameObject.SetActive(true);
