@@ -1132,9 +1132,10 @@ public class MatchDetailView : MatchViewBase
 		Popups.GeneralPopup.ValueBeforeAfter<int>(str, beforeCost, gameState.User.Value.match_point, () => {
             if (scene.SelectGroup is Network.SpecialMatchGroupData)
             {
-                OnSelectMatch(selectedMatchData);
-                // Cleared only after the retry has used it.
+                var retryMatch = selectedMatchData;
+                // Cleared before the retry, which stores the match again.
                 selectedMatchData = null;
+                OnSelectMatch(retryMatch);
             }
             else if (scene.SelectGroup is Network.RaidGroupData)
             {
