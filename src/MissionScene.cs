@@ -274,16 +274,17 @@ public class MissionScene : MonoBehaviour
 		case MissionCategory.LimitBreakCount:
 			{
 			List<UserPlayerData> datas = GameStateManager.Instance.UserPlayers.Value;
+			int n = 0;
 			foreach( UserPlayerData userPlayer in datas )
 			{
-				// cnt and subject_id are ignored here: one player whose rarity has
-				// breakthrough_step of at least 1 is enough.
+				// subject_id is ignored here: players whose rarity has
+				// breakthrough_step of at least 1 are counted against cnt.
 				if( Rarities.Get( userPlayer.rarity_id ).breakthrough_step >= 1 )
 				{
-					return true;
+					n++;
 				}
 			}
-			return false;
+			return n >= cnt;
 			}
 		case MissionCategory.SpecialTrainingCount:
 			return GameStateManager.Instance.UserStats.Value.personal_training_cnt >= cnt;
