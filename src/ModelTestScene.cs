@@ -16,8 +16,8 @@ using AssetBundle = UnityEngine.AssetBundle;
 public class ModelTestScene : MonoBehaviour
 {
     /// <summary>
-    /// mNum is static, so it keeps its value across reloads of this scene and indexes playerId with
-    /// whatever count was left before.
+    /// mNum is static, so it keeps its value across reloads of this scene; Start resets it before
+    /// indexing playerId.
     /// </summary>
     static int mNum = 0;
 
@@ -49,6 +49,8 @@ public class ModelTestScene : MonoBehaviour
 
         // Asset checks and player generation wait until the game state reports in-game.
         yield return StartCoroutine(WaitingForData());
+
+        mNum = 0;
 
         for (int i = 0; i < 10; i++)
         {
