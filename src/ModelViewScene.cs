@@ -344,6 +344,11 @@ public class ModelViewScene : MonoBehaviour
         // captures.
         m_viewModel.transform.GetChild(0).FindChild("shadow(Clone)").gameObject.SetActive(false);
         playerAnimator = m_viewModel.GetComponentInChildren<Animator>();
+        if (isAllCapture && playerAnimator)
+        {
+            playerAnimator.speed = 0;
+            AnimtionPlay();
+        }
         if (revealBackfaces)
         {
             ChangeShader();
