@@ -122,8 +122,10 @@ namespace Network
 			// The raw timestamps are converted and written to the shared GameStateManager only
 			// after all five fields have parsed. A partial response therefore never changes the
 			// stored championship window.
-			Singleton<GameStateManager>.Instance.ChampionshipStartTime	= Utility.ToDateTime( start_at );
-			Singleton<GameStateManager>.Instance.ChampionshipEndTime	= Utility.ToDateTime( end_at );
+			this.start_at_time	= Utility.ToDateTime( start_at );
+			this.end_at_time	= Utility.ToDateTime( end_at );
+			Singleton<GameStateManager>.Instance.ChampionshipStartTime	= this.start_at_time;
+			Singleton<GameStateManager>.Instance.ChampionshipEndTime	= this.end_at_time;
 
 			return	true;
 		}
