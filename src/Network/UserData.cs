@@ -144,6 +144,8 @@ namespace Network
             this.max_training_point = src.max_training_point;
             this.training_point_recovers_at = src.training_point_recovers_at;
             this.login_days = src.login_days;
+            this.daily_login_bonus_day = src.daily_login_bonus_day;
+            this.sns_share_at = src.sns_share_at;
             this.add_player_cnt = src.add_player_cnt;
             this.friendly_match_cnt = src.friendly_match_cnt;
             this.max_friendly_match_cnt = src.max_friendly_match_cnt;
