@@ -131,8 +131,8 @@ namespace Network
             this.skill_id1 = src.skill_id1;
             this.skill_id2 = src.skill_id2;
             this.skill_id3 = src.skill_id3;
-            this.level_crypto = level_crypto;
-            this.tiredness_crypto = tiredness_crypto;
+            this.level_crypto = src.level_crypto;
+            this.tiredness_crypto = src.tiredness_crypto;
             // Unlike the other fields, the shoes are deep-cloned, so an edit on the copy does not
             // reach the source's shoes. If the source has no shoes, any shoes this instance held
             // are cleared.
