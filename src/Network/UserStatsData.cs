@@ -61,12 +61,13 @@ namespace Network
         /// </summary>
         public void CopyFrom(UserStatsData src)
         {
-            // Only the four win and lose counts are copied. personal_training_cnt and
-            // auto_training_cnt are left as they were on this instance.
+            // The four win and lose counts and the two training counts are copied.
             this.championship_win = src.championship_win;
             this.championship_lose = src.championship_lose;
             this.friendly_match_win = src.friendly_match_win;
             this.friendly_match_lose = src.friendly_match_lose;
+            this.personal_training_cnt = src.personal_training_cnt;
+            this.auto_training_cnt = src.auto_training_cnt;
         }
 
         /// <summary>
