@@ -7,6 +7,7 @@ using System.Reflection;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Text;
+using System.Globalization;
 using Network;
 using MiniJSON;
 
@@ -245,11 +246,15 @@ public class NetworkManager : MonoBehaviour
 				continue;
 			}
 
+			Dictionary<string, object> appInfos = null;
 			if (string.IsNullOrEmpty(www.error) && !string.IsNullOrEmpty(www.text))
 			{
 				Debug.Log(www.text);
 
-				Dictionary<string, object> appInfos = Json.Deserialize(www.text) as Dictionary<string, object>;
+				appInfos = Json.Deserialize(www.text) as Dictionary<string, object>;
+			}
+			if (appInfos != null && appInfos.ContainsKey("default"))
+			{
 				Dictionary<string, AppInfo> dicAppInfos = new Dictionary<string, AppInfo>();
 				foreach(KeyValuePair<string, object> kv in appInfos)
 				{
@@ -545,7 +550,7 @@ public class NetworkManager : MonoBehaviour
                     TimeSpan serverticks = DateTime.UtcNow - GetServerTimeGap - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
                     // Replaces the binary body with a JSON reply giving result 0, the server time
                     // in seconds, and the saved file's path.
-                    reqWork.html = "{\"result_code\":0, \"time\":" + serverticks.TotalSeconds + ", \"path\":\"" + Path.Combine(DocumentPath, hashname) + "\", \"master_data_hash\":\"dummy\", \"operation_data_hash\":\"dummy\"}";
+                    reqWork.html = "{\"result_code\":0, \"time\":" + serverticks.TotalSeconds.ToString(CultureInfo.InvariantCulture) + ", \"path\":\"" + Path.Combine(DocumentPath, hashname) + "\", \"master_data_hash\":\"dummy\", \"operation_data_hash\":\"dummy\"}";
                     Debug.Log("ct : binary=[" + reqWork.html + "]");
                 }
             }

@@ -17,4 +17,23 @@ public class BootTests
 			Assert.NotEqual("NETWORK_MESSGE_ERROR_CONNECT", DataBase.TextDataManager.Change("NETWORK_MESSGE_ERROR_CONNECT"));
 		}
 	}
+
+	[Fact]
+	public void ADeviceThatWritesDecimalsWithACommaAlsoLoadsTheDataAndOpensTheTopScreen()
+	{
+		var culture = System.Globalization.CultureInfo.CurrentCulture;
+		System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+		try
+		{
+			using (var game = new Game())
+			{
+				game.BootToTop();
+				Assert.NotNull(DataBase.Players.Get(1001));
+			}
+		}
+		finally
+		{
+			System.Globalization.CultureInfo.CurrentCulture = culture;
+		}
+	}
 }
