@@ -37,6 +37,7 @@ public class ParticleObject : MonoBehaviour
 	public void Play()
 	{
 		this.gameObject.SetActive(true);
+		mLastTime = Time.realtimeSinceStartup;
 		for (int i = 0; i < mParticleSystems.Length; ++i)
 		{
 			mParticleSystems[i].time = 0;
