@@ -761,20 +761,20 @@ public static partial class PlayerDataUtility
             }
         }
 
-        // When tiredness is on, the ratio is applied a second time after the tired cut. With ratio
-        // 150, base 100 and 10% tiredness: 150, then 135, then 203 (202.5 rounded up).
+        // When tiredness is on, the tired cut is applied to the already ratio-scaled values. With
+        // ratio 150, base 100 and 10% tiredness: 150, then 135.
         if (_tired)
         {
             //疲労ダウン
-            userPlayer.inside_shoot = Mathf.CeilToInt(SubtractionParam(userPlayer.inside_shoot, tiredData.inside_shoot) * (float)ratio / 100.0f);
-            userPlayer.outside_shoot = Mathf.CeilToInt(SubtractionParam(userPlayer.outside_shoot, tiredData.outside_shoot) * (float)ratio / 100.0f);
-            userPlayer.dribble = Mathf.CeilToInt(SubtractionParam(userPlayer.dribble, tiredData.dribble) * (float)ratio / 100.0f);
-            userPlayer.pass = Mathf.CeilToInt(SubtractionParam(userPlayer.pass, tiredData.pass) * (float)ratio / 100.0f);
-            userPlayer.rebound = Mathf.CeilToInt(SubtractionParam(userPlayer.rebound, tiredData.rebound) * (float)ratio / 100.0f);
-            userPlayer.block = Mathf.CeilToInt(SubtractionParam(userPlayer.block, tiredData.block) * (float)ratio / 100.0f);
-            userPlayer.steal = Mathf.CeilToInt(SubtractionParam(userPlayer.steal, tiredData.steal) * (float)ratio / 100.0f);
-            userPlayer.passcut = Mathf.CeilToInt(SubtractionParam(userPlayer.passcut, tiredData.passcut) * (float)ratio / 100.0f);
-            userPlayer.stamina = Mathf.CeilToInt(SubtractionParam(userPlayer.stamina, tiredData.stamina) * (float)ratio / 100.0f);
+            userPlayer.inside_shoot = SubtractionParam(userPlayer.inside_shoot, tiredData.inside_shoot);
+            userPlayer.outside_shoot = SubtractionParam(userPlayer.outside_shoot, tiredData.outside_shoot);
+            userPlayer.dribble = SubtractionParam(userPlayer.dribble, tiredData.dribble);
+            userPlayer.pass = SubtractionParam(userPlayer.pass, tiredData.pass);
+            userPlayer.rebound = SubtractionParam(userPlayer.rebound, tiredData.rebound);
+            userPlayer.block = SubtractionParam(userPlayer.block, tiredData.block);
+            userPlayer.steal = SubtractionParam(userPlayer.steal, tiredData.steal);
+            userPlayer.passcut = SubtractionParam(userPlayer.passcut, tiredData.passcut);
+            userPlayer.stamina = SubtractionParam(userPlayer.stamina, tiredData.stamina);
         }
 
         return userPlayer;
