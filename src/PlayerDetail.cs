@@ -258,6 +258,7 @@ public class PlayerDetail : MonoBehaviour
 
 		// 描画するデータの取得。その人のプレイヤーデータも取得
 		// ユーザーデータの取得
+		m_drawUserPlayerData = null;
 		if (in_userPlayerData != null)
 		{
 			// The user data is copied, so later changes in ReCreate do not touch the caller's
@@ -518,9 +519,8 @@ public class PlayerDetail : MonoBehaviour
 	// コンボシステムボタンが押されたとき
 	public void OnComboButtonClick()
 	{
-		// Needs m_drawUserPlayerData; the handler is reached only from a player that has user
-		// data.
-		DataBase.PlayerData playerData = DataBase.ManagerBase<DataBase.Players, DataBase.PlayerData>.Get(m_drawUserPlayerData.player_id);
+		// Uses m_drawPlayerData, which is set whether or not the player has user data.
+		DataBase.PlayerData playerData = DataBase.ManagerBase<DataBase.Players, DataBase.PlayerData>.Get(m_drawPlayerData.player_id);
 		if (playerData != null)
 		{
 			CTWebView.Instance.LoadUrl(NetworkDefine.UrlHelpCombo + "?same_player_id=" + playerData.same_player_id);
