@@ -183,7 +183,7 @@ public class PlayerDetailNameGroup : MonoBehaviour {
       if( null != in_userPlayerData )
       {
          nowExpParam = in_userPlayerData.exp;
-         requiredExpParam = DataBase.PlayerLevels.Get( in_userPlayerData.level, in_playerData.rarity_id ).exp;
+         requiredExpParam = DataBase.PlayerLevels.Get( in_userPlayerData.level, (in_userPlayerData.rarity_id <= 0) ? in_playerData.rarity_id : in_userPlayerData.rarity_id ).exp;
          // Float division gives the bar fill; exp 150 of 300 needed fills half.
          expSliderValue = (float)nowExpParam / (float)requiredExpParam;
       }
