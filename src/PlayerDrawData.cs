@@ -133,6 +133,8 @@ public class PlayerDrawData : MonoBehaviour
 
 			PositionIcon.spriteName = string.Empty;
 			TotalPower.text = string.Empty;
+			EffectPower.text = string.Empty;
+			LvOrRarity.text = string.Empty;
 			//非表示なので消してみる
 			PositionIcon.gameObject.SetActive(false);
 			GaugeSprite.gameObject.SetActive(false);
