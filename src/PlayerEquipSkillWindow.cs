@@ -113,15 +113,18 @@ public class PlayerEquipSkillWindow : MonoBehaviour {
     {
         // 選手データ取得
         UserPlayerData data = TeamUtility.GetUserPlayerData(SelectUserPlayerId, in_isUser);
-        TeamUtility.SetUserPlayerData(data);
+        if (data != null)
+        {
+            TeamUtility.SetUserPlayerData(data);
+        }
 
         // 選手データが取得出来たら取得してセットする
-        PlayerData playerData = ManagerBase<Players, PlayerData>.Get(data.player_id);
-        RarityData rarityData = ManagerBase<Rarities, RarityData>.Get(playerData.rarity_id);
+        PlayerData playerData = data != null ? ManagerBase<Players, PlayerData>.Get(data.player_id) : null;
+        RarityData rarityData = playerData != null ? ManagerBase<Rarities, RarityData>.Get(playerData.rarity_id) : null;
 
         ShoesData shoesData = null;
 
-        if (data.shoes_data != null)
+        if (data != null && data.shoes_data != null)
         {
             shoesData = ManagerBase<Shoes, ShoesData>.Get(data.shoes_data.shoes_id);
         }
