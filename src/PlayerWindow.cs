@@ -693,8 +693,11 @@ public class PlayerWindow : MonoBehaviour
 
 		//b.reaking through
 		this.CurrentBreakthrough = rarity.breakthrough_step;
-		// The face is not set up here, unlike the user-player overload.
+		// The face is set up here, as in the user-player overload.
 		this.MaxBreakthrough = DefaultMaxBreakthroughCount;
+
+		//顔アイコンセットアップ。
+		this.SetupFace();
 
 		this.SetupSkills(PlayerDataUtility.GetSkillIdsArray(this.m_player));
 
