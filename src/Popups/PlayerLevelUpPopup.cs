@@ -675,11 +675,11 @@ namespace Popups
 
 
 			// The path is fixed to the generated hierarchy's clone names. If the child is not
-			// there, the lookup fails before the null check is reached.
-			GameObject shadow = playerObject.transform.FindChild("PlayerBaseRoot(Clone)(Clone)/shadow(Clone)").gameObject;
+			// there, the shadow is left as it is.
+			Transform shadow = playerObject.transform.FindChild("PlayerBaseRoot(Clone)(Clone)/shadow(Clone)");
 
 			if (shadow != null) {
-				shadow.SetActive(false);
+				shadow.gameObject.SetActive(false);
 			}
 
 			m_model = playerObject;
