@@ -289,6 +289,14 @@ public class InventoryTests
 			Assert.Equal(12, (int)state["user_players"][0]["rarity_id"]);
 			Assert.Equal(70, (int)state["user_players"][0]["exp_total"]);
 			Assert.Equal(4, (int)state["user_players"][0]["level"]);
+
+			// The cutscene pauses the asset downloads; leaving it for the result resumes them.
+			var downloader = GameStateManager.Instance.GetComponent<AssetBundleDownloader>();
+			Assert.True(Get<bool>(downloader, "m_isPaused"));
+			game.RunUntil(() => !FadeManager.Instance.IsRunning);
+			scene.GetView<RENLEZA.Breakthrough.ExecuteView>().OnBack();
+			game.RunUntil(() => scene.CurrentViewType == RENLEZA.Breakthrough.ViewType.Result);
+			Assert.False(Get<bool>(downloader, "m_isPaused"));
 		}
 	}
 

@@ -210,7 +210,7 @@ namespace RENLEZA.Breakthrough
             // is loaded.
             m_courtCamera.gameObject.SetActive(false);
 
-            // Downloads are paused for the cutscene. OnClickNext pauses them again when it leaves.
+            // Downloads are paused for the cutscene. OnClickNext resumes them when it leaves.
             Singleton<GameStateManager>.Instance.PauseAssetBundleDownloader();
         }
 
@@ -350,7 +350,7 @@ namespace RENLEZA.Breakthrough
 
                     Model.Scene.CurrentViewType = RENLEZA.Breakthrough.ViewType.Result;
 
-                    Singleton<GameStateManager>.Instance.PauseAssetBundleDownloader();
+                    Singleton<GameStateManager>.Instance.ResumeAssetBundleDownloader();
                 }, true, true);
         }
 
