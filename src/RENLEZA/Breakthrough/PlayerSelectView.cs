@@ -282,7 +282,10 @@ namespace RENLEZA.Breakthrough
         {
             Debug.Log("PlayerSelectView.OnUninitialize()");
 
-            m_playerList.Destroy();
+            if (m_playerList != null)
+            {
+                m_playerList.Destroy();
+            }
 
             this.Model.Scene.ItemPopup.OnClose -= ItemPopupClosed;
             this.DeregisterPlayerDetailHandlers();
@@ -412,9 +415,9 @@ namespace RENLEZA.Breakthrough
         {
             bool isStep = this.CurrentStep == Step.MaterialSelect;
 
-            // Reads BaseUserPlayer without a null check. This is called right after the step
+            // Reads BaseUserPlayer, which may be null. This is called right after the step
             // changes, including back to BaseSelect after the base player has been cleared.
-            var breakthroughItems = this.Model.BaseUserPlayer.GetBreakthroughItems();
+            var breakthroughItems = this.Model.BaseUserPlayer != null ? this.Model.BaseUserPlayer.GetBreakthroughItems() : null;
             bool hasItems = breakthroughItems != null && 0 < breakthroughItems.Count;
             Debug.Log("isStep: " + isStep + "\nhasItems: " + hasItems);
 
@@ -459,7 +462,7 @@ namespace RENLEZA.Breakthrough
 
             if (label != null)
             {
-                var breakthroughItems = this.Model.BaseUserPlayer.GetBreakthroughItems();
+                var breakthroughItems = this.Model.BaseUserPlayer != null ? this.Model.BaseUserPlayer.GetBreakthroughItems() : null;
                 bool hasPartner = 0 < m_playerList.ListItemCount;
                 bool hasItems = breakthroughItems != null && 0 < breakthroughItems.Count;
 
