@@ -42,7 +42,7 @@ namespace RENLEZA.DeliveryBox
             /// MAX is one past the last real filter and sets how many filter names are built, so
             /// new filters go above it.
             /// </summary>
-            MAX,
+            MAX = SPRAY + 1,
         }
     }
 
