@@ -37,7 +37,7 @@ namespace RENLEZA.DeliveryBox
             /// <summary>
             /// One past the last filter, so the name list has 3 entries.
             /// </summary>
-            MAX,
+            MAX = SPRAY + 1,
         }
     }
 
