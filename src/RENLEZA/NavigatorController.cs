@@ -68,7 +68,7 @@ namespace RENLEZA
             foreach (Transform tf in tfs)
             {
                 // The root is left out; deactivating it in Refresh would hide the whole navigator.
-                if (tf != transform)
+                if (tf.parent == transform)
                 {
                     list.Add(tf.gameObject);
                 }
