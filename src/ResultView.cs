@@ -266,10 +266,10 @@ public class ResultView : MonoBehaviour
     
     IEnumerator Waitvisualization(System.Action _callback)
     {//fadeが見えなくなるまで待機。ムービーとかが見えてるときにエフェクトが終わることを防ぐ為
-        // The wait happens only when the fade alpha is already at or below 0. Otherwise the
-        // callback runs in the same frame.
-        if( Singleton<FadeManager>.Instance.mFadeSprite.alpha <= 0 )
-            yield return 0; // 最低一回は待つ
+        // The wait lasts at least one frame and continues while the fade alpha is above 0.
+        yield return 0; // 最低一回は待つ
+        while( Singleton<FadeManager>.Instance.mFadeSprite.alpha > 0 )
+            yield return 0;
         
         if( null != _callback )
             _callback();
@@ -570,8 +570,7 @@ public class ResultView : MonoBehaviour
     /// </summary>
     public void UserPlayerLevelUpCheck()
     {
-        // Only the first team is checked. The before and after arrays are matched by index, so
-        // both lists come from the same team order.
+        // Only the first team is checked. The before and after arrays are matched by player id.
         beforeMember =  SearchPlayerId( Singleton<GameStateManager>.Instance.UserTeams.Value[0], true );
         afterMember = SearchPlayerId( Singleton<GameStateManager>.Instance.UserTeams.Value[0], false );
         PlayerLevelUp();
@@ -618,7 +617,10 @@ public class ResultView : MonoBehaviour
         for(int i = 0; i < afterMember.Length; i++)
         {
             var afterData = afterMember[i];
-            var beforeData = beforeMember[i];
+            int beforeIdx = System.Array.FindIndex( beforeMember, b => b.user_player_id == afterData.user_player_id );
+            if( beforeIdx < 0 )
+                continue;
+            var beforeData = beforeMember[beforeIdx];
             // Players already shown are listed in playerLvUpCntList, so each popup moves on to the
             // next player whose level changed.
             if( !playerLvUpCntList.Contains( afterData.user_player_id )

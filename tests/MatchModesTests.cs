@@ -56,6 +56,11 @@ public class MatchModesTests
 			Assert.Equal(win ? 1 : 0, (int)saved["user_special_match_groups"][0]["complete_flg"]);
 
 			// No boss appeared: closing the result goes back to the group's match list, not to the raid boss's appear view.
+			// The fade that opens the result blocks touches and the back key, and the effect waits for it.
+			int effectEnds = 0;
+			System.Action afterEffect = result.effectCallback;
+			result.effectCallback = () => { effectEnds++; afterEffect(); };
+			Engine.RunUntil(() => !FadeManager.Instance.IsRunning, 60);
 			for (int touch = 0; touch < 10 && result.gameObject.activeSelf; touch++)
 			{
 				special.CloseResultView();
@@ -63,6 +68,8 @@ public class MatchModesTests
 			}
 			game.RunUntil(() => views[1].gameObject.activeSelf && Settled(special) && NetworkManager.Instance.ProcessCount == 0);
 			Assert.False(views[4].gameObject.activeSelf);
+			// The effect played once the fade had cleared, and its end handed on to the awards and level-up checks once.
+			Assert.Equal(1, effectEnds);
 		}
 	}
 
@@ -107,6 +114,7 @@ public class MatchModesTests
 		}
 		result.m_PlayerItemPrefab = MatchTests.Spawn<ResultItem.PlayerResultInfo>().gameObject;
 		EventDelegate.Add(result.m_effect.onFinished, result.OnEffectCompleted);
+		new GameObject("ExpWindow").transform.parent = result.transform;
 		return result;
 	}
 

@@ -56,6 +56,8 @@ public class MatchTests
 			}
 			result.m_PlayerItemPrefab = Spawn<ResultItem.PlayerResultInfo>().gameObject;
 			EventDelegate.Add(result.m_effect.onFinished, result.OnEffectCompleted);
+			new GameObject("ExpWindow").transform.parent = result.transform;
+			Set(Get(scene, "awardView"), "m_gridItemPrefab", Spawn<ArenaMatchAwardItem>().gameObject);
 			game.RunUntil(() => result.gameObject.activeSelf && GameStateManager.Instance.SaveMatchResponse != null);
 			var state = GameStateManager.Instance;
 			int user = state.UserScore, opponent = state.OpponentScore;
@@ -89,6 +91,8 @@ public class MatchTests
 
 			// Closing the result goes back to the world map, read again from the server.
 			// A touch each second: the effect, the award and level-up windows, then the close itself.
+			// The fade that opens the result blocks touches and the back key, and the effect waits for it.
+			Engine.RunUntil(() => !FadeManager.Instance.IsRunning, 60);
 			for (int touch = 0; touch < 10 && result.gameObject.activeSelf; touch++)
 			{
 				scene.CloseResultView();
