@@ -54,7 +54,7 @@ public class StatsPlayerName : MonoBehaviour {
 	{
 		for(int i=0; i<in_playerSimpleDataArray.Length; i++)
 		{
-			// Reuses existing rows and creates only new ones; extra old rows stay as they were.
+			// Reuses existing rows and creates only new ones; extra old rows are deactivated below.
 			if(PlayerNameObjList.Count > i)
 			{
 				PlayerNameObjList[i].Active = true;
@@ -80,6 +80,10 @@ public class StatsPlayerName : MonoBehaviour {
 				playerName.SetupData(in_playerSimpleDataArray[i]);
 				PlayerNameObjList.Add(playerName);
 			}
+		}
+		for(int i=in_playerSimpleDataArray.Length; i<PlayerNameObjList.Count; i++)
+		{
+			PlayerNameObjList[i].Active = false;
 		}
 	}
 	//--------------------------------------------------------------------------
