@@ -741,7 +741,7 @@ public abstract class TeamOrganizationBase : MonoBehaviour
             // screen was reached from a match or play-by-play.
             if(Singleton<GameStateManager>.Instance.IsFinishTutorial == true)
             {
-                if(PopUpGroup.BeforeItem != null)
+                if(PopUpGroup.BeforeItem.SelectUserPlayerData != null)
                 {
                     if( Singleton<GameStateManager>.Instance.PrevScene == GameScene.PlayByPlay ||
                         Singleton<GameStateManager>.Instance.PrevScene == GameScene.Match)
