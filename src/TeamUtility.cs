@@ -125,15 +125,14 @@ public static class TeamUtility
 	}
 
 	/// <summary>
-	/// _quarter is cast straight to QuarterType. The dictionary indexer throws KeyNotFoundException
-	/// for a quarter that was never backed up; it does not return null.
+	/// _quarter is cast straight to QuarterType. A quarter that was never backed up returns null.
 	/// </summary>
 	public static List<Network.UserPlayerData> GetUserPlayers(int _quarter, bool _isUser)
 	{
 		GameDecisions.StateTypes.QuarterType key = (GameDecisions.StateTypes.QuarterType)_quarter;
 		TeamUtility.QuarterUserPlayerDictionary = (TeamUtility.QuarterUserPlayerDictionary ?? new Dictionary<GameDecisions.StateTypes.QuarterType, List<Network.UserPlayerData>>());
 		TeamUtility.QuarterOpponentPlayerDataDictionary = (TeamUtility.QuarterOpponentPlayerDataDictionary ?? new Dictionary<GameDecisions.StateTypes.QuarterType, List<Network.UserPlayerData>>());
-		if (TeamUtility.QuarterUserPlayerDictionary[key] == null || TeamUtility.QuarterOpponentPlayerDataDictionary[key] == null)
+		if (!TeamUtility.QuarterUserPlayerDictionary.ContainsKey(key) || !TeamUtility.QuarterOpponentPlayerDataDictionary.ContainsKey(key) || TeamUtility.QuarterUserPlayerDictionary[key] == null || TeamUtility.QuarterOpponentPlayerDataDictionary[key] == null)
 		{
 			return null;
 		}
@@ -1134,10 +1133,9 @@ public static class TeamUtility
 		for (int k = 0; k < 5; k++)
 		{
 			int num = array2[k];
-			// Empty slots (id 0 or less) are skipped as the source player. The inner loop still
-			// reads array[l] for empty partners, so every starter slot is expected to resolve to a
-			// player.
-			if (num > 0 && !dictionary.ContainsKey(num))
+			// Empty slots (id 0 or less) and unresolved players are skipped as the source player.
+			// The inner loop skips empty or unresolved partners as well.
+			if (num > 0 && array[k] != null && !dictionary.ContainsKey(num))
 			{
 				Network.UserPlayerData userPlayerData = array[k];
 				DataBase.PlayerData playerData = DataBase.ManagerBase<DataBase.Players, DataBase.PlayerData>.Get(userPlayerData.player_id);
@@ -1150,7 +1148,7 @@ public static class TeamUtility
 						Dictionary<int, DataBase.ComboSetData> comboSetsByComboId = DataBase.ComboSets.GetComboSetsByComboId(current);
 						for (int l = 0; l < 5; l++)
 						{
-							if (k != l)
+							if (k != l && array[l] != null)
 							{
 								int num2 = array2[l];
 								DataBase.PlayerData playerData2 = DataBase.ManagerBase<DataBase.Players, DataBase.PlayerData>.Get(array[l].player_id);
