@@ -86,7 +86,10 @@ public class TextureLoader : MonoBehaviour
 				{
 					StartCoroutine(downloader.Load(assetBundlePath, (bundle) =>
 					{
-						UpdateTexture(bundle);
+						if (bundle != null)
+						{
+							UpdateTexture(bundle);
+						}
 						Destroy(downloader);
 					}));
 				}
