@@ -190,9 +190,7 @@ public class TitleLoading : MonoBehaviour
                 {
                     return;
                 }
-                // Throws KeyNotFoundException when loading_01 is not in the bundle, so m_isLoadEnd
-                // stays false.
-                AssetBundleLoadTex.mainTexture = m_loadingTextureDictionary[0];
+                AssetBundleLoadTex.mainTexture = m_loadingTextureDictionary.ContainsKey(0) ? m_loadingTextureDictionary[0] : null;
                 // アセットバンドルを削除する用
                 bundle.Unload(false);
 
@@ -230,7 +228,7 @@ public class TitleLoading : MonoBehaviour
                 {
                     return;
                 }
-                AssetBundleLoadTex.mainTexture = m_loadingTextureDictionary[0];
+                AssetBundleLoadTex.mainTexture = m_loadingTextureDictionary.ContainsKey(0) ? m_loadingTextureDictionary[0] : null;
 
                 // Unlike the download path, the on-disk image starts fully transparent; the first
                 // switch in FixedUpdate sets alpha back to 1.
