@@ -267,13 +267,13 @@ public class TradeItemListItem : CListBaseObj
     }
 
     /// <summary>
-    /// Char.IsNumber also accepts non-ASCII numeric characters, which Int32.Parse may reject with a
-    /// FormatException that the catch below does not handle.
+    /// Only ASCII digits '0' to '9' are accepted, so Int32.Parse below is given only text it can
+    /// read.
     /// </summary>
     private bool IsStringNumber(string str)
     {
         for(int i = 0; i < str.Length; ++i){
-            if(!Char.IsNumber(str,i))
+            if(str[i] < '0' || str[i] > '9')
                 return false;
         }
         return true;
