@@ -409,7 +409,7 @@ int[] category_ids;
         // リストの再設定
         Initialize();
         // 終了合図を待つ
-        WaitFinished();
+        StartCoroutine(WaitFinished());
         // This runs after the request is sent; if the reply already arrived, the flag it set is
         // cleared here.
         mIsFinishNetwork = false;
@@ -418,6 +418,7 @@ int[] category_ids;
     private IEnumerator WaitFinished()
     {
         while(mIsFinishNetwork == false) yield return true;
+        mIsFinishNetwork = false;
     }
 
     // リストアイテムクリック時の挙動
