@@ -96,8 +96,8 @@ public class TradePlayerSelectView : TradeView
         }
         //2．上限数の取得
         LimitCount = GameConstants.Get("TRADE_SYSTEM_NUMBER_OF_SLOT").intValue;
-        // A fresh build starts from zero used slots, not from the carried-over count.
-        NowCount = 0;
+        // A fresh build starts from the carried-over count.
+        NowCount = common_current_count;
         //表示計算
         CurrentCount_MaxCount();
         IPadPositon();
