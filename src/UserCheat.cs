@@ -195,9 +195,9 @@ public class UserCheat
 		if (!cheat_csv_data_hash_list.Contains(hash))
 		{
 			cheat_csv_data_hash_list.Add(hash);
-			// The key is "csv,idnt"; a repeated key with a new hash would make Hashtable.Add
-			// throw.
-			cheat_csv_data_list.Add(string.Format("{0},{1}", csv, idnt), data);
+			// The key is "csv,idnt"; a repeated key with a new hash replaces the earlier
+			// entry.
+			cheat_csv_data_list[string.Format("{0},{1}", csv, idnt)] = data;
 		}
 	}
 
