@@ -37,6 +37,8 @@ public class ZipReaderTests
 	[Theory]
 	[InlineData(CompressionLevel.Optimal)]
 	[InlineData(CompressionLevel.NoCompression)]
+	// Sets the deflate-level flag bits, as common archivers do.
+	[InlineData(CompressionLevel.Fastest)]
 	public void ReadsEveryEntryInOrderThenStops(CompressionLevel level)
 	{
 		string players = "id,name\n1,\"Smith, J\"\n" + new string('x', 3000);

@@ -92,10 +92,10 @@ namespace Zip
 			
 			byte[] bGeneralPurposeBitFlag = new byte[2];
 			inputStream.Read(bGeneralPurposeBitFlag, 0, 2);
-			// Flags must be zero. With the data-descriptor bit set, the sizes in this header would
+			// Only the compression-level and UTF-8 name flags may be set. With the data-descriptor bit set, the sizes in this header would
 			// not be filled in, and encrypted entries cannot be inflated here.
-			if ((bGeneralPurposeBitFlag[0] != 0x00) ||
-			    (bGeneralPurposeBitFlag[1] != 0x00))
+			if (((bGeneralPurposeBitFlag[0] & ~0x06) != 0x00) ||
+			    ((bGeneralPurposeBitFlag[1] & ~0x08) != 0x00))
 			{
 				
 				U.Debug.Log("<color=red>ZipEntry: bits = " +
