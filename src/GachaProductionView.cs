@@ -284,10 +284,10 @@ public class GachaProductionView : MatchViewBase
 		
 		if (null != mCurrentBallObject)
 		{
+			mCurrentBallObject.transform.parent = mBallParent.transform;
 			mCurrentBallObject.transform.localScale = Vector3.one;
 			mCurrentBallObject.transform.localPosition = mBallMovement[0].mStartPos;
 			mCurrentBallObject.transform.localRotation = Quaternion.identity;
-			mCurrentBallObject.transform.parent = mBallParent.transform;
 
 			mBallShadowObject.transform.localPosition = mCurrentBallObject.transform.localPosition;
 		}
