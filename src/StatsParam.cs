@@ -82,7 +82,7 @@ public class StatsParam : MonoBehaviour {
         for (int i = 0; i < StatsParam.Length; i++)
         {
             // Existing rows are reused and only missing ones are created; rows beyond the new
-            // length are left as they were, active and unchanged.
+            // length are deactivated below.
             if (StatsParamObjList.Count > i)
             {
                 StatsParamObjList[i].Active = true;
@@ -108,6 +108,10 @@ public class StatsParam : MonoBehaviour {
                 statsParamAccess.ParamData = StatsParam[i];
                 StatsParamObjList.Add(statsParamAccess);
             }
+        }
+        for (int i = StatsParam.Length; i < StatsParamObjList.Count; i++)
+        {
+            StatsParamObjList[i].Active = false;
         }
 
 		return;
