@@ -404,13 +404,12 @@ public class PlayerDetail : MonoBehaviour
 		createdPlayerInstance.transform.localEulerAngles = new Vector3(0.0f, -160.0f, 0f);
 		createdPlayerInstance.transform.localScale = new Vector3(200.0f, 200.0f, 200.0f);
 
-		// FindChild(...).gameObject throws when the shadow path is missing, so the null check does
-		// not cover that case.
-		GameObject tNullObject = createdPlayerInstance.transform.FindChild("PlayerBaseRoot(Clone)(Clone)/shadow(Clone)").gameObject;
+		// When the shadow path is missing, the shadow is left as it is.
+		Transform tNullObject = createdPlayerInstance.transform.FindChild("PlayerBaseRoot(Clone)(Clone)/shadow(Clone)");
 		if (tNullObject != null)
 		{
 			// アセットの影はいらないかも
-			tNullObject.SetActive(false);
+			tNullObject.gameObject.SetActive(false);
 		}
 		// 古いプレイヤーモデルがあったら破棄して上書きする
 		if (m_playerModel != null)
