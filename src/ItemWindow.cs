@@ -117,6 +117,10 @@ public class ItemWindow : MonoBehaviour
 			{
 				StartCoroutine(assetBundleLoader.Load(assetPath, (bundle) =>
 				{
+					if (bundle == null)
+					{
+						return;
+					}
 					var texture = bundle.Load("icon.png") as Texture;
 					this.IconSprite.mainTexture = texture;
 					bundle.Unload(false);
