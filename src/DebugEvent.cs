@@ -458,8 +458,8 @@ public class DebugEvent : MonoBehaviour
     }
 
     /// <summary>
-    /// Accepts any Unicode numeric char; for an empty string it returns true, so StringToInt also
-    /// checks for emptiness.
+    /// Accepts only the ASCII digits '0' to '9'; for an empty string it returns true, so
+    /// StringToInt also checks for emptiness.
     /// </summary>
     bool IsStringNumber(string str)
     {
@@ -467,7 +467,7 @@ public class DebugEvent : MonoBehaviour
 
         for (int i = 0; i < len; ++i)
         {
-            if (!char.IsNumber(str, i))
+            if (str[i] < '0' || str[i] > '9')
             {
                 return false;
             }
