@@ -34,7 +34,7 @@ namespace ArenaMatch
 		public override IEnumerator Setup()
 		{
 			GrandMenuManager.Instance.SetAllActive(false);
-			this.detail.gameObject.SetActive(false);
+			if (this.detail != null) this.detail.gameObject.SetActive(false);
 			// Reuses the field that Setup hides here; ShowPlayerDatail only instantiates the
 			// prefab once this reference has become null.
 			result.SetupData(UserGetTargets, ShowPlayerDatail, ()=>{
