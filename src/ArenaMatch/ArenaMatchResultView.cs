@@ -424,9 +424,9 @@ namespace ArenaMatch
         // 演出が見えてから
         private IEnumerator Waitvisualization(Action _callback)
         {
-            // When the fade sprite is already transparent, the callback waits one frame first;
-            // otherwise it runs at once.
-            if (Singleton<FadeManager>.Instance.mFadeSprite.alpha <= 0f)
+            // The wait lasts at least one frame and continues while the fade alpha is above 0.
+            yield return 0;
+            while (Singleton<FadeManager>.Instance.mFadeSprite.alpha > 0f)
             {
                 yield return 0;
             }
@@ -706,7 +706,12 @@ namespace ArenaMatch
             for (int i = 0; i < afterMember.Length; i++)
             {
                 UserPlayerData after  = afterMember[i];
-                UserPlayerData before = beforeMember[i];
+                int beforeIdx = Array.FindIndex(beforeMember, b => b.user_player_id == after.user_player_id);
+                if (beforeIdx < 0)
+                {
+                    continue;
+                }
+                UserPlayerData before = beforeMember[beforeIdx];
                 // Already shown players are skipped, so each call shows one popup and returns; the
                 // next popup appears when that one closes.
                 if (!playerLvUpCntList.Contains(after.user_player_id) && after.level != before.level)
