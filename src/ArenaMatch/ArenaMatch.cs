@@ -780,10 +780,11 @@ namespace ArenaMatch
                         () =>
                         {
                             // After the popup closes, preparation runs again with the same
-                            // opponent, this time against the new points; the index is then reset
-                            // to -1.
-                            MatchPreparation(SelectedItemIndex);
+                            // opponent, this time against the new points; the index is reset to
+                            // -1 first, as the retry may store it again.
+                            var retryIndex = SelectedItemIndex;
                             SelectedItemIndex = -1;
+                            MatchPreparation(retryIndex);
                         });
 
                     return true;

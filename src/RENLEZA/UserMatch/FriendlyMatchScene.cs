@@ -781,9 +781,11 @@ namespace RENLEZA.UserMatch
 					GeneralPopup.ValueBeforeAfter(message, previousTrainingPoint, gameState.User.Value.training_point, () =>
 					{
 						// The match preparation is retried with the opponent chosen before the
-						// item popup opened, then the stored index is cleared.
-						OnMatchPreparation(selectedItemIndex);
+						// item popup opened; the stored index is cleared first, as the retry may
+						// store it again.
+						var retryIndex = selectedItemIndex;
 						selectedItemIndex = -1;
+						OnMatchPreparation(retryIndex);
 					});
 
 					return true;
