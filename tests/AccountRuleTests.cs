@@ -5,7 +5,7 @@ using Xunit;
 using static AccountTests;
 using static Game;
 
-/// <summary>The rules the account jobs rest on: what the code checks before it sends and the server's error codes it handles.</summary>
+/// <summary>The rules the account features rest on: what the code checks before it sends and the server's error codes it handles.</summary>
 [Collection("game")]
 public class AccountRuleTests
 {

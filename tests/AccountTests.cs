@@ -9,7 +9,7 @@ using UnityEngine;
 using Xunit;
 using static Game;
 
-/// <summary>The account, menu and top-screen jobs: sign-up skip, profile change, transfer, menus, missions, options, SNS, web pages, login bonus, reminders.</summary>
+/// <summary>The account, menu and top-screen features: sign-up skip, profile change, transfer, menus, missions, options, SNS, web pages, login bonus, reminders.</summary>
 [Collection("game")]
 public class AccountTests
 {

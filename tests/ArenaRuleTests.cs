@@ -7,7 +7,7 @@ using Xunit;
 using static ArenaTests;
 using static Game;
 
-/// <summary>The rules the arena jobs rest on: the event's open time, the match points a match costs.</summary>
+/// <summary>The rules the arena features rest on: the event's open time, the match points a match costs.</summary>
 [Collection("game")]
 public class ArenaRuleTests
 {

@@ -10,7 +10,7 @@ using Xunit;
 using static InventoryTests;
 using static Game;
 
-/// <summary>The rules the inventory and training jobs rest on: what can break through, be sold, and what a training costs and gives.</summary>
+/// <summary>The rules the inventory and training features rest on: what can break through, be sold, and what a training costs and gives.</summary>
 [Collection("game")]
 public class InventoryRuleTests
 {

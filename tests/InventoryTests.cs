@@ -7,7 +7,7 @@ using UnityEngine;
 using Xunit;
 using static Game;
 
-/// <summary>The inventory jobs: the list and its sales, the accessory enhance, the breakthrough and the transfer.</summary>
+/// <summary>The inventory features: the list and its sales, the accessory enhance, the breakthrough and the transfer.</summary>
 [Collection("game")]
 public class InventoryTests
 {

@@ -8,7 +8,7 @@ using Xunit;
 using static SocialTests;
 using static Game;
 
-/// <summary>The rules the social jobs rest on: the server's refusals the screens show, the trade checks.</summary>
+/// <summary>The rules the social features rest on: the server's refusals the screens show, the trade checks.</summary>
 [Collection("game")]
 public class SocialRuleTests
 {

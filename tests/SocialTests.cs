@@ -9,7 +9,7 @@ using UnityEngine;
 using Xunit;
 using static Game;
 
-/// <summary>The social jobs: another user's profile, friends and greetings, trade.</summary>
+/// <summary>The social features: another user's profile, friends and greetings, trade.</summary>
 [Collection("game")]
 public class SocialTests
 {
