@@ -151,7 +151,7 @@ public class AnimationUIRoot : MonoBehaviour
 		GameObject enhanceResult = NGUITools.AddChild(PopupUiRoot, EnhanceResult);
 		enhanceResult.GetComponent<Inventory.EnhanceResultPopup>().Setup(AccessoryEnhanceInfo, AccessoryData, IconPrefab, IsSuccess, UseSprayId, AccessoryEnhanceSceneData);
 
-		// 強化アニメーションポップアップUIと強化スプレー選択用バックグランドを削除（クレーム7000591 #47）
+		// 強化アニメーションポップアップUIと強化スプレー選択用バックグランドを削除
 		gameObject.GetComponent<Dialog>().Exit();
 	}
 

@@ -45,8 +45,8 @@ namespace GameDecisions
         static public List<SkillInvocation>  m_OpponentInvocation = new List<SkillInvocation>();  // 相手スキル発動データリスト
         static public List<int>              m_SelectedSceneIds = new List<int>();
 
-        static public int                    m_UserTotalPowUpValue = 0;           // [UGUI_5357]ユーザーパワーアップ値
-        static public int                    m_OpponentTotalPowUpValue = 0;       // [UGUI_5357]相手パワーアップ値
+        static public int                    m_UserTotalPowUpValue = 0;           // ユーザーパワーアップ値
+        static public int                    m_OpponentTotalPowUpValue = 0;       // 相手パワーアップ値
         static public bool m_isAllSkip = false;
 
         ////////////////////////////////////////////////////////////////////////////////////

@@ -115,7 +115,7 @@ namespace Inventory
 
 			// アニメーション実行
 			statusAnimation.GetComponent<AnimationUIRoot>().Setup(AccessoryEnhanceInfo, PopupUiRoot, AccessoryData, IconPrefab, _isSuccessful, UseSprayId, AccessoryEnhanceSceneData);
-			// 確認ポップアップと強化スプレー選択枠を削除（クレーム7000591 #47）
+			// 確認ポップアップと強化スプレー選択枠を削除
 			GetComponent<Dialog>().Exit();
 		}
 
