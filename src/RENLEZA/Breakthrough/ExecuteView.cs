@@ -1080,7 +1080,7 @@ namespace RENLEZA.Breakthrough
             = new Dictionary<int, List<CutSceneSequenceData>>()
             {
                 {
-                    1,  
+                    SEQUENCE_DATA_NOW_PLAYER_SCENE_1,  
                     new List<CutSceneSequenceData>()
                     {
                         new CutSceneSequenceData(0.0F, 0.0F, 6.0F, 2, 1, 0, 0, 0, 0.0F, 0.0F, 0.0F, 0.0F, 0.0F, 0.0F, 0.0F, 0.0F, 1, 2, 2, 0, 0, 0),
@@ -1088,7 +1088,7 @@ namespace RENLEZA.Breakthrough
                     }
                 },
                 {
-                    2, 
+                    SEQUENCE_DATA_BEFORE_PLAYER_SCENE_1, 
                     new List<CutSceneSequenceData>()
                     {
                         new CutSceneSequenceData(0.0F, 0.0F, 8.0F, 2, 1, 0, 0, 0, 0.0F, 0.0F, 0.0F, 180.0F, 0.0F, 0.0F, 0.0F, 0.0F, 1, 2, 1, 0, 0, 0),
@@ -1096,7 +1096,7 @@ namespace RENLEZA.Breakthrough
                     }
                 },
                 {
-                    3, 
+                    SEQUENCE_DATA_NOW_PLAYER_SCENE_2, 
                     new List<CutSceneSequenceData>()
                     {
                         new CutSceneSequenceData(0.0F, 0.0F, 6.0F, 2, 1, 0, 0, 0, 0.0F, 0.0F, 0.0F, 0.0F, 0.0F, 0.0F, 0.0F, 0.0F, 1, 2, 2, 0, 0, 0),
@@ -1105,7 +1105,7 @@ namespace RENLEZA.Breakthrough
                     }
                 },
                 {
-                    4, 
+                    SEQUENCE_DATA_BEFORE_PLAYER_SCENE_2, 
                     new List<CutSceneSequenceData>()
                     {
                         new CutSceneSequenceData(0.0F, 0.0F, 8.0F, 2, 1, 0, 0, 0, 0.0F, 0.0F, 0.0F, 180.0F, 0.0F, 0.0F, 0.0F, 0.0F, 1, 2, 1, 0, 0, 0),
@@ -1114,7 +1114,7 @@ namespace RENLEZA.Breakthrough
                     }
                 },
                 {
-                    5, 
+                    SEQUENCE_DATA_NOW_PLAYER_SCENE_3, 
                     new List<CutSceneSequenceData>()
                     {
                         new CutSceneSequenceData(0.0F, 0.0F, 6.0F, 2, 1, 0, 0, 0, 0.0F, 0.0F, 0.0F, 0.0F, 0.0F, 0.0F, 0.0F, 0.0F, 1, 2, 2, 0, 0, 0),
@@ -1125,7 +1125,7 @@ namespace RENLEZA.Breakthrough
                     }
                 },
                 {
-                    6, 
+                    SEQUENCE_DATA_BEFORE_PLAYER_SCENE_3, 
                     new List<CutSceneSequenceData>()
                     {
                         new CutSceneSequenceData(0.0F, 0.0F, 8.0F, 2, 1, 0, 0, 0, 0.0F, 0.0F, 0.0F, 180.0F, 0.0F, 0.0F, 0.0F, 0.0F, 1, 2, 1, 0, 0, 0),
@@ -1134,7 +1134,7 @@ namespace RENLEZA.Breakthrough
                     }
                 },
                 {
-                    7, 
+                    SEQUENCE_DATA_NOW_PLAYER_SCENE_4, 
                     new List<CutSceneSequenceData>()
                     {
                         new CutSceneSequenceData(0.0F, 0.0F, 5.2F, 2, 1, 0, 0, 0, 0.0F, 0.0F, 0.0F, 0.0F, 0.0F, 0.0F, 0.0F, 0.0F, 1, 2, 2, 0, 0, 0),
@@ -1146,7 +1146,7 @@ namespace RENLEZA.Breakthrough
                     }
                 },
                 {
-                    8, 
+                    SEQUENCE_DATA_BEFORE_PLAYER_SCENE_4, 
                     new List<CutSceneSequenceData>()
                     {
                         new CutSceneSequenceData(-1.5F, 0.0F, 7.0F, 2, 1, 0, 0, 0, 0.0F, 0.0F, 0.0F, 40.0F, 0.0F, 0.0F, 0.0F, 0.0F, 1, 2, 1, 0, 0, 0),
@@ -1156,7 +1156,7 @@ namespace RENLEZA.Breakthrough
                     }
                 },
                 {
-                    9, 
+                    SEQUENCE_DATA_NOW_PLAYER_SCENE_FAIL_4, 
                     new List<CutSceneSequenceData>()
                     {
                         new CutSceneSequenceData(1.9F, 0.0F, 5.2F, 2, 1, 0, 0, 0, 1.9F, 0.0F, 5.2F, 0.0F, 0.0F, 0.0F, 0.0F, 0.0F, 1, 2, 2, 0, 0, 0),
@@ -1168,7 +1168,7 @@ namespace RENLEZA.Breakthrough
                     }
                 },
                 {
-                    10,  
+                    SEQUENCE_DATA_BEFORE_PLAYER_SCENE_FAIL_4,  
                     new List<CutSceneSequenceData>()
                     {
                         new CutSceneSequenceData(-1.5F, 0.0F, 6.5F, 2, 1, 0, 0, 0, 0.0F, 0.0F, 0.0F, 40.0F, 0.0F, 0.0F, 0.0F, 0.0F, 1, 2, 1, 0, 0, 0),
