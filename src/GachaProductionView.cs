@@ -692,7 +692,7 @@ public class GachaProductionView : MatchViewBase
 		mItemNameLabel.text = ItemNames.Change(itemData.item_id);
 
 		// With effect_id 2 the name label also shows the count from targetData.cnt.
-		if (itemData.effect_id == 2)
+		if (itemData.effect_id == (int)ItemEffectId.TeamPoint)
 		{
 			mItemNameLabel.text = string.Format(TextResources.Change(TextResources.Fixed.COMMON_ITEM_NUMBER), ItemNames.Change(itemData.item_id), targetData.cnt);
 		}

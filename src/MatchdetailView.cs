@@ -416,7 +416,7 @@ public class MatchDetailView : MatchViewBase
         raidBattleRightButtonLabel.text = DataBase.TextDataManagerBase<DataBase.TextResources>.Change("RAID_ATTACK_BUTTON_NAME_NORMAL");
 
         //レイドブーストアイテム判定
-        var boostITem = Singleton<GameStateManager>.Instance.UserItemStacks.Value.Any(n => n.effect_id == 80);
+        var boostITem = Singleton<GameStateManager>.Instance.UserItemStacks.Value.Any(n => n.effect_id == (int)ItemEffectId.RaidTeamPowerUp);
         //左ボタンの有効化
         raidBattleLeftButton.isEnabled = boostITem;
 
@@ -647,7 +647,7 @@ public class MatchDetailView : MatchViewBase
             return;
         }
         //レイドブーストアイテム取得
-		var boostITem = Singleton<GameStateManager>.Instance.UserItemStacks.Value.FirstOrDefault(n => n.effect_id == 80);
+		var boostITem = Singleton<GameStateManager>.Instance.UserItemStacks.Value.FirstOrDefault(n => n.effect_id == (int)ItemEffectId.RaidTeamPowerUp);
         Debug.LogWarning("SetRaidItem");
         if (boostITem != null)
         {

@@ -22,7 +22,7 @@ namespace Training
 		public static List<ItemData> GetIncreaseTrainingPointItems(this IEnumerable<ItemData> items)
 		{
 			// Effect id 21 marks items that restore training points.
-			return ItemUtility.Extract(items, n => n.effect_id == 21).ToList();
+			return ItemUtility.Extract(items, n => n.effect_id == (int)ItemEffectId.IncreaseTrainingPoint).ToList();
 		}
 	}
 }
