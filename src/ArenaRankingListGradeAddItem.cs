@@ -96,10 +96,10 @@ using System.Collections;public class ArenaRankingListGradeAddItem : MonoBehavio
 		DataBase.PlayerData tmpPlayerData = DataBase.Players.Get( _playerId );
 		DataBase.RarityData tmpRarityData = DataBase.Rarities.Get( tmpPlayerData.rarity_id );
 		
-		Rarity.color      = PlayerDataUtility.GetPlayerRarityColor( (int)tmpPlayerData.player_id );
+		Rarity.color      = PlayerDataUtility.GetPlayerRarityColor( tmpPlayerData.player_id );
 		// Badge width scales with the rarity value: rarity 3 gives 63 x 21.
 		Rarity.SetDimensions( 21 * tmpRarityData.rarity, 21);
-		Position.spriteName = PlayerDataUtility.GetPositionIconName( ( int )tmpPlayerData.position_id_main );
+		Position.spriteName = PlayerDataUtility.GetPositionIconName( tmpPlayerData.position_id_main );
 		PlayerExposition.text =  DataBase.PlayerNames.ChangeFromPlayerId( tmpPlayerData.player_id );
 		PlayerExposition.text += string.Format(DataBase.TextResources.Change("COMMON_PLAYERS_SEASON"), tmpPlayerData.season );
 		// 1個以上持っている場合所持数を描画

@@ -213,7 +213,7 @@ public class ArenaRankingListItemAward : MonoBehaviour
 
 					// The clone is made from AddListObject and then stored back in it, so each new
 					// row is copied from the last row added and inherits its children.
-					AddListObject = (GameObject)Object.Instantiate(AddListObject) as GameObject;
+					AddListObject = (GameObject)Object.Instantiate(AddListObject);
 					AddListObject.SetActive(true);
 					ArenaRankingListAwardAddItem add_script = AddListObject.GetComponent <ArenaRankingListAwardAddItem>();
 
@@ -231,7 +231,7 @@ public class ArenaRankingListItemAward : MonoBehaviour
 			// slot 0 of the clone.
 			if((_list[i].item_id != 0 || _list[i].inventory_category_id != 0) && ITEM_COUNT == item_cnt)
 			{
-					 	AddListObject = (GameObject)Object.Instantiate(AddListObject) as GameObject;
+					 	AddListObject = (GameObject)Object.Instantiate(AddListObject);
 						AddListObject.SetActive(true);
 
 

@@ -163,9 +163,9 @@ public class ArenaRankingListItemGrade : MonoBehaviour
 		DataBase.PlayerData tmpPlayerData = DataBase.Players.Get( _playerId );
 		DataBase.RarityData tmpRarityData = DataBase.Rarities.Get( tmpPlayerData.rarity_id );
 		
-		Rarity.color      = PlayerDataUtility.GetPlayerRarityColor( (int)tmpPlayerData.player_id );
+		Rarity.color      = PlayerDataUtility.GetPlayerRarityColor( tmpPlayerData.player_id );
 		Rarity.SetDimensions( 21 * tmpRarityData.rarity, 21);
-		Position.spriteName = PlayerDataUtility.GetPositionIconName( ( int )tmpPlayerData.position_id_main );
+		Position.spriteName = PlayerDataUtility.GetPositionIconName( tmpPlayerData.position_id_main );
 		PlayerExposition.text =  DataBase.PlayerNames.ChangeFromPlayerId( tmpPlayerData.player_id );
 		PlayerExposition.text += string.Format(DataBase.TextResources.Change("COMMON_PLAYERS_SEASON"), tmpPlayerData.season );
 		// 1個以上持っている場合所持数を描画
@@ -231,7 +231,7 @@ public class ArenaRankingListItemGrade : MonoBehaviour
 				
 				// AddListObject is replaced by each clone, so later clones copy the last added row
 				// and the item branches below write into the newest row.
-				AddListObject = (GameObject)GameObject.Instantiate( AddListObject ) as GameObject;
+				AddListObject = (GameObject)GameObject.Instantiate( AddListObject );
 				AddListObject.SetActive( true );
 				
 				ArenaRankingListGradeAddItem tmpList = AddListObject.GetComponent<ArenaRankingListGradeAddItem>();
@@ -245,7 +245,7 @@ public class ArenaRankingListItemGrade : MonoBehaviour
 			}
 			// アイテム生成:汎用アイテムの行が埋まっている場合は新しい行を作成
 			else if((_list[i].item_id != 0 || _list[i].inventory_category_id != 0) && ITEM_COUNT == itemCount){
-				AddListObject = (GameObject)GameObject.Instantiate( AddListObject ) as GameObject;
+				AddListObject = (GameObject)GameObject.Instantiate( AddListObject );
 				AddListObject.SetActive( true );
 				Flag = true;
 				itemCount = 0;

@@ -436,7 +436,7 @@ public class ArenaScene : MonoBehaviour
 			//ViewのPrefabを生成
 			GameObject prefab = NGUITools.AddChild(CenterOnChild.gameObject, targetView.gameObject);
 
-			CurrentView = prefab.GetComponent<T>() as ArenaViewBase;
+			CurrentView = prefab.GetComponent<T>();
 			CurrentView.scene = this;
 
 			StartCoroutine(CurrentView.Setup());

@@ -231,7 +231,7 @@ public class DailyLoginBonus : MonoBehaviour
         mPlayerText = string.Empty;
 
         // ログインボーナスの件数
-        int max = (int)DataBase.DailyLoginBonuses.Count;
+        int max = DataBase.DailyLoginBonuses.Count;
         DataBase.DailyLoginBonusData data;
 
         // 今日のログイン

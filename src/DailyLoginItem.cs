@@ -76,7 +76,7 @@ public class DailyLoginItem : MonoBehaviour
 		DateTime dt = new DateTime(iYear, iMonth, DateTime.DaysInMonth(iYear, iMonth));
 
 		// ログインボーナスの件数
-		int DayCount = (int)DataBase.DailyLoginBonuses.Count;
+		int DayCount = DataBase.DailyLoginBonuses.Count;
 
 		// 今月と同じ月数を取得するためDBから取得
 		for (int iNext = 0; iNext < DayCount; iNext++ )

@@ -424,7 +424,7 @@ public class DebugEvent : MonoBehaviour
 					new Network.MessageDebugAddPlayer(AddPlayerCallBack)
 					{
 						Destination = 2,
-						PlayerId = mPlayerIndexMode ? (int)DataBase.Players.AllDataToArray[mItemCnt].player_id : mItemCnt,
+						PlayerId = mPlayerIndexMode ? DataBase.Players.AllDataToArray[mItemCnt].player_id : mItemCnt,
 						Level = 1,
 						ReasonId = 1,
 						Expires = 2
@@ -553,7 +553,7 @@ public class DebugEvent : MonoBehaviour
     {
 		Debug.Log("====MissionAllCleared====");
         // Assumes mission ids are queried as 1..Count and that each Get returns non-null.
-        int count = (int)DataBase.Missions.Count;
+        int count = DataBase.Missions.Count;
         var missionList = new System.Collections.Generic.List<int>();
         for (int i = 0; i < count; i++)
         {

@@ -398,7 +398,7 @@ public class DraftPreparationGroup : MonoBehaviour
 		PreparationPlayerNameLabel.text		= PlayerNames.ChangeFromSamePlayerId(in_playerData.same_player_id);
 		// The rarity sprite is one 21-pixel cell per rarity level, for example level 3 gives a
 		// width of 63.
-		Rarity.SetDimensions(21 * (int)rarity.rarity, 21);
+		Rarity.SetDimensions(21 * rarity.rarity, 21);
 		Rarity.color						= PlayerDataUtility.GetPlayerRarityColor(in_playerData.player_id);	// レアリティの色を変更するようになったので、こちらから変更する
 		PositionIcon.spriteName				= PlayerDataUtility.GetPositionIconName(in_playerData.position_id_main);
 		SeasonLabel.text					= in_playerData.season;

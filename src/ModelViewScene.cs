@@ -181,7 +181,7 @@ public class ModelViewScene : MonoBehaviour
     {
         // Upper bound for uniform_index when cycling uniforms; with zero original teams the index
         // would wrap to -1 and the array lookup would fail.
-        uniform_max = (int)DataBase.OriginalTeams.Count;
+        uniform_max = DataBase.OriginalTeams.Count;
 
         // SamePlayerId検疫になったが故にDistaintが必要
         m_players = DataBase.Players.AllDataToArray.Distinct(new DistinctPlayerDataComparer()).OrderBy(n => n.same_player_id).ToArray();
@@ -284,7 +284,7 @@ public class ModelViewScene : MonoBehaviour
                         uniform_index = uniform_max - 1;
                     }
                 }
-                m_uniIdx = (int)DataBase.OriginalTeams.AllDataToArray[uniform_index].original_team_id;
+                m_uniIdx = DataBase.OriginalTeams.AllDataToArray[uniform_index].original_team_id;
                 m_isHome = !m_isHome;
                 break;
             case "UniformRight":
@@ -296,7 +296,7 @@ public class ModelViewScene : MonoBehaviour
                         uniform_index = 0;
                     }
                 }
-                m_uniIdx = (int)DataBase.OriginalTeams.AllDataToArray[uniform_index].original_team_id;
+                m_uniIdx = DataBase.OriginalTeams.AllDataToArray[uniform_index].original_team_id;
                 m_isHome = !m_isHome;
                 break;
 
@@ -563,7 +563,7 @@ public class ModelViewScene : MonoBehaviour
             m_uniIdx = 1;
             uniform_index = 0;
         } else {
-            uniform_index = DataBase.OriginalTeams.AllDataToArray.Select((item, index) => new { index, item }).Where(n => (int)n.item.original_team_id == m_uniIdx).FirstOrDefault().index;
+            uniform_index = DataBase.OriginalTeams.AllDataToArray.Select((item, index) => new { index, item }).Where(n => n.item.original_team_id == m_uniIdx).FirstOrDefault().index;
         }
 
         LoadingManager.Instance.ShortLoadingDraw(true);

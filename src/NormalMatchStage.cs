@@ -125,8 +125,8 @@ public class NormalMatchStage : MonoBehaviour
     {
         // Overwrites the inspector references with components on this object. If a component is
         // absent, the field becomes null, and UpdateIcon and Select skip it.
-        m_Star = GetComponent<UISprite>() as UISprite;
-        m_TweenRotation = GetComponent<TweenRotation>() as UITweener;
+        m_Star = GetComponent<UISprite>();
+        m_TweenRotation = GetComponent<TweenRotation>();
     }
 
     public void Init(int normalMatchId)

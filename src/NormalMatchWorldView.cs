@@ -625,9 +625,9 @@ public class NormalMatchWorldView : MatchViewBase
                 bool clearedFlag = (userMatch.complete_flg == 1) ? true : false;
 
                 // NoramlMatch Group masterで取得した match_group_id に含まれるマッチ情報を更新する
-                if (m_StagesByNormalMatchId.ContainsKey((int)userMatch.normal_match_id))
+                if (m_StagesByNormalMatchId.ContainsKey(userMatch.normal_match_id))
                 {
-                    NormalMatchStage stage = m_StagesByNormalMatchId[(int)userMatch.normal_match_id];
+                    NormalMatchStage stage = m_StagesByNormalMatchId[userMatch.normal_match_id];
 
                     // クリアされていた場合は関連する情報を更新
                     if (clearedFlag)

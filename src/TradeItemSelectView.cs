@@ -344,7 +344,7 @@ int[] category_ids;
         {
             // IndexOf returns -1 when the category is absent; falling back to a lookup of 0 lets
             // the "all" filter, {0}, match every item.
-            int index = System.Array.IndexOf(category_ids,(int)item.category_id);
+            int index = System.Array.IndexOf(category_ids,item.category_id);
             if(index == NON_ITEM_SELECT){
                 index = System.Array.IndexOf(category_ids,0);
             }

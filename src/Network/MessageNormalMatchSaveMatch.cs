@@ -49,7 +49,7 @@ namespace Network
 			List<System.Object> _matchPlayers = new List<System.Object>();
 			foreach(var player in MatchPlayers)
 			{
-				_matchPlayers.Add( JsonHelper.ToJson(player, null) as System.Object );
+				_matchPlayers.Add( JsonHelper.ToJson(player, null) );
 			}
 			data["match_players"] = _matchPlayers;
 			data["cheat_log"] = this.CheatData;

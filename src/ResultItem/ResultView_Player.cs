@@ -291,7 +291,7 @@ namespace ResultItem
 			if(isOwner)
 			{
 				m_userNameLabel.text = data.owner_nickname;
-				m_teamNameLabel.text = DataBase.TextDataManagerBase<DataBase.OriginalTeamNames>.Change( (int)data.owner_team_data.original_team_id );
+				m_teamNameLabel.text = DataBase.TextDataManagerBase<DataBase.OriginalTeamNames>.Change( data.owner_team_data.original_team_id );
 				// The logo arrives later through a coroutine, and the callback sets both the logo
 				// and its background to the same texture.
 				StartCoroutine(Singleton<CacheManager>.Instance.TeamLogo.LoadLogo(data.owner_team_data.original_team_id, 256, (tex) => {
@@ -302,7 +302,7 @@ namespace ResultItem
 			else
 			{
 				m_userNameLabel.text = data.opponent_nickname;
-				m_teamNameLabel.text = DataBase.TextDataManagerBase<DataBase.OriginalTeamNames>.Change( (int)data.opponent_team_data.original_team_id );
+				m_teamNameLabel.text = DataBase.TextDataManagerBase<DataBase.OriginalTeamNames>.Change( data.opponent_team_data.original_team_id );
 				StartCoroutine(Singleton<CacheManager>.Instance.TeamLogo.LoadLogo(data.opponent_team_data.original_team_id, 256, (tex) => {
 					this.m_teamLogoBackgroundSprite.mainTexture = tex;
 					this.m_teamLogoSprite.mainTexture = tex;
