@@ -77,8 +77,7 @@ public class MissionListItem : CListBaseObj
      */
     public override bool verifyVisibility()
     {
-        bool result = base.verifyVisibility();
-        return result;
+        return base.verifyVisibility();
     }
     /**
      * 使わなくなったときに呼ばれるメソッド

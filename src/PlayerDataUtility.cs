@@ -791,8 +791,7 @@ public static partial class PlayerDataUtility
     private static int CalcParam(int _base, int _bonus, int _lv)
     {
         // Linear growth. Base 40, bonus 2, level 10 gives 60.
-        int param = _base + (_bonus * _lv);
-        return param;
+        return _base + (_bonus * _lv);
     }
 
     /// <summary>
@@ -1456,8 +1455,7 @@ public static partial class PlayerDataUtility
         int rate = GetTransferCorrectionRate(playerLevel);
         // Integer percentage, truncated. A sell price of 155 at level 15 (110%) gives 170 (170.5
         // truncated). The product can overflow for very large prices.
-        var price = (playerData.sell_price * rate) / 100;
-        return price;
+        return (playerData.sell_price * rate) / 100;
     }
         
     public static int CalculateTransferPrice(this UserPlayerData userPlayer)

@@ -640,8 +640,7 @@ public class SearchPopupGroup : Popups.PopupBase
             // flags. For example, a rarity_id of 53 maps to RarityId 5. The sorters instead look
             // up Rarities.Get(rarity_id).rarity.
             int r = data.rarity_id / 10;
-            bool b = PlayerDataUtility.IsInRarityFlag((RarityId)r, rarities);
-            return b;
+            return PlayerDataUtility.IsInRarityFlag((RarityId)r, rarities);
         });
         return playersIe.ToArray();
     }

@@ -286,8 +286,7 @@ public class TradeItemListItem : CListBaseObj
         if(IsStringNumber(input)){
             try {
                 if(!String.IsNullOrEmpty(input)){
-                    int ret = Int32.Parse(input);
-                    return ret;
+                    return Int32.Parse(input);
                 }
             }
             catch (System.OverflowException){

@@ -335,9 +335,7 @@ public class TradePlayerSelectView : TradeView
     private bool ExtractionItem(UserPlayerData userPlayer)
     {
 
-        bool flag = this.CanSelect(userPlayer.user_player_id);
-
-        return flag;
+        return this.CanSelect(userPlayer.user_player_id);
     }
 
 
