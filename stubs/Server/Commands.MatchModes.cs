@@ -189,7 +189,7 @@ namespace GameServer
             if (item > 0)
             {
                 JsonObject stack = List(r.Me, "user_item_stacks").OfType<JsonObject>().FirstOrDefault(n => (int)n["item_id"] == item && (int)n["cnt"] > 0)
-                    ?? throw new ApiError(126);
+                    ?? throw new ApiError(INSUFFICIENT_ITEM_CNT);
                 stack["cnt"] = (int)stack["cnt"] - 1;
             }
             JsonObject reply = BeginTransaction(h, r, new JsonObject
