@@ -449,8 +449,8 @@ public class ProductionChampionsWinLayer : ProductionBaseLayer
 				  new CutSceneSequenceData( -2.7f, 0f, 0.01f, STARTING_MEMBER_1, 1, 9, 9, 1, 0f, 0f, 0f, 90.0f, 2f, 0f, 0f, 0f, 1, 5, 0, 20f, 150f, 10f ),
 				  new CutSceneSequenceData( -2.7f, 0f, 0.01f, STARTING_MEMBER_1, 1, 9, 9, 1, 0f, 0f, 0f, 90.0f, 3f, 0f, 0f, 0f, 1, 5, 0, 20f, 60f, 0f ),
 				  new CutSceneSequenceData( -2.7f, 0f, 0.01f, STARTING_MEMBER_1, 1, 9, 9, 1, 0f, 0f, 0f, 90.0f, 1.0f, 0f, 0f, 0f, 1, 5, 0, 40f, 90f, 0f ),
-				  new CutSceneSequenceData( -2.7f, 0f, 0.01f, STARTING_MEMBER_1, 1, 9, SUB_MEMBER_5, 3, 0f, 0f, 0f, 90.0f, 1.5f, 0f, 0f, 0f, 1, 5, 0, -35f, 90f, 0f ),
-				  new CutSceneSequenceData( -2.7f, 0f, 0.01f, STARTING_MEMBER_1, 1, 9, SUB_MEMBER_5, 3, 0f, 0f, 0f, 90.0f, 10f, 0f, 0f, 0f, 1, 5, 0, -35f, 90f, 0f ),
+				  new CutSceneSequenceData( -2.7f, 0f, 0.01f, STARTING_MEMBER_1, 1, 9, 10, 3, 0f, 0f, 0f, 90.0f, 1.5f, 0f, 0f, 0f, 1, 5, 0, -35f, 90f, 0f ),
+				  new CutSceneSequenceData( -2.7f, 0f, 0.01f, STARTING_MEMBER_1, 1, 9, 10, 3, 0f, 0f, 0f, 90.0f, 10f, 0f, 0f, 0f, 1, 5, 0, -35f, 90f, 0f ),
 				}
 			}, {
 				STARTING_MEMBER_2, new List<CutSceneSequenceData>()
