@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
@@ -68,16 +67,14 @@ public class SearchPopupGroup_trade : MonoBehaviour
 		add {
 			Debug.Log("ポップアップ イベントハンドラ登録"
 			          + " OnClose: "
-			          + ((MemberInfo)value.Method).Name
-			          + string.Empty);
+			          + value.Method.Name);
 
 			m_closed += value;
 		}
 		remove {
 			Debug.Log("ポップアップ イベントハンドラ削除"
 			          + " OnClose: "
-			          + ((MemberInfo)value.Method).Name
-			          + string.Empty);
+			          + value.Method.Name);
 
 			m_closed -= value;
 		}

@@ -620,7 +620,7 @@ namespace ArenaMatch
 
                 if (m_teamLvUpPopupObj == null)
                 {
-                    m_teamLvUpPopupObj = (TeamLevelUpPopup)UnityEngine.Object.Instantiate((UnityEngine.Object)m_teamLvUpPopPrefab);
+                    m_teamLvUpPopupObj = (TeamLevelUpPopup)UnityEngine.Object.Instantiate(m_teamLvUpPopPrefab);
                     this.m_teamLvUpPopupObj.transform.parent = this.m_levelupPopupParentPanel.transform;
                     this.m_teamLvUpPopupObj.transform.localPosition = new Vector3(0f, 0f, 0f);
                     this.m_teamLvUpPopupObj.transform.localScale = new Vector3(1f, 1f, 1f);
