@@ -425,17 +425,17 @@ namespace GameDecisions
                 // this quarter or in earlier quarters is not picked again.
                 for (; i < 3; ++i)
                 {
-                    var SelectabledatePike = RemoveSelectedDatas( m_MatchData );
+                    var selectableDatas = RemoveSelectedDatas( m_MatchData );
                     // The first choice is the latest play where the winning side's skills fired,
                     // excluding plays that ended on free throws.
-                    var lastData = SelectabledatePike.LastOrDefault( n => ((n.OpponentPlayerSkills.Count > 0 && n.Result == StateTypes.ResultType.Opponent) ||
+                    var lastData = selectableDatas.LastOrDefault( n => ((n.OpponentPlayerSkills.Count > 0 && n.Result == StateTypes.ResultType.Opponent) ||
                                                                            (n.UserPlayerSkills.Count > 0 && n.Result == StateTypes.ResultType.User))
                                                                            && n.EndPlay != StateTypes.EndPlayType.FreeThrow);
 
                   if (lastData == null)
                   {
                        // The second choice is a lead change or a tie created from a non-tie.
-                       lastData = SelectabledatePike.LastOrDefault(n => (n.UserPoint > n.RaivalPoint && n.OldUserPoint < n.OldRaivalPoint)
+                       lastData = selectableDatas.LastOrDefault(n => (n.UserPoint > n.RaivalPoint && n.OldUserPoint < n.OldRaivalPoint)
                                                                                || (n.UserPoint == n.RaivalPoint && (n.OldUserPoint < n.OldRaivalPoint  || n.OldUserPoint > n.OldRaivalPoint))
                                                                                || (n.UserPoint < n.RaivalPoint && n.OldUserPoint > n.OldRaivalPoint));
                   }
@@ -470,12 +470,12 @@ namespace GameDecisions
 
                   if(state != null)
                   {
-                      var SelectabledatePike = RemoveSelectedDatas( state );
-                      if (SelectabledatePike.Count > 0)
+                      var selectableDatas = RemoveSelectedDatas( state );
+                      if (selectableDatas.Count > 0)
                       {
-                          int x = UnityEngine.Random.Range(0, SelectabledatePike.Count);
-                          SelectabledatePike[x].isPreview = true;
-                          m_SelectedSceneIds.Add( SelectabledatePike[x].SceneID );
+                          int x = UnityEngine.Random.Range(0, selectableDatas.Count);
+                          selectableDatas[x].isPreview = true;
+                          m_SelectedSceneIds.Add( selectableDatas[x].SceneID );
                       }
                       else if (state.Count > 0)
                       {
@@ -488,8 +488,8 @@ namespace GameDecisions
             }
             else
             {
-                var SelectabledatePike = RemoveSelectedDatas( m_MatchData );
-                var lastData = SelectabledatePike.LastOrDefault(n => ((n.OpponentPlayerSkills.Count > 0 && n.Result == StateTypes.ResultType.Opponent) ||
+                var selectableDatas = RemoveSelectedDatas( m_MatchData );
+                var lastData = selectableDatas.LastOrDefault(n => ((n.OpponentPlayerSkills.Count > 0 && n.Result == StateTypes.ResultType.Opponent) ||
                                                                           (n.UserPlayerSkills.Count > 0 && n.Result == StateTypes.ResultType.User))
                                                                           && n.EndPlay != StateTypes.EndPlayType.FreeThrow);
 
