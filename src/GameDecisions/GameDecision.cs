@@ -579,27 +579,27 @@ namespace GameDecisions
                 if(co <= 0)
                 { 
                     DebugWindowMatchLogic.Log("<color=red> 再生シーン　cnt == 0 </color>");
-                    List<MatchData> sateData;
+                    List<MatchData> candidatePlays;
 
                     if(Singleton<GameStateManager>.Instance.UserScore > Singleton<GameStateManager>.Instance.OpponentScore)
                     {
-                        sateData = ChoiceOwnerMatchData( GameDecisions.StateTypes.OwnerType.User );
+                        candidatePlays = ChoiceOwnerMatchData( GameDecisions.StateTypes.OwnerType.User );
                     }
                     else if(Singleton<GameStateManager>.Instance.UserScore < Singleton<GameStateManager>.Instance.OpponentScore)
                     {
-                        sateData = ChoiceOwnerMatchData( GameDecisions.StateTypes.OwnerType.Opponent );
+                        candidatePlays = ChoiceOwnerMatchData( GameDecisions.StateTypes.OwnerType.Opponent );
                     }
                     else
                     {
-                        sateData  = m_MatchData ;
+                        candidatePlays  = m_MatchData ;
                     }
                     // This is drawn before the empty check. On an empty list Random.Range(0, 0)
                     // returns 0, and the check below then skips the indexing.
-                    var num = UnityEngine.Random.Range(0, sateData.Count);
+                    var num = UnityEngine.Random.Range(0, candidatePlays.Count);
 
-                    if(sateData != null && sateData.Count > 0)
+                    if(candidatePlays != null && candidatePlays.Count > 0)
                     {
-                        sateData[num].isPreview = true;
+                        candidatePlays[num].isPreview = true;
                     }
                     
                 }
