@@ -15,7 +15,7 @@ namespace GameDecisions
         public const int LAST_ACTION_NAME_PASS      = 500;
         public const int LAST_ACTION_NAME_PASSCUT   = 501;
         public const int LAST_ACTION_NAME_DRIBBLE   = 502;
-        public const int LAST_ACTION_NAME_STEEL     = 503;
+        public const int LAST_ACTION_NAME_STEAL     = 503;
         public const int LAST_ACTION_NAME_BLOCK     = 504;
         public const int LAST_ACTION_NAME_COUNTER   = 505;
         public const int LAST_ACTION_NAME_TO        = 506;

@@ -168,7 +168,7 @@ namespace GameDecisions
             var defStats = StatsUtillity.GetStats(_defPlayer.user_player_id, _defOwner);
             switch (_data.defenseLastActionId)
             {
-            case GameDecision.LAST_ACTION_NAME_STEEL:
+            case GameDecision.LAST_ACTION_NAME_STEAL:
             case GameDecision.LAST_ACTION_NAME_PASSCUT:
                 offStats.to++;
                 defStats.stl++;
@@ -272,7 +272,7 @@ namespace GameDecisions
             }
             switch (_type)
             {
-            case ParamType.Dribble: return GameDecision.LAST_ACTION_NAME_STEEL;
+            case ParamType.Dribble: return GameDecision.LAST_ACTION_NAME_STEAL;
             case ParamType.Pass:    return GameDecision.LAST_ACTION_NAME_PASSCUT;
             }
             return GameDecision.LAST_ACTION_NAME_BLOCK;
