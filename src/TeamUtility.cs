@@ -989,11 +989,11 @@ public static class TeamUtility
 
 	public static int GetRaidSpendPoint()
 	{
-		int intvalue = DataBase.ManagerBase<DataBase.GameConstants, DataBase.GameConstantData>.Get("RAID_MATCH_POINT_BASE_VALUE").intValue;
-		int intvalue2 = DataBase.ManagerBase<DataBase.GameConstants, DataBase.GameConstantData>.Get("RAID_MATCH_POINT_RATE").intValue;
+		int baseCost = DataBase.ManagerBase<DataBase.GameConstants, DataBase.GameConstantData>.Get("RAID_MATCH_POINT_BASE_VALUE").intValue;
+		int rarityRate = DataBase.ManagerBase<DataBase.GameConstants, DataBase.GameConstantData>.Get("RAID_MATCH_POINT_RATE").intValue;
 		// Cost is the base plus the whole-team rarity sum (starters and bench) times a percentage
 		// rate, rounded down. Example: base 10, rarity 30, rate 50 gives 10 + floor(15) = 25.
-		return intvalue + Mathf.FloorToInt((float)TeamUtility.GetTeamTotalRarityCount(null, true) * (float)intvalue2 * 0.01f);
+		return baseCost + Mathf.FloorToInt((float)TeamUtility.GetTeamTotalRarityCount(null, true) * (float)rarityRate * 0.01f);
 	}
 
 	public static int AttackDamage(bool isWin)
