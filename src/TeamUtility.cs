@@ -998,73 +998,73 @@ public static class TeamUtility
 
 	public static int AttackDamage(bool isWin)
 	{
-		float num = DataBase.ManagerBase<DataBase.GameConstants, DataBase.GameConstantData>.Get("RAID_DAMAGE_MATCH_LOSE_RATE").floatValue * 0.01f;
+		float damageRate = DataBase.ManagerBase<DataBase.GameConstants, DataBase.GameConstantData>.Get("RAID_DAMAGE_MATCH_LOSE_RATE").floatValue * 0.01f;
 		if (isWin)
 		{
-			num = DataBase.ManagerBase<DataBase.GameConstants, DataBase.GameConstantData>.Get("RAID_DAMAGE_MATCH_WIN_RATE").floatValue * 0.01f;
+			damageRate = DataBase.ManagerBase<DataBase.GameConstants, DataBase.GameConstantData>.Get("RAID_DAMAGE_MATCH_WIN_RATE").floatValue * 0.01f;
 		}
 		// The stat bonus is summed over the first saved user team. Base power comes from the Q1
 		// snapshot. These two line-ups can differ.
-		Network.UserTeamData userTeamData = Singleton<GameStateManager>.Instance.UserTeams.Value[0];
+		Network.UserTeamData savedTeam = Singleton<GameStateManager>.Instance.UserTeams.Value[0];
 		// The indexer throws if Q1 was never stored through SetAllTeamData.
-		Network.UserTeamData userTeamData2 = TeamUtility.QuarterUserTeamDataDictonary[GameDecisions.StateTypes.QuarterType.Q1];
-		float num2 = 0f;
-		num2 += TeamUtility.GetRaidDamageStatBonus(userTeamData.user_player_id1);
-		num2 += TeamUtility.GetRaidDamageStatBonus(userTeamData.user_player_id2);
-		num2 += TeamUtility.GetRaidDamageStatBonus(userTeamData.user_player_id3);
-		num2 += TeamUtility.GetRaidDamageStatBonus(userTeamData.user_player_id4);
-		num2 += TeamUtility.GetRaidDamageStatBonus(userTeamData.user_player_id5);
+		Network.UserTeamData q1Team = TeamUtility.QuarterUserTeamDataDictonary[GameDecisions.StateTypes.QuarterType.Q1];
+		float statBonus = 0f;
+		statBonus += TeamUtility.GetRaidDamageStatBonus(savedTeam.user_player_id1);
+		statBonus += TeamUtility.GetRaidDamageStatBonus(savedTeam.user_player_id2);
+		statBonus += TeamUtility.GetRaidDamageStatBonus(savedTeam.user_player_id3);
+		statBonus += TeamUtility.GetRaidDamageStatBonus(savedTeam.user_player_id4);
+		statBonus += TeamUtility.GetRaidDamageStatBonus(savedTeam.user_player_id5);
 		// Starters are always looked up, but a bench id of 0 is skipped. A stat row with
 		// userPlayerId 0 therefore never counts for an empty bench slot.
-		if (userTeamData.user_player_id_bench1 != 0)
+		if (savedTeam.user_player_id_bench1 != 0)
 		{
-			num2 += TeamUtility.GetRaidDamageStatBonus(userTeamData.user_player_id_bench1);
+			statBonus += TeamUtility.GetRaidDamageStatBonus(savedTeam.user_player_id_bench1);
 		}
-		if (userTeamData.user_player_id_bench2 != 0)
+		if (savedTeam.user_player_id_bench2 != 0)
 		{
-			num2 += TeamUtility.GetRaidDamageStatBonus(userTeamData.user_player_id_bench2);
+			statBonus += TeamUtility.GetRaidDamageStatBonus(savedTeam.user_player_id_bench2);
 		}
-		if (userTeamData.user_player_id_bench3 != 0)
+		if (savedTeam.user_player_id_bench3 != 0)
 		{
-			num2 += TeamUtility.GetRaidDamageStatBonus(userTeamData.user_player_id_bench3);
+			statBonus += TeamUtility.GetRaidDamageStatBonus(savedTeam.user_player_id_bench3);
 		}
-		if (userTeamData.user_player_id_bench4 != 0)
+		if (savedTeam.user_player_id_bench4 != 0)
 		{
-			num2 += TeamUtility.GetRaidDamageStatBonus(userTeamData.user_player_id_bench4);
+			statBonus += TeamUtility.GetRaidDamageStatBonus(savedTeam.user_player_id_bench4);
 		}
-		if (userTeamData.user_player_id_bench5 != 0)
+		if (savedTeam.user_player_id_bench5 != 0)
 		{
-			num2 += TeamUtility.GetRaidDamageStatBonus(userTeamData.user_player_id_bench5);
+			statBonus += TeamUtility.GetRaidDamageStatBonus(savedTeam.user_player_id_bench5);
 		}
-		bool flag = false;
+		bool hadClutchTime = false;
 		// The last entry of MatchDatas[3] is taken as the state at the end of regulation. The list
 		// must be non-empty, or indexing throws.
-		List<MatchData> list = Singleton<GameStateManager>.Instance.MatchDatas[3];
-		MatchData matchData = list[list.Count - 1];
+		List<MatchData> quarterPlays = Singleton<GameStateManager>.Instance.MatchDatas[3];
+		MatchData matchData = quarterPlays[quarterPlays.Count - 1];
 		if (matchData.isClutchTime)
 		{
-			flag = true;
+			hadClutchTime = true;
 		}
 		// A fifth MatchDatas entry is read as overtime. Clutch time in either regulation or
 		// overtime grants the bonus.
 		if (Singleton<GameStateManager>.Instance.MatchDatas.Count == 5)
 		{
-			list = Singleton<GameStateManager>.Instance.MatchDatas[4];
-			matchData = list[list.Count - 1];
+			quarterPlays = Singleton<GameStateManager>.Instance.MatchDatas[4];
+			matchData = quarterPlays[quarterPlays.Count - 1];
 			if (matchData.isClutchTime)
 			{
-				flag = true;
+				hadClutchTime = true;
 			}
 		}
-		if (flag)
+		if (hadClutchTime)
 		{
 			// The clutch bonus is the clutch-time count times a percentage rate, rounded up per
 			// match. Example: count 3 at rate 50 gives ceil(1.5) = 2.
-			num2 += (float)Mathf.CeilToInt((float)GameDecisions.GameDecision.GetClutchTimeCount() * DataBase.ManagerBase<DataBase.GameConstants, DataBase.GameConstantData>.Get("RAID_DAMAGE_CLUTCHTIME_RATE").floatValue * 0.01f);
+			statBonus += (float)Mathf.CeilToInt((float)GameDecisions.GameDecision.GetClutchTimeCount() * DataBase.ManagerBase<DataBase.GameConstants, DataBase.GameConstantData>.Get("RAID_DAMAGE_CLUTCHTIME_RATE").floatValue * 0.01f);
 		}
 		// Damage is (Q1 starter total power + stat bonus) times the win or lose rate, rounded up.
 		// Example: power 4000, bonus 20.5, win rate 5 gives ceil(4020.5 * 0.05) = 202.
-		return Mathf.CeilToInt(((float)TeamUtility.GetTeamTotalPower(userTeamData2, true, true) + num2) * num);
+		return Mathf.CeilToInt(((float)TeamUtility.GetTeamTotalPower(q1Team, true, true) + statBonus) * damageRate);
 	}
 
 	private static float GetRaidDamageStatBonus(int userPlayerid)
