@@ -1069,7 +1069,7 @@ public static class TeamUtility
 
 	private static float GetRaidDamageStatBonus(int userPlayerid)
 	{
-		float num = 0f;
+		float bonus = 0f;
 		if (Singleton<GameStateManager>.Instance.Stats != null)
 		{
 			StatsData[] stats = Singleton<GameStateManager>.Instance.Stats.ToArray();
@@ -1081,18 +1081,18 @@ public static class TeamUtility
 					// Points are rebuilt from makes: two-pointers count 2, threes 3, free throws
 					// 1. fgSuccess includes threes, so threes are subtracted first. Example: fg 5,
 					// three 2, ft 3 gives 3*2 + 2*3 + 3 = 15.
-					int num2 = (statsData.fgSuccess - statsData.threePointSuccess) * 2 + statsData.threePointSuccess * 3 + statsData.freeThrowSuccess;
+					int points = (statsData.fgSuccess - statsData.threePointSuccess) * 2 + statsData.threePointSuccess * 3 + statsData.freeThrowSuccess;
 					// Each rate constant is a percentage, so it is scaled by 0.01. With PTS_RATE
 					// 10, 15 points add 1.5 to the bonus.
-					num += (float)num2 * DataBase.ManagerBase<DataBase.GameConstants, DataBase.GameConstantData>.Get("RAID_DAMAGE_STAT_PTS_RATE").floatValue * 0.01f;
-					num += statsData.ast * DataBase.ManagerBase<DataBase.GameConstants, DataBase.GameConstantData>.Get("RAID_DAMAGE_STAT_AST_RATE").floatValue * 0.01f;
-					num += statsData.reb * DataBase.ManagerBase<DataBase.GameConstants, DataBase.GameConstantData>.Get("RAID_DAMAGE_STAT_REB_RATE").floatValue * 0.01f;
-					num += statsData.stl * DataBase.ManagerBase<DataBase.GameConstants, DataBase.GameConstantData>.Get("RAID_DAMAGE_STAT_STL_RATE").floatValue * 0.01f;
-					num += statsData.blk * DataBase.ManagerBase<DataBase.GameConstants, DataBase.GameConstantData>.Get("RAID_DAMAGE_STAT_BLK_RATE").floatValue * 0.01f;
+					bonus += (float)points * DataBase.ManagerBase<DataBase.GameConstants, DataBase.GameConstantData>.Get("RAID_DAMAGE_STAT_PTS_RATE").floatValue * 0.01f;
+					bonus += statsData.ast * DataBase.ManagerBase<DataBase.GameConstants, DataBase.GameConstantData>.Get("RAID_DAMAGE_STAT_AST_RATE").floatValue * 0.01f;
+					bonus += statsData.reb * DataBase.ManagerBase<DataBase.GameConstants, DataBase.GameConstantData>.Get("RAID_DAMAGE_STAT_REB_RATE").floatValue * 0.01f;
+					bonus += statsData.stl * DataBase.ManagerBase<DataBase.GameConstants, DataBase.GameConstantData>.Get("RAID_DAMAGE_STAT_STL_RATE").floatValue * 0.01f;
+					bonus += statsData.blk * DataBase.ManagerBase<DataBase.GameConstants, DataBase.GameConstantData>.Get("RAID_DAMAGE_STAT_BLK_RATE").floatValue * 0.01f;
 				}
 			}
 		}
-		return num;
+		return bonus;
 	}
 
 	public static Dictionary<int, int> UserComboData = new Dictionary<int, int>();
