@@ -288,64 +288,64 @@ namespace Inventory
             }
             if (this.SelectedMaterialIsSpecial)
             {
-                int num = 0;
+                int heldCount = 0;
                 for (int i = 0; i < this.MaterialData.Count; i++)
                 {
                     if (this.MaterialData[i].SprayId == this.SelectedMaterialId)
                     {
-                        num++;
+                        heldCount++;
                     }
                 }
                 // Only the true case is assigned here. A false result keeps the previous value of
                 // the flag.
-                if (num >= 1)
+                if (heldCount >= 1)
                 {
                     this.IsEnoughEnhanceMaterial = true;
                 }
                 return;
             }
             // Required spray ids. An id of 0 means the slot is unused.
-            List<int> list = new List<int>();
+            List<int> requiredSprayIds = new List<int>();
             if (this.SelectedAccessoryData.EnhanceSprayId1 != 0)
             {
-                list.Add(this.SelectedAccessoryData.EnhanceSprayId1);
+                requiredSprayIds.Add(this.SelectedAccessoryData.EnhanceSprayId1);
             }
             if (this.SelectedAccessoryData.EnhanceSprayId2 != 0)
             {
-                list.Add(this.SelectedAccessoryData.EnhanceSprayId2);
+                requiredSprayIds.Add(this.SelectedAccessoryData.EnhanceSprayId2);
             }
             if (this.SelectedAccessoryData.EnhanceSprayId3 != 0)
             {
-                list.Add(this.SelectedAccessoryData.EnhanceSprayId3);
+                requiredSprayIds.Add(this.SelectedAccessoryData.EnhanceSprayId3);
             }
             // Distinct non-special spray ids held, so one id counts once however many stacks
             // exist. list3 records the first index of each id.
-            List<int> list2 = new List<int>();
+            List<int> heldSprayIds = new List<int>();
             List<int> list3 = new List<int>();
             if (this.MaterialData != null)
             {
                 for (int j = 0; j < this.MaterialData.Count; j++)
                 {
-                    if (!this.MaterialData[j].IsSpecial && !list2.Contains(this.MaterialData[j].SprayId))
+                    if (!this.MaterialData[j].IsSpecial && !heldSprayIds.Contains(this.MaterialData[j].SprayId))
                     {
-                        list2.Add(this.MaterialData[j].SprayId);
+                        heldSprayIds.Add(this.MaterialData[j].SprayId);
                         list3.Add(j);
                     }
                 }
             }
             int matchCount = 0;
-            for (int k = 0; k < list2.Count; k++)
+            for (int k = 0; k < heldSprayIds.Count; k++)
             {
-                for (int m = 0; m < list.Count; m++)
+                for (int m = 0; m < requiredSprayIds.Count; m++)
                 {
-                    if (list2[k] == list[m])
+                    if (heldSprayIds[k] == requiredSprayIds[m])
                     {
                         matchCount++;
                     }
                 }
             }
             // When no materials are required, both counts are 0 and the check passes.
-            this.IsEnoughEnhanceMaterial = matchCount == list.Count;
+            this.IsEnoughEnhanceMaterial = matchCount == requiredSprayIds.Count;
         }
 
         /// <summary>
