@@ -534,18 +534,18 @@ namespace Inventory
                 this.SelectedMaterialId = 0;
                 return;
             }
-            // Distinct special spray ids held, kept in first-seen order. list2 holds the
+            // Distinct special spray ids held, kept in first-seen order. firstStackIndexes holds the
             // MaterialData index of each id's first stack.
-            List<int> list = new List<int>();
-            List<int> list2 = new List<int>();
+            List<int> specialSprayIds = new List<int>();
+            List<int> firstStackIndexes = new List<int>();
             if (this.MaterialData != null)
             {
-                for (int num = 0; num < this.MaterialData.Count; num++)
+                for (int index = 0; index < this.MaterialData.Count; index++)
                 {
-                    if (this.MaterialData[num].IsSpecial && !list.Contains(this.MaterialData[num].SprayId))
+                    if (this.MaterialData[index].IsSpecial && !specialSprayIds.Contains(this.MaterialData[index].SprayId))
                     {
-                        list.Add(this.MaterialData[num].SprayId);
-                        list2.Add(num);
+                        specialSprayIds.Add(this.MaterialData[index].SprayId);
+                        firstStackIndexes.Add(index);
                     }
                 }
             }
@@ -560,7 +560,7 @@ namespace Inventory
             }
             // With no special materials, or at the enhance cap, there is nothing to switch to. The
             // sprite at index 0 disables the button below.
-            if (list.Count <= 0 || (this.SelectedAccessoryData != null && MAX_ENHANCE <= this.SelectedAccessoryData.EnhanceCount))
+            if (specialSprayIds.Count <= 0 || (this.SelectedAccessoryData != null && MAX_ENHANCE <= this.SelectedAccessoryData.EnhanceCount))
             {
                 this.ImprovedEnhanceButton.normalSprite = this.EnhanceMethodChangeSpriteName[0];
                 this.ImprovedEnhanceMethodText.text = TextDataManagerBase<TextResources>.Change("ACCESSORY_ENHANCE_REFORM");
@@ -575,29 +575,29 @@ namespace Inventory
                 this.SelectedMaterialIsSpecial = false;
                 this.SelectedMaterialId = 0;
             }
-            else if (list.Count == 1 && enhanceMethodChangeCount == 1)
+            else if (specialSprayIds.Count == 1 && enhanceMethodChangeCount == 1)
             {
                 this.ImprovedEnhanceButton.normalSprite = this.EnhanceMethodChangeSpriteName[2];
-                this.IndicatePayMaterialsUpdate(this.MaterialData[list2[0]]);
+                this.IndicatePayMaterialsUpdate(this.MaterialData[firstStackIndexes[0]]);
                 this.ImprovedEnhanceMethodText.text = TextDataManagerBase<TextResources>.Change("ACCESSORY_ENHANCE_NORMAL");
                 this.SelectedMaterialIsSpecial = true;
-                this.SelectedMaterialId = this.MaterialData[list2[0]].SprayId;
+                this.SelectedMaterialId = this.MaterialData[firstStackIndexes[0]].SprayId;
             }
-            else if (enhanceMethodChangeCount < list.Count)
+            else if (enhanceMethodChangeCount < specialSprayIds.Count)
             {
                 this.ImprovedEnhanceButton.normalSprite = this.EnhanceMethodChangeSpriteName[1];
-                this.IndicatePayMaterialsUpdate(this.MaterialData[list2[enhanceMethodChangeCount - 1]]);
+                this.IndicatePayMaterialsUpdate(this.MaterialData[firstStackIndexes[enhanceMethodChangeCount - 1]]);
                 this.ImprovedEnhanceMethodText.text = TextDataManagerBase<TextResources>.Change("ACCESSORY_ENHANCE_REFORM");
                 this.SelectedMaterialIsSpecial = true;
-                this.SelectedMaterialId = this.MaterialData[list2[enhanceMethodChangeCount - 1]].SprayId;
+                this.SelectedMaterialId = this.MaterialData[firstStackIndexes[enhanceMethodChangeCount - 1]].SprayId;
             }
-            else if (enhanceMethodChangeCount == list.Count)
+            else if (enhanceMethodChangeCount == specialSprayIds.Count)
             {
                 this.ImprovedEnhanceButton.normalSprite = this.EnhanceMethodChangeSpriteName[2];
-                this.IndicatePayMaterialsUpdate(this.MaterialData[list2[enhanceMethodChangeCount - 1]]);
+                this.IndicatePayMaterialsUpdate(this.MaterialData[firstStackIndexes[enhanceMethodChangeCount - 1]]);
                 this.ImprovedEnhanceMethodText.text = TextDataManagerBase<TextResources>.Change("ACCESSORY_ENHANCE_NORMAL");
                 this.SelectedMaterialIsSpecial = true;
-                this.SelectedMaterialId = this.MaterialData[list2[enhanceMethodChangeCount - 1]].SprayId;
+                this.SelectedMaterialId = this.MaterialData[firstStackIndexes[enhanceMethodChangeCount - 1]].SprayId;
             }
             else
             {
