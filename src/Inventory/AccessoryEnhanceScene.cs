@@ -239,9 +239,9 @@ namespace Inventory
         /// </summary>
         private UnityEngine.GameObject CreateMaterials(UnityEngine.GameObject parentObject, int iconId, int iconNumber)
         {
-            UnityEngine.GameObject obj2 = NGUITools.AddChild(parentObject, this.IconPrefab);
-            this.IndicateMaterials(obj2, iconNumber, 1);
-            return obj2;
+            UnityEngine.GameObject icon = NGUITools.AddChild(parentObject, this.IconPrefab);
+            this.IndicateMaterials(icon, iconNumber, 1);
+            return icon;
         }
 
         /// <summary>
@@ -249,10 +249,10 @@ namespace Inventory
         /// </summary>
         private UnityEngine.GameObject CreateSelectedAccessory(UnityEngine.GameObject parentObject, UnityEngine.Vector3 pos)
         {
-            UnityEngine.GameObject obj2 = NGUITools.AddChild(parentObject, this.IconPrefab);
-            obj2.transform.localPosition = pos;
-            this.IndicateSelectedAccessory(obj2, 0x7e8, InventorySlot.RarityType.Grade1, 0);
-            return obj2;
+            UnityEngine.GameObject icon = NGUITools.AddChild(parentObject, this.IconPrefab);
+            icon.transform.localPosition = pos;
+            this.IndicateSelectedAccessory(icon, 0x7e8, InventorySlot.RarityType.Grade1, 0);
+            return icon;
         }
 
         /// <summary>
