@@ -984,14 +984,14 @@ namespace RENLEZA.Breakthrough
 
         private void Model_ExecutionFormChanged(Model sender, Model.ExecutionFormChangedEventArgs args)
         {
-            bool b1 = args.To == ExecutionForm.WithPlayer;
-            bool b2 = sender.IsMaterialPlayerSelected;
-            bool visible = b1 && b2;
+            bool isFormMatch = args.To == ExecutionForm.WithPlayer;
+            bool isMaterialSelected = sender.IsMaterialPlayerSelected;
+            bool visible = isFormMatch && isMaterialSelected;
             m_materialPlayerIndicator.SetPlayerWindowVisible(visible);
 
-            b1 = args.To == ExecutionForm.WithItem;
-            b2 = sender.IsMaterialItemSelected;
-            visible = b1 && b2;
+            isFormMatch = args.To == ExecutionForm.WithItem;
+            isMaterialSelected = sender.IsMaterialItemSelected;
+            visible = isFormMatch && isMaterialSelected;
             m_materialItemWindow.gameObject.SetActive(visible);
             this.RefreshNoPlayerLabel();
         }
