@@ -49,12 +49,12 @@ public class RaidRankingListItemMission : MonoBehaviour
 		}
 
         //Inventoryアイコンの作成
-        for(int iii = 0; iii < ITEM_NUM_MAX; iii++)
+        for(int i = 0; i < ITEM_NUM_MAX; i++)
         {
             // Each slot is parented under its icon texture so that it follows the texture's
             // position and active state. It starts invisible and frameless until an equipment
             // award sets it up.
-            var item = NGUITools.AddChild(m_icon[iii].gameObject, InventorySlot);
+            var item = NGUITools.AddChild(m_icon[i].gameObject, InventorySlot);
             item.name = "InventoryItem";
             var slot = item.GetComponent<InventorySlot>();
             slot.SetSlotSize(52, 52);
@@ -63,7 +63,7 @@ public class RaidRankingListItemMission : MonoBehaviour
             slot.SetVisible(false);
             slot.SetDisable(false);
             slot.SetButtonScale(false);
-            Slots[iii] = slot;
+            Slots[i] = slot;
         }
 
 		//「XXポイント分の報酬」という値を設定
