@@ -127,21 +127,21 @@ public class Stadium : MonoBehaviour
                 {
                     // The court texture name is court_id plus ".png" inside the team's
                     // court_folder bundle.
-                    Texture shardTexture = bundle.Load(OriginalTeams.Get(teamId).court_id + ".png") as Texture2D;
-                    if (shardTexture != null)
+                    Texture courtTexture = bundle.Load(OriginalTeams.Get(teamId).court_id + ".png") as Texture2D;
+                    if (courtTexture != null)
                     {
                         // Reading renderer.material gives this renderer its own material instance,
                         // so the texture change does not reach other objects sharing the material.
-                        Material shardMaterial = mCourtObject.renderer.material;
-                        if (shardMaterial != null)
+                        Material material = mCourtObject.renderer.material;
+                        if (material != null)
                         {
-                            shardMaterial.mainTexture = shardTexture;
+                            material.mainTexture = courtTexture;
                         }
                         else
                         {
                             Debug.LogError("shardMaterial is Null!!!");
                         }
-                        shardMaterial = null;
+                        material = null;
                         // Runs only after the texture is assigned, so the previous court texture
                         // is no longer referenced and can be freed.
                         Resources.UnloadUnusedAssets();
@@ -179,29 +179,29 @@ public class Stadium : MonoBehaviour
             {
                 try
                 {
-                    Texture shardTexture = bundle.Load(OriginalTeams.Get(teamId).logo_id + ".png") as Texture2D;
-                    if (shardTexture != null)
+                    Texture logoTexture = bundle.Load(OriginalTeams.Get(teamId).logo_id + ".png") as Texture2D;
+                    if (logoTexture != null)
                     {
-                        Material shardMaterial = null;
+                        Material material = null;
                         // With the opponent's court the sides swap, so the own logo goes on the
                         // object laid out for the opponent.
                         if (!useOpponentCourt)
                         {
-                            shardMaterial = mOwnTeam.renderer.material;
+                            material = mOwnTeam.renderer.material;
                         }
                         else
                         {
-                            shardMaterial = mOpponentTeam.renderer.material;
+                            material = mOpponentTeam.renderer.material;
                         }
-                        if (shardMaterial != null)
+                        if (material != null)
                         {
-                            shardMaterial.mainTexture = shardTexture;
+                            material.mainTexture = logoTexture;
                         }
                         else
                         {
                             Debug.LogError("shardMaterial is Null!!!");
                         }
-                        shardMaterial = null;
+                        material = null;
                         Resources.UnloadUnusedAssets();
                     }
                     else
@@ -231,29 +231,29 @@ public class Stadium : MonoBehaviour
             {
                 try
                 {
-                    Texture shardTexture = bundle.Load(OriginalTeams.Get(teamId).logo_id + ".png") as Texture2D;
-                    if (shardTexture != null)
+                    Texture logoTexture = bundle.Load(OriginalTeams.Get(teamId).logo_id + ".png") as Texture2D;
+                    if (logoTexture != null)
                     {
-                        Material shardMaterial = null;
+                        Material material = null;
                         // The mirror of the own-logo swap: with the opponent's court, the opponent
                         // logo goes on the own-team object.
                         if (!useOpponentCourt)
                         {
-                            shardMaterial = mOpponentTeam.renderer.material;
+                            material = mOpponentTeam.renderer.material;
                         }
                         else
                         {
-                            shardMaterial = mOwnTeam.renderer.material;
+                            material = mOwnTeam.renderer.material;
                         }
-                        if (shardMaterial != null)
+                        if (material != null)
                         {
-                            shardMaterial.mainTexture = shardTexture;
+                            material.mainTexture = logoTexture;
                         }
                         else
                         {
                             Debug.LogError("shardMaterial is Null!!!");
                         }
-                        shardMaterial = null;
+                        material = null;
                         Resources.UnloadUnusedAssets();
                     }
                     else
