@@ -237,23 +237,23 @@ public class RaidRankingSubViewRanking : RaidRankingSubView
 					// ボタンの当たり判定の幅をプリセット値「NEXT_OR_PREV_BUTTON_SIZE」にする
 					if (m_groupPrevButton != null)
 					{
-						var critter = m_groupPrevButton.GetComponent<BoxCollider>();
-						if (critter != null)
+						var buttonCollider = m_groupPrevButton.GetComponent<BoxCollider>();
+						if (buttonCollider != null)
 						{
-							var sz = critter.size;
+							var sz = buttonCollider.size;
 							sz.x = NEXT_OR_PREV_BUTTON_SIZE;
-							critter.size = sz;
+							buttonCollider.size = sz;
 						}
 					}
 
 					if (m_groupNextButton != null)
 					{
-						var critter = m_groupNextButton.GetComponent<BoxCollider>();
-						if (critter != null)
+						var buttonCollider = m_groupNextButton.GetComponent<BoxCollider>();
+						if (buttonCollider != null)
 						{
-							var sz = critter.size;
+							var sz = buttonCollider.size;
 							sz.x = NEXT_OR_PREV_BUTTON_SIZE;
-							critter.size = sz;
+							buttonCollider.size = sz;
 						}
 					}
 
