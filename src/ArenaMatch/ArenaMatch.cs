@@ -460,9 +460,9 @@ namespace ArenaMatch
                 MessageArenaGetMatchHistories response = result as MessageArenaGetMatchHistories;
                 return RecvGetArenaMatchHistories(response);
             });
-            MessageArenaGetMatchHistories messageSander = (MessageArenaGetMatchHistories)message;
+            MessageArenaGetMatchHistories historiesRequest = (MessageArenaGetMatchHistories)message;
             // History is requested for the current event's arena group only.
-            messageSander.ArenaGroupId = scene.CurrentEventData.arena_group_id;
+            historiesRequest.ArenaGroupId = scene.CurrentEventData.arena_group_id;
             SendCurrentAPI = message;
             message.Send();
         }
