@@ -1053,31 +1053,31 @@ public class TeamScene : MonoBehaviour
 
 	void particleDraw()
 	{
-		var tt = TeamUtility.SearchPlayerId(TeamUtility._UserTeamData, false, true);
+		var lineup = TeamUtility.SearchPlayerId(TeamUtility._UserTeamData, false, true);
 
 		// Starters are slots 0 to 4; bench is from index 5 to the end of the lineup array.
 		var start = m_teamBase.IsStartingMember ? 0 : 5;
-		var end = m_teamBase.IsStartingMember ? 5 : tt.Length;
+		var end = m_teamBase.IsStartingMember ? 5 : lineup.Length;
 
-		var alpP = new List<TweenAlpha>();
-		PlayerDrawData PDC = null;
+		var tacticsIconTweens = new List<TweenAlpha>();
+		PlayerDrawData drawData = null;
 
 		for (int i = start; i < end; i++)
 		{
-			var tbj = tt[i];
-			var tbjid = ManagerBase<Players, PlayerData>.Get(tbj.player_id);
-			PDC = (m_teamBase.TeamPlayerSetting.GetDataObj(true, tbj.user_player_id).GetComponent<PlayerDrawData>());
-			var targetAlpha = PDC.TacticsIconAlpha;
+			var teamPlayer = lineup[i];
+			var playerData = ManagerBase<Players, PlayerData>.Get(teamPlayer.player_id);
+			drawData = (m_teamBase.TeamPlayerSetting.GetDataObj(true, teamPlayer.user_player_id).GetComponent<PlayerDrawData>());
+			var targetAlpha = drawData.TacticsIconAlpha;
 
 			// Icon fades in when the player type matches the team tactics id, or when the type is
 			// 6.
-			if ((tbjid.player_type_id == (TeamUtility.IsUserTeam ? TeamUtility._UserTeamData.tactics_id : TeamUtility._PartnerTeamData.tactics_id)) || tbjid.player_type_id == 6)
+			if ((playerData.player_type_id == (TeamUtility.IsUserTeam ? TeamUtility._UserTeamData.tactics_id : TeamUtility._PartnerTeamData.tactics_id)) || playerData.player_type_id == 6)
 			{
 				targetAlpha.gameObject.SetActive(true);
 
 				if (targetAlpha.gameObject.activeSelf)
 				{
-					alpP.Add(targetAlpha);
+					tacticsIconTweens.Add(targetAlpha);
 				}
 			}
 			else
@@ -1086,9 +1086,9 @@ public class TeamScene : MonoBehaviour
 			}
 		}
 
-		if (alpP.Count != 0)
+		if (tacticsIconTweens.Count != 0)
 		{
-			foreach (var item in alpP)
+			foreach (var item in tacticsIconTweens)
 			{
 				item.enabled = true;
 				item.ResetToBeginning();
