@@ -1051,7 +1051,7 @@ public class TeamScene : MonoBehaviour
 		}
 	}
 
-	void particleDraw()
+	void ShowTacticsIcons()
 	{
 		var lineup = TeamUtility.SearchPlayerId(TeamUtility._UserTeamData, false, true);
 
@@ -1205,7 +1205,7 @@ public class TeamScene : MonoBehaviour
 					}
 					AnimationSetting();
 					m_teamBase._TeamButtonAccess.SetTacticsId(true, TeamUtility._UserTeamData.tactics_id);
-					particleDraw();
+					ShowTacticsIcons();
 					m_eStep = eTeamSceneStep.Main;
 					if (!GameStateManager.Instance.IsFinishTutorial)
 					{
