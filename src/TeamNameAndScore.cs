@@ -86,36 +86,36 @@ public class TeamNameAndScore : MonoBehaviour
 			QuarterLabel.enabled = true;
             QuarterLabel.text = quater;
 			
-			int usrScore = Singleton<GameStateManager>.Instance.UserScore;
-			int prtScore = Singleton<GameStateManager>.Instance.OpponentScore;
+			int userScore = Singleton<GameStateManager>.Instance.UserScore;
+			int opponentScore = Singleton<GameStateManager>.Instance.OpponentScore;
 			
-			int hdg;
-			int unity;
+			int hundreds;
+			int lastTwoDigits;
 			int tens;
 			int ones;
 			
 			// The score is split into three sprite digits. For example, 107 gives 1, 0 and 7.
 			// Scores of 1000 or more produce a hundreds digit above 9.
-			hdg = usrScore / 100;
-			unity = usrScore % 100;
-			tens = unity / 10;
-			ones = unity % 10;
+			hundreds = userScore / 100;
+			lastTwoDigits = userScore % 100;
+			tens = lastTwoDigits / 10;
+			ones = lastTwoDigits % 10;
 			
-			int[] ScoreCount = {hdg , tens , ones };
+			int[] digits = {hundreds , tens , ones };
 			for( int i = 0 ; i < 3 ; i++)
 			{
-				UserScore[i].spriteName = "number_count_" + ScoreCount[i];
+				UserScore[i].spriteName = "number_count_" + digits[i];
 			}
 			
-			hdg = prtScore / 100;
-			unity = prtScore % 100;
-			tens = unity / 10;
-			ones = unity % 10;
+			hundreds = opponentScore / 100;
+			lastTwoDigits = opponentScore % 100;
+			tens = lastTwoDigits / 10;
+			ones = lastTwoDigits % 10;
 			
-			ScoreCount = new int[3]{hdg , tens , ones };
+			digits = new int[3]{hundreds , tens , ones };
 			for( int i = 0 ; i < 3 ; i++)
 			{
-				PartnerScore[i].spriteName = "number_count_" + ScoreCount[i];
+				PartnerScore[i].spriteName = "number_count_" + digits[i];
 			}
 
 			origin = OriginalTeams.Get(opponentData.original_team_id);
