@@ -62,7 +62,7 @@ public class PlayOffMatchInfo : MatchInfoBase
     /// <summary>
     /// A -1 sentinel means the labels are not yet synced with match_point.
     /// </summary>
-    private int m_Cost = -1;
+    private int m_MatchPoint = -1;
 
     //////////////////////////////////////////////////
     // 関数
@@ -142,7 +142,7 @@ public class PlayOffMatchInfo : MatchInfoBase
         m_OpponentPointDiff.text = PlayerDataUtility.GetPointDiffText( opponentUser.goal_diff );
 
         // コスト情報
-        m_Cost = -1;
+        m_MatchPoint = -1;
         m_CurrentCost.text = TextDataManagerBase<TextResources>.Change( "COMMON_GAME_COST_BEFORE" );
         m_CurrentCostValue.text = userData.match_point.ToString();
 
@@ -168,14 +168,14 @@ public class PlayOffMatchInfo : MatchInfoBase
     {
         var userData = GameStateManager.Instance.User.Value;
 
-        if( m_Cost != userData.match_point )
+        if( m_MatchPoint != userData.match_point )
         {
-            m_Cost = userData.match_point;
-            m_CurrentCostValue.text = m_Cost.ToString();
+            m_MatchPoint = userData.match_point;
+            m_CurrentCostValue.text = m_MatchPoint.ToString();
 
             // For example, 10 points with a cost of 3 leaves 7, while 2 points with a cost of 3
             // shows 0.
-            int amari = m_Cost - m_MatchPointCost;
+            int amari = m_MatchPoint - m_MatchPointCost;
 
             if( amari < 0 )
             {
