@@ -175,14 +175,14 @@ public class PlayOffMatchInfo : MatchInfoBase
 
             // For example, 10 points with a cost of 3 leaves 7, while 2 points with a cost of 3
             // shows 0.
-            int amari = m_MatchPoint - m_MatchPointCost;
+            int pointsAfter = m_MatchPoint - m_MatchPointCost;
 
-            if( amari < 0 )
+            if( pointsAfter < 0 )
             {
-                amari = 0;
+                pointsAfter = 0;
             }
 
-            m_AfterCostValue.text = amari.ToString();
+            m_AfterCostValue.text = pointsAfter.ToString();
         }
     }
 }
