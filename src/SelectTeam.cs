@@ -760,20 +760,20 @@ public class SelectTeam : MonoBehaviour
 	********************************************************/
 	private void ChangeTeamLogo ( int in_index,Vector2 in_localScale,Vector2 in_dimensions,int in_depth , float in_alpha , float in_center, float offset )
 	{
-		UISprite mgo                 = m_TeamLogoDictionary[ in_index ];
-		mgo.transform.localScale     = new Vector3( in_localScale.x , in_localScale.y );
-		mgo.alpha                    = in_alpha;
-		mgo.depth                    = in_depth;
-		mgo.GetComponentInParent<BoxCollider>().size = new Vector3( in_dimensions.x , in_dimensions.y );
+		UISprite logoSprite                 = m_TeamLogoDictionary[ in_index ];
+		logoSprite.transform.localScale     = new Vector3( in_localScale.x , in_localScale.y );
+		logoSprite.alpha                    = in_alpha;
+		logoSprite.depth                    = in_depth;
+		logoSprite.GetComponentInParent<BoxCollider>().size = new Vector3( in_dimensions.x , in_dimensions.y );
 
 		if ( m_verticalScroll == false ){
-			mgo.GetComponentInParent<BoxCollider>().center = new Vector3(0.0f, in_center);
+			logoSprite.GetComponentInParent<BoxCollider>().center = new Vector3(0.0f, in_center);
 		}
 		else {
-			mgo.GetComponentInParent<BoxCollider>().center = new Vector3(in_center, 0.0f);
+			logoSprite.GetComponentInParent<BoxCollider>().center = new Vector3(in_center, 0.0f);
 
 			// ロゴの場所
-			var pos = mgo.transform.localPosition;
+			var pos = logoSprite.transform.localPosition;
 
 			// 選択されているものではないとき
 			if ( offset <= 0.0f ){
@@ -788,14 +788,14 @@ public class SelectTeam : MonoBehaviour
 				pos.x = pos.x + (offset - pos.x) * 0.333f;
 			}
 
-			mgo.transform.localPosition = pos;
+			logoSprite.transform.localPosition = pos;
 
-			UISprite[] logo = mgo.gameObject.GetComponentsInChildren<UISprite>();
-			foreach(UISprite angle in logo){
-				if (angle != mgo){
+			UISprite[] childSprites = logoSprite.gameObject.GetComponentsInChildren<UISprite>();
+			foreach(UISprite childSprite in childSprites){
+				if (childSprite != logoSprite){
 					// Child sprites are kept one depth above the logo so they stay drawn over it
 					// after the depth change.
-					angle.depth = in_depth + 1;
+					childSprite.depth = in_depth + 1;
 				}
 			}
 		}
