@@ -273,8 +273,8 @@ namespace Popups
 			// Only a reverse run counts as closing: tweens are snapped to their end values and
 			// OnClosed is raised. A forward run only clears the running flag.
 			if (Tween.playDirection == AnimationOrTween.Direction.Reverse) {
-				UITweener[] twns = GetComponentsInChildren<UITweener>();
-				foreach (var tw in twns) {
+				UITweener[] tweens = GetComponentsInChildren<UITweener>();
+				foreach (var tw in tweens) {
 					if (tw is TweenScale) {
 						TweenScale ts = tw as TweenScale;
 						ts.cachedTransform.localScale = ts.to;
