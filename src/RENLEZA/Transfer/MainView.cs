@@ -290,14 +290,14 @@ namespace RENLEZA.Transfer
         void SetupToBeginUIAnimation()
         {
             //初期アニメーションは左から入ってくるようにする
-            Vector3 dis = Vector3.left * Model.Scene.Panel.width;
-            var tons = GetComponentsInChildren<TweenPosition>();
-            foreach (var ton in tons)
+            Vector3 offset = Vector3.left * Model.Scene.Panel.width;
+            var tweens = GetComponentsInChildren<TweenPosition>();
+            foreach (var tween in tweens)
             {
                 // Shifts every tween start one panel width to the left so the entry slides in from
                 // off-screen.
-                ton.from = ton.transform.localPosition + dis;
-                ton.transform.localPosition = ton.from;
+                tween.from = tween.transform.localPosition + offset;
+                tween.transform.localPosition = tween.from;
             }
         }
 
