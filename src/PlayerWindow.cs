@@ -338,10 +338,10 @@ public class PlayerWindow : MonoBehaviour
 			if (this.m_positionSet == null)
 			{
 				// Includes inactive children; the first match found is cached for later calls.
-				var ets = this.GetComponentsInChildren<PlayerPositionSet>(true);
-				if (0 < ets.Length)
+				var positionSets = this.GetComponentsInChildren<PlayerPositionSet>(true);
+				if (0 < positionSets.Length)
                 {
-					this.m_positionSet = ets[0];
+					this.m_positionSet = positionSets[0];
                 }
 			}
 			return this.m_positionSet;
