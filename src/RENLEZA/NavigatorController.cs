@@ -62,10 +62,10 @@ namespace RENLEZA
         public void PutPoseObjects()
         {
             // Passing true includes inactive children, so hidden poses are collected too.
-            Transform[] tfs = GetComponentsInChildren<Transform>(true);
+            Transform[] transforms = GetComponentsInChildren<Transform>(true);
 
-            List<GameObject> list = new List<GameObject>(tfs.Length);
-            foreach (Transform tf in tfs)
+            List<GameObject> list = new List<GameObject>(transforms.Length);
+            foreach (Transform tf in transforms)
             {
                 // The root is left out; deactivating it in Refresh would hide the whole navigator.
                 if (tf.parent == transform)
