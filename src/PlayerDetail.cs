@@ -156,11 +156,11 @@ public class PlayerDetail : MonoBehaviour
 	{
 		// FindChild(...).gameObject throws when the child is missing, so the null check below only
 		// guards the object itself.
-		GameObject tbg = in_bgObj.transform.FindChild("Box01_Bg").gameObject;
+		GameObject background = in_bgObj.transform.FindChild("Box01_Bg").gameObject;
 
-		if (tbg != null)
+		if (background != null)
 		{
-			UISprite sp = tbg.GetComponent<UISprite>();
+			UISprite sp = background.GetComponent<UISprite>();
 
 			UIPanel panel = base.gameObject.GetComponentInParent<UIRoot>().GetComponent<UIPanel>();
 
