@@ -275,10 +275,10 @@ public class DailyLoginItem : MonoBehaviour
 		getSprite.SetActive(true);
 
 		// ゲットスプライトをスケールアニメーション
-		TweenScale tsc = getSprite.GetComponent<TweenScale>();
+		TweenScale tweenScale = getSprite.GetComponent<TweenScale>();
 		// TweenFinished is expected to be called when the tween ends, since the bonus coroutine
 		// waits for that flag.
-		tsc.PlayForward();
+		tweenScale.PlayForward();
 	}
 
 	/// <summary>
