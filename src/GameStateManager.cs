@@ -1136,8 +1136,8 @@ public partial class GameStateManager : Singleton<GameStateManager>
             LoadingManager.Instance.TitleDataLoadDraw(true);
         }
         // アセットバンドルの取得を開始する
-        AssetBundleDownloader abd = gameObject.GetComponent<AssetBundleDownloader>();
-        abd.Setup();
+        AssetBundleDownloader downloader = gameObject.GetComponent<AssetBundleDownloader>();
+        downloader.Setup();
 
         SaveDataManager.Instance.Save();
 
@@ -1975,16 +1975,16 @@ public partial class GameStateManager : Singleton<GameStateManager>
     /// </summary>
     public void PauseAssetBundleDownloader()
     {
-        AssetBundleDownloader abd = this.gameObject.GetComponent<AssetBundleDownloader>();
-        abd.Pause();
+        AssetBundleDownloader downloader = this.gameObject.GetComponent<AssetBundleDownloader>();
+        downloader.Pause();
     }
     /// <summary>
     //  AssetBundle通信再開
     /// </summary>
     public void ResumeAssetBundleDownloader()
     {
-        AssetBundleDownloader abd = this.gameObject.GetComponent<AssetBundleDownloader>();
-        abd.Resume();
+        AssetBundleDownloader downloader = this.gameObject.GetComponent<AssetBundleDownloader>();
+        downloader.Resume();
     }
     #endregion
 
