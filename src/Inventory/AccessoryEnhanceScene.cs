@@ -319,9 +319,8 @@ namespace Inventory
                 requiredSprayIds.Add(this.SelectedAccessoryData.EnhanceSprayId3);
             }
             // Distinct non-special spray ids held, so one id counts once however many stacks
-            // exist. list3 records the first index of each id.
+            // exist.
             List<int> heldSprayIds = new List<int>();
-            List<int> list3 = new List<int>();
             if (this.MaterialData != null)
             {
                 for (int j = 0; j < this.MaterialData.Count; j++)
@@ -329,7 +328,6 @@ namespace Inventory
                     if (!this.MaterialData[j].IsSpecial && !heldSprayIds.Contains(this.MaterialData[j].SprayId))
                     {
                         heldSprayIds.Add(this.MaterialData[j].SprayId);
-                        list3.Add(j);
                     }
                 }
             }
