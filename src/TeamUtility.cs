@@ -1037,9 +1037,9 @@ public static class TeamUtility
 			statBonus += TeamUtility.GetRaidDamageStatBonus(savedTeam.user_player_id_bench5);
 		}
 		bool hadClutchTime = false;
-		// The last entry of MatchDatas[3] is taken as the state at the end of regulation. The list
+		// The last play of the fourth quarter is taken as the state at the end of regulation. The list
 		// must be non-empty, or indexing throws.
-		List<MatchData> quarterPlays = Singleton<GameStateManager>.Instance.MatchDatas[3];
+		List<MatchData> quarterPlays = Singleton<GameStateManager>.Instance.MatchDatas[(int)GameDecisions.StateTypes.QuarterType.Q4];
 		MatchData matchData = quarterPlays[quarterPlays.Count - 1];
 		if (matchData.isClutchTime)
 		{
@@ -1049,7 +1049,7 @@ public static class TeamUtility
 		// overtime grants the bonus.
 		if (Singleton<GameStateManager>.Instance.MatchDatas.Count == 5)
 		{
-			quarterPlays = Singleton<GameStateManager>.Instance.MatchDatas[4];
+			quarterPlays = Singleton<GameStateManager>.Instance.MatchDatas[(int)GameDecisions.StateTypes.QuarterType.OverTime];
 			matchData = quarterPlays[quarterPlays.Count - 1];
 			if (matchData.isClutchTime)
 			{
