@@ -56,10 +56,10 @@ public class MatchModesTests
 			Assert.Equal(win ? 1 : 0, (int)saved["user_special_match_groups"][0]["complete_flg"]);
 
 			// No boss appeared: closing the result goes back to the group's match list, not to the raid boss's appear view.
-			// The fade that opens the result blocks touches and the back key, and the effect waits for it.
 			int effectEnds = 0;
 			System.Action afterEffect = result.effectCallback;
 			result.effectCallback = () => { effectEnds++; afterEffect(); };
+			// The fade that opens the result blocks touches and the back key, and the effect waits for it.
 			Engine.RunUntil(() => !FadeManager.Instance.IsRunning, 60);
 			for (int touch = 0; touch < 10 && result.gameObject.activeSelf; touch++)
 			{
