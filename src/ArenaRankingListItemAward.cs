@@ -150,18 +150,18 @@ public class ArenaRankingListItemAward : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Applies the current size and only then grows it, so the first call sets the starting 204
-	/// height and later calls use the grown values.
+	/// Grows the size for the row just added and then applies it, so the collider covers that
+	/// row; 204 is the height with no added rows.
 	/// </summary>
 	private void ColliderReSize()
 	{
 		BoxCollider boxcol = gameObject.GetComponent<BoxCollider>();
 
-		boxcol.size = new Vector3 (BOXCOLLIDER_SIZE_X, BoxColliderSizeY, 0f);
-		boxcol.center = new Vector3 (BOXCOLLIDER_CENTER_X, BoxColliderCenterY, 0f);
-
 		BoxColliderSizeY += BOXCOLLIDER_SIZEUP_NUM;
 		BoxColliderCenterY -= 50f;
+
+		boxcol.size = new Vector3 (BOXCOLLIDER_SIZE_X, BoxColliderSizeY, 0f);
+		boxcol.center = new Vector3 (BOXCOLLIDER_CENTER_X, BoxColliderCenterY, 0f);
 
 	}
 

@@ -180,12 +180,12 @@ public class ArenaRankingListItemGrade : MonoBehaviour
 	private void ColliderReSize()
 	{
 		BoxCollider boxCollider = gameObject.GetComponent<BoxCollider>();
-		// Applies the current size first and grows it afterwards, so the next call sets the larger
-		// size.
-		boxCollider.size         = new Vector3(BOXCOLLIDER_SIZE_X, BoxColliderSizeY, 0);
-		boxCollider.center       = new Vector3(BOXCOLLIDER_CENTER_X, BoxColliderCenterY, 0);
+		// Grows the size for the row just added first and applies it afterwards, so the collider
+		// covers that row.
 		BoxColliderSizeY        += BOXCOLLIDER_SIZEUP_NUM;
 		BoxColliderCenterY		-= 10;
+		boxCollider.size         = new Vector3(BOXCOLLIDER_SIZE_X, BoxColliderSizeY, 0);
+		boxCollider.center       = new Vector3(BOXCOLLIDER_CENTER_X, BoxColliderCenterY, 0);
 	}
 	
 	/// <summary>

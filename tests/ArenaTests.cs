@@ -90,13 +90,15 @@ public class ArenaTests
 			game.RunUntil(() => View<ArenaMatch.ArenaRanking>() != null && !Sub<ArenaRankingSubViewAward>().IsBusy);
 
 			ArenaRankingView view = View<ArenaMatch.ArenaRanking>().GetComponentInChildren<ArenaRankingView>();
-			// 120 points reach the 100-point award, not the 200-point one; rank 2 is in the 2-10 tier; grade 2 has its award.
+			// 120 points reach the 100-point award, not the 200-point one; rank 2 is in the 2-10 tier; grade 2 has its two awards.
 			Assert.Equal(new[] { 100 }, view.TotalPointAwards.Select(a => a.require_point));
 			Assert.Equal(new[] { 2 }, view.TotalRankingAwards.Select(a => a.rank_start));
-			Assert.Equal(new[] { 2 }, view.FinalGradeAwards.Select(a => a.arena_grade_id));
+			Assert.Equal(new[] { 2, 2 }, view.FinalGradeAwards.Select(a => a.arena_grade_id));
 			ArenaRankingListItemAward[] rows = Engine.AllObjects.Select(o => o.GetComponent<ArenaRankingListItemAward>())
 				.Where(r => r != null && r.transform.parent != null && r.transform.parent.name.StartsWith("Content_")).ToArray();
 			Assert.Equal(2, rows.Length);
+			// The first tier's player fills its first row, so its item opens a row below; the tier's collider covers that row too.
+			AssertTheColliderCoversTheAddedRow<ArenaRankingListAwardAddItem>(rows.Single(r => r.GetComponentsInChildren<ArenaRankingListAwardAddItem>().Length > 0));
 		}
 	}
 
@@ -213,9 +215,19 @@ public class ArenaTests
 			game.RunUntil(() => Sub<ArenaRankingSubViewGrade>() != null && !Sub<ArenaRankingSubViewGrade>().IsBusy);
 
 			Assert.False(Sub<ArenaRankingSubViewRanking>() != null);
-			Assert.Equal(new[] { 2 }, view.FinalGradeAwards.Select(a => a.arena_grade_id));
-			Assert.Single(Engine.AllObjects, o => o.GetComponent<ArenaRankingListItemGrade>() != null && o.transform.parent != null && o.transform.parent.name.StartsWith("Content_"));
+			Assert.Equal(new[] { 2, 2 }, view.FinalGradeAwards.Select(a => a.arena_grade_id));
+			GameObject row = Assert.Single(Engine.AllObjects, o => o.GetComponent<ArenaRankingListItemGrade>() != null && o.transform.parent != null && o.transform.parent.name.StartsWith("Content_"));
+			// Grade 2's player fills the first row and its item opens a second.
+			AssertTheColliderCoversTheAddedRow<ArenaRankingListGradeAddItem>(row.GetComponent<ArenaRankingListItemGrade>());
 		}
+	}
+
+	/// <summary>The tier's drag collider reaches down past the row added below the first one.</summary>
+	static void AssertTheColliderCoversTheAddedRow<T>(Component tier) where T : Component
+	{
+		Transform added = tier.GetComponentsInChildren<T>().Single().transform;
+		BoxCollider collider = tier.GetComponent<BoxCollider>();
+		Assert.InRange(added.localPosition.y, collider.center.y - collider.size.y / 2, collider.center.y + collider.size.y / 2);
 	}
 
 	/// <summary>The live sub-view of the ranking screen.</summary>
@@ -286,6 +298,15 @@ public class ArenaTests
 		return slot;
 	}
 
+	/// <summary>The row an award tier adds below its first one, with the same eight item slots.</summary>
+	static GameObject AddedRowPrefab<T>() where T : Component
+	{
+		GameObject row = (GameObject)Resources.Load(typeof(T).Name);
+		Wire(row.GetComponent<T>(), 8);
+		Set(row.GetComponent<T>(), "InventorySlot", SlotPrefab());
+		return row;
+	}
+
 	/// <summary>The ranking screen: its view with a tab and a sub-view for the ranking and for the awards, and their list rows.</summary>
 	static ArenaMatch.ArenaRanking RankingPrefab()
 	{
@@ -315,6 +336,7 @@ public class ArenaTests
 		award.AddComponent<BoxCollider>();
 		Wire(award.GetComponent<ArenaRankingListItemAward>(), 8);
 		Set(award.GetComponent<ArenaRankingListItemAward>(), "InventorySlot", SlotPrefab());
+		Set(award.GetComponent<ArenaRankingListItemAward>(), "AddListObject", AddedRowPrefab<ArenaRankingListAwardAddItem>());
 		Set(Get(subViews[1], "ListAdapter"), "AwardItemPrefab", award);
 		// A point-award row: its two icons, each with an inventory slot.
 		GameObject mission = (GameObject)Resources.Load("ArenaRankingListItemMission");
@@ -327,6 +349,7 @@ public class ArenaTests
 		grade.AddComponent<BoxCollider>();
 		Wire(grade.GetComponent<ArenaRankingListItemGrade>(), 8);
 		Set(grade.GetComponent<ArenaRankingListItemGrade>(), "InventorySlot", SlotPrefab());
+		Set(grade.GetComponent<ArenaRankingListItemGrade>(), "AddListObject", AddedRowPrefab<ArenaRankingListGradeAddItem>());
 		Set(Get(subViews[3], "ListAdapter"), "ArenaRankingGradeItemPrefab", grade);
 		Set(view, "m_tabs", tabs);
 		Set(view, "m_subViews", subViews);
