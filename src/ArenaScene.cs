@@ -147,9 +147,25 @@ public class ArenaScene : MonoBehaviour
 				MessageArenaGetStatus message = new MessageArenaGetStatus(
 					(result) => 
 					{
-						// Assumes the response has event data; unlike the plain fetch below, a
-						// null here is not caught and fails in Initialize.
+						// No current event (it closed during the match) sends the player back to
+						// the top scene, as the plain fetch below does.
 						MessageArenaGetStatus item = result as MessageArenaGetStatus;
+						if(item.CurrentEventData == null)
+						{
+							SimpleDialogManager.Instance.PopUp(
+								DialogParam.BUTTON_NUM.ONE,
+								TextDataManagerBase<TextResources>.Change("ARENAMATCH_ERROR_INVALID_SCHEDULE"),
+								() =>
+								{
+									SimpleDialogManager.Instance.Exit(() =>
+									{
+										Singleton<GameStateManager>.Instance.GotoScene(GameScene.Top);
+									});
+								},
+								null
+							);
+							return true;
+						}
 						CurrentEventData = item.CurrentEventData;
 						// The match just saved: its result opens first.
 						AutoProcessState = AutoProcess.ArenaMatchResult;

@@ -109,13 +109,7 @@ public class ArenaTests
 		{
 			// 90 points: a win or a loss passes the 100-point award.
 			game.Server.State["users"]["1"]["arena"]["total_point"] = 90;
-			OpenArena(game);
-			View<ArenaTop>().OnClickMatch();
-			game.RunUntil(() => View<ArenaMatch.ArenaMatch>() != null && ((CListPoolCreator)Get(View<ArenaMatch.ArenaMatch>(), "MatchOpponentList")).ListCount > 0);
-			((GameObject)Get(Singleton<GrandMenuManager>.Instance, "m_Menu")).SetActive(false);
-			View<ArenaMatch.ArenaMatch>().OnMatchMoment(0);
-			View<ArenaMatch.ArenaMatch>().OnMatchPreparation(0);
-			MatchTests.PressStart(MatchTests.OpenTeamScreen(game));
+			StartAMatch(game);
 			MatchTests.PlayToTheEnd(game);
 			Assert.Equal("ArenaScene", Application.loadedLevelName);
 			game.RunUntil(() => View<ArenaMatchResultView>() != null);
@@ -142,6 +136,25 @@ public class ArenaTests
 			Assert.Equal("Arena reward", DataBase.DeliveryBoxReasons.Change((int)award["reason_id"]));
 			Assert.Equal(3, (int)State(game)["users"]["1"]["user_item_stacks"].AsArray().First(i => (int)i["item_id"] == 1)["cnt"]);
 			Assert.Equal(3, state.UserItemStacks.Value.First(i => i.item_id == 1).cnt);
+		}
+	}
+
+	[Fact]
+	public void AnArenaMatchThatOutlastsTheEventIsSavedAndTheScheduleDialogLeadsToTheTop()
+	{
+		using (var game = new Game())
+		{
+			StartAMatch(game);
+			// The event and its draw close while the match is played: the status after the save has no current event.
+			game.Server.State["arena_event"]["event_end_at"] = "2026-01-02 00:00:00";
+			game.Server.State["arena_event"]["arena_gachas"][0]["end_at"] = 1767312000L;
+			MatchTests.PlayToTheEnd(game);
+			game.RunUntil(() => AccountTests.DialogMessage() != null);
+
+			Assert.Equal("The arena is not open now.", AccountTests.DialogMessage());
+			Assert.Single(State(game)["users"]["1"]["arena"]["match_histories"].AsArray());
+			AccountTests.Click("SimpleDialogRightButton");
+			game.RunUntil(() => Application.loadedLevelName == "TopScene");
 		}
 	}
 
@@ -228,6 +241,18 @@ public class ArenaTests
 		Transform added = tier.GetComponentsInChildren<T>().Single().transform;
 		BoxCollider collider = tier.GetComponent<BoxCollider>();
 		Assert.InRange(added.localPosition.y, collider.center.y - collider.size.y / 2, collider.center.y + collider.size.y / 2);
+	}
+
+	/// <summary>Opens the arena and starts a match against the first opponent from the team screen.</summary>
+	static void StartAMatch(Game game)
+	{
+		OpenArena(game);
+		View<ArenaTop>().OnClickMatch();
+		game.RunUntil(() => View<ArenaMatch.ArenaMatch>() != null && ((CListPoolCreator)Get(View<ArenaMatch.ArenaMatch>(), "MatchOpponentList")).ListCount > 0);
+		((GameObject)Get(Singleton<GrandMenuManager>.Instance, "m_Menu")).SetActive(false);
+		View<ArenaMatch.ArenaMatch>().OnMatchMoment(0);
+		View<ArenaMatch.ArenaMatch>().OnMatchPreparation(0);
+		MatchTests.PressStart(MatchTests.OpenTeamScreen(game));
 	}
 
 	/// <summary>The live sub-view of the ranking screen.</summary>

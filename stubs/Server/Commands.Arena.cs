@@ -55,10 +55,18 @@ namespace GameServer
             return u["arena"] == null ? 0 : ArenaUsers(h).FindIndex(x => x.Value == u) + 1;
         }
 
-        /// <summary>The running event with the user's own record, or a null current_event.</summary>
+        /// <summary>
+        /// The running event with the user's own record, or a null current_event: none, or one whose matches
+        /// and draws have all ended.
+        /// </summary>
         static object ArenaStatus(ServerHost h, Request r)
         {
             JsonObject ev = h.State["arena_event"]?.DeepClone().AsObject();
+            long now = new DateTimeOffset(h.Now).ToUnixTimeSeconds();
+            if (ev != null && h.Now >= DateTime.Parse((string)ev["event_end_at"]) && ev["arena_gachas"].AsArray().All(g => (long)g["end_at"] <= now))
+            {
+                ev = null;
+            }
             JsonObject arena = r.Me["arena"]?.AsObject();
             if (ev != null)
             {
