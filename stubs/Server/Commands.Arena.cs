@@ -62,8 +62,7 @@ namespace GameServer
         static object ArenaStatus(ServerHost h, Request r)
         {
             JsonObject ev = h.State["arena_event"]?.DeepClone().AsObject();
-            long now = new DateTimeOffset(h.Now).ToUnixTimeSeconds();
-            if (ev != null && h.Now >= DateTime.Parse((string)ev["event_end_at"]) && ev["arena_gachas"].AsArray().All(g => (long)g["end_at"] <= now))
+            if (ev != null && h.Now >= DateTime.Parse((string)ev["event_end_at"]) && ev["arena_gachas"].AsArray().All(g => (long)g["end_at"] <= Unix(h)))
             {
                 ev = null;
             }
